@@ -1,0 +1,13 @@
+using System.ComponentModel;
+using BDEditor.Properties;
+
+namespace BDEditor.InfoParser
+{
+    /// <summary>
+    /// IES graphic stream after muxing; adds nothing to GraphicMuxInfo.
+    /// </summary>
+    [TypeConverter(typeof(PropertySorter))]
+    public class IESMuxInfo:GraphicMuxInfo
+    {
+    }
+}

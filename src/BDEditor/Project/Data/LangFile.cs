@@ -1,0 +1,16 @@
+using BDEditor.Properties;
+using System;
+using System.ComponentModel;
+
+namespace BDEditor.Project.Data
+{
+    [Serializable]
+    [TypeConverter(typeof(PropertySorter))]
+    public class LangFile : BBFile
+    {
+        /// <summary>
+        /// Language of the asset; shared by audio, PES and IES files.
+        /// </summary>
+        public string Language;
+    }
+}

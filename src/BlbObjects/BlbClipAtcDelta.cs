@@ -1,0 +1,57 @@
+using TelleRia;
+
+namespace BlbObjects
+{
+    /// <summary>
+    /// Built only through the static read, since the constructor is private.
+    /// </summary>
+    internal class BlbClipAtcDelta
+    {
+        private uint dataStart;
+        private int clipId;
+
+        internal uint GetDataStart()
+        {
+            return dataStart;
+        }
+        private void SetDataStart(uint c)
+        {
+            dataStart = c;
+        }
+        internal int GetClipId()
+        {
+            return clipId;
+        }
+        private void SetClipId(int c)
+        {
+            clipId = c;
+        }
+
+        private BlbClipAtcDelta()
+        {
+        }
+
+        private BlbClipAtcDelta Read(IBigReader c)
+        {
+            // Leading bytes are skipped before the data start offset.
+            c.Skip(14u);
+            SetDataStart(c.ReadU32());
+            SetClipId(Blb.IdToInt(c.ReadU16(5u)));
+            // Remaining fields are read and discarded so the reader ends past this record.
+            c.ReadU16();
+            c.ReadU16();
+            c.ReadU16();
+            c.ReadU16();
+            c.ReadU16();
+
+            return this;
+        }
+
+        internal static BlbClipAtcDelta read(IBigReader c)
+        {
+            BlbClipAtcDelta d = new BlbClipAtcDelta();
+
+            return d.Read(c);
+        }
+    }
+}

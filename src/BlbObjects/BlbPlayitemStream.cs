@@ -1,0 +1,178 @@
+using BriveVel;
+using TelleRia;
+
+namespace BlbObjects {
+	/// <summary>
+	/// Base class for playlist stream entries. It holds where the stream comes from (its entry
+	/// type, PID and sub-path or sub-clip) plus its coding and language.
+	/// </summary>
+	internal class BlbPlayitemStream {
+		private BlbPlayitemStream.Entry entry;
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		[System.Runtime.CompilerServices.SpecialName]
+		protected internal BlbPlayitemStream.Entry GetEntry() {
+			return entry;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		[System.Runtime.CompilerServices.SpecialName]
+		protected void SetEntry(BlbPlayitemStream.Entry value) {
+			entry = value;
+		}
+
+		private uint pid;
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		[System.Runtime.CompilerServices.SpecialName]
+		protected internal uint GetPid() {
+			return pid;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		[System.Runtime.CompilerServices.SpecialName]
+		protected void SetPid(uint value) {
+			pid = value;
+		}
+
+		private uint subpathId;
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		[System.Runtime.CompilerServices.SpecialName]
+		protected internal uint GetSubpathId() {
+			return subpathId;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		[System.Runtime.CompilerServices.SpecialName]
+		protected void SetSubpathId(uint value) {
+			subpathId = value;
+		}
+
+		private uint subclipId;
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		[System.Runtime.CompilerServices.SpecialName]
+		protected internal uint GetSubclipId() {
+			return subclipId;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		[System.Runtime.CompilerServices.SpecialName]
+		protected void SetSubclipId(uint value) {
+			subclipId = value;
+		}
+
+		private Blb.StreamCoding streamCoding;
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		[System.Runtime.CompilerServices.SpecialName]
+		protected internal Blb.StreamCoding GetStreamCoding() {
+			return streamCoding;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		[System.Runtime.CompilerServices.SpecialName]
+		protected void SetStreamCoding(Blb.StreamCoding value) {
+			streamCoding = value;
+		}
+
+		private string languageCode;
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		[System.Runtime.CompilerServices.SpecialName]
+		protected internal string GetLanguageCode() {
+			return languageCode;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		[System.Runtime.CompilerServices.SpecialName]
+		protected void SetLanguageCode(string value) {
+			languageCode = value;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		[System.Runtime.CompilerServices.SpecialName]
+		protected internal virtual bool IsVideoStream() {
+			return false;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		[System.Runtime.CompilerServices.SpecialName]
+		protected internal virtual bool IsTextStream() {
+			return false;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal BlbPlayitemStream(BlbPlayitemStream.StreamInfo info) {
+			this.SetEntry(info.EntryType);
+			this.SetPid(info.Pid);
+			this.SetSubpathId(info.SubpathId);
+			this.SetSubclipId(info.SubclipId);
+			this.SetStreamCoding(info.Coding);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static BlbPlayitemStream.StreamInfo ReadStreamInfo(IBigReader reader) {
+			var info = default(BlbPlayitemStream.StreamInfo);
+			// Skips 12 units, then checks the length byte. Zero is reported as malformed.
+			reader.wvnZ3vLsIVm(12u);
+			if(reader.j3lZ3JHHhs4() == 0) {
+				throw new ReportableException(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(119400), null, null, null);
+			}
+
+			byte entryType = reader.j3lZ3JHHhs4();
+			int padding = 0;
+			// Each entry type reads a different number of bytes: 2, 4 and 3. The padding brings
+			// each to 8 bytes in total.
+			switch(entryType) {
+				case 1:
+					info.EntryType = BlbPlayitemStream.Entry.Playitem;
+					info.Pid = reader.r27Z3UA3v8Q();
+					padding = 6;
+					break;
+				case 2:
+					info.SubpathId = reader.j3lZ3JHHhs4();
+					info.SubclipId = reader.j3lZ3JHHhs4();
+					info.Pid = reader.r27Z3UA3v8Q();
+					padding = 4;
+					break;
+				case 3:
+					info.SubpathId = reader.j3lZ3JHHhs4();
+					info.Pid = reader.r27Z3UA3v8Q();
+					padding = 5;
+					break;
+				// Any entry type other than 1, 2 or 3 is reported as malformed instead of being
+				// skipped.
+				default:
+					throw new ReportableException(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(119400), null, null, null);
+			}
+
+			for(int index = 0; index < padding; index++) {
+				reader.j3lZ3JHHhs4();
+			}
+
+			// The attribute length byte is discarded. The coding value read next decides which
+			// Read method the caller should use.
+			reader.j3lZ3JHHhs4();
+			info.Coding = (Blb.StreamCoding)reader.j3lZ3JHHhs4();
+			return info;
+		}
+
+		internal enum Entry {
+			Playitem = 1,
+			Subplayitem = 2,
+			Subpath = 3
+		}
+
+		/// <summary>
+		/// Header values passed from ReadStreamInfo to a stream constructor. Fields not set for an
+		/// entry type stay zero.
+		/// </summary>
+		internal struct StreamInfo {
+			internal BlbPlayitemStream.Entry EntryType;
+			internal uint Pid, SubpathId, SubclipId;
+			internal Blb.StreamCoding Coding;
+		}
+	}
+}

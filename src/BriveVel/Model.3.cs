@@ -1,0 +1,462 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Diagnostics.CodeAnalysis;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using BlbObjects;
+using BlsConverters;
+using TelleRia;
+using ObmeLio;
+
+namespace BriveVel {
+    internal partial class Model {
+        private const ulong SourcePacketBytes = 192;                                    // Size of one source packet in a stream file.
+        private const ulong SectorBytes       = 2048;                                   // Size of one sector on the disc.
+        private const uint  MaxPieceSectors   = 524256;                                 // Longest stretch of a source segment that one piece may use.
+
+        // Walk the tree and promise the size of every plain file.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void verifyTree(VirtualDirectory virtual_directory) {
+            #region Locals
+            foreach (VirtualChild virtual_child in virtual_directory.Children) {
+                if (virtual_child is VirtualDirectory) {
+                    VirtualDirectory virtual_dir = virtual_child as VirtualDirectory;
+                    verifyTree(virtual_dir);
+                } else if (virtual_child is VirtualOverlayFile) {
+                    // Overlay files are virtual files that point to a source file and have some new data overlaid.
+                } else if (virtual_child is VirtualStreamFile && (virtual_child as VirtualStreamFile).Type != VirtualStreamFile.ReportedType.Unknown) {
+                    // Stream files of a known type are left as they are.
+                } else if (virtual_child is VirtualFile) {
+                    VirtualFile virtual_file = virtual_child as VirtualFile;
+                    virtual_file.PromiseSizeInSectors();
+                }
+            }
+            #endregion Locals
+        }
+
+        // Setup FilesystemUDFROVirtualVolume structure.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void setupFilesystemUDFROVirtualVolume() {
+            #region Locals
+            // Everything is cleared before rebuilding, so that a repeated run does not add
+            // children twice. RootDir is left as the volume's only child.
+            VirtualVolume.Children.Clear();
+            RootDir.Children.Clear();
+            VirtualVolume.Children.Add(RootDir);
+            // The three AACS promise groups are emptied as well, so that files from an earlier run
+            // are not laid out again.
+            AacsPromiser.GetPromise(AacsPromiser.Group.Start0, Environment).DiscChildren.Clear();
+            AacsPromiser.GetPromise(AacsPromiser.Group.Start1, Environment).DiscChildren.Clear();
+            AacsPromiser.GetPromise(AacsPromiser.Group.End,    Environment).DiscChildren.Clear();
+            #endregion Locals
+        }
+
+        // Build the AACS files and add them to the title volume.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void buildTitleVolume(Model.Strategy strategy) {
+            #region Locals
+            // An extended mux gets none of these files.
+            if (IsExtendedMux)
+                return;
+            // One count object is shared by the certificates and hashes of every layer.
+            BDCounts bd_counts = new BDCounts(this, strategy);
+
+            AddProtectedVirtualFile(Tr.KeysAacs, AacsContentRevocation.CreateVirtualFile(),                         AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
+            AddProtectedVirtualFile(Tr.MkbRo,    AacsMediaKeyBlockRO.CreateVirtualFile(this),                       AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
+            // The protected extension leaves out the RW key block and the managed copy
+            // certificate. It adds the pairing certificate and uses the second content certificate
+            // format.
+            if (!IsProtectedExtension) AddProtectedVirtualFile(Tr.MkbRw, AacsMediaKeyBlockRW.CreateVirtualFile(), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
+            AddProtectedVirtualFile(Tr.KeysCps,  AacsCpsUnitKey.CreateVirtualFile(this, Disc.ContentInfo.CpsUnits.Count), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
+            AddProtectedVirtualFile(Tr.CpsUnit,  AacsCpsUnit.CreateVirtualFile(this), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
+            if (IsProtectedExtension) AddProtectedVirtualFile(Tr.DhPairing, AacsDHPairingServerCertificate.CreateVirtualFile(), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
+
+            if (!IsProtectedExtension) AddProtectedVirtualFile(Tr.CertMc,    AacsManagedCopy.CreateVirtualFile(this),         AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
+            if (!IsProtectedExtension) AddProtectedVirtualFile(Tr.CertAcsc0, AacsContentCertificate.CreateVirtualFile(this, bd_counts, 0), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
+            else                       AddProtectedVirtualFile(Tr.CertAcsc0, AacsContentCertificate2.CreateVirtualFile(this, bd_counts, 0), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
+            AddProtectedVirtualFile(Tr.CertApp0, AacsContentHash.CreateVirtualFile(this, bd_counts, 0), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
+            // Layer 1 files are built only on discs with more than one layer. Unlike layer 0, they
+            // use Start1 for the first group and End for the second.
+            if (Environment.LayerCount > 1) {
+                if (!IsProtectedExtension) AddProtectedVirtualFile(Tr.CertAcsc1, AacsContentCertificate.CreateVirtualFile(this, bd_counts, 1), AacsPromiser.Group.Start1, AacsPromiser.Group.End);
+                else                       AddProtectedVirtualFile(Tr.CertAcsc1, AacsContentCertificate2.CreateVirtualFile(this, bd_counts, 1), AacsPromiser.Group.Start1, AacsPromiser.Group.End);
+                AddProtectedVirtualFile(Tr.CertApp1, AacsContentHash.CreateVirtualFile(this, bd_counts, 1), AacsPromiser.Group.Start1, AacsPromiser.Group.End);
+            }
+            #endregion Locals
+        }
+
+        // Collect the main movie play items that span several clips and make sure that no clip is used twice.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void setupMissingClips() {
+            #region Locals
+            Collection<ReadOnlyCollection<int>> missing_cross_refs = new Collection<ReadOnlyCollection<int>>();
+            foreach (KeyValuePair<int,BlbPlaylistFile> item in Disc.PlaylistFiles) {
+                BlbPlaylistFile playlist_file = item.Value;
+                foreach (BlbPlayitem play_item in playlist_file.PlayitemsProperty) {
+                    // For now skip everything that is not a main movie.
+                    if (!play_item.IsMainMoviePlayitem) continue;
+
+                    // It is only an issue if there is more than one clip.
+                    if (play_item.ClipsProperty.Count < 2) continue;
+
+                    Collection<int> crossed_clip_refs = new Collection<int>();
+                    foreach (BlbPlayitemClip clip in play_item.ClipsProperty)
+                        crossed_clip_refs.Add(clip.ClipRef);
+                    missing_cross_refs.Add(new ReadOnlyCollection<int>(crossed_clip_refs));
+                }
+            }
+
+            // Squish all cross-refs into a single collection and make sure that no clips is reused.
+            Collection<int> used_clip_refs = new Collection<int>();
+            foreach (ReadOnlyCollection<int> crossed_clip_refs in missing_cross_refs) {
+                foreach (int crossed_clip_ref in crossed_clip_refs) {
+                    // A clip may appear in only one multi-clip main movie play item, and only once
+                    // within it.
+                    if (used_clip_refs.Contains(crossed_clip_ref))
+                        throw new ReportableException("Phrase_ClipReferenceMultiplyReferenced", crossed_clip_ref.ToString());
+                    used_clip_refs.Add(crossed_clip_ref);
+                }
+            }
+            // Both results are read-only snapshots: the groups of clip refs, and the flat list of
+            // every clip ref they use.
+            this.CX4NP9Y6xy3 = new ReadOnlyCollection<ReadOnlyCollection<int>>(missing_cross_refs);
+            this.eXBNPr1jdVp = new ReadOnlyCollection<int>(used_clip_refs);
+            #endregion Locals
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private VirtualGroup aggregateSourceExtents(ReadOnlyCollection<int> clip_refs) {
+            #region Locals
+            Collection<Dictionary<string,object>> source_extents = new Collection<Dictionary<string, object>>();
+            string promised_name = null;
+            foreach (int clip_ref in clip_refs) {
+                VirtualStreamFile stream_file = null;
+                SourceFileUDF     source_file = null;
+                string            key;
+                if (SourceVirtualVolume != null) {
+                    key = Blb.BuildClipFileKey(clip_ref, Tr.SourceDirStreamFileKeySuffix);
+                    stream_file = SourceVirtualVolume[key] as VirtualStreamFile;
+                }
+                if (stream_file == null) {
+                    key = Blb.BuildClipFileKey(clip_ref, Tr.SourceVirtualDirStreamFileKeySuffix);
+                    stream_file = VirtualSourceVolume[key] as VirtualStreamFile;
+                }
+                if (stream_file != null)
+                    source_file = FilesystemUDF.Get(stream_file.SourceFileAllocationSection, stream_file.SourceFileAllocationDescriptor) as SourceFileUDF;
+                // Only a stream file backed by at least two source extents is accepted here.
+                if (source_file == null || source_file.SourceExtents.Count < 2)
+                    throw new ReportableException("Phrase_ExtendedClipNotExtended", clip_ref.ToString());
+                // The group name lists every clip, starting with the first.
+                if (promised_name == null)
+                    promised_name = string.Format(BriveVel.Strings.ClipPromiseName, clip_ref);
+                else
+                    promised_name += string.Format(BriveVel.Strings.ClipPromiseNameAlsoClip, clip_ref);
+
+                uint target_offset_sector  = 0U;                                // Transition from source offset to target offset.
+                SourceExtentUDF previous_source_extent = null;
+                foreach (SourceExtentUDF source_extent in source_file.SourceExtents) {
+                    // Extent start sectors must rise strictly, because the target offsets below
+                    // are built by adding sizes in list order.
+                    if ((previous_source_extent != null) && (previous_source_extent.DataStartOffSector >= source_extent.DataStartOffSector))
+                        throw new ReportableException("Phrase_ClipSourceExtentNotMonotonic", clip_ref.ToString());
+
+                    // An extent that starts exactly where the last recorded extent ends is not
+                    // split off. Its size only advances the target offset.
+                    if ((previous_source_extent != null) && ((previous_source_extent.DataStartOffSector + previous_source_extent.DataSizeInSectors) == source_extent.DataStartOffSector)) {
+                        // These are contiguous source extents that can be glued together in one file.
+                        target_offset_sector += source_extent.DataSizeInSectors;
+                        continue;
+                    }
+
+                    // Splitting at the running target offset makes the new last segment begin at
+                    // this extent. Example: extents at sector 100 (10 sectors), 110 (5) and 200
+                    // (20) give splits at 0 and 15, and a final offset of 35.
+                    stream_file.PromiseSizeInSectorsIE((uint)target_offset_sector);
+                    Dictionary<string,object> source_extent_item = new Dictionary<string, object>();
+                    source_extent_item.Add("StreamFile",      stream_file);
+                    // The source start sector is kept with each piece so that pieces from all
+                    // clips can be ordered across files.
+                    source_extent_item.Add("TargetLocation",  source_extent.DataStartOffSector);
+                    source_extent_item.Add("TargetStreamIdx", stream_file.Segments.Count - 1);
+                    source_extents.Add(source_extent_item);
+
+                    target_offset_sector += source_extent.DataSizeInSectors;
+                    previous_source_extent = source_extent;
+                }
+            }
+
+            // Segments from every clip go into one group in the order set by
+            // SourceExtentsComparer, not in clip order.
+            IOrderedEnumerable<Dictionary<string,object>> orderedExtents = source_extents.OrderBy(item => item, new SourceExtentsComparer());
+            VirtualGroup virtual_group = VirtualGroup.Create(promised_name, Environment);
+            foreach (Dictionary<string,object> item in orderedExtents) {
+                VirtualStreamFile tgtstream_file = (VirtualStreamFile) item["StreamFile"];
+                int               tgtstream_idx  = (int)               item["TargetStreamIdx"];
+                virtual_group.DiscChildren.Add(tgtstream_file.Segments[tgtstream_idx]);
+            }
+            return virtual_group;
+            #endregion Locals
+        }
+        // Validate that the AacsSubpathRef values are consistent for all play_item elements in each
+        // subpath of type dependent.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private ReadOnlyDictionary<int,int> createAacsSubpathRefs() {
+            Dictionary<int,int> aacs_subpath_refs = new Dictionary<int,int>();
+            foreach (KeyValuePair<int,BlbPlaylistFile> item in Disc.PlaylistFiles) {
+                BlbPlaylistFile playlist_file  = item.Value;
+                ReadOnlyCollection<BlbSubpath> subpaths = playlist_file.AdditionalSubpathsProperty;
+                if (subpaths == null) continue;
+                if (subpaths.Count < 1) continue;
+
+                foreach (BlbSubpath subpath in subpaths) {
+                    if (subpath.TypeProperty != BlbSubpath.Type.Dependent) continue;
+                    // Only dependent subpaths with one sub play item per play item are paired.
+                    if (subpath.SubplayitemsProperty.Count != playlist_file.PlayitemsProperty.Count) continue;
+                    // This is a subpath of type dependent having pairs of play_item-dependent_item.
+                    for (int i=0;i<playlist_file.PlayitemsProperty.Count;++i) {
+                        BlbPlayitem      play_item      = playlist_file.PlayitemsProperty[i];
+                        BlbSubplayitem dependent_item = subpath.SubplayitemsProperty[i];
+                        // Items that line up by count but not by entry id end the scan of this
+                        // subpath. The items checked before the break stay recorded.
+                        if (dependent_item.SubclipEntryIdRefProperty != i)
+                            break;                                                  // The number of items is the same but the order is different.
+                        if (play_item.ClipsProperty.Count != dependent_item.ClipsProperty.Count)
+                            throw new ReportableException("Phrase_AvChunkIncompatibleCounts", (i + 1).ToString(), playlist_file.FileNameProperty.ToString());
+                        for (int j=0;j<play_item.ClipsProperty.Count;++j) {
+                            int        main_ref = play_item.ClipsProperty[j].ClipRef;
+                            // A clip pair of another application type ends the scan of this item's
+                            // remaining clips. It does not raise an error.
+                            if (Disc.Clips[main_ref].TypeProperty != Blb.ApplicationType.MainMovie) break;      // We can't handle this one.
+                            int aacs_ref  = dependent_item.ClipsProperty[j].ClipRef;
+                            if (Disc.Clips[aacs_ref].TypeProperty != Blb.ApplicationType.SubDependentView) break;     // We can't handle this one.
+                            // One main clip may be paired with only one dependent clip across all
+                            // playlists. Repeating the same pairing is allowed.
+                            if (!aacs_subpath_refs.ContainsKey(main_ref))
+                                aacs_subpath_refs[main_ref] = aacs_ref;
+                            else if (aacs_subpath_refs[main_ref] != aacs_ref)
+                                throw new ReportableException("Phrase_AvChunkClipReferenceDuplicated", aacs_ref.ToString(), main_ref.ToString());
+                        }
+                    }
+                }
+            }
+            return new ReadOnlyDictionary<int,int>(aacs_subpath_refs);
+        }
+
+        // Replace the virtual source file of a clip by an overlay file on top of its backing source file.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private VirtualOverlayFile overlayFile(int clip_ref, VirtualStreamFile source_file) {
+            #region Locals
+            string                     aacs_key    = Blb.BuildClipFileKey(clip_ref, Tr.SourceVirtualDirStreamFileKeySuffix);
+            VirtualSourceFile virtual_aacs_file = VirtualSourceVolume[aacs_key] as VirtualSourceFile;
+            if (virtual_aacs_file == null)
+                throw new ReportableException("Phrase_ClipClipNotFound", clip_ref.ToString(), source_file.FileNameProperty, null);
+            // A clip can be overlaid only once. A second request for the same clip fails instead
+            // of stacking overlays.
+            if (virtual_aacs_file is VirtualOverlayFile)
+                throw new ReportableException("Phrase_ClipClipCompoundError", clip_ref.ToString());
+            int aacs_file_idx = VirtualSourceVolume.Children.IndexOf(virtual_aacs_file);
+            if (aacs_file_idx < 0)
+                throw new System.ArgumentException(@"Can't replace an unconnected virtual_source_file.");
+
+            SourceFile org_source_file = FilesystemUDF.Get(virtual_aacs_file.SourceFileAllocationSection, virtual_aacs_file.SourceFileAllocationDescriptor) as SourceFile;
+            if (org_source_file == null)
+                throw new ArgumentException(@"Failed resolving virtual_source_file's backing file.");
+
+            // The extended attributes offset of the replaced file carries over to the overlay.
+            VirtualOverlayFile overlay_file = VirtualOverlayFile.Create(org_source_file, source_file, virtual_aacs_file.ExtEAttrsOfs);
+            // The overlay takes the exact index of the file it replaces, so the order of the
+            // volume's children is unchanged.
+            VirtualSourceVolume.Children[aacs_file_idx] = overlay_file;
+            return overlay_file;
+            #endregion Locals
+        }
+
+        // Lay out the segments of an aacs clip and its main clip alternately inside one source stream file.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void setupClipPromises(VirtualStreamFile stream_file, int aacs_clip_ref, int clip_ref) {
+            #region Locals
+            // Both clip files are overlaid onto the same stream file before their extents are
+            // read.
+            VirtualOverlayFile aacs_file = overlayFile(aacs_clip_ref, stream_file);
+            VirtualOverlayFile main_file = overlayFile(clip_ref,      stream_file);
+            ReadOnlyCollection<uint> aacs_sourceLocations = Disc.Clips[aacs_clip_ref].Extents;
+            if (aacs_sourceLocations == null)
+                throw new ReportableException("Phrase_ClipNoSourceLocations", aacs_clip_ref.ToString());
+            ReadOnlyCollection<uint> main_sourceLocations = Disc.Clips[clip_ref].Extents;
+            if (main_sourceLocations == null)
+                throw new ReportableException("Phrase_ClipNoSourceLocations", clip_ref.ToString());
+            bool are_locations_consistent = aacs_sourceLocations.Count == main_sourceLocations.Count;
+            if (are_locations_consistent) {
+                for (int i=0;i<aacs_sourceLocations.Count;++i) {
+                    uint aacs_loc = aacs_sourceLocations[i];
+                    uint  main_loc = main_sourceLocations[i];
+                    // The first location of both clips must be zero and every later one nonzero,
+                    // so each list starts at the head of its file and no later extent falls back
+                    // to it.
+                    are_locations_consistent = (i > 0) ? ((aacs_loc != 0) && ( main_loc != 0)) : ((aacs_loc == 0) && ( main_loc == 0));
+                    if (!are_locations_consistent)
+                        break;
+                    // A uint times the ulong constant is computed in ulong, so a large packet
+                    // count cannot overflow before the division.
+                    ulong aacs_loc_in_sectors = aacs_loc * SourcePacketBytes / SectorBytes;
+                    ulong  main_loc_in_sectors =  main_loc * SourcePacketBytes / SectorBytes;
+                    // Converting to sectors and back gives the same value only when the location
+                    // lies on a sector boundary. 32 packets are 6144 bytes, exactly 3 sectors, and
+                    // convert back to 32; 10 packets are 1920 bytes, which round down to 0 sectors
+                    // and do not convert back to 10. So every location must be a multiple of 32
+                    // packets.
+                    are_locations_consistent = (aacs_loc == ((aacs_loc_in_sectors * SectorBytes) / SourcePacketBytes)) &&
+                                               ( main_loc == (( main_loc_in_sectors * SectorBytes) / SourcePacketBytes));
+                    if (!are_locations_consistent)
+                        break;
+                    // Every location must fall inside the shared stream file and also inside its
+                    // own clip file, or the split below would cut past the end.
+                    are_locations_consistent = (aacs_loc_in_sectors < stream_file.SizeInSectorsOE) && ( main_loc_in_sectors < stream_file.SizeInSectorsOE) &&
+                                               (aacs_loc_in_sectors < aacs_file.SizeInSectorsOE) && ( main_loc_in_sectors < main_file.SizeInSectorsOE);
+                    if (!are_locations_consistent)
+                        break;
+                }
+            }
+            if (!are_locations_consistent)
+                throw new ReportableException("Phrase_ClipAllocationUnitConversion", stream_file.FileNameProperty);
+            aacs_file.PromiseSizeInSectors();
+            main_file.PromiseSizeInSectors();
+
+            uint     sourceStreamIdx   = 0;         // Absolute position within the source stream file.
+            VirtualSegment sourceSegment = null;        // Segment of the source stream file that holds sourceStreamIdx.
+            for (int i=0;i<aacs_sourceLocations.Count;++i) {
+                if ((i + 1) < aacs_sourceLocations.Count) {
+                    uint sequenced_aacs_loc = aacs_sourceLocations[i + 1];
+                    uint  sequenced_main_loc = main_sourceLocations[i + 1];
+                    ulong sequenced_aacs_loc_in_sectors = sequenced_aacs_loc * SourcePacketBytes / SectorBytes;
+                    ulong sequenced_main_loc_in_sectors = sequenced_main_loc * SourcePacketBytes / SectorBytes;
+
+                    // Each clip file is split at the start of its next extent, so segment i of
+                    // each file covers exactly extent i. The casts cannot truncate, because a uint
+                    // packet count times 192 / 2048 always fits in a uint.
+                    main_file.PromiseSizeInSectorsIE((uint)sequenced_main_loc_in_sectors);
+                    aacs_file.PromiseSizeInSectorsIE((uint)sequenced_aacs_loc_in_sectors);
+                }
+                VirtualSegment  main_segment = main_file.Segments[i];
+                VirtualSegment aacs_segment = aacs_file.Segments[i];
+
+                // Look up the source segment again when the position has left the current one. The search only
+                // goes forward since it assumes the locations are strictly monotonic.
+                if (sourceSegment == null || sourceStreamIdx < sourceSegment.StreamOffOfs || sourceStreamIdx >= sourceSegment.StreamOffOfs + sourceSegment.SizeofOfs) {
+                    sourceSegment = null;
+                    foreach (VirtualSegment source_segment in stream_file.Segments) {
+                        if (sourceStreamIdx < source_segment.StreamOffOfs)
+                            break;
+                        if (sourceStreamIdx < source_segment.StreamOffOfs + source_segment.SizeofOfs) {
+                            sourceSegment = source_segment;
+                            break;
+                        }
+                    }
+                    if (sourceSegment == null)
+                        throw new ReportableException("Phrase_ClipLocationsNotInSource", stream_file.FileNameProperty, i.ToString(), main_file.FileNameProperty);
+                }
+
+                // The main segment and the aacs segment of the same index are placed back to back.
+                // Together they must stay inside the source segment that holds their start.
+                uint dataEndIdx = sourceStreamIdx + main_segment.SizeofOfs + aacs_segment.SizeofOfs;
+                uint sourceStreamEndIdx = sourceSegment.StreamOffOfs + MaxPieceSectors;
+                if (dataEndIdx > sourceSegment.StreamOffOfs + sourceSegment.SizeofOfs)
+                    throw new ReportableException("Phrase_ClipLocationsNotInSource", stream_file.FileNameProperty, i.ToString(), aacs_file.FileNameProperty);
+                // A piece may reach at most MaxPieceSectors past the start of its source segment.
+                // Past that limit the stream file is split at the current position, and the
+                // returned index selects the new segment.
+                if (sourceStreamIdx >= sourceStreamEndIdx || dataEndIdx > sourceStreamEndIdx) {
+                    sourceSegment = stream_file.Segments[stream_file.PromiseSizeInSectorsIE(sourceStreamIdx)];
+                }
+
+                // The order is main first, then aacs. sourceStreamIdx ends just after the pair,
+                // where the next pair begins.
+                main_segment.MoveToIE(sourceStreamIdx);
+                sourceStreamIdx += main_segment.SizeofOfs;
+                aacs_segment.MoveToIE(sourceStreamIdx);
+                sourceStreamIdx += aacs_segment.SizeofOfs;
+            }
+            #endregion Locals
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void checkGuessedOverlayClips(int clip_ref) {
+            #region Locals
+            string file_name = Blb.BuildClipFileKey(clip_ref, Tr.SourceVirtualDirStreamFileKeySuffix);
+            // The clip must already have been replaced by an overlay file.
+            if (!(VirtualSourceVolume[file_name] is VirtualOverlayFile))
+                throw new ReportableException("Phrase_ClipHasNoSource", clip_ref.ToString());
+            #endregion Locals
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void hackContent(HashSHA1 hash) {
+            #region Locals
+            BlbContent.RedefineContents(FilesystemUDF, hash);
+            #endregion Locals
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool isHashMatch(VirtualFile file, string hash) {
+            #region Locals
+            // A null file, or a name from which no hash can be extracted, counts as a mismatch.
+            if (file == null)
+                return false;
+            string name;
+            if (Blb.ExtractHash(file.FileNameProperty, out name) < 0)
+                return false;
+            // Hashes are compared without regard to case.
+            if (!String.Equals(name, hash, System.StringComparison.OrdinalIgnoreCase)) {
+                return false;
+            }
+            return true;
+            #endregion Locals
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool isHashMatch(VirtualDirectory directory, string hash) {
+            #region Locals
+            // The first child that does not match raises an error instead of returning false. An
+            // empty directory returns true.
+            foreach (VirtualFile file in directory.Children) {
+                if (!isHashMatch(file, hash))
+                    throw new ReportableException("Phrase_AudioClipUntouchedAacs", directory.NameOfs);
+            }
+            return true;
+            #endregion Locals
+        }
+
+        // Create the directory structure of the volume.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void setupDirectories(bool is_extended_mux) {
+            #region Locals
+            BdmvDir              = createRootDirectory(Tr.BdmvDirName);
+            CertificateDir       = createRootDirectory(Tr.CertificateDirName);
+            AacsDir              = createRootDirectory(Tr.AacsDirName);
+            ExtraDir             = createRootDirectory(Tr.ExtraDirName);
+            // DiscDir is created through the environment rather than under a root directory.
+            DiscDir              = Environment.CreateDirectory(Tr.DiscDirName);
+            PlaylistDir          = createDirectory(Tr.PlaylistDirName, BdmvDir);
+            BdmvBackupDir        = createDirectory(Tr.BackupDirName,   BdmvDir);
+            StreamDir            = createDirectory(Tr.StreamDirName,   BdmvDir);
+            ClipInfoDir          = createDirectory(Tr.ClipInfoDirName, BdmvDir);
+            AuxDataDir           = createDirectory(Tr.AuxDataDirName,  BdmvDir);
+            CertificateRootEntry = createEntry(Tr.CertificateRootName, CertificateDir);
+            CertificateBuEntry   = createEntry(Tr.CertificateBuName,   CertificateDir);
+            CertificateBackupDir = createEntry(Tr.BackupDirName,       CertificateDir);
+            // The certificate stream directory exists only for an extended mux. Otherwise it stays
+            // null.
+            CertificateStreamDir = null;
+            if (is_extended_mux)
+                CertificateStreamDir = createDirectory(Tr.StreamDirName, CertificateDir);
+            VolumeDataDir        = createDirectory(Tr.VolumeDataDirName, Environment.VolumeDir);
+            // MirrorDir is read here but not assigned.
+            MirrorAuxDataDir     = createEntry(Tr.AuxDataDirName, MirrorDir);
+            VolumeMetaDir        = createDirectory(Tr.VolumeMetaDirName, Environment.VolumeDir);
+            TopLevelDir          = createDirectory(Tr.TopLevelDirName, VirtualVolume);
+            #endregion Locals
+        }
+
+    }
+}

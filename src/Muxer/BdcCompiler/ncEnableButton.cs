@@ -1,0 +1,9 @@
+namespace Muxer.BdcCompiler
+{
+    /// <summary>
+    /// Declares no members of its own; all behaviour comes from HDMVCommand.
+    /// </summary>
+    class ncEnableButton : HDMVCommand
+    {
+    }
+}

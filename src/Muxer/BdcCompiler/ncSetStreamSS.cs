@@ -1,0 +1,329 @@
+using System;
+using System.Collections.Generic;
+
+namespace Muxer.BdcCompiler
+{
+	internal class ncSetStreamSS : HDMVCommand
+	{
+		/// <summary>
+		/// Extra layout: bit 31 and bits 16-27 for the first operand, bit 15, bits 12-13 and bits
+		/// 0-11 for the second; Extra2 uses bit 31, bits 16-27, bit 15 and bits 0-11 the same way.
+		/// </summary>
+		private bool HasPG
+		{
+			get
+			{
+				return (Extra & 2147483648u) > 0u;
+			}
+		}
+		private byte PrimaryAudio
+		{
+			get
+			{
+				// Byte form for an immediate value; the 12-bit form below is used when the operand
+				// is a register.
+				return (byte)((Extra >> 16) & 255u);
+			}
+		}
+		private ushort PrimaryAudioPID
+		{
+			get
+			{
+				return (ushort)((Extra >> 16) & 4095u);
+			}
+		}
+		private bool HasTextST
+		{
+			get
+			{
+				return (Extra & 32768u) > 0u;
+			}
+		}
+		private byte PG_textST_Alignment
+		{
+			get
+			{
+				return (byte)((Extra & 12288u) >> 12);
+			}
+		}
+		private ushort StyleID
+		{
+			get
+			{
+				return (ushort)(Extra & 4095u);
+			}
+		}
+		private ushort TextST_PID
+		{
+			get
+			{
+				return (ushort)(Extra & 4095u);
+			}
+		}
+		private bool IsEnabled
+		{
+			get
+			{
+				return (Extra & 16384u) > 0u;
+			}
+		}
+		private bool HasIG
+		{
+			get
+			{
+				return (Extra2 & 2147483648u) > 0u;
+			}
+		}
+		private byte IG
+		{
+			get
+			{
+				return (byte)((Extra2 >> 16) & 255u);
+			}
+		}
+		private ushort IG_Pid
+		{
+			get
+			{
+				return (ushort)((Extra2 >> 16) & 4095u);
+			}
+		}
+		private bool HasAngle
+		{
+			get
+			{
+				return (Extra2 & 32768u) > 0u;
+			}
+		}
+		private byte Angle
+		{
+			get
+			{
+				return (byte)(Extra2 & 255u);
+			}
+		}
+		private ushort AngleNum
+		{
+			get
+			{
+				return (ushort)(Extra2 & 4095u);
+			}
+		}
+
+		/// <summary>
+		/// Rebuilds the script text; register operands are wrapped in the bracket strings,
+		/// immediates are printed bare.
+		/// </summary>
+		public override string ToString()
+		{
+			string str = Strings.Get(9618) + (this.IsEnabled ? Strings.Get(9680) : Strings.Get(9670));
+			if(this.HasPG)
+			{
+				str += Strings.Get(9688);
+			    if (GetHeader().IsImmediate1())
+			        str = str + this.PrimaryAudio;
+			    else
+			        str = str + Strings.Get(8208) + this.PrimaryAudioPID + Strings.Get(8220);
+			}
+			if(this.HasTextST)
+			{
+				str += Strings.Get(10870) + (object)this.PG_textST_Alignment;
+				str += Strings.Get(9706);
+			    if (GetHeader().IsImmediate1())
+			        str = str + this.StyleID;
+			    else
+			        str = str + Strings.Get(8208) + this.TextST_PID + Strings.Get(8220);
+			}
+			if(this.HasIG)
+			{
+				str += Strings.Get(9732);
+			    if (GetHeader().IsImmediate2())
+			        str = str + this.IG;
+			    else
+			        str = str + Strings.Get(8208) + this.IG_Pid + Strings.Get(8220);
+			}
+			if(this.HasAngle)
+			{
+				str += Strings.Get(9744);
+			    if (GetHeader().IsImmediate2())
+			        str = str + this.Angle;
+			    else
+			        str = str + Strings.Get(8208) + this.AngleNum + Strings.Get(8220);
+			}
+			return str;
+		}
+		public override bool _ParseParameters(StringToken token, List<StringToken> parameters, List<HDMVCompiler.CompileError> errors, Dictionary<string, int> Labels)
+		{
+			Dictionary<string, MultyParamsParser.Value> res = null;
+		    // Accepted keys are matched here; the on/off key is the only required one.
+		    MultyParamsParser.ParseParams(parameters, errors, out res, new string[] { Strings.Get(9762), Strings.Get(9794), Strings.Get(10916), Strings.Get(9810), Strings.Get(9834), Strings.Get(9844) });
+			if(!res.ContainsKey(Strings.Get(9762)))
+			{
+				errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceNotContainParameter, (object)Strings.Get(9860)), token));
+				return false;
+			}
+			bool enable;
+			// Compared after ToUpper, so the on/off keyword is case-insensitive.
+			string ss = res[Strings.Get(9762)].GetText().ToUpper();
+			if(ss == Strings.Get(9890))
+			{
+				enable = true;
+			}
+			else if (ss == Strings.Get(9898))
+			{
+				enable = false;
+			}
+			else
+			{
+				errors.Add(new HDMVCompiler.CompileError(HDMVCompiler.CompileError.ceOnlyOnOff, res[Strings.Get(9762)].GetPosition()));
+			    return false;
+			}
+			var existsPID = res.ContainsKey(Strings.Get(9794));
+			var pidRef = false;
+			uint pid = 0u;
+			if(existsPID && !MultyParamsParser.TryGetOperand(Strings.Get(9794), Strings.Get(9908), out pidRef, out pid, res, errors))
+			    return false;
+			var existsStyle = res.ContainsKey(Strings.Get(10916));
+			var styleRef = false;
+			uint style = 0u;
+			if(existsStyle && !MultyParamsParser.TryGetOperand(Strings.Get(10916), Strings.Get(10960), out styleRef, out style, res, errors))
+			    return false;
+			var existsIGPid = res.ContainsKey(Strings.Get(9810));
+			var igpidRef = false;
+			uint igpid = 0u;
+			if(existsIGPid && !MultyParamsParser.TryGetOperand(Strings.Get(9810), Strings.Get(9922), out igpidRef, out igpid, res, errors))
+			    return false;
+			var existsAngle = res.ContainsKey(Strings.Get(9834));
+			var angleRef = false;
+			uint angle = 0u;
+			if(existsAngle && !MultyParamsParser.TryGetOperand(Strings.Get(9834), Strings.Get(9944), out angleRef, out angle, res, errors))
+			    return false;
+			var existsEnablePG = res.ContainsKey(Strings.Get(9844));
+			var enablePGRef = false;
+			uint enablePG = 0u;
+			if(existsEnablePG && !MultyParamsParser.TryGetOperand(Strings.Get(9844), Strings.Get(5830), out enablePGRef, out enablePG, res, errors))
+			    return false;
+			// Style has no register form; it is always packed as an immediate 2-bit field.
+			if(styleRef)
+			{
+				errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceMustBeImmediateValue, (object)Strings.Get(10960), (object)this.Command), res[Strings.Get(10916)].GetPosition()));
+			    return false;
+			}
+			// PID and IG share the single immediate flag of operand 1, so mixing a register
+			// reference with an immediate value cannot be encoded.
+			if(existsPID && existsIGPid && pidRef != igpidRef)
+			{
+				errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceArgumentsMustBeOneType, (object)Strings.Get(9908), (object)Strings.Get(9922)), System.Math.Max(res[Strings.Get(9794)].GetPosition(), res[Strings.Get(9810)].GetPosition())));
+			    return false;
+			}
+			// Angle and the last parameter share the immediate flag of operand 2, so they must be
+			// of one type when both are present.
+			var angleEnable = existsAngle && existsEnablePG;
+			if(angleEnable && angleRef != enablePGRef)
+			{
+				errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceArgumentsMustBeOneType, (object)Strings.Get(9944), (object)Strings.Get(5830)), System.Math.Max(res[Strings.Get(9834)].GetPosition(), res[Strings.Get(9844)].GetPosition())));
+			    return false;
+			}
+			// Reserved starts from the opcode so the operand-type flags OR into the same word.
+			Reserved = GetOpCode();
+			// Bit 14 of Extra holds the on/off choice and is set only for the on keyword.
+			if(enable) this._Extra |= 16384u;
+			// Operand 1 is immediate when a PID or IG value is literal; these bits drive
+			// IsImmediate1/IsImmediate2 used by ToString, so both operands in a word share one
+			// type.
+			if(existsPID && !pidRef || (existsIGPid && !igpidRef)) Reserved |= 8388608u;
+			if(existsAngle && !angleRef || (existsEnablePG && !enablePGRef)) Reserved |= 4194304u;
+			if (existsPID)
+			{
+				this._Extra |= 2147483648u;
+				if(pidRef)
+				{
+					// A register reference is a 12-bit register number, so values up to 4095 fit;
+					// an immediate value is limited to one byte.
+					if (pid > 4095) {
+						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[Strings.Get(9794)].GetPosition()));
+					    return false;
+					}
+					// The value lands in bits 16 and up of Extra, below the presence flag at bit
+					// 31; for example 0x1F gives 0x001F0000.
+					this._Extra |= pid << 16;
+				}
+				else
+				{
+					if (pid > 255) {
+						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), res[Strings.Get(9794)].GetPosition()));
+					    return false;
+					}
+					this._Extra |= pid << 16;
+				}
+			}
+			if(existsIGPid)
+			{
+				// Bit 15 of Extra marks that the IG value is present; ToString reads that bit back
+				// as HasTextST.
+				this._Extra |= 32768u;
+				// The IG value is checked against 4095 even when it is immediate, unlike the other
+				// operands that allow only 255 then.
+				if (igpid > 4095) {
+					errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[Strings.Get(9810)].GetPosition()));
+				    return false;
+				}
+				this._Extra |= igpid;
+			}
+			if(existsStyle)
+			{
+				// Style occupies bits 12-13, so only 0-3 fit; for example 2 gives 0x2000.
+				if (style > 3) {
+					errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 3), res[Strings.Get(10916)].GetPosition()));
+				    return false;
+				}
+				this._Extra |= style << 12;
+			}
+			if (existsAngle)
+			{
+				// Bit 31 of Extra2 marks that the angle is present; ToString reads it back as
+				// HasIG with the value from bits 16-27.
+				this._Extra2 |= 2147483648u;
+				if(angleRef)
+				{
+					if (angle > 4095) {
+						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[Strings.Get(9834)].GetPosition()));
+					    return false;
+					}
+					this._Extra2 |= angle << 16;
+				}
+				else
+				{
+					if (angle > 255) {
+						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), res[Strings.Get(9834)].GetPosition()));
+					    return false;
+					}
+					this._Extra2 |= angle << 16;
+				}
+			}
+			if(existsEnablePG)
+			{
+				// Bit 15 of Extra2 with the value in the low bits; ToString reads this pair back
+				// as HasAngle.
+				this._Extra2 |= 32768u;
+				if(enablePGRef)
+				{
+					if (enablePG > 4095) {
+						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[Strings.Get(9844)].GetPosition()));
+					    return false;
+					}
+					this._Extra2 |= enablePG;
+				}
+				else
+				{
+					if (enablePG > 255) {
+						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), res[Strings.Get(9844)].GetPosition()));
+					    return false;
+					}
+					this._Extra2 |= enablePG;
+				}
+			}
+			return true;
+		}
+	}
+}

@@ -1,0 +1,279 @@
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+namespace Muxer.Mom
+{
+    public partial class Avc : MediaFile
+    {
+        private partial class video_sequence
+        {
+            private partial class GOPsMaker
+            {
+                private class FrameNals
+                {
+
+                    public List<nal_unit> nal_units;
+
+                    public long StreamPos;
+
+                    public long HeaderPosition;
+
+                    public bool containSPS;
+
+                    public byte layer_id;
+
+                    public int NoSHPb;
+
+                    public bool IsEndSequence;
+
+                    [MethodImpl(MethodImplOptions.NoInlining)]
+                    public FrameNals()
+                    {
+                    }
+                }
+
+                [MethodImpl(MethodImplOptions.NoInlining)]
+                private bool IsSPS(FrameNals c)
+                {
+                    foreach (nal_unit nal_unit in c.nal_units)
+                    {
+                        if (nal_unit.nal_unit_type == 7)
+                        {
+                            return true;
+                        }
+                    }
+                    return false;
+                }
+
+                [MethodImpl(MethodImplOptions.NoInlining)]
+                public frame_info[] MakeGOPs(out bool bRes)
+                {
+                    sMoqZwpIWx = new List<FrameNals>();
+                    bRes = false;
+                    List<frame_info> firstFrameReflist = new List<frame_info>();
+                    if (bIlqNT0WJQ != null)
+                    {
+                        sMoqZwpIWx.Add(bIlqNT0WJQ);
+                    }
+
+                    try
+                    {
+                        do
+                        {
+                            FrameNals currentFrameNals = new FrameNals();
+                            bRes = ReadNalUnitsUntilPrimary(RsJqJtHFSD, out currentFrameNals.nal_units, out currentFrameNals.StreamPos, out currentFrameNals.HeaderPosition);
+                            // The top three bits of the first NAL's first byte become the layer
+                            // id. MakeGOPs treats ids below 2 as base pictures, and 7 is checked
+                            // as a special leading pair.
+                            currentFrameNals.layer_id = (byte)(currentFrameNals.nal_units[0].First_Byte.buffer[0] >> 5);
+                            currentFrameNals.containSPS = IsSPS(currentFrameNals);
+                            // Only the last NAL of a frame is checked, so an end code (type 10 or
+                            // 11) ends the sequence only when it closes the frame.
+                            currentFrameNals.IsEndSequence = (currentFrameNals.nal_units[currentFrameNals.nal_units.Count - 1].nal_unit_type == 10 || currentFrameNals.nal_units[currentFrameNals.nal_units.Count - 1].nal_unit_type == 11);
+                            // A frame carrying an SPS is the start of the next GOP once one is
+                            // already held. It is kept back in bIlqNT0WJQ and added at the start
+                            // of the next call rather than to this one.
+                            if (bIlqNT0WJQ == null || !currentFrameNals.containSPS)
+                            {
+                                sMoqZwpIWx.Add(currentFrameNals);
+                            }
+
+                            // Frames without an SPS keep the loop reading while more data exists.
+                            if (!currentFrameNals.containSPS && bRes)
+                            {
+                                continue;
+                            }
+
+                            // The first SPS frame opens this GOP. An end-of-sequence frame seen
+                            // before it stops reading.
+                            if (bIlqNT0WJQ == null)
+                            {
+                                if (currentFrameNals.IsEndSequence)
+                                {
+                                    break;
+                                }
+
+                                bIlqNT0WJQ = currentFrameNals;
+                                continue;
+                            }
+
+                            bIlqNT0WJQ = currentFrameNals;
+                            break;
+                        }
+                        while (bRes);
+                        // Each base-layer frame records how many higher-layer frames follow it
+                        // before the next base frame. The higher-layer frames get -1. Index 0 is
+                        // assumed base, so the loop starts at 1.
+                        int lastBaseIndex = 0;
+                        int pendingCount = 0;
+                        for (int j = 1; j < sMoqZwpIWx.Count; j++)
+                        {
+                            if (sMoqZwpIWx[j].layer_id < 2)
+                            {
+                                sMoqZwpIWx[lastBaseIndex].NoSHPb = pendingCount;
+                                lastBaseIndex = j;
+                                pendingCount = 0;
+                            }
+                            else
+                            {
+                                sMoqZwpIWx[j].NoSHPb = -1;
+                                pendingCount++;
+                            }
+                        }
+
+                        sMoqZwpIWx[lastBaseIndex].NoSHPb = pendingCount;
+                        // When the list opens with two layer-7 frames and holds no base frame
+                        // after index 0, the first frame is marked -1 like the others.
+                        if (lastBaseIndex == 0 && sMoqZwpIWx.Count > 1 && sMoqZwpIWx[0].layer_id == 7 && sMoqZwpIWx[1].layer_id == 7)
+                        {
+                            sMoqZwpIWx[lastBaseIndex].NoSHPb = -1;
+                        }
+
+                        lastBaseIndex = 0;
+                        double pendingFrames = 0.0;
+                        for (int k = 0; k < sMoqZwpIWx.Count; k++)
+                        {
+                            FrameNals frameNals = sMoqZwpIWx[k];
+                            // Once the first frame has been parsed, its VUI becomes the one used
+                            // for all later frames.
+                            if (firstFrameReflist.Count > 0 && firstFrameReflist[0].sps != null && firstFrameReflist[0].sps.vui != null)
+                            {
+                                dW8quDRQib = firstFrameReflist[0].sps.vui;
+                            }
+
+                            // j2NBzrRo8h is the running offset before this frame. The frame's SPS
+                            // size is added after it so the next frame starts past it.
+                            int streamPos = j2NBzrRo8h;
+                            frame_info frame_info = NewFrameInfo(frameNals.nal_units, dW8quDRQib, ref j2NBzrRo8h, frameNals.containSPS);
+                            frame_info.HeaderPosition = frameNals.HeaderPosition;
+                            frame_info.bPicMetadata = frameNals.StreamPos;
+                            frame_info.IsEndSequence = frameNals.IsEndSequence;
+                            byte SPSsize = frame_info.SPSsize();
+                            j2NBzrRo8h += SPSsize;
+                            frame_info.PicDataPos = lQFBjrlyuj + streamPos;
+                            frame_info.NoSHPb = frameNals.NoSHPb;
+                            // After the first frame, its offset is folded into lQFBjrlyuj, which
+                            // shifts PicDataPos for every later frame.
+                            if (k == 0)
+                            {
+                                lQFBjrlyuj += streamPos;
+                            }
+
+                            firstFrameReflist.Add(frame_info);
+                            // The same grouping as NoSHPb, counted in frames. Field pictures
+                            // (pic_struct 1 or 2) count as half. For example, two fields and one
+                            // frame after a base picture give Fov_fix 2.0.
+                            if (frame_info.dof.num_views_minus1 < 2)
+                            {
+                                firstFrameReflist[lastBaseIndex].Fov_fix = pendingFrames;
+                                lastBaseIndex = k;
+                                pendingFrames = 0.0;
+                            }
+                            else
+                            {
+                                frame_info.Fov_fix = -1.0;
+                                pendingFrames += ((frame_info.pic_struct == 1 || frame_info.pic_struct == 2) ? 0.5 : 1.0);
+                            }
+                        }
+
+                        firstFrameReflist[lastBaseIndex].Fov_fix = pendingFrames;
+                        frame_info[] result = firstFrameReflist.ToArray();
+                        // For two field pictures in a pair, when only the second holds followers,
+                        // the count is split. For example, 0 and 5 become 2 and 3.
+                        for (int l = 0; l < result.Length / 2; l++)
+                        {
+                            if ((result[l * 2].pic_struct == 1 || result[l * 2].pic_struct == 2) && (result[l * 2 + 1].pic_struct == 1 || result[l * 2 + 1].pic_struct == 2) && result[l * 2].NoSHPb == 0 && result[l * 2 + 1].NoSHPb > 0)
+                            {
+                                result[l * 2].NoSHPb = result[l * 2 + 1].NoSHPb / 2;
+                                result[l * 2 + 1].NoSHPb = result[l * 2 + 1].NoSHPb - result[l * 2].NoSHPb;
+                            }
+                        }
+
+                        for (int m = 0; m < result.Length; m++)
+                        {
+                            // Each follower takes 2 bytes, or 6 when pic_struct is 7 or above,
+                            // plus 2 for the frame itself. For example, NoSHPb 4 with pic_struct 7
+                            // gives PicDataPos + 26, and -1 gives PicDataPos + 0.
+                            result[m].MOMPktPos = result[m].PicDataPos + (long)((result[m].NoSHPb * ((result[m].pic_struct >= 7 && result[m].NoSHPb != -1) ? 3 : 1) + 1) * 2);
+                        }
+
+                        // Frames with more than two views are taken in pairs. If the first of a
+                        // pair has the later PTS, their packet positions are swapped and the
+                        // stream start is flagged.
+                        bool pairOpen = false;
+                        for (int n = 0; n < result.Length; n++)
+                        {
+                            if (result[n].dof.num_views_minus1 == 0 || result[n].dof.num_views_minus1 == 1)
+                            {
+                                pairOpen = false;
+                            }
+                            else if (pairOpen)
+                            {
+                                if (result[n - 1].GetPTS() > result[n].GetPTS())
+                                {
+                                    long mOMPktPos = result[n - 1].MOMPktPos;
+                                    result[n - 1].MOMPktPos = result[n].MOMPktPos;
+                                    result[n].MOMPktPos = mOMPktPos;
+                                    result[0].NotFirstInStream = true;
+                                }
+
+                                pairOpen = false;
+                            }
+                            else
+                            {
+                                pairOpen = true;
+                            }
+                        }
+
+                        return result;
+                    }
+                    catch (LastGOPDefective)
+                    {
+                    }
+                    catch (UeofException)
+                    {
+                    }
+
+                    // A defective last GOP or end of input ends up here, so the caller gets null
+                    // and bRes false.
+                    bRes = false;
+                    return null;
+                }
+            }
+
+            private class BPyrDetection
+            {
+                public long FrameNum;
+
+                public long GOPNum;
+
+                public long POCBase;
+
+                [MethodImpl(MethodImplOptions.NoInlining)]
+                public BPyrDetection()
+                {
+                    // The POC base starts at 1, not 0.
+                    POCBase = 1L;
+                }
+            }
+
+            public delegate void OnProgressDelegate(int value, out bool abort, ErrorWarningList ewl);
+        }
+
+        private struct MOMTxtItem
+        {
+            public bool BadPTS;
+
+            public byte Tier;
+
+            public long StreamPos;
+
+            public long APCount;
+
+            public ulong AP;
+
+            public ulong AA;
+
+            public bool FEL;
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using Muxer.Utils;
+using Muxer.Playlist;
+
+namespace Muxer.TransportStream
+{
+    /// <summary>
+    /// Audio stream that registers no HDMV descriptors and reports a fixed rate of 4800 from
+    /// GetRxMb.
+    /// </summary>
+    public class DtsHDExceptXLLStreamInfo : AudioStreamInfo
+    {
+        public DtsHDExceptXLLStreamInfo(MesReader mes, bool isPrimary)
+            : base(mes, isPrimary)
+        {
+        }
+
+        protected override HDMV_descriptor[] GetHDMVDescriptors()
+        {
+            return new HDMV_descriptor[0];
+        }
+
+        public override int GetRxMb()
+        {
+            return 4800;
+        }
+    }
+}

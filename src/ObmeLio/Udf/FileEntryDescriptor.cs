@@ -1,0 +1,124 @@
+using TelleRia;
+using System;
+using System.Collections.ObjectModel;
+using System.Runtime.CompilerServices;
+
+namespace ObmeLio.Udf
+{
+    /// <summary>
+    /// File entry record: a fixed 176-byte header followed by allocation descriptors, all within
+    /// one 2048-byte block.
+    /// </summary>
+    class FileEntryDescriptor : BaseFileEntryDescriptor
+    {
+        internal static uint miniumLogicalBlockSize;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static FileEntryDescriptor()
+        {
+            miniumLogicalBlockSize = 176;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static uint MaxFileEntryAllocations(AllocType ad)
+        {
+            uint adLength = (uint)(ad == AllocType.Long ? 16 : 8);
+            return (2048u - miniumLogicalBlockSize) / adLength;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static BaseFileEntryDescriptor.Result ReadBlock(IByteStream device, ulong offsetToData)
+        {
+            TelleRia.LittleReader reader = new TelleRia.LittleReader(device, offsetToData + 16);
+            reader.SkipCount(miniumLogicalBlockSize - 16);
+            icbtag icbTag = new icbtag(reader);
+            reader.ReadUint(); // Uid
+            reader.ReadUint(); // Gid
+            reader.ReadUint(); // Permissions
+            reader.ReadUshort(); // FileLinkCount
+            reader.ReadByte(); // RecordFormat
+            reader.ReadByte(); // RecordDisplayAttributes
+            reader.ReadUint(); // RecordLength
+            reader.ReadUlong(); // InformationLength
+            reader.ReadUlong(); // LogicalBlocksRecorded
+            new Timestamp(reader); // AccessDate
+            new Timestamp(reader); // ModificationDate
+            new Timestamp(reader); // AttributeDate
+            reader.ReadUint(); // Checkpoint
+            new long_ad(reader);
+            new imp_entity_id(reader);
+            reader.ReadUlong(); // UniqueID
+            uint extendedAttributesLength = reader.ReadUint();
+            uint allocationDescriptorsLength = reader.ReadUint();
+            BaseFileEntryDescriptor.Result result = new BaseFileEntryDescriptor.Result();
+            result.RecordingTime = icbTag.RecordingTime;
+            result.FileEntryAllocations = new Collection<FileEntryAllocation>();
+            result.AllocType = icbTag.Flags;
+            result.ExtendedFileLength = BaseFileEntryDescriptor.ReadFileEntryAllocations(reader, extendedAttributesLength, allocationDescriptorsLength, icbTag.Flags, result.FileEntryAllocations);
+            return result;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void Write(VirtualArrangement va, uint logicalBlockNumber, byte priority, uint permissions, ushort linkCount, ulong informationLength, ulong logicalBlocksRecorded, ulong uniqueID, AllocType ad, Collection<FileEntryAllocation> fes, uint tagLocation)
+        {
+            uint allocationLength = (uint)fes.Count * BaseFileEntryDescriptor.AllocTypeLength(ad);
+            // The header and descriptors must fit in the 2048-byte block.
+            if (miniumLogicalBlockSize + allocationLength > 2048u)
+            {
+                throw new ArgumentException(Properties.Resources.TooManyAllocationDescriptorsAccordingToAllocationType);
+            }
+            ILittleWriter writer = va.GetLittleWriter(logicalBlockNumber, 16);
+            new icbtag(priority, ad).Write(writer, va.AllLongAllocationDescriptors);
+            writer.WriteUint(0xffffffff); // Uid
+            writer.WriteUint(0xffffffff); // Gid
+            writer.WriteUint(permissions);
+            writer.WriteUshort(linkCount);
+            writer.WriteByte(0); // RecordFormat
+            writer.WriteByte(0); // RecordDisplayAttributes
+            writer.WriteUint(0); // RecordLength
+            writer.WriteUlong(informationLength);
+            writer.WriteUlong(logicalBlocksRecorded);
+            Timestamp ts = new Timestamp(va.Now);
+            ts.Write(writer); // AccessDate
+            ts.Write(writer); // ModificationDate
+            ts.Write(writer); // AttributeDate
+            writer.WriteUint(1); // Checkpoint
+            new long_ad().Write(writer);
+            new imp_entity_id(Properties.Resources.ThisIsTheVirtualFileSystem).Write(writer);
+            writer.WriteUlong(uniqueID);
+            writer.WriteUint(0); // ExtendedAttributesLength
+            writer.WriteUint(allocationLength);
+            foreach (FileEntryAllocation fe in fes)
+            {
+                fe.Write(writer, ad);
+            }
+            // The body must be flushed before the tag is computed over miniumLogicalBlockSize +
+            // allocationLength bytes.
+            writer.Flush();
+            DescriptorTag.Write(va, logicalBlockNumber, TagIdentifier.FileEntryDescriptor, tagLocation, miniumLogicalBlockSize + allocationLength, 0);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void Write(VirtualArrangement va, uint logicalBlockNumber, uint linkCount, uint informationLength, uint logicalBlocksRecorded, uint uniqueID)
+        {
+            byte priority = 4;
+            uint permission = 5285;
+            // The data extent is placed at the block right after this entry's tag location, in
+            // partition reference 1.
+            uint tagLocation = logicalBlockNumber - va.JustReservedBlocks;
+            Collection<FileEntryAllocation> fes = new Collection<FileEntryAllocation>();
+            fes.Add(FileEntryAllocation.CreateForRecorded(informationLength, tagLocation + 1, 1));
+            Write(va, logicalBlockNumber, priority, permission, (ushort)linkCount, informationLength, logicalBlocksRecorded, uniqueID, AllocType.Short, fes, tagLocation);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void WriteFile(VirtualArrangement va, uint logicalBlockNumber, byte priority, ulong informationLength, uint logicalBlocksRecorded, uint uniqueID, AllocType ad, Collection<FileEntryAllocation> fes)
+        {
+            uint defaultPermission = 4228;
+            // The tag location here subtracts ReservedBlocks, not JustReservedBlocks as in the
+            // extended WriteFile.
+            uint tagLocation = logicalBlockNumber - va.ReservedBlocks;
+            Write(va, logicalBlockNumber, priority, defaultPermission, 1, informationLength, logicalBlocksRecorded, uniqueID, ad, fes, tagLocation);
+        }
+    }
+}

@@ -1,0 +1,76 @@
+using TelleRia;
+using System.Runtime.CompilerServices;
+
+namespace ObmeLio.Udf
+{
+    /// <summary>
+    /// File set record in a 512-byte descriptor; its main content is the root directory ICB.
+    /// </summary>
+    class FileSetDescriptor
+    {
+        internal static uint Length
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                const uint miniumLogicalBlockSize = 512;
+                return miniumLogicalBlockSize;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static uint ReadBlock(IByteStream device, ulong offsetToData)
+        {
+            LittleReader reader = new LittleReader(device, offsetToData + 16);
+            reader.SkipCount(Length - 16);
+            new Timestamp(reader); // RecordingDateAndTime
+            reader.ReadUshort(); // InterchangeLevel
+            reader.ReadUshort(); // MaximumInterchangeLevel
+            reader.ReadUint(); // CharacterSetList
+            reader.ReadUint(); // MaximumCharacterSetList
+            reader.ReadUint(); // FileSetNumber
+            reader.ReadUint(); // FileSetDescriptorNumber
+            new charspec(reader);
+            reader.Skip(128);
+            new charspec(reader);
+            reader.Skip(32);
+            reader.Skip(32);
+            reader.Skip(32);
+            long_ad rootDirectoryICB = new long_ad(reader);
+            new domain_entity_id(reader);
+            new long_ad(reader);
+            new long_ad(reader);
+            return rootDirectoryICB.ExtentLocation.LogicalBlockNumber;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void Write(VirtualArrangement va, uint logicalBlockNumber, uint positionInBlock)
+        {
+            ILittleWriter writer = va.GetLittleWriter(logicalBlockNumber, 16);
+            new Timestamp(va.Now).Write(writer); // RecordingDateAndTime
+            writer.WriteUshort(3); // InterchangeLevel
+            writer.WriteUshort(3); // MaximumInterchangeLevel
+            writer.WriteUint(1); // CharacterSetList
+            writer.WriteUint(1); // MaximumCharacterSetList
+            writer.WriteUint(0); // FileSetNumber
+            writer.WriteUint(0); // FileSetDescriptorNumber
+            charspec cs;
+            cs = new charspec();
+            cs.Write(writer);
+            // The volume identifier is written twice, into a 128-byte field and a 32-byte field,
+            // each with its own charspec before it.
+            writer.WriteBytes(Utilities.Encode(va.VolumeIdentifier, 128));
+            cs = new charspec();
+            cs.Write(writer);
+            writer.WriteBytes(Utilities.Encode(va.VolumeIdentifier, 32));
+            // 64 zero bytes fill the two 32-byte fields that follow and keep the next fields
+            // aligned.
+            writer.WriteBytes(new byte[64]);
+            new long_ad(2048u, positionInBlock, 1).Write(writer); // RootDirectoryICB
+            new domain_entity_id(Properties.Resources.OSTALogicalVolumeIntegrityDomainIsAppliedInTheSession).Write(writer, va.AllLongAllocationDescriptors);
+            writer.Flush();
+            uint logicalBlockContentPosition1 = logicalBlockNumber - va.JustReservedBlocks;
+            DescriptorTag.Write(va, logicalBlockNumber, TagIdentifier.FileSetDescriptor, logicalBlockContentPosition1, Length, 0);
+        }
+    }
+}

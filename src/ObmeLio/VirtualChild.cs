@@ -1,0 +1,28 @@
+using TelleRia;
+using ObmeLio;
+
+namespace ObmeLio
+{
+  internal class VirtualChild : VirtualNode
+  {
+    // Constructors
+
+    protected VirtualChild(VirtualVolume vvol, string name)
+      : base(vvol, name)
+    {
+    }
+    internal VirtualChild(VirtualChild original, VirtualSubstitutions substs)
+      : base(original, substs)
+    {
+      // A copy starts detached; the caller attaches it to a directory, so it never points at the
+      // original's parent.
+      parent = null;
+      isInRecords = original.isInRecords;
+    }
+
+    // Properties
+
+    internal VirtualDirectory parent { get; set; }
+    internal bool isInRecords { get; set; }
+  }
+}

@@ -1,0 +1,77 @@
+using System;
+using TelleRia;
+using ObmeLio;
+using btFy13pd5uf4WC4h18;
+
+namespace ObmeLio
+{
+  internal partial class VirtualPromiseFile : VirtualFile
+  {
+    // Constructors
+
+    internal VirtualPromiseFile(VirtualPromiseFile original, VirtualSubstitutions substs)
+      : base(original, substs)
+    {
+      // The source promiser is shared by the copy, and the size is already copied by the base
+      // constructor, so the setter is not used here.
+      target_ = original.target_;
+    }
+
+    // Properties
+
+    internal ISourcePromiser target
+    {
+      get { return target_; }
+      set
+      {
+        // Changing the target resizes the file, which requires it to be a single segment.
+        target_ = value;
+        sizeInBytes = target_.sizeInBytes;
+      }
+    }
+
+    // Methods
+
+    internal static VirtualPromiseFile Create(string name, VirtualVolume vvol, ISourcePromiser target)
+    {
+      return new VirtualPromiseFile(name, vvol, target);
+    }
+    internal static VirtualPromiseFile CreateIn(string name, VirtualDirectory pDir, ISourcePromiser target)
+    {
+      VirtualPromiseFile newChild = Create(name, pDir.vvol, target);
+      pDir.children.Add(newChild);
+      return newChild;
+    }
+
+    internal override VirtualNode Clone(VirtualSubstitutions substs)
+    {
+      return new VirtualPromiseFile(this, substs);
+    }
+
+    /// <summary>
+    /// Reads the whole source into one array, so sources of 4 GiB or more are rejected instead of
+    /// truncated.
+    /// </summary>
+    internal override byte[] ReadAllBytes()
+    {
+      TelleRia.IByteStream stream1 = target.OpenStream(0, null);
+      uint size = (uint)target.sizeInBytes;
+      // The cast to uint drops high bits for large sizes, and this comparison is what catches
+      // that.
+      if (size != target.sizeInBytes) throw new ArgumentException(kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(SPC_CLASS));
+      return stream1.ReadBytesInRange(0, new byte[size], 0, size);
+    }
+
+    // Implement ISourcePromiser
+
+    public override IByteStream OpenStream(ulong offsetWithinSource, ulong? optionalLength)
+    {
+      return target.OpenStream(offsetWithinSource, optionalLength);
+    }
+
+    // Data
+
+    private ISourcePromiser target_;
+    private const int SPC_CLASS = 108192;
+  }
+}

@@ -1,0 +1,64 @@
+using System;
+using TelleRia;
+using ObmeLio;
+using btFy13pd5uf4WC4h18;
+
+namespace ObmeLio
+{
+  internal class VirtualSegment : VirtualNode, ISourcePromiser
+  {
+    // Constructors
+
+    private VirtualSegment(VirtualSegment original, VirtualSubstitutions substs)
+      : base(original, substs)
+    {
+      // The owning file is substituted so a cloned segment can belong to the cloned file.
+      vfile = substs.Substitute(original.vfile);
+      firstLba = original.firstLba;
+      sizeInLbas = original.sizeInLbas;
+    }
+
+    // Properties
+
+    internal VirtualFile vfile { get; set; }
+    internal uint firstLba { get; private set; }
+    internal uint sizeInLbas { get; set; }
+
+    // Methods
+
+    internal override VirtualNode Clone(VirtualSubstitutions substs)
+    {
+      return new VirtualSegment(this, substs);
+    }
+
+    // Implement ISourcePromiser
+
+    public ulong sizeInBytes
+    {
+      // The last segment may end part-way through a sector, so its byte length is clipped at the
+      // file's end. For example, with a 5000-byte file, a segment of sectors 2-2 spans bytes 4096
+      // to 5000, which is 904 bytes.
+      get
+      {
+        ulong firstByte = VirtualVolume.BytesFromLbas(firstLba);
+        ulong afterLastByte = VirtualVolume.BytesFromLbas(firstLba + extent);
+        if (afterLastByte > vfile.sizeInBytes) afterLastByte = vfile.sizeInBytes;
+        if (afterLastByte < firstByte) throw new InvalidOperationException(kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(SPC_CALL));
+        return afterLastByte - firstByte;
+      }
+    }
+
+    public IByteStream OpenStream(ulong offset, ulong? optionalLength)
+    {
+      // The length is fixed to this segment's byte size, so a caller-supplied length is refused.
+      if (optionalLength.HasValue) throw new ArgumentException();
+      // The offset is relative to the segment, so the segment's starting byte within the file is
+      // added.
+      return vfile.OpenStream(offset + firstLba * 2048ul, sizeInBytes);
+    }
+
+    // Data
+
+    private const int SPC_CALL = 108282;
+  }
+}

@@ -1,0 +1,43 @@
+using ObmeLio;
+
+namespace ObmeLio
+{
+  internal partial class VirtualSourceFile : VirtualPromiseFile
+  {
+    // Constructors
+
+    internal static VirtualSourceFile Create(SourceFile source, VirtualVolume vvol)
+    {
+      // Only creates the node; CreateIn also adds it to a directory's children.
+      return new VirtualSourceFile(source, vvol);
+    }
+    internal static VirtualSourceFile CreateIn(SourceFile source, VirtualDirectory pDir)
+    {
+      VirtualSourceFile newChild = Create(source, pDir.vvol);
+      pDir.children.Add(newChild);
+      return newChild;
+    }
+
+    /// <summary>
+    /// The source path and name are shared with the copy and never substituted.
+    /// </summary>
+    internal VirtualSourceFile(VirtualSourceFile original, VirtualSubstitutions substs)
+      : base(original, substs)
+    {
+      sourcePath = original.sourcePath;
+      sourceName = original.sourceName;
+    }
+
+    // Properties
+
+    internal string sourcePath { get; private set; }
+    internal string sourceName { get; private set; }
+
+    // Methods
+
+    internal override VirtualNode Clone(VirtualSubstitutions substs)
+    {
+      return new VirtualSourceFile(this, substs);
+    }
+  }
+}

@@ -1,0 +1,6 @@
+namespace Scenarist.AuthoringDBFile.AssetBlock
+{
+	public class ISRCType
+	{
+	}
+}

@@ -1,0 +1,76 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+
+namespace TelleRia
+{
+	internal class StorageFolder : StorageItem
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static StorageFolder FromPath(string path)
+		{
+			return new StorageFolder(path);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private StorageFolder(string path) : base(path)
+		{
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal StorageFileQueryResult CreateFileQuery()
+		{
+			return new StorageFileQueryResult(base.Path);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal StorageFolderQueryResult CreateFolderQuery()
+		{
+			return new StorageFolderQueryResult(base.Path);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal bool Contains(string name)
+		{
+			// A name that exists either as a file or as a folder counts as contained.
+			string path = base.Path + Shared.f2xNpXWme64 + name;
+			if (new FileInfo(path).Exists)
+			{
+				return true;
+			}
+			if (new DirectoryInfo(path).Exists)
+			{
+				return true;
+			}
+			return false;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal void Delete()
+		{
+			DirectoryInfo directoryInfo = new DirectoryInfo(base.Path);
+			// Deleting a folder that does not exist does nothing. Otherwise the folder and
+			// everything in it is removed.
+			if (!directoryInfo.Exists)
+			{
+				return;
+			}
+			directoryInfo.Delete(true);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal StorageFolder CreateFolder(string name)
+		{
+			DirectoryInfo directoryInfo = new DirectoryInfo(base.Path);
+			// CreateSubdirectory also succeeds when the subfolder already exists.
+			return StorageFolder.FromPath(directoryInfo.CreateSubdirectory(name).FullName);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal IByteStream CreateFile(string name)
+		{
+			// Opens in Create mode, so an existing file of that name is emptied, and the new
+			// stream becomes the shared write stream.
+			return StorageFile.FromPath(new FileInfo(base.Path + Shared.f2xNpXWme64 + name).FullName).Open(FileAccessMode.Create);
+		}
+	}
+}

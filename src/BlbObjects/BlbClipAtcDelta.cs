@@ -34,15 +34,15 @@ namespace BlbObjects
         private BlbClipAtcDelta Read(IBigReader c)
         {
             // Leading bytes are skipped before the data start offset.
-            c.Skip(14u);
-            SetDataStart(c.ReadU32());
-            SetClipId(Blb.IdToInt(c.ReadU16(5u)));
+            c.Discard(14u);
+            SetDataStart(c.ReadUInt32());
+            SetClipId(Blb.IdToInt(c.ReadUInt16(5u)));
             // Remaining fields are read and discarded so the reader ends past this record.
-            c.ReadU16();
-            c.ReadU16();
-            c.ReadU16();
-            c.ReadU16();
-            c.ReadU16();
+            c.ReadUInt16();
+            c.ReadUInt16();
+            c.ReadUInt16();
+            c.ReadUInt16();
+            c.ReadUInt16();
 
             return this;
         }

@@ -340,7 +340,7 @@ namespace BlbObjects
                 // The loop uses a strict greater-than, so a file of exactly 20,480 bytes is hashed
                 // by the remainder step as a single block.
                 anyHashSha1.TransformBlock(
-                    hds.ReadBytes(
+                    hds.Read(
                     currentOffset, new byte[grabbedCount], 0, (uint)grabbedCount),
                     grabbedCount);
                 sizeRemainingBytes -= (ulong)grabbedCount;
@@ -351,7 +351,7 @@ namespace BlbObjects
             if (sizeRemainingBytes > 0)
             {
                 anyHashSha1.TransformBlock(
-                    hds.ReadBytes(
+                    hds.Read(
                     currentOffset, new byte[sizeRemainingBytes],
                     0, (uint)sizeRemainingBytes),
                     (uint)sizeRemainingBytes);
@@ -387,14 +387,14 @@ namespace BlbObjects
             ulong actualSizeBytes = sourceFile.FileLength_Obtain();
 
             // add the actual size of the file
-            anyHashSha1.TransformBlock(BigWriter.U64_to_8bytes(actualSizeBytes), 8);
+            anyHashSha1.TransformBlock(BigWriter.GetUInt64Bytes(actualSizeBytes), 8);
 
             // calculate how much to hash of the first source file
             ulong hashSize = (actualSizeBytes <= (6 * 1024)) ? actualSizeBytes : (6 * 1024);
 
             IByteStream hds = sourceFile.GetByteStream(0);
             anyHashSha1.TransformBlock(
-                    hds.ReadBytes(0, new byte[hashSize], 0, (uint)hashSize),
+                    hds.Read(0, new byte[hashSize], 0, (uint)hashSize),
                     (uint)hashSize);
         }
 

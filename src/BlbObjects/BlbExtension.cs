@@ -27,13 +27,13 @@ namespace BlbObjects
 
             // Each entry is read from where the shared reader stopped, so entries are decoded
             // strictly in order.
-            bigReader.SkipBytes(12);
+            bigReader.Discard(12);
 
-            ret.Id1 = bigReader.ReadNextU16();
-            ret.Id2 = bigReader.ReadNextU16();
+            ret.Id1 = bigReader.ReadUInt16();
+            ret.Id2 = bigReader.ReadUInt16();
 
-            uint offset = bigReader.ReadNextU32();
-            uint length = bigReader.ReadNextU32();
+            uint offset = bigReader.ReadUInt32();
+            uint length = bigReader.ReadUInt32();
 
             ulong fileLength = sourceFile.FileLength_Obtain();
             // The entry's offset counts from the start of the extension block, not from the start
@@ -51,7 +51,7 @@ namespace BlbObjects
             }
 
             IByteStream thisFile = sourceFile.GetByteStream(0);
-            ret.ExtensionData = thisFile.ReadBytes(
+            ret.ExtensionData = thisFile.Read(
                 dataStart, new byte[length], 0, length);
 
             return ret;

@@ -37,11 +37,11 @@ namespace BlbObjects
                     new BigReader(sourceFile.GetByteStream(fileOffset), 0, null);
 
             // skip the leading 12 bytes
-            bigReader.SkipBytes(12);
+            bigReader.Discard(12);
 
             // Zero means no extension data. Values 1 to 7 are rejected because they would point
             // inside the eight bytes that follow.
-            uint offsetToExtensionData = bigReader.ReadNextU32();
+            uint offsetToExtensionData = bigReader.ReadUInt32();
 
             // 0 indicates no extension
             if (offsetToExtensionData > 0 && offsetToExtensionData < 8)
@@ -55,15 +55,15 @@ namespace BlbObjects
             if (offsetToExtensionData > 0)
             {
                 // unused 32-bit field
-                bigReader.ReadNextU32();
+                bigReader.ReadUInt32();
 
                 // unused 8-bit fields
-                bigReader.ReadNextU8();
-                bigReader.ReadNextU8();
-                bigReader.ReadNextU8();
+                bigReader.ReadByte();
+                bigReader.ReadByte();
+                bigReader.ReadByte();
 
                 // get the number of extension items
-                byte extensionCount = bigReader.ReadNextU8();
+                byte extensionCount = bigReader.ReadByte();
 
                 // The count is a single byte, so a block holds at most 255 extensions, and every
                 // one reads from the shared reader in sequence.

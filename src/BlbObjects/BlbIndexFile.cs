@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 using BriveVel;
-using BlsManger;
 using TelleRia;
 using ObmeLio;
 using System.Runtime.CompilerServices;
@@ -135,7 +134,7 @@ namespace BlbObjects
       BigReader reader = new BigReader(file.OpenRead(0UL), 0UL);
       // 78 bytes cover the fixed header: 4 magic, 4 version, 4 indexes offset, 4 extension offset,
       // 24 skipped, 4 length, 2 flag bytes and 32 user-data bytes.
-      reader.Require(78U);
+      reader.Fill(78U);
       byte magic0 = reader.ReadByte();
       byte magic1 = reader.ReadByte();
       byte magic2 = reader.ReadByte();
@@ -150,7 +149,7 @@ namespace BlbObjects
       index.SetVersion(reader.ReadUInt32());
       uint indexesStart = reader.ReadUInt32();
       uint extensionStart = reader.ReadUInt32();
-      reader.Skip(24U);
+      reader.Discard(24U);
 
       // The length counts the bytes that follow it: 1 + 1 + 32 = 34. Any other value is rejected,
       // not tolerated.
@@ -171,7 +170,7 @@ namespace BlbObjects
       BigReader indexesReader = new BigReader(file.OpenRead(0UL), indexesStart);
       // 30 bytes are 4 length bytes, a 12-byte first-play entry, a 12-byte top-menu entry and a
       // 2-byte title count.
-      indexesReader.Require(30U);
+      indexesReader.Fill(30U);
 
       // The minimum of 26 is the same block without its own 4-byte length field.
       if (indexesReader.ReadUInt32() < 26U)
@@ -182,7 +181,7 @@ namespace BlbObjects
       uint titleCount = indexesReader.ReadUInt16();
       // Each title entry is 12 bytes. The count is at most 65535, so the product (at most 786420)
       // cannot overflow a uint.
-      indexesReader.Require(titleCount * 12U);
+      indexesReader.Fill(titleCount * 12U);
 
       for (int n = 0; n < titleCount; ++n)
       {

@@ -1,5 +1,4 @@
 using BriveVel;
-using BlsManger;
 using TelleRia;
 using ObmeLio;
 using System.Runtime.CompilerServices;

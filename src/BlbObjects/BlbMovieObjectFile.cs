@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 using BriveVel;
-using BlsManger;
 using TelleRia;
 using ObmeLio;
 using System.Runtime.CompilerServices;
@@ -72,7 +71,7 @@ namespace BlbObjects
 
       // 50 bytes cover the magic, the version, the extension offset, 28 skipped bytes, a 4-byte
       // length, 4 reserved bytes and the 2-byte object count.
-      reader.Require(50U);
+      reader.Fill(50U);
 
       byte magic0 = reader.ReadByte();
       byte magic1 = reader.ReadByte();
@@ -105,7 +104,7 @@ namespace BlbObjects
       {
         // Each object starts with 4 bytes: a flag byte, a reserved byte and a 2-byte command
         // count.
-        reader.Require(4U);
+        reader.Fill(4U);
 
         byte flags = reader.ReadByte();
         bool resumeIntention = (flags >> 7 & 1) > 0;
@@ -117,7 +116,7 @@ namespace BlbObjects
         
         // Each command is 12 bytes (three 32-bit words). The cast comes before the multiply, so
         // 65535 × 12 = 786420 is computed in uint.
-        reader.Require((uint) commandCount * 3U * 4U);
+        reader.Fill((uint) commandCount * 3U * 4U);
 
         // Commands are read and discarded so that the reader lands on the next object.
         for (int n = 0; n < commandCount * 3; ++n)

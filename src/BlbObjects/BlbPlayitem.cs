@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using BriveVel;
-using BlsBdlib;
 using TelleRia;
 
 namespace BlbObjects {
@@ -98,7 +97,7 @@ namespace BlbObjects {
 			// The item and playlist indexes are turned into text once, so every error raised below
 			// can name the failing item.
 			string i = h.ToString(), m = e.ToString();
-			c.Skip(34u);
+			c.Discard(34u);
 			// A zero length for the play item is rejected before anything else is parsed.
 			if (c.ReadUInt16() == 0) {
 				throw new BriveVel.ReportableException(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(118806), i, m, null);
@@ -136,7 +135,7 @@ namespace BlbObjects {
 			if (isMultiAngle) {
 				// These four bytes and the angle flags are present only when the multi-angle bit
 				// is set; reading them for a single-angle item would shift every later field.
-				c.Skip(4u);
+				c.Discard(4u);
 				byte angleCount = c.ReadByte();
 				flags = c.ReadByte();
 				IsDifferentAudios = ((flags >> 1) & 1) != 0;
@@ -147,7 +146,7 @@ namespace BlbObjects {
 					angles.Add(BlbPlayitemClip.Read(c, e));
 				}
 			}
-			c.Skip(16u);
+			c.Discard(16u);
 			// A zero length for the stream table is rejected, so an item always has a non-empty
 			// table to read from.
 			if (c.ReadUInt16() == 0) {

@@ -29,21 +29,21 @@ namespace BlbObjects {
 		protected BlbPlayitemAudio2Stream ParseAudio2Attributes(IBigReader reader) {
 			ParseAudioAttributes(reader);
 			// Skips 2 units ahead of the reference count.
-			reader.wvnZ3vLsIVm(2u);
-			ushort refCount = reader.r27Z3UA3v8Q();
+			reader.Fill(2u);
+			ushort refCount = reader.ReadUInt16();
 			// Reference bytes are padded to an even total. For example, 3 references give 1
 			// padding byte, so 4 bytes are read.
 			uint padding = refCount%2u;
-			reader.wvnZ3vLsIVm(refCount + padding);
+			reader.Fill(refCount + padding);
 			var refs = new uint[(int)refCount];
 			for(int index = 0; index < (int)refCount; index++) {
 				// The references are stored plus one, so a stored 0 becomes 1. This makes them
 				// 1-based.
-				refs[index] = reader.j3lZ3JHHhs4() + 1u;
+				refs[index] = reader.ReadByte() + 1u;
 			}
 
 			for(int index = 0; index < (long)(ulong)padding; index++) {
-				reader.j3lZ3JHHhs4();
+				reader.ReadByte();
 			}
 
 			this.SetPrimaryAudioRefs(new ReadOnlyCollection<uint>(refs));

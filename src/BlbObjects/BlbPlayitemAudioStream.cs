@@ -49,8 +49,8 @@ namespace BlbObjects
         protected BlbPlayitemAudioStream ParseAudioAttributes(IBigReader reader)
         {
             // Skips 4 units ahead of the attribute byte.
-            reader.wvnZ3vLsIVm(4u);
-            byte attributes = reader.j3lZ3JHHhs4();
+            reader.Fill(4u);
+            byte attributes = reader.ReadByte();
             // The high nibble of the attribute byte is the format and the low nibble is the rate.
             // For example, 0x83 gives format 8 and rate 3.
             this.SetAudioFormat((Blb.AudioFormat)(((attributes >> 4) & 15)));
@@ -58,9 +58,9 @@ namespace BlbObjects
             // Resets the code to empty before adding the three language bytes, so each parse
             // builds a fresh code. Each byte is cast straight to a char.
             this.SetLanguageCode("");
-            this.SetLanguageCode(this.GetLanguageCode() + ((char)reader.j3lZ3JHHhs4()).ToString());
-            this.SetLanguageCode(this.GetLanguageCode() + ((char)reader.j3lZ3JHHhs4()).ToString());
-            this.SetLanguageCode(this.GetLanguageCode() + ((char)reader.j3lZ3JHHhs4()).ToString());
+            this.SetLanguageCode(this.GetLanguageCode() + ((char)reader.ReadByte()).ToString());
+            this.SetLanguageCode(this.GetLanguageCode() + ((char)reader.ReadByte()).ToString());
+            this.SetLanguageCode(this.GetLanguageCode() + ((char)reader.ReadByte()).ToString());
             return this;
         }
         

@@ -1,4 +1,3 @@
-using StringResources;
 using BriveVel;
 using TelleRia;
 
@@ -26,7 +25,7 @@ namespace BlbObjects
         /// </summary>
         private BlbPlayitemClip Init(IBigReader r, int index)
         {
-            r.Position(0x0a);
+            r.Fill(0x0a);
 
             C25Id = Blb.BZS(r.ReadString(5));
 

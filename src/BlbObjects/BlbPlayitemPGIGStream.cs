@@ -12,14 +12,14 @@ namespace BlbObjects {
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		protected void ParseGraphicsAttributes(IBigReader reader) {
-			reader.wvnZ3vLsIVm(4u);
+			reader.Fill(4u);
 			this.SetLanguageCode("");
-			this.SetLanguageCode(this.GetLanguageCode() + ((char)reader.j3lZ3JHHhs4()).ToString());
-			this.SetLanguageCode(this.GetLanguageCode() + ((char)reader.j3lZ3JHHhs4()).ToString());
-			this.SetLanguageCode(this.GetLanguageCode() + ((char)reader.j3lZ3JHHhs4()).ToString());
+			this.SetLanguageCode(this.GetLanguageCode() + ((char)reader.ReadByte()).ToString());
+			this.SetLanguageCode(this.GetLanguageCode() + ((char)reader.ReadByte()).ToString());
+			this.SetLanguageCode(this.GetLanguageCode() + ((char)reader.ReadByte()).ToString());
 			// A trailing byte after the language code is read and discarded to keep the reader
 			// aligned.
-			reader.j3lZ3JHHhs4();
+			reader.ReadByte();
 		}
 	}
 }

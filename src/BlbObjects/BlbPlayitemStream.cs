@@ -116,30 +116,30 @@ namespace BlbObjects {
 		internal static BlbPlayitemStream.StreamInfo ReadStreamInfo(IBigReader reader) {
 			var info = default(BlbPlayitemStream.StreamInfo);
 			// Skips 12 units, then checks the length byte. Zero is reported as malformed.
-			reader.wvnZ3vLsIVm(12u);
-			if(reader.j3lZ3JHHhs4() == 0) {
+			reader.Fill(12u);
+			if(reader.ReadByte() == 0) {
 				throw new ReportableException(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(119400), null, null, null);
 			}
 
-			byte entryType = reader.j3lZ3JHHhs4();
+			byte entryType = reader.ReadByte();
 			int padding = 0;
 			// Each entry type reads a different number of bytes: 2, 4 and 3. The padding brings
 			// each to 8 bytes in total.
 			switch(entryType) {
 				case 1:
 					info.EntryType = BlbPlayitemStream.Entry.Playitem;
-					info.Pid = reader.r27Z3UA3v8Q();
+					info.Pid = reader.ReadUInt16();
 					padding = 6;
 					break;
 				case 2:
-					info.SubpathId = reader.j3lZ3JHHhs4();
-					info.SubclipId = reader.j3lZ3JHHhs4();
-					info.Pid = reader.r27Z3UA3v8Q();
+					info.SubpathId = reader.ReadByte();
+					info.SubclipId = reader.ReadByte();
+					info.Pid = reader.ReadUInt16();
 					padding = 4;
 					break;
 				case 3:
-					info.SubpathId = reader.j3lZ3JHHhs4();
-					info.Pid = reader.r27Z3UA3v8Q();
+					info.SubpathId = reader.ReadByte();
+					info.Pid = reader.ReadUInt16();
 					padding = 5;
 					break;
 				// Any entry type other than 1, 2 or 3 is reported as malformed instead of being
@@ -149,13 +149,13 @@ namespace BlbObjects {
 			}
 
 			for(int index = 0; index < padding; index++) {
-				reader.j3lZ3JHHhs4();
+				reader.ReadByte();
 			}
 
 			// The attribute length byte is discarded. The coding value read next decides which
 			// Read method the caller should use.
-			reader.j3lZ3JHHhs4();
-			info.Coding = (Blb.StreamCoding)reader.j3lZ3JHHhs4();
+			reader.ReadByte();
+			info.Coding = (Blb.StreamCoding)reader.ReadByte();
 			return info;
 		}
 

@@ -31,14 +31,14 @@ namespace BlbObjects {
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		protected BlbPlayitemTextStream ParseTextAttributes(IBigReader reader) {
-			reader.wvnZ3vLsIVm(4u);
+			reader.Fill(4u);
 			// The character code byte comes before the language, which is the reverse of audio,
 			// where the language comes last after the format.
-			this.SetCharacterCode((Blb.TextCharacterCode)reader.j3lZ3JHHhs4());
+			this.SetCharacterCode((Blb.TextCharacterCode)reader.ReadByte());
 			this.SetLanguageCode("");
-			this.SetLanguageCode(this.GetLanguageCode() + ((char)reader.j3lZ3JHHhs4()).ToString());
-			this.SetLanguageCode(this.GetLanguageCode() + ((char)reader.j3lZ3JHHhs4()).ToString());
-			this.SetLanguageCode(this.GetLanguageCode() + ((char)reader.j3lZ3JHHhs4()).ToString());
+			this.SetLanguageCode(this.GetLanguageCode() + ((char)reader.ReadByte()).ToString());
+			this.SetLanguageCode(this.GetLanguageCode() + ((char)reader.ReadByte()).ToString());
+			this.SetLanguageCode(this.GetLanguageCode() + ((char)reader.ReadByte()).ToString());
 			return this;
 		}
 

@@ -32,13 +32,13 @@ namespace BlbObjects
         {
             ReadAttributes(c);
 
-            c.EnsureAvailable(2);
+            c.Fill(2);
 
             ushort e =c.ReadUInt16();
             // An odd count is followed by one padding byte, so each list spans an even number of
             // bytes. For example, count 3 reads three entries and one pad byte.
             uint h=e%2u;
-            c.EnsureAvailable(e+h);
+            c.Fill(e+h);
             uint[]i=new uint[e];
             for (int m=0; m<e; m++)
                 i[m]=c.ReadByte()+1u;
@@ -48,7 +48,7 @@ namespace BlbObjects
 
             e =c.ReadUInt16();
             h=e%2u;
-            c.EnsureAvailable(e+h);
+            c.Fill(e+h);
             i=new uint[e];
             for (int p=0; p<e; p++)
                 i[p]=c.ReadByte()+1u;

@@ -1,4 +1,4 @@
-using Blb;
+using static BlbObjects.Blb;
 using TelleRia;
 
 namespace BlbObjects
@@ -83,7 +83,7 @@ namespace BlbObjects
         /// </summary>
         protected BlbPlayitemVideoStream ReadAttributes(IBigReader c)
         {
-            c.EnsureAvailable(4);
+            c.Fill(4);
 
             byte e=c.ReadByte();
             // The high nibble is the format and the low nibble the rate. For example, byte 0x63

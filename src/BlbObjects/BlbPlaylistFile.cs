@@ -1,4 +1,3 @@
-using StringResources;
 using BriveVel;
 using TelleRia;
 using ObmeLio;
@@ -27,7 +26,7 @@ namespace BlbObjects
             // Each section gets its own reader whose origin is that section's start offset, so
             // later Position calls are relative to the section, not the file.
             IBigReader r = new BigReader(s.ByteStream(0, null), 0, null);
-            r.Position(0x3a);
+            r.Fill(0x3a);
 
             byte magic1 = r.ReadByte();
             byte magic2 = r.ReadByte();
@@ -78,7 +77,7 @@ namespace BlbObjects
 
             IBigReader r2 = new BigReader(s.ByteStream(listStart, null), 0, null);
 
-            r2.Position(0x0a);
+            r2.Fill(0x0a);
 
             if (r2.ReadUInt32() == 0)
             {
@@ -106,7 +105,7 @@ namespace BlbObjects
             // The paths section is only checked for a nonzero length here; its contents are not
             // parsed.
             r2 = new BigReader(s.ByteStream(pathsStart, null), 0, null);
-            r2.Position(6);
+            r2.Fill(6);
 
             if (r2.ReadUInt32() == 0)
             {
@@ -145,7 +144,7 @@ namespace BlbObjects
                         IBigReader r = new BigReader(new InMemoryStream(e.ExtensionData, 0, null, true), 0, null);
                         // Skips the extension's leading bytes and a 32-bit length, then reads the
                         // sub-path count from offset 10.
-                        r.Position(6);
+                        r.Fill(6);
                         r.ReadUInt32();
 
                         ushort subpath_count = r.ReadUInt16();

@@ -1,4 +1,3 @@
-using StringResources;
 using BriveVel;
 using TelleRia;
 using ObmeLio;
@@ -21,7 +20,7 @@ namespace BlbObjects
         /// </summary>
         private BlbSubpath Init(IBigReader r, int index, int playlist_file_index)
         {
-            r.Position(0x0a);
+            r.Fill(0x0a);
 
             if (r.ReadUInt32() == 0)
             {

@@ -123,20 +123,20 @@ namespace BlbObjects
         {
             // Moves the reader forward 30 units before the record's length field. The exact
             // meaning depends on the reader's own method.
-            reader.wvnZ3vLsIVm(30u);
+            reader.Fill(30u);
             // A zero length here means an empty or malformed record. The error carries the
             // sub-item, sub-path and playlist numbers so the report can point at it.
-            if (reader.r27Z3UA3v8Q() == 0)
+            if (reader.ReadUInt16() == 0)
             {
                 throw new ReportableException(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(119304), subplayitemIndex.ToString(), subpathIndex.ToString(), playlistNumber.ToString());
             }
             // The first five units hold the clip name. Blb converts them to a clip number, which
             // becomes the first entry in clips.
-            int clipNumber = Blb.VuvNkfql3u2(reader.wHeZ37TDjxX(5u));
-            byte codec0 = reader.j3lZ3JHHhs4();
-            byte codec1 = reader.j3lZ3JHHhs4();
-            byte codec2 = reader.j3lZ3JHHhs4();
-            byte codec3 = reader.j3lZ3JHHhs4();
+            int clipNumber = Blb.VuvNkfql3u2(reader.ReadString(5u));
+            byte codec0 = reader.ReadByte();
+            byte codec1 = reader.ReadByte();
+            byte codec2 = reader.ReadByte();
+            byte codec3 = reader.ReadByte();
             // The four bytes after the clip name must equal exactly 77, 50, 84, 83. Any other
             // value is reported as malformed rather than skipped.
             if (codec0 != 77 || codec1 != 50 || codec2 != 84 || codec3 != 83)
@@ -145,29 +145,29 @@ namespace BlbObjects
             }
             // Three bytes that the code reads and discards. They are consumed to stay aligned with
             // the flags byte.
-            reader.j3lZ3JHHhs4();
-            reader.j3lZ3JHHhs4();
-            reader.j3lZ3JHHhs4();
-            byte flags = reader.j3lZ3JHHhs4();
+            reader.ReadByte();
+            reader.ReadByte();
+            reader.ReadByte();
+            byte flags = reader.ReadByte();
             // Bit 0 of flags marks a multi-clip item. Bits 1 to 4 hold the connection condition,
             // so flags 0x0B gives multi-clip true and condition 5.
             bool isMultiClip = (flags & 1) != 0;
             this.SetConnectionCondition((Blb.ConnectionCondition)((flags >> 1) & 15));
-            uint stcId = reader.j3lZ3JHHhs4();
+            uint stcId = reader.ReadByte();
             // In time, out time, sync item id and sync start are read in record order. Reordering
             // these calls shifts every later field.
-            this.SetInTime(reader.LkBZ3El6uSk());
-            this.SetOutTime(reader.LkBZ3El6uSk());
-            this.SetSyncPlayitemId(reader.r27Z3UA3v8Q());
-            this.SetSyncStartPts(reader.LkBZ3El6uSk());
+            this.SetInTime(reader.ReadUInt32());
+            this.SetOutTime(reader.ReadUInt32());
+            this.SetSyncPlayitemId(reader.ReadUInt16());
+            this.SetSyncStartPts(reader.ReadUInt32());
             this.clips.Add(new BlbPlayitemClip(clipNumber, stcId));
             if (isMultiClip)
             {
                 // For multi-clip items: skip 2 units, read the count byte, then discard one more
                 // byte.
-                reader.wvnZ3vLsIVm(2u);
-                uint clipCount = reader.j3lZ3JHHhs4();
-                reader.j3lZ3JHHhs4();
+                reader.Fill(2u);
+                uint clipCount = reader.ReadByte();
+                reader.ReadByte();
                 // The loop starts at 1 because the clip read above already counts as the first. A
                 // count of 0 or 1 therefore adds nothing.
                 for (int index = 1; index < (long)(ulong)clipCount; index++)

@@ -97,17 +97,17 @@ namespace BlbObjects
             {
                 throw new BriveVel.ReportableException("14UX1xcK2x4bgTzr7SwIMYtLP*nyFC36", clipFileIdString);
             }
-            this.serviceTime = binInfo.ReadUInt();
-            uint menuInfoAddress = binInfo.ReadUInt();
-            uint streamListAddress = binInfo.ReadUInt();
-            uint programTableAddress = binInfo.ReadUInt();
-            binInfo.ReadUInt();
-            uint extensionDataAddress = binInfo.ReadUInt();
+            this.serviceTime = binInfo.ReadUInt32();
+            uint menuInfoAddress = binInfo.ReadUInt32();
+            uint streamListAddress = binInfo.ReadUInt32();
+            uint programTableAddress = binInfo.ReadUInt32();
+            binInfo.ReadUInt32();
+            uint extensionDataAddress = binInfo.ReadUInt32();
 
             binInfo.Skip(12);
 
             // A zero length here means the header block is empty, and the file is rejected.
-            if (binInfo.ReadUInt() == 0)
+            if (binInfo.ReadUInt32() == 0)
             {
                 throw new BriveVel.ReportableException("41bi4bVu09(0xowHQXlUCc|w)l6HgOsUs76+tSXUSDuulZ70ij*ktKU4HClmB&12r72VxOk6zF9WyIcMrulWo8PcEft8", clipFileIdString);
             }
@@ -128,12 +128,12 @@ namespace BlbObjects
             byte flags = binInfo.ReadByte();
             bool hasAtcDeltas = (flags & 1) != 0;
 
-            this.streamInfoAddress = binInfo.ReadUInt();
-            this.sequenceInfoAddress = binInfo.ReadUInt();
+            this.streamInfoAddress = binInfo.ReadUInt32();
+            this.sequenceInfoAddress = binInfo.ReadUInt32();
 
             binInfo.Skip(128);
 
-            int type3 = binInfo.ReadUShort();
+            int type3 = binInfo.ReadUInt16();
             // The block length must be exactly 30. The reads that follow consume 1 + 4 + 25 bytes
             // of it, which adds up to that length.
             if (type3 != 30)
@@ -141,7 +141,7 @@ namespace BlbObjects
                 throw new BriveVel.ReportableException("41bi4bVu09(0xowHQXlUCc|w)l6HgOsUs76+tSXUSDuulZ70ij*ktKU4HClmB&12r72VxOk6zF9WyIcMrulWo8PcEft8", clipFileIdString);
             }
             binInfo.ReadByte();
-            binInfo.ReadUInt();
+            binInfo.ReadUInt32();
             for (int i = 0; i < 25; i++)
             {
                 binInfo.ReadByte();
@@ -183,7 +183,7 @@ namespace BlbObjects
             binMenu.Skip(12);
             // A zero length for the sequence section is rejected, as is a count other than 1 two
             // bytes later.
-            if (binMenu.ReadUInt() == 0)
+            if (binMenu.ReadUInt32() == 0)
             {
                 throw new BriveVel.ReportableException("01VI1tiB5dhyl4AfLt(FvYm+xik*H5)iyJZm&yZWen6ov365lb*twHhEJ&Kfv8(nl5TkWLZ)JzSf6b8nLvS8qOnNJUH1&Ari)nbGXmGEjJnU7w", clipFileIdString);
             }
@@ -192,7 +192,7 @@ namespace BlbObjects
             {
                 throw new BriveVel.ReportableException("01VI1tiB5dhyl4AfLt(FvYm+xik*H5)iyJZm&yZWen6ov365lb*twHhEJ&Kfv8(nl5TkWLZ)JzSf6b8nLvS8qOnNJUH1&Ari)nbGXmGEjJnU7w", clipFileIdString);
             }
-            binMenu.ReadUInt();
+            binMenu.ReadUInt32();
             binMenu.ReadByte();
             binMenu.ReadByte();
             // Only one sequence entry is read, so Sequences holds exactly one item after a
@@ -204,7 +204,7 @@ namespace BlbObjects
             TelleRia.BigReader binStreams = new TelleRia.BigReader(sourceInfo.Read(streamListAddress, (Nullable<ulong>)null), 0, (Nullable<ulong>)null);
             binStreams.Skip(14);
             // The stream section must be non-empty and must describe exactly one program.
-            if (binStreams.ReadUInt() == 0)
+            if (binStreams.ReadUInt32() == 0)
             {
                 throw new BriveVel.ReportableException("31gAQQrcEvAAhp68abon7.jZuvwcKBbwADwukPphr9umf*Rtr&BIhVAE+xcUJlt7)JIc{q6wf(0r6PfpX7FdO9wi6o65yxe4TcPm", clipFileIdString);
             }
@@ -213,10 +213,10 @@ namespace BlbObjects
             {
                 throw new BriveVel.ReportableException("31gAQQrcEvAAhp68abon7.jZuvwcKBbwADwukPphr9umf*Rtr&BIhVAE+xcUJlt7)JIc{q6wf(0r6PfpX7FdO9wi6o65yxe4TcPm", clipFileIdString);
             }
-            binStreams.ReadUInt();
+            binStreams.ReadUInt32();
             // This 16-bit value is widened and stored as ExtensionsAddress. It is separate from
             // the header field used to load extension data.
-            this.extensionsAddress = binStreams.ReadUShort();
+            this.extensionsAddress = binStreams.ReadUInt16();
             byte elementCount = binStreams.ReadByte();
             binStreams.ReadByte();
             // The element count is one byte, so there are 0 to 255 streams. With zero streams,
@@ -272,7 +272,7 @@ namespace BlbObjects
             binMenuTable.Skip(6);
             // The program table is checked only when its length field is nonzero. An empty table
             // is accepted without further reads.
-            if (binMenuTable.ReadUInt() != 0)
+            if (binMenuTable.ReadUInt32() != 0)
             {
                 binMenuTable.ReadByte();
 
@@ -325,9 +325,9 @@ namespace BlbObjects
                     var source = new TelleRia.InMemoryStream(ext.ExtensionData, 0, null, true);
                     var data = new TelleRia.BigReader(source, 0, (Nullable<ulong>)null);
                     data.Skip(8);
-                    data.ReadUInt();
-                    data.ReadUShort();
-                    var count = data.ReadUShort();
+                    data.ReadUInt32();
+                    data.ReadUInt16();
+                    var count = data.ReadUInt16();
                     var sectors = new uint[count];
                     // The first table of count 4-byte values is skipped, and the second table is
                     // returned. For example, count 4 skips 16 bytes and then reads 4 sector
@@ -335,7 +335,7 @@ namespace BlbObjects
                     data.Skip(count * 4u);
                     for (int i = 0; i < count; i++)
                     {
-                        sectors[i] = data.ReadUInt();
+                        sectors[i] = data.ReadUInt32();
                     }
                     return new ReadOnlyCollection<uint>(sectors);
                 }
@@ -413,10 +413,10 @@ namespace BlbObjects
             // The reader is expected to be positioned at the entry. The first 14 bytes are
             // skipped, and the 16-bit keyframe is widened to uint.
             data.Skip(14);
-            this.keyframe = data.ReadUShort();
-            this.lastStreamInfoAddress = data.ReadUInt();
-            this.firstProgramInfoAddress = data.ReadUInt();
-            this.lastProgramInfoAddress = data.ReadUInt();
+            this.keyframe = data.ReadUInt16();
+            this.lastStreamInfoAddress = data.ReadUInt32();
+            this.firstProgramInfoAddress = data.ReadUInt32();
+            this.lastProgramInfoAddress = data.ReadUInt32();
             return this;
         }
 

@@ -34,7 +34,7 @@ namespace BlbObjects
     {
       // 1 format/rate byte, a 3-byte language, a 12-byte label and 4 reserved bytes make up the 20
       // bytes checked here.
-      reader.EnsureRemaining(20);
+      reader.Fill(20);
       byte value = reader.ReadByte();
       // Same nibble split as video. For example, 0x31 gives format 3 and rate 1.
       SetFormat((Blb.AudioFormat)((value >> 4) & 0b1111));
@@ -67,7 +67,7 @@ namespace BlbObjects
     {
       // A 3-byte language, 1 reserved byte, a 12-byte label and 4 reserved bytes make 20 bytes.
       // The reserved byte sits between language and label, unlike audio and text.
-      reader.EnsureRemaining(20);
+      reader.Fill(20);
       ReadLanguage(reader); // 3bytes
       reader.ReadByte(); // reserved
       ReadLabel(reader); // 12bytes
@@ -156,7 +156,7 @@ namespace BlbObjects
     {
       StreamInfo info;
 
-      reader.EnsureRemaining(4); // 4 bytes
+      reader.Fill(4); // 4 bytes
       info.Pid = reader.ReadUInt32();
 
       // The length byte is only checked for zero. The coding byte must still be read after it to
@@ -242,7 +242,7 @@ namespace BlbObjects
     {
       // 1 character-code byte, a 3-byte language, a 12-byte label and 4 reserved bytes make 20
       // bytes.
-      reader.EnsureRemaining(20);
+      reader.Fill(20);
       SetCharacterCode((Blb.TextCharacterCode)reader.ReadByte());
       ReadLanguage(reader); // 3bytes
       ReadLabel(reader); // 12bytes
@@ -362,7 +362,7 @@ namespace BlbObjects
       // Every stream entry here takes 20 bytes: 1 format/rate byte, 1 aspect byte, 1 range byte, 1
       // reserved byte, a 12-byte label and 4 reserved bytes. Unlike the other stream types, video
       // reads no language.
-      reader.EnsureRemaining(20);
+      reader.Fill(20);
       // The high nibble is the format and the low nibble is the rate. For example, 0x63 gives
       // format 6 and rate 3.
       byte value = reader.ReadByte();

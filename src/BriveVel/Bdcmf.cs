@@ -278,7 +278,7 @@ namespace BriveVel
 
                 volumeInstance.WriteTo(fs, false, currentProgress);
 
-                fs.Close();
+                fs.CloseStream();
 
                 // Cancellation is checked only after the whole volume has been written and the
                 // stream closed.

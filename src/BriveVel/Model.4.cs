@@ -389,18 +389,18 @@ namespace BriveVel
 				// one byte at a time, so the total exactly matches remaining.
 				while (remaining >= 8)
 				{
-					cWriter.IHbZ3Xe7MOf(0);
+					cWriter.WriteUInt64(0);
 					remaining -= 8;
 				}
 				while (remaining > 0)
 				{
-					cWriter.u6sZ3FAf2fO(0);
+					cWriter.WriteByte(0);
 					remaining--;
 				}
 
 
-				cWriter.r0yZ3MgGHtV();
-				return memoryStream.huwZ3mjOUn0(number, count);
+				cWriter.Flush();
+				return memoryStream.CreateSubStream(number, count);
 			}
 		}
 
@@ -440,10 +440,10 @@ namespace BriveVel
 
 				//Pad the file to a full unit
 				ulong remaining = base.C9NZ3pGudeC() - 160;
-				cWriter.KVIZ3naBvjk(new byte[remaining]);
+				cWriter.WriteBytes(new byte[remaining]);
 
-				cWriter.r0yZ3MgGHtV();
-				return memoryStream.huwZ3mjOUn0(number, count);
+				cWriter.Flush();
+				return memoryStream.CreateSubStream(number, count);
 			}
 		}
 
@@ -510,8 +510,8 @@ namespace BriveVel
 					currentSector += partLength;
 				}
 
-				cWriter.r0yZ3MgGHtV();
-				return memoryStream.huwZ3mjOUn0(number, count);
+				cWriter.Flush();
+				return memoryStream.CreateSubStream(number, count);
 			}
 		}
 
@@ -527,7 +527,7 @@ namespace BriveVel
 			public override TelleRia.IByteStream ggUZ34SdZCf(ulong number = 0, ulong? count = null)
 			{
 				TelleRia.InMemoryStream memoryStream = new TelleRia.InMemoryStream(null, 0, C9NZ3pGudeC());
-				return memoryStream.huwZ3mjOUn0(number, count);
+				return memoryStream.CreateSubStream(number, count);
 			}
 		}
 
@@ -567,11 +567,11 @@ namespace BriveVel
 				//Pad the file to a full unit
 				for (int i = 0; i < (0x800 - 26); i++)
 				{
-					cWriter.u6sZ3FAf2fO(0);
+					cWriter.WriteByte(0);
 				}
 
-				cWriter.r0yZ3MgGHtV();
-				return memoryStream.huwZ3mjOUn0(number, count);
+				cWriter.Flush();
+				return memoryStream.CreateSubStream(number, count);
 			}
 		}
 

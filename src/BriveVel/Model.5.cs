@@ -112,7 +112,7 @@ namespace BriveVel {
                     // WriteUInt writes a full 4-byte value of 1 for each key. The byte cast only
                     // narrows the literal, so the 4-bytes-per-key figure in the size calculation
                     // still holds.
-                    writer.WriteUInt((byte)1);
+                    writer.WriteUInt32((byte)1);
                 }
                 // This writes paddedSize minus size zero bytes, between 0 and 15. With 38 and 48
                 // that is 10 bytes, which brings the key block onto a 16-byte boundary.
@@ -126,7 +126,7 @@ namespace BriveVel {
                 // The writer must be flushed before the stream is read back, or buffered bytes
                 // would be missing from the result.
                 writer.Flush();
-                return memStream.GetByteStream(LocalOffset, MaxLength, false);
+                return memStream.CreateSubStream(LocalOffset, MaxLength, false);
             }
         }
         private partial class AacsDHPairingServerCertificate : AacsPromiser {
@@ -141,7 +141,7 @@ namespace BriveVel {
                 ulong? MaxLength = null) {
                 // This returns a stream of TotalLength bytes with no content written into it.
                 InMemoryStream memStream = new InMemoryStream(null, 0, new ulong?(this.TotalLength), true);
-                return memStream.GetByteStream(LocalOffset, MaxLength, false);
+                return memStream.CreateSubStream(LocalOffset, MaxLength, false);
             }
         }
         private class AacsManagedCopy : AacsPromiser {
@@ -210,7 +210,7 @@ namespace BriveVel {
                     BigWriter writer = new BigWriter((IByteStream)memStream, 0);
                     writer.WriteBytes(this.mData);
                     writer.Flush();
-                    return memStream.GetByteStream(LocalOffset, MaxLength, false);
+                    return memStream.CreateSubStream(LocalOffset, MaxLength, false);
                 }
             }
         }
@@ -224,7 +224,7 @@ namespace BriveVel {
                 ulong LocalOffset = 0,
                 ulong? MaxLength = null) {
                 InMemoryStream memStream = new InMemoryStream(null, 0, new ulong?(this.TotalLength), true);
-                return memStream.GetByteStream(LocalOffset, MaxLength, false);
+                return memStream.CreateSubStream(LocalOffset, MaxLength, false);
             }
         }
         private partial class AacsMediaKeyBlockRW : AacsPromiser {
@@ -237,7 +237,7 @@ namespace BriveVel {
                 ulong LocalOffset = 0,
                 ulong? MaxLength = null) {
                 InMemoryStream memStream = new InMemoryStream(null, 0, new ulong?(this.TotalLength), true);
-                return memStream.GetByteStream(LocalOffset, MaxLength, false);
+                return memStream.CreateSubStream(LocalOffset, MaxLength, false);
             }
         }
         private class Aacs {
@@ -306,21 +306,21 @@ namespace BriveVel {
                 internal void write(IBigWriter writer) {
                     writer.WriteByte(this.content_id_01);
                     writer.WriteByte(0);
-                    writer.WriteUInt(this.content_id_02);
+                    writer.WriteUInt32(this.content_id_02);
                     writer.WriteByte(this.certificateType);
                     writer.WriteByte(this.certificateVersion);
-                    writer.WriteUInt(this.maliciousSameHashes);
-                    writer.WriteUShort(this.hashBlockSizeInK);
-                    writer.WriteUShort(this.content_id_type);
-                    writer.WriteUInt(this.digestOffset);
-                    writer.WriteUShort(this.numHashPerDigest);
-                    writer.WriteUShort(0);
-                    writer.WriteUShort(this.certificateLength);
+                    writer.WriteUInt32(this.maliciousSameHashes);
+                    writer.WriteUInt16(this.hashBlockSizeInK);
+                    writer.WriteUInt16(this.content_id_type);
+                    writer.WriteUInt32(this.digestOffset);
+                    writer.WriteUInt16(this.numHashPerDigest);
+                    writer.WriteUInt16(0);
+                    writer.WriteUInt16(this.certificateLength);
                     // Each hash_value writes as many bytes as its array holds, which is 20 when
                     // the constructor builds it. A default instance has a null array.
                     this.binding_nonce_mac.write(writer);
                     this.signature_offset.write(writer);
-                    writer.WriteUShort(this.numberOfCPSUnits);
+                    writer.WriteUInt16(this.numberOfCPSUnits);
                     this.validation_signature.write(writer);
                 }
             }
@@ -364,20 +364,20 @@ namespace BriveVel {
                 internal void write(IBigWriter writer) {
                     writer.WriteByte(this.binding_flags_1);
                     writer.WriteByte(this.binding_flags_2);
-                    writer.WriteUInt(this.content_id_02);
+                    writer.WriteUInt32(this.content_id_02);
                     writer.WriteByte(this.certificateType);
                     writer.WriteByte(this.certificateVersion);
-                    writer.WriteUInt(this.maliciousSameHashes);
-                    writer.WriteUShort(this.hashBlockSizeInK);
-                    writer.WriteUShort(this.content_id_type);
-                    writer.WriteUInt(this.digestOffset);
-                    writer.WriteUShort(this.numHashPerDigest);
-                    writer.WriteUShort(0);
-                    writer.WriteUShort(this.certificateLength);
+                    writer.WriteUInt32(this.maliciousSameHashes);
+                    writer.WriteUInt16(this.hashBlockSizeInK);
+                    writer.WriteUInt16(this.content_id_type);
+                    writer.WriteUInt32(this.digestOffset);
+                    writer.WriteUInt16(this.numHashPerDigest);
+                    writer.WriteUInt16(0);
+                    writer.WriteUInt16(this.certificateLength);
                     // This writes a 100-byte zero block between the certificate length and the CPS
                     // unit count.
                     writer.WriteBytes(new byte[100]);
-                    writer.WriteUShort(this.numberOfCPSUnits);
+                    writer.WriteUInt16(this.numberOfCPSUnits);
                     this.signature_offset.write(writer);
                 }
             }
@@ -401,9 +401,9 @@ namespace BriveVel {
                 internal uint sizeOfBlock;
                 internal uint numberOfEntries;
                 internal void write(IBigWriter outBinFile) {
-                    outBinFile.WriteUInt(this.sizeOfEntries);
-                    outBinFile.WriteUInt(this.sizeOfBlock);
-                    outBinFile.WriteUInt(this.numberOfEntries);
+                    outBinFile.WriteUInt32(this.sizeOfEntries);
+                    outBinFile.WriteUInt32(this.sizeOfBlock);
+                    outBinFile.WriteUInt32(this.numberOfEntries);
                 }
             }
             internal struct cps_unit {
@@ -430,12 +430,12 @@ namespace BriveVel {
                     this.unit_key_data_start = offset;
                 }
                 internal void write(IBigWriter outBinFile) {
-                    outBinFile.WriteUShort(this.running_season_number);
+                    outBinFile.WriteUInt16(this.running_season_number);
                     // This writes 14 zero reserved bytes after the 2-byte season number.
                     outBinFile.WriteBytes(new byte[14]);
-                    outBinFile.WriteUShort(this.signature_length);
-                    outBinFile.WriteUShort(this.public_key_1_length);
-                    outBinFile.WriteUShort(this.public_key_2_length);
+                    outBinFile.WriteUInt16(this.signature_length);
+                    outBinFile.WriteUInt16(this.public_key_1_length);
+                    outBinFile.WriteUInt16(this.public_key_2_length);
                     // msg_id occupies the low two bits and the exponent length starts at bit 2.
                     // With the defaults this is 3 | 1<<2 = 7.
                     outBinFile.WriteByte((byte)((int)this.msg_id | (int)this.public_key_2_exponent_length << 2));
@@ -443,7 +443,7 @@ namespace BriveVel {
                     // the key-1 type starts at bit 4. With the defaults this is 0 | 0 | 1<<4 =
                     // 0x10.
                     outBinFile.WriteByte((byte)((int)this.public_key_2_exponent_crypto_type | (int)this.cipher_data_length << 3 | (int)this.public_key_1_crypto_type << 4));
-                    outBinFile.WriteUShort(this.unit_key_data_start);
+                    outBinFile.WriteUInt16(this.unit_key_data_start);
                 }
             }
             internal struct unit_key_header {
@@ -464,7 +464,7 @@ namespace BriveVel {
                     this.hash_type = 0;
                 }
                 internal void write(IBigWriter outBinFile) {
-                    outBinFile.WriteUInt(this.primary_key_content_cps_size);
+                    outBinFile.WriteUInt32(this.primary_key_content_cps_size);
                     // This writes 12 zero bytes after the 4-byte size, so the version bytes start
                     // at offset 16.
                     outBinFile.WriteBytes(new byte[12]);
@@ -474,9 +474,9 @@ namespace BriveVel {
                     // are dropped.
                     outBinFile.WriteByte((byte)((int)this.hash_type & 1));
                     outBinFile.WriteByte((byte)0);
-                    outBinFile.WriteUShort(this.next_unit_key_byte_size);
-                    outBinFile.WriteUShort(this.secondary_key_count);
-                    outBinFile.WriteUShort(this.unit_key_count);
+                    outBinFile.WriteUInt16(this.next_unit_key_byte_size);
+                    outBinFile.WriteUInt16(this.secondary_key_count);
+                    outBinFile.WriteUInt16(this.unit_key_count);
                 }
             }
             internal struct unit_key_block {
@@ -495,12 +495,12 @@ namespace BriveVel {
                     this.associated_pmsn = 0;
                 }
                 internal void write(IBigWriter outBinFile) {
-                    outBinFile.WriteUShort(this.wss_number_of_unit_key_block);
+                    outBinFile.WriteUInt16(this.wss_number_of_unit_key_block);
                     // This writes 14 reserved zero bytes, making the block 22 bytes in total.
                     outBinFile.WriteBytes(new byte[14]);
-                    outBinFile.WriteUShort(this.unit_key_ver);
-                    outBinFile.WriteUShort(this.unit_key_block_ver);
-                    outBinFile.WriteUShort(this.associated_pmsn);
+                    outBinFile.WriteUInt16(this.unit_key_ver);
+                    outBinFile.WriteUInt16(this.unit_key_block_ver);
+                    outBinFile.WriteUInt16(this.associated_pmsn);
                 }
             }
         }

@@ -205,60 +205,60 @@ namespace BriveVel
                 }
                 var stream = new InMemoryStream((byte[])null, 0UL, null, true);
                 var writer = new BigWriter(stream, 0UL);
-                writer.u6sZ3FAf2fO(68);
-                writer.u6sZ3FAf2fO(73);
-                writer.u6sZ3FAf2fO(1);
+                writer.WriteByte(68);
+                writer.WriteByte(73);
+                writer.WriteByte(1);
                 // Packs the layer count above bit 3 and the layer index in the low bits. For
                 // example, two layers with layer 1 give (2 << 3) | 1 = 17.
-                writer.u6sZ3FAf2fO((byte)(((layerCount) << 3) | layer));
-                writer.u6sZ3FAf2fO(0);
-                writer.u6sZ3FAf2fO((byte)layer);
-                writer.u6sZ3FAf2fO(32);
-                writer.u6sZ3FAf2fO(0);
-                writer.u6sZ3FAf2fO(66);
-                writer.u6sZ3FAf2fO(68);
+                writer.WriteByte((byte)(((layerCount) << 3) | layer));
+                writer.WriteByte(0);
+                writer.WriteByte((byte)layer);
+                writer.WriteByte(32);
+                writer.WriteByte(0);
+                writer.WriteByte(66);
+                writer.WriteByte(68);
                 if (!model.zUCNaZ1VDUZ())
                 {
-                    writer.u6sZ3FAf2fO(79);
-                    writer.u6sZ3FAf2fO(1);
+                    writer.WriteByte(79);
+                    writer.WriteByte(1);
                     // Layer count goes in the high nibble. Two layers give (2 << 4) + 1 = 33; in
                     // the other branch they give 41.
-                    writer.u6sZ3FAf2fO((byte)(((layerCount) << 4) + 1u));
+                    writer.WriteByte((byte)(((layerCount) << 4) + 1u));
                 }
                 else
                 {
-                    writer.u6sZ3FAf2fO(85);
-                    writer.u6sZ3FAf2fO(34);
-                    writer.u6sZ3FAf2fO((byte)(((layerCount) << 4) + 9u));
+                    writer.WriteByte(85);
+                    writer.WriteByte(34);
+                    writer.WriteByte((byte)(((layerCount) << 4) + 9u));
                 }
-                writer.u6sZ3FAf2fO(1);
-                writer.u6sZ3FAf2fO((byte)((layerCount <= 1u) ? 1 : 3));
-                writer.u6sZ3FAf2fO(0);
-                writer.u6sZ3FAf2fO(0);
-                writer.u6sZ3FAf2fO(0);
-                writer.u6sZ3FAf2fO(0);
-                writer.u6sZ3FAf2fO(0);
-                writer.XeoZ33Rkg6Z(BdcmfPromiser.GetLastDataSector(model, layerCount));
+                writer.WriteByte(1);
+                writer.WriteByte((byte)((layerCount <= 1u) ? 1 : 3));
+                writer.WriteByte(0);
+                writer.WriteByte(0);
+                writer.WriteByte(0);
+                writer.WriteByte(0);
+                writer.WriteByte(0);
+                writer.WriteUInt32(BdcmfPromiser.GetLastDataSector(model, layerCount));
                 // Layer 0 always records 1048576. Layer 1 records the inverted value of the
                 // aligned layer-0 end.
-                writer.XeoZ33Rkg6Z((layer > 0u) ? ((uint)BdcmfPromiser.GetInvertedSector(model, layerCount)) : 1048576u);
-                writer.XeoZ33Rkg6Z((layer > 0u) ? 32505854u : BdcmfPromiser.GetAlignedLayerEnd(model, layerCount));
+                writer.WriteUInt32((layer > 0u) ? ((uint)BdcmfPromiser.GetInvertedSector(model, layerCount)) : 1048576u);
+                writer.WriteUInt32((layer > 0u) ? 32505854u : BdcmfPromiser.GetAlignedLayerEnd(model, layerCount));
                 for (int j = 0; j < 29; j++)
                 {
-                    writer.u6sZ3FAf2fO(0);
+                    writer.WriteByte(0);
                 }
-                writer.JoLZ3VXgDvv(0);
-                writer.u6sZ3FAf2fO(0);
+                writer.WriteUInt16(0);
+                writer.WriteByte(0);
                 // Finishes writing before the stream length is read, so size covers every byte
                 // written above.
-                writer.r0yZ3MgGHtV();
+                writer.Flush();
                 LittleReader reader = new LittleReader(stream, 0uL, null);
-                uint size = (uint)stream.AWqZ3oCFLXR();
-                reader.wvnZ3vLsIVm(size);
+                uint size = (uint)stream.Size();
+                reader.Fill(size);
                 uint offset = (uint)((layer > 0) ? 64 : 0);
                 for (ulong index = 0UL; index < size; index++)
                 {
-                    buffer[(long)offset + (long)index] = reader.j3lZ3JHHhs4();
+                    buffer[(long)offset + (long)index] = reader.ReadByte();
                 }
             }
         }

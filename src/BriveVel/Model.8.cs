@@ -213,8 +213,8 @@ namespace BriveVel
                 bytes[0x5] = 0x32; //2
                 bytes[0x6] = 0x30; //0
                 bytes[0x7] = 0x30; //0
-                stream.WriteFromBeginning(0, bytes, 0u, (uint)bytes.Length);
-                return stream.CreateReaderStream(offset, length, false);
+                stream.Write(0, bytes, 0u, (uint)bytes.Length);
+                return stream.CreateSubStream(offset, length, false);
             }
         }
     }

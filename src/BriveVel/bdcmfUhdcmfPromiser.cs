@@ -5,13 +5,10 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
 
-using IxterenCommonLib;
 
 using ObmeLio;
-using IxterenEsFileIo;
 using BlbObjects;
 
-using IxterenMovieType;
 
 
 namespace BriveVel

@@ -457,8 +457,8 @@ namespace ObmeLio
                     {
                         buffer = new byte[(int)packetLength];
                     }
-                    buffer = intermediateImage.GetBufferAt(source, buffer, 0, packetLength);
-                    this.FileSystemImage.WriteBufferAt(dest, buffer, 0, packetLength);
+                    buffer = intermediateImage.Read(source, buffer, 0, packetLength);
+                    this.FileSystemImage.Write(dest, buffer, 0, packetLength);
 
                     source += packetLength;
                     dest += packetLength;
@@ -502,7 +502,7 @@ namespace ObmeLio
             }
             const byte VSD_STD_STRUCT_VER = 1;
             buffer[6] = VSD_STD_STRUCT_VER;
-            this.FileSystemImage.WriteBufferAt(Utilities.AddUint32ToWriteLocation(location, 0), buffer, 0, 7);
+            this.FileSystemImage.Write(Utilities.AddUint32ToWriteLocation(location, 0), buffer, 0, 7);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -18,7 +18,7 @@ namespace ObmeLio
             partitionStart = partitionBegin;
         }
 
-        protected override TelleRia.IByteStream Slice(UInt64 start, UInt64? length, Boolean flag)
+        protected override TelleRia.IByteStream CreateSubStreamCore(UInt64 start, UInt64? length, Boolean flag)
         {
             return new VirtualByteStream(sourceStream, extents, partitionStart, start, length, flag);
         }

@@ -59,7 +59,7 @@ namespace ObmeLio
       // The cast to uint drops high bits for large sizes, and this comparison is what catches
       // that.
       if (size != target.sizeInBytes) throw new ArgumentException(kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(SPC_CLASS));
-      return stream1.ReadBytesInRange(0, new byte[size], 0, size);
+      return stream1.Read(0, new byte[size], 0, size);
     }
 
     // Implement ISourcePromiser

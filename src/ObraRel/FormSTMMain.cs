@@ -196,7 +196,7 @@ namespace ObraRel
                     _assets.AddAudio(fileName2, 0, 0, _adb.Disc.Asset_Block.AudioInfo.Audio[j].LanguageCode, (uint)_adb.Disc.Asset_Block.AudioInfo.Audio[j].OffsetFromVideo, "");
                 }
             }
-            if (_adb.Disc.Asset_Block.IGInfo != null && _adb.Disc.Asset_Block.IGInfo.IG != null)
+            if (_adb.Disc.Asset_Block.IGInfo.IG != null)
             {
                 for (int k = 0; k < _adb.Disc.Asset_Block.IGInfo.IG.Length; k++)
                 {

@@ -29,7 +29,7 @@ namespace TelleRia
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected BaseReader(IByteStream parByteWindow, ulong parOffset, ulong? parLength)
         {
-            mByteWindow = parByteWindow.NewByteStream(parOffset, parLength, false);
+            mByteWindow = parByteWindow.CreateSubStream(parOffset, parLength, false);
         }
 
         public ulong Size { [MethodImpl(MethodImplOptions.NoInlining)] get { return mByteWindow.Size(); } }
@@ -104,7 +104,7 @@ namespace TelleRia
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void ReadIntoBytes(byte[] parBytes)
+        public void ReadInto(byte[] parBytes)
         {
             ReadIntoBytes(parBytes, (uint)parBytes.Length);
         }
@@ -123,7 +123,28 @@ namespace TelleRia
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public byte ReadUInt8()
+        public string ReadString(uint parNumBytes)
+        {
+            return System.Text.Encoding.ASCII.GetString(ReadBytes(parNumBytes));
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Seek(uint parOffset)
+        {
+            // Drops the cache; the next Fill reads from the given offset of the window.
+            mByteWindowOffset = parOffset;
+            mCacheStart = 0;
+            mCacheLength = 0;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SetPosition(uint parOffset)
+        {
+            Seek(parOffset);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte ReadByte()
         {
             if (mCacheLength == 0)
                 throw new ArgumentOutOfRangeException();

@@ -17,10 +17,10 @@ namespace TelleRia
 
         protected ulong? StreamLength { [MethodImpl(MethodImplOptions.NoInlining)] get { return mStreamLength; } }
 
-        public bool IsWritable { [MethodImpl(MethodImplOptions.NoInlining)] get { return mIsUserWritable; } }
+        public bool CanWrite { [MethodImpl(MethodImplOptions.NoInlining)] get { return mIsUserWritable; } }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected abstract ulong GetUnderlyingDataStreamLength();
+        protected abstract ulong GetLengthCore();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal BaseStream(ulong parOffset, ulong? parLength, bool parIsWritable, ulong parByteSize)
@@ -39,7 +39,7 @@ namespace TelleRia
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ulong Size()
         {
-            ulong newLength = GetUnderlyingDataStreamLength();
+            ulong newLength = GetLengthCore();
 
             // The underlying data must never grow past the size recorded at construction.
             if (newLength > mUnderlyingDataStreamLength)
@@ -65,14 +65,14 @@ namespace TelleRia
             if (!mIsUserWritable || mStreamLength.HasValue)
                 throw new InvalidOperationException();
 
-            ResizeStreamToNewLengthInternal(parLength);
+            SetLengthCore(parLength);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected abstract void ResizeStreamToNewLengthInternal(ulong parLength);
+        protected abstract void SetLengthCore(ulong parLength);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public IByteStream NewByteStream(ulong parOffset, ulong? parLength, bool parIsWritable)
+        public IByteStream CreateSubStream(ulong parOffset = 0UL, ulong? parLength = null, bool parIsWritable = false)
         {
             if (parIsWritable && !mIsUserWritable)
                 throw new ArgumentException();
@@ -101,11 +101,11 @@ namespace TelleRia
                     parLength = limitedLength - parOffset;
             }
 
-            return (InternalNewByteStream(parOffset, parLength, parIsWritable));
+            return (CreateSubStreamCore(parOffset, parLength, parIsWritable));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected abstract IByteStream InternalNewByteStream(ulong parOffset, ulong? parLength, bool parIsWritable);
+        protected abstract IByteStream CreateSubStreamCore(ulong parOffset, ulong? parLength, bool parIsWritable);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] Read(ulong parByteStart, byte[] parCache, uint parCacheStart, uint parNumBytesToRead)
@@ -132,12 +132,12 @@ namespace TelleRia
             if ((ulong)parCache.LongLength < parCacheStart + parNumBytesToRead)
                 Array.Resize(ref parCache, (int)(parCacheStart + parNumBytesToRead));
 
-            ReadArrayFromPosition(Offset + parByteStart, parCache, parCacheStart, parNumBytesToRead);
+            ReadCore(Offset + parByteStart, parCache, parCacheStart, parNumBytesToRead);
             return (parCache);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected abstract byte[] ReadArrayFromPosition(ulong parByteStart, byte[] parCache, uint parCacheStart, uint parNumBytesToRead);
+        protected abstract byte[] ReadCore(ulong parByteStart, byte[] parCache, uint parCacheStart, uint parNumBytesToRead);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Write(ulong parByteStart, byte[] parBytes, uint parBytesStart, uint parNumBytesToWrite)
@@ -161,11 +161,19 @@ namespace TelleRia
             if (mStreamLength.HasValue && parByteStart + parNumBytesToWrite > writableSizeOfStream)
                 throw new InvalidOperationException();
 
-            WriteArrayFromPosition(Offset + parByteStart, parBytes, parBytesStart, parNumBytesToWrite);
+            WriteCore(Offset + parByteStart, parBytes, parBytesStart, parNumBytesToWrite);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected abstract void WriteArrayFromPosition(ulong parByteStart, byte[] parBytes, uint parBytesStart, uint parNumBytesToWrite);
+        protected abstract void WriteCore(ulong parByteStart, byte[] parBytes, uint parBytesStart, uint parNumBytesToWrite);
+
+        public ulong Position { [MethodImpl(MethodImplOptions.NoInlining)] get; [MethodImpl(MethodImplOptions.NoInlining)] set; }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Flush()
+        {
+            FlushCore();
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void CloseStream()
@@ -173,10 +181,10 @@ namespace TelleRia
             if (!mIsUserWritable)
                 throw new InvalidOperationException();
 
-            InternalCloseStream();
+            FlushCore();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected abstract void InternalCloseStream();
+        protected abstract void FlushCore();
     }
 }

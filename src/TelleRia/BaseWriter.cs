@@ -37,6 +37,14 @@ namespace TelleRia
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void Rewind()
+		{
+			// Drops unflushed bytes; the next flush writes from the start of the stream.
+			position = 0u;
+			bufferCount = 0u;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void EnsureCapacity(uint count)
 		{
 			uint required = bufferCount + count;

@@ -10,48 +10,48 @@ namespace TelleRia
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public bool cglZ39pwy0N()
+		public bool ReadBool()
 		{
-			return this.j3lZ3JHHhs4() != 0;
+			return this.ReadByte() != 0;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public short YJUZ35jLa2v()
+		public short ReadInt16()
 		{
 			// Reads 2 bytes in big-endian order and reinterprets them as signed, so bytes FF FE
 			// give -2.
-			return (short)((ushort)this.IPUNoGXwhBs(2u, true));
+			return (short)((ushort)this.ReadVarUInt(2u, true));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public int sDLZ3Bc9EEa()
+		public int ReadInt32()
 		{
 			// Reads 4 bytes in big-endian order, so bytes 00 00 01 00 give 256.
-			return (int)((uint)this.IPUNoGXwhBs(4u, true));
+			return (int)((uint)this.ReadVarUInt(4u, true));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public long bdSZ3rkFOqR()
+		public long ReadInt64()
 		{
-			return (long)this.IPUNoGXwhBs(8u, true);
+			return (long)this.ReadVarUInt(8u, true);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public ushort r27Z3UA3v8Q()
+		public ushort ReadUInt16()
 		{
-			return (ushort)this.IPUNoGXwhBs(2u, true);
+			return (ushort)this.ReadVarUInt(2u, true);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public uint LkBZ3El6uSk()
+		public uint ReadUInt32()
 		{
-			return (uint)this.IPUNoGXwhBs(4u, true);
+			return (uint)this.ReadVarUInt(4u, true);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public ulong ngKZ36p6vdb()
+		public ulong ReadUInt64()
 		{
-			return this.IPUNoGXwhBs(8u, true);
+			return this.ReadVarUInt(8u, true);
 		}
 	}
 }

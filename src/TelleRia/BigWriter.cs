@@ -14,7 +14,7 @@ namespace TelleRia
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public void WriteBoolean(bool value)
+		public void WriteBool(bool value)
 		{
 			WriteByte((!value) ? ((byte)0) : ((byte)1));
 		}

@@ -14,5 +14,7 @@ namespace TelleRia {
     byte[] Read(ulong position, byte[] buffer, uint offset, uint count);
     void Write(ulong position, byte[] buffer, uint offset, uint count);
     void Flush();
+    ulong Size();
+    void CloseStream();
   }
 }

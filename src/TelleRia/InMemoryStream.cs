@@ -52,13 +52,13 @@ namespace TelleRia
 		private InMemoryBytes bytes;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override ulong GetLength()
+		protected override ulong GetLengthCore()
 		{
 			return bytes.Length;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		protected override void SetLength(ulong length)
+		protected override void SetLengthCore(ulong length)
 		{
 			bytes.Length = checked((uint)length);
 		}

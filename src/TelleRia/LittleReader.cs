@@ -24,37 +24,37 @@ namespace TelleRia
 		public short ReadInt16()
 		{
 			// The unsigned cast first keeps the sign bit: bytes FF FF read as -1.
-			return unchecked((short)(ushort)ReadNumber(2u, false));
+			return unchecked((short)(ushort)ReadVarUInt(2u, false));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public int ReadInt32()
 		{
-			return unchecked((int)(uint)ReadNumber(4u, false));
+			return unchecked((int)(uint)ReadVarUInt(4u, false));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public long ReadInt64()
 		{
-			return unchecked((long)ReadNumber(8u, false));
+			return unchecked((long)ReadVarUInt(8u, false));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public ushort ReadUInt16()
 		{
-			return unchecked((ushort)ReadNumber(2u, false));
+			return unchecked((ushort)ReadVarUInt(2u, false));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public uint ReadUInt32()
 		{
-			return unchecked((uint)ReadNumber(4u, false));
+			return unchecked((uint)ReadVarUInt(4u, false));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public ulong ReadUInt64()
 		{
-			return ReadNumber(8u, false);
+			return ReadVarUInt(8u, false);
 		}
 	}
 }

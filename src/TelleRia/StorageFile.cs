@@ -250,19 +250,32 @@ namespace TelleRia
 			private FileStreamWrapper wrapper;
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			protected override IByteStream jnHZ30ookEK(ulong offset, ulong? length, bool writable)
+			internal StorageFileStream(FileStreamWrapper wrapper, ulong offset, ulong? length)
+				: this(wrapper, offset, length, wrapper.CanWrite())
+			{
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			private StorageFileStream(FileStreamWrapper wrapper, ulong offset, ulong? length, bool writable)
+				: base(offset, length, writable, long.MaxValue)
+			{
+				this.wrapper = wrapper;
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			protected override IByteStream CreateSubStreamCore(ulong offset, ulong? length, bool writable)
 			{
 				return new StorageFileStream(this.wrapper, offset, length, writable);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			protected override ulong TcdZ32BH3qm()
+			protected override ulong GetLengthCore()
 			{
 				return this.wrapper.GetLength();
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			protected override byte[] tvoZ3wTEXu3(ulong position, byte[] buffer, uint offset, uint count)
+			protected override byte[] ReadCore(ulong position, byte[] buffer, uint offset, uint count)
 			{
 				// The count actually read is dropped, so on a short read the tail of the buffer
 				// keeps its old bytes.
@@ -271,13 +284,13 @@ namespace TelleRia
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			protected override void FvxZ38iYSOP(ulong position, byte[] buffer, uint offset, uint count)
+			protected override void WriteCore(ulong position, byte[] buffer, uint offset, uint count)
 			{
 				this.wrapper.Write(position, buffer, offset, count);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			protected override void ktQZ3WnDlLL()
+			protected override void FlushCore()
 			{
 				this.wrapper.Flush();
 			}

@@ -32,7 +32,7 @@ namespace TelleRia
 		internal bool Contains(string name)
 		{
 			// A name that exists either as a file or as a folder counts as contained.
-			string path = base.Path + Shared.f2xNpXWme64 + name;
+			string path = base.Path + Shared.DirectorySeparator + name;
 			if (new FileInfo(path).Exists)
 			{
 				return true;
@@ -70,7 +70,7 @@ namespace TelleRia
 		{
 			// Opens in Create mode, so an existing file of that name is emptied, and the new
 			// stream becomes the shared write stream.
-			return StorageFile.FromPath(new FileInfo(base.Path + Shared.f2xNpXWme64 + name).FullName).Open(FileAccessMode.Create);
+			return StorageFile.FromPath(new FileInfo(base.Path + Shared.DirectorySeparator + name).FullName).Open(FileAccessMode.Create);
 		}
 	}
 }

@@ -3,7 +3,6 @@ using BDEditor.Project.Clips;
 using BDEditor.Project.Data;
 using BDEditor.Project.UOP;
 using BDEditor.Utils;
-using BDEDLib;
 using MESManager;
 using Muxer.TransportStream;
 using Scenarist.AuthoringDBFile.ClipInfoBlock;

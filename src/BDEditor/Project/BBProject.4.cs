@@ -21,23 +21,8 @@ namespace BDEditor.Project
 	/// Project model holding settings, assets, clips, playlists, index, movie objects and Java
 	/// data, and turning an authoring database into this model.
 	/// </summary>
-	[Serializable]
-	public class BBProject
+	public partial class BBProject
 	{
-		public BBProjectSettings2 ProjectSettings;
-
-		public Assets Assets;
-
-		public Clips.Clips Clips;
-
-		public PlayLists.PlayLists PlayLists;
-
-		public IndexFile IndexFile;
-
-		public MovieObject[] MovieObjects;
-
-		public JavaData Java;
-
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void fillJava(Scenarist5.AuthoringDBFile.AuthoringDBFile scenarist)
 		{

@@ -2,33 +2,19 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 
-using BDEditor.Project.Assets;
 using BDEditor.Project.Data;
 using BDEditor.Project.Clips;
 using BDEditor.Utils;
-using BDEditor.Project.Playlist;
-using BDEditor.Project.Subtitle;
-using BDEditor.Print;
 using Muxer.Project;
 using MESManager;
 using Muxer;
 using System.Xml.Serialization;
 using Muxer.TransportStream;
 using BDEditor.Project.UOP;
-using BDEditor.Project.Settings;
-using BDEditor.Project.Editor.MVC;
-using BDEditor.Project.Editor.FFMpeg;
-using BDEditor.UHD.HDR;
-using SepSei;
 using Muxer.ClipInfo;
 using Muxer.Playlist;
-using BDEditor.Project.Editor;
 using BDEditor.Constants;
 using System.Runtime.CompilerServices;
-using btFy13pd5uf4WC4h18;
-using BDEditor.Project.Editor.OTS;
-using BDEditor.UHD.DataTypes;
-using BDEditor.UHD.HDR.Serialization;
 
 namespace BDEditor.Project
 {

@@ -4,27 +4,14 @@ using System.Windows.Forms;
 using System.ComponentModel.Design;
 
 using Muxer;
-using Muxer.Basic;
-using Muxer.M2TS;
 using Muxer.Project;
 using Muxer.ClipInfo;
 using Muxer.Playlist;
-using Muxer.Stream;
-using Muxer.Stream.Video;
-using Muxer.Stream.Audio;
 using Muxer.TransportStream;
-using Muxer.Thumbnails;
-using Muxer.BDMV;
-using Muxer.MOBJ;
 
 using BDEditor.Project.PlayLists;
 using BDEditor.Project.STNTable;
-using BDEditor.Project.Subtitles;
-using BDEditor.Project.MenuResources;
-using BDEditor.Project.FilesSource;
-using BDEditor.UI.Elements.MenuResources;
 using BDEditor.Constants;
-using BDEditor.Project.Renumerators;
 using System.Management;
 
 
@@ -33,11 +20,8 @@ namespace BDEditor.Project
 	/// <summary>
 	/// Summary description for Project.
 	/// </summary>
-	[Serializable]
-	public class BBProject
+	public partial class BBProject
 	{
-		public BBProjectSettings2 ProjectSettings;
-		public BDEditor.Project.PlayLists.PlayLists PlayLists;
 		#region extra functions
 
 		/// <summary>

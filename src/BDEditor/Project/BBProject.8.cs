@@ -6,24 +6,14 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using BDEditor.Constants;
-using BDEditor.Dialogs.Exporters;
-using BDEditor.FileOperations;
-using BDEditor.FileOperations.Exporters;
-using BDEditor.FileOperations.Importers;
 using BDEditor.Languages;
-using BDEditor.Localization;
-using BDEditor.Models;
-using BDEditor.Project.Streams.Video.HDR;
 using BDEditor.Utils;
-using BDEditor.Utils.DVD;
 using Muxer.ClipInfo;
 using Muxer.Playlist;
 using Muxer.Project;
 using Muxer.TransportStream;
 using BDEditor.Project.Clips;
 using BDEditor.Project.PlayLists;
-using BDEditor.Project.Streams.Video;
-using BDEditor.Project.Streams.Graphics;
 
 namespace BDEditor.Project
 {

@@ -6,8 +6,6 @@ using BDEditor.Project;
 using BDEditor.Project.Clips;
 using BDEditor.Project.PlayLists;
 using BDEditor.Project.STNTable;
-using BDEditor.Language;
-using BDEditor.Project.Chapters;
 using BDEditor.Project.Java;
 using btFy13pd5uf4WC4h18;
 

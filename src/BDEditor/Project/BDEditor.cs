@@ -5,11 +5,9 @@ using System.Drawing.Design;
 using System.Drawing;
 using System.ComponentModel;
 using System.Drawing.Drawing2D;
-using Muxer.VideoInfo;
 using BDEditor.Events;
 using BDEditor.StructureEditor;
 using System.Xml.Serialization;
-using IesMomBuilder;
 
 
 namespace BDEditor.Project

@@ -1,4 +1,3 @@
-using Muxer.BitStream;
 using Muxer.ObjectEditorAttributes;
 using Muxer.Utils;
 using System;

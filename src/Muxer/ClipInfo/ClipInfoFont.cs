@@ -2,7 +2,6 @@ using Muxer.ObjectEditorAttributes;
 using Muxer.Utils;
 using System;
 using System.ComponentModel;
-using NtspScenarist.Properties;
 
 
 

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using Muxer.ObjectEditorAttributes;
 using Muxer.Utils;
-using Muxer.Editors;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Windows.Forms;

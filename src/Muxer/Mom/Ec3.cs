@@ -3,8 +3,6 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using Muxer.Mom;
-using Muxer.Mom.Errors;
-using Muxer.Mom.LogItems;
 
 namespace Muxer.Mom
 {

@@ -1,4 +1,3 @@
-using MomBuilder;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,4 @@
 using System;
-using IesMux;
-using um.twu;
 
 namespace Muxer.Mom {
 	/* HEVC parsing class. */

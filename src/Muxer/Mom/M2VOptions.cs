@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using IesMomBuilder;
 
 namespace Muxer.Mom
 {

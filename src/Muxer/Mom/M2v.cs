@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 
 using System.Windows.Forms;
 
-using Muxer.Helpers;
 using Muxer.Utils;
 
 namespace Muxer.Mom

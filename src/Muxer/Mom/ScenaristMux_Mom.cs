@@ -1,4 +1,3 @@
-using IesMomBuilder;
 using System;
 using System.Collections;
 using System.ComponentModel;

@@ -1,4 +1,4 @@
-using Muxer.ClipInfo.StreamCodingInfo;
+using static Muxer.ClipInfo.StreamCodingInfo;
 using Muxer.ObjectEditorAttributes;
 using Muxer.Utils;
 using System;

@@ -1,5 +1,5 @@
 using Muxer.ClipInfo;
-using Muxer.ClipInfo.StreamCodingInfo;
+using static Muxer.ClipInfo.StreamCodingInfo;
 using Muxer.Playlist;
 
 namespace Muxer.TransportStream

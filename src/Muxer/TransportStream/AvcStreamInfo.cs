@@ -1,6 +1,6 @@
 using System;
 using Muxer.ClipInfo;
-using Muxer.ClipInfo.StreamCodingInfo;
+using static Muxer.ClipInfo.StreamCodingInfo;
 
 namespace Muxer.TransportStream
 {

@@ -1,5 +1,5 @@
 using Muxer.ClipInfo;
-using Muxer.ClipInfo.StreamCodingInfo;
+using static Muxer.ClipInfo.StreamCodingInfo;
 
 namespace Muxer.TransportStream
 {

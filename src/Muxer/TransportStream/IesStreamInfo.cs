@@ -1,7 +1,6 @@
 using System;
 using Muxer.Playlist;
 using Muxer.Utils;
-using Muxer.Sys;
 
 namespace Muxer.TransportStream
 {

@@ -1,5 +1,4 @@
 using Muxer.Playlist;
-using Muxer.Sys;
 using Muxer.Utils;
 using System;
 

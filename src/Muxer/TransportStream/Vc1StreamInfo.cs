@@ -1,4 +1,4 @@
-using Muxer.ClipInfo.StreamCodingInfo;
+using static Muxer.ClipInfo.StreamCodingInfo;
 
 namespace Muxer.TransportStream
 {

@@ -41,23 +41,23 @@ namespace ObmeLio.Udf
             TelleRia.LittleReader reader = new TelleRia.LittleReader(device, offsetToData + 16);
             // Skips miniumLogicalBlockSize - 16 bytes before reading the ICB tag. The field reads
             // below must stay in the same order and sizes as in Write.
-            reader.SkipCount(miniumLogicalBlockSize - 16);
+            reader.Fill(miniumLogicalBlockSize - 16);
             icbtag icbTag = new icbtag(reader);
-            reader.ReadUint(); // Uid
-            reader.ReadUint(); // Gid
-            reader.ReadUint(); // Permissions
-            reader.ReadUshort(); // FileLinkCount
+            reader.ReadUInt32(); // Uid
+            reader.ReadUInt32(); // Gid
+            reader.ReadUInt32(); // Permissions
+            reader.ReadUInt16(); // FileLinkCount
             reader.ReadByte(); // RecordFormat
             reader.ReadByte(); // RecordDisplayAttributes
-            reader.ReadUint(); // RecordLength
-            reader.ReadUlong(); // InformationLength
-            reader.ReadUlong(); // ObjectSize
-            reader.ReadUlong(); // LogicalBlocksRecorded
+            reader.ReadUInt32(); // RecordLength
+            reader.ReadUInt64(); // InformationLength
+            reader.ReadUInt64(); // ObjectSize
+            reader.ReadUInt64(); // LogicalBlocksRecorded
             new Timestamp(reader); // AccessDate
             new Timestamp(reader); // ModificationDate
             new Timestamp(reader); // CreationDate
             new Timestamp(reader); // AttributeDate
-            reader.ReadUint(); // Checkpoint
+            reader.ReadUInt32(); // Checkpoint
             reader.ReadByte(); // Reserved
             reader.ReadByte(); // Reserved
             reader.ReadByte(); // Reserved
@@ -65,9 +65,9 @@ namespace ObmeLio.Udf
             new long_ad(reader);
             new long_ad(reader);
             new imp_entity_id(reader);
-            reader.ReadUlong(); // UniqueID
-            uint extendedAttributesLength = reader.ReadUint();
-            uint allocationDescriptorsLength = reader.ReadUint();
+            reader.ReadUInt64(); // UniqueID
+            uint extendedAttributesLength = reader.ReadUInt32();
+            uint allocationDescriptorsLength = reader.ReadUInt32();
             BaseFileEntryDescriptor.Result result = new BaseFileEntryDescriptor.Result();
             result.RecordingTime = icbTag.RecordingTime;
             result.FileEntryAllocations = new Collection<FileEntryAllocation>();
@@ -91,25 +91,25 @@ namespace ObmeLio.Udf
             // Writing starts at offset 16 to leave room for the descriptor tag added at the end.
             ILittleWriter writer = va.GetLittleWriter(logicalBlockNumber, 16);
             new icbtag(priority, ad).Write(writer, va.AllLongAllocationDescriptors);
-            writer.WriteUint(0xffffffff); // Uid
-            writer.WriteUint(0xffffffff); // Gid
-            writer.WriteUint(permissions);
-            writer.WriteUshort(linkCount);
+            writer.WriteUInt32(0xffffffff); // Uid
+            writer.WriteUInt32(0xffffffff); // Gid
+            writer.WriteUInt32(permissions);
+            writer.WriteUInt16(linkCount);
             writer.WriteByte(0); // RecordFormat
             writer.WriteByte(0); // RecordDisplayAttributes
-            writer.WriteUint(0); // RecordLength
-            writer.WriteUlong(informationLength);
+            writer.WriteUInt32(0); // RecordLength
+            writer.WriteUInt64(informationLength);
             // ObjectSize takes the same value as InformationLength, since no extended attributes
             // are written.
-            writer.WriteUlong(informationLength); // ObjectSize
-            writer.WriteUlong(logicalBlocksRecorded);
+            writer.WriteUInt64(informationLength); // ObjectSize
+            writer.WriteUInt64(logicalBlocksRecorded);
             // One timestamp is used for all four dates, so they are identical.
             Timestamp ts = new Timestamp(va.Now);
             ts.Write(writer); // AccessDate
             ts.Write(writer); // ModificationDate
             ts.Write(writer); // CreationDate
             ts.Write(writer); // AttributeDate
-            writer.WriteUint(1); // Checkpoint
+            writer.WriteUInt32(1); // Checkpoint
             writer.WriteByte(0); // Reserved
             writer.WriteByte(0); // Reserved
             writer.WriteByte(0); // Reserved
@@ -117,11 +117,11 @@ namespace ObmeLio.Udf
             new long_ad().Write(writer);
             new long_ad().Write(writer);
             new imp_entity_id(implID).Write(writer);
-            writer.WriteUlong(uniqueID);
+            writer.WriteUInt64(uniqueID);
             // No extended attributes are written, so the allocation descriptors come right after
             // this length field.
-            writer.WriteUint(0); // ExtendedAttributesLength
-            writer.WriteUint(allocationLength);
+            writer.WriteUInt32(0); // ExtendedAttributesLength
+            writer.WriteUInt32(allocationLength);
             foreach (FileEntryAllocation fe in fes)
             {
                 fe.Write(writer, ad);

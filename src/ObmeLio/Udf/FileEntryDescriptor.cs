@@ -30,26 +30,26 @@ namespace ObmeLio.Udf
         internal static BaseFileEntryDescriptor.Result ReadBlock(IByteStream device, ulong offsetToData)
         {
             TelleRia.LittleReader reader = new TelleRia.LittleReader(device, offsetToData + 16);
-            reader.SkipCount(miniumLogicalBlockSize - 16);
+            reader.Fill(miniumLogicalBlockSize - 16);
             icbtag icbTag = new icbtag(reader);
-            reader.ReadUint(); // Uid
-            reader.ReadUint(); // Gid
-            reader.ReadUint(); // Permissions
-            reader.ReadUshort(); // FileLinkCount
+            reader.ReadUInt32(); // Uid
+            reader.ReadUInt32(); // Gid
+            reader.ReadUInt32(); // Permissions
+            reader.ReadUInt16(); // FileLinkCount
             reader.ReadByte(); // RecordFormat
             reader.ReadByte(); // RecordDisplayAttributes
-            reader.ReadUint(); // RecordLength
-            reader.ReadUlong(); // InformationLength
-            reader.ReadUlong(); // LogicalBlocksRecorded
+            reader.ReadUInt32(); // RecordLength
+            reader.ReadUInt64(); // InformationLength
+            reader.ReadUInt64(); // LogicalBlocksRecorded
             new Timestamp(reader); // AccessDate
             new Timestamp(reader); // ModificationDate
             new Timestamp(reader); // AttributeDate
-            reader.ReadUint(); // Checkpoint
+            reader.ReadUInt32(); // Checkpoint
             new long_ad(reader);
             new imp_entity_id(reader);
-            reader.ReadUlong(); // UniqueID
-            uint extendedAttributesLength = reader.ReadUint();
-            uint allocationDescriptorsLength = reader.ReadUint();
+            reader.ReadUInt64(); // UniqueID
+            uint extendedAttributesLength = reader.ReadUInt32();
+            uint allocationDescriptorsLength = reader.ReadUInt32();
             BaseFileEntryDescriptor.Result result = new BaseFileEntryDescriptor.Result();
             result.RecordingTime = icbTag.RecordingTime;
             result.FileEntryAllocations = new Collection<FileEntryAllocation>();
@@ -69,25 +69,25 @@ namespace ObmeLio.Udf
             }
             ILittleWriter writer = va.GetLittleWriter(logicalBlockNumber, 16);
             new icbtag(priority, ad).Write(writer, va.AllLongAllocationDescriptors);
-            writer.WriteUint(0xffffffff); // Uid
-            writer.WriteUint(0xffffffff); // Gid
-            writer.WriteUint(permissions);
-            writer.WriteUshort(linkCount);
+            writer.WriteUInt32(0xffffffff); // Uid
+            writer.WriteUInt32(0xffffffff); // Gid
+            writer.WriteUInt32(permissions);
+            writer.WriteUInt16(linkCount);
             writer.WriteByte(0); // RecordFormat
             writer.WriteByte(0); // RecordDisplayAttributes
-            writer.WriteUint(0); // RecordLength
-            writer.WriteUlong(informationLength);
-            writer.WriteUlong(logicalBlocksRecorded);
+            writer.WriteUInt32(0); // RecordLength
+            writer.WriteUInt64(informationLength);
+            writer.WriteUInt64(logicalBlocksRecorded);
             Timestamp ts = new Timestamp(va.Now);
             ts.Write(writer); // AccessDate
             ts.Write(writer); // ModificationDate
             ts.Write(writer); // AttributeDate
-            writer.WriteUint(1); // Checkpoint
+            writer.WriteUInt32(1); // Checkpoint
             new long_ad().Write(writer);
             new imp_entity_id(Properties.Resources.ThisIsTheVirtualFileSystem).Write(writer);
-            writer.WriteUlong(uniqueID);
-            writer.WriteUint(0); // ExtendedAttributesLength
-            writer.WriteUint(allocationLength);
+            writer.WriteUInt64(uniqueID);
+            writer.WriteUInt32(0); // ExtendedAttributesLength
+            writer.WriteUInt32(allocationLength);
             foreach (FileEntryAllocation fe in fes)
             {
                 fe.Write(writer, ad);

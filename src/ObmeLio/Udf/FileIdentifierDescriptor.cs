@@ -39,19 +39,19 @@ namespace ObmeLio.Udf
         internal static Result ReadBlock(IByteStream device, ulong offsetToData)
         {
             LittleReader reader = new LittleReader(device, offsetToData + 16);
-            reader.SkipCount(DefaultLength - 16);
-            reader.ReadUshort(); // FileVersionNumber
+            reader.Fill(DefaultLength - 16);
+            reader.ReadUInt16(); // FileVersionNumber
             CharacteristicMask fileCharacteristics = (CharacteristicMask)reader.ReadByte();
             uint lengthFileIdentifier = reader.ReadByte();
             fila_desc icb = new fila_desc(reader);
-            uint lengthOfImplementationUse = reader.ReadUshort();
+            uint lengthOfImplementationUse = reader.ReadUInt16();
             // Padding needed to reach a 4-byte boundary. Example: 38 + 5 + 0 = 43 needs 1 byte.
             uint readLength = (4 - (DefaultLength + lengthFileIdentifier + lengthOfImplementationUse) % 4) % 4;
             uint padding = lengthFileIdentifier + lengthOfImplementationUse + readLength;
-            reader.SkipCount(padding);
+            reader.Fill(padding);
             if (lengthOfImplementationUse != 0)
             {
-                reader.Skip(lengthOfImplementationUse);
+                reader.Discard(lengthOfImplementationUse);
             }
             FidType fidType = FidType.Other;
             if (fileCharacteristics == 0)
@@ -122,7 +122,7 @@ namespace ObmeLio.Udf
                 default:
                     throw new ArgumentException(Properties.Resources.UnknownFileType);
             }
-            writer.WriteUshort(1);
+            writer.WriteUInt16(1);
             writer.WriteByte((byte)fileCharacteristics);
             bool isUnicode;
             // Parent entries never carry a name, and a null or empty name gives length 0.
@@ -151,7 +151,7 @@ namespace ObmeLio.Udf
                 icb.Checkpoint = content;
             }
             icb.Write(writer);
-            writer.WriteUshort(0);
+            writer.WriteUInt16(0);
             if (lengthFileIdentifier != 0)
             {
                 writer.WriteBytes(Utilities.EncodeIdentifier(fileName, lengthFileIdentifier));

@@ -22,20 +22,20 @@ namespace ObmeLio.Udf
         internal static uint ReadBlock(IByteStream device, ulong offsetToData)
         {
             LittleReader reader = new LittleReader(device, offsetToData + 16);
-            reader.SkipCount(Length - 16);
+            reader.Fill(Length - 16);
             new Timestamp(reader); // RecordingDateAndTime
-            reader.ReadUshort(); // InterchangeLevel
-            reader.ReadUshort(); // MaximumInterchangeLevel
-            reader.ReadUint(); // CharacterSetList
-            reader.ReadUint(); // MaximumCharacterSetList
-            reader.ReadUint(); // FileSetNumber
-            reader.ReadUint(); // FileSetDescriptorNumber
+            reader.ReadUInt16(); // InterchangeLevel
+            reader.ReadUInt16(); // MaximumInterchangeLevel
+            reader.ReadUInt32(); // CharacterSetList
+            reader.ReadUInt32(); // MaximumCharacterSetList
+            reader.ReadUInt32(); // FileSetNumber
+            reader.ReadUInt32(); // FileSetDescriptorNumber
             new charspec(reader);
-            reader.Skip(128);
+            reader.Discard(128);
             new charspec(reader);
-            reader.Skip(32);
-            reader.Skip(32);
-            reader.Skip(32);
+            reader.Discard(32);
+            reader.Discard(32);
+            reader.Discard(32);
             long_ad rootDirectoryICB = new long_ad(reader);
             new domain_entity_id(reader);
             new long_ad(reader);
@@ -48,12 +48,12 @@ namespace ObmeLio.Udf
         {
             ILittleWriter writer = va.GetLittleWriter(logicalBlockNumber, 16);
             new Timestamp(va.Now).Write(writer); // RecordingDateAndTime
-            writer.WriteUshort(3); // InterchangeLevel
-            writer.WriteUshort(3); // MaximumInterchangeLevel
-            writer.WriteUint(1); // CharacterSetList
-            writer.WriteUint(1); // MaximumCharacterSetList
-            writer.WriteUint(0); // FileSetNumber
-            writer.WriteUint(0); // FileSetDescriptorNumber
+            writer.WriteUInt16(3); // InterchangeLevel
+            writer.WriteUInt16(3); // MaximumInterchangeLevel
+            writer.WriteUInt32(1); // CharacterSetList
+            writer.WriteUInt32(1); // MaximumCharacterSetList
+            writer.WriteUInt32(0); // FileSetNumber
+            writer.WriteUInt32(0); // FileSetDescriptorNumber
             charspec cs;
             cs = new charspec();
             cs.Write(writer);

@@ -23,7 +23,7 @@ namespace ObmeLio.Udf
         internal static void Write(VirtualArrangement va, uint logicalBlockNumber)
         {
             ILittleWriter writer = va.GetLittleWriter(logicalBlockNumber, 16);
-            writer.WriteUint(0x00000001);
+            writer.WriteUInt32(0x00000001);
             new udf_entity_id(Properties.Resources.UdfEntityIdentifier).Write(writer, va.AllLongAllocationDescriptors);
             charspec cs;
             cs = new charspec();

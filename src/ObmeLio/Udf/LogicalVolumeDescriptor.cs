@@ -19,7 +19,7 @@ namespace ObmeLio.Udf
             var reader = new LittleReader(stream, offset + DescriptorTag.DescriptorSize);
 
             // The limit excludes the tag, so reading past the 440-byte descriptor body is bounded.
-            reader.SetLimit(LogicalVolumeDescriptor.DescriptorSize - DescriptorTag.DescriptorSize);
+            reader.Fill(LogicalVolumeDescriptor.DescriptorSize - DescriptorTag.DescriptorSize);
             reader.ReadUInt32();
 
             new charspec(reader);
@@ -37,7 +37,7 @@ namespace ObmeLio.Udf
             reader.ReadUInt32();
 
             new imp_entity_id(reader);
-            reader.Jump(128);
+            reader.Discard(128);
             new extent_ad(reader);
 
             // Only the block number is returned; the partition reference and extent length are

@@ -26,7 +26,7 @@ namespace ObmeLio.Udf
 
             var reader = new LittleReader(stream, offset + DescriptorTag.DescriptorSize);
 
-            reader.SetLimit(PartitionVolumeDescriptor.DescriptorSize - DescriptorTag.DescriptorSize);
+            reader.Fill(PartitionVolumeDescriptor.DescriptorSize - DescriptorTag.DescriptorSize);
 
             reader.ReadUInt32(); // sequence number
 
@@ -40,7 +40,7 @@ namespace ObmeLio.Udf
             // ReadString for this to match.
             r.IsBlsPartition = ee.Identifier == Constants.BlsImplementationLongId;
 
-            reader.Jump(128);
+            reader.Discard(128);
 
             reader.ReadUInt32(); // access type
 

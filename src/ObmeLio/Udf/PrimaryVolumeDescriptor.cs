@@ -25,7 +25,7 @@ namespace ObmeLio.Udf
 
             var reader = new LittleReader(stream, offset + DescriptorTag.DescriptorSize);
 
-            reader.SetLimit(PrimaryVolumeDescriptor.DescriptorSize - DescriptorTag.DescriptorSize);
+            reader.Fill(PrimaryVolumeDescriptor.DescriptorSize - DescriptorTag.DescriptorSize);
 
             reader.ReadUInt32();
             reader.ReadUInt32();
@@ -53,7 +53,7 @@ namespace ObmeLio.Udf
             new imp_entity_id(reader);
 
             // Skips the implementation use area.
-            reader.Jump(64);
+            reader.Discard(64);
 
             reader.ReadUInt32();
             reader.ReadUInt16();

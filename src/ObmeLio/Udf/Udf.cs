@@ -19,9 +19,9 @@ namespace ObmeLio.Udf
         internal void Write(ILittleWriter parWriter)
         {
             // Partition map type
-            parWriter.WriteUInt8(1);
+            parWriter.WriteByte(1);
             // Length in bytes
-            parWriter.WriteUInt8(6);
+            parWriter.WriteByte(6);
             // Logical volume number
             parWriter.WriteUInt16(1);
 
@@ -36,14 +36,14 @@ namespace ObmeLio.Udf
         internal void Write(ILittleWriter parWriter, uint parPartitionId, bool parIsOutputUdf25)
         {
             // Partition map type
-            parWriter.WriteUInt8(2);
+            parWriter.WriteByte(2);
             // Length in bytes
-            parWriter.WriteUInt8((byte)parPartitionId);
+            parWriter.WriteByte((byte)parPartitionId);
             // Reserved
-            parWriter.WriteUInt8(0);
+            parWriter.WriteByte(0);
 
             // Reserved
-            parWriter.WriteUInt8(0);
+            parWriter.WriteByte(0);
 
             // The identifier is written through the UDF revision flag, so its suffix follows the
             // same revision as the rest of the headers.
@@ -102,7 +102,7 @@ namespace ObmeLio.Udf
             parWriter.WriteUInt16(mAllocationUnitBlockSize);
 
             // This single trailing byte ends the map; the writer emits no padding after it.
-            parWriter.WriteUInt8(1);
+            parWriter.WriteByte(1);
         }
     }
 
@@ -127,16 +127,16 @@ namespace ObmeLio.Udf
 
             parReader.ReadUInt16();
 
-            parReader.ReadUInt8();
+            parReader.ReadByte();
 
-            parReader.ReadUInt8();
+            parReader.ReadByte();
 
             parReader.ReadUInt16();
 
             // reserved
-            parReader.ReadUInt8();
+            parReader.ReadByte();
 
-            mFileType = parReader.ReadUInt8();
+            mFileType = parReader.ReadByte();
 
             // extended file entries icb
             new lb_addr(parReader);
@@ -158,23 +158,23 @@ namespace ObmeLio.Udf
             parWriter.WriteUInt16(4);
 
             // Strategy
-            parWriter.WriteUInt8(0);
+            parWriter.WriteByte(0);
 
             // Strategy parameter
-            parWriter.WriteUInt8(0);
+            parWriter.WriteByte(0);
 
             // Max number of entries
             parWriter.WriteUInt16(1);
 
             // reserved
-            parWriter.WriteUInt8(0);
+            parWriter.WriteByte(0);
 
-            parWriter.WriteUInt8(mFileType);
+            parWriter.WriteByte(mFileType);
 
             // ext file entry icb
             for (int i = 0; i < 6; ++i)
             {
-                parWriter.WriteUInt8(0);
+                parWriter.WriteByte(0);
             }
 
             // The allocation type is masked to three bits, so the other flag bits are always
@@ -231,10 +231,10 @@ namespace ObmeLio.Udf
         internal imp_use_ext_attr(ILittleReader parReader)
         {
             mCharSet = parReader.ReadUInt32();
-            mLowerLogicalVolumeInterval = parReader.ReadUInt8();
-            mUpperLogicalVolumeInterval = parReader.ReadUInt8();
-            mMaximumUdfWriteRevision = parReader.ReadUInt8();
-            mMinimumUdfReadRevision = parReader.ReadUInt8();
+            mLowerLogicalVolumeInterval = parReader.ReadByte();
+            mUpperLogicalVolumeInterval = parReader.ReadByte();
+            mMaximumUdfWriteRevision = parReader.ReadByte();
+            mMinimumUdfReadRevision = parReader.ReadByte();
             mNumberOfFiles = parReader.ReadUInt32();
             mNumberOfDirectories = parReader.ReadUInt32();
 
@@ -324,7 +324,7 @@ namespace ObmeLio.Udf
                 // Don't write non-ASCII chars.
                 if (curChar >= 0x20 && curChar <= 0x7F)
                 {
-                    parWriter.WriteUInt8((byte)curChar);
+                    parWriter.WriteByte((byte)curChar);
                     actualVolumeDescriptorLength++;
                 }
             }
@@ -332,7 +332,7 @@ namespace ObmeLio.Udf
             // Pads with zero bytes so exactly parLengthOfDescriptor bytes are always written.
             for (; actualVolumeDescriptorLength < parLengthOfDescriptor; actualVolumeDescriptorLength++)
             {
-                parWriter.WriteUInt8(0);
+                parWriter.WriteByte(0);
             }
         }
 

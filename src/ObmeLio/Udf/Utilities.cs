@@ -19,7 +19,7 @@ namespace ObmeLio.Udf
         /// </summary>
         public charspec(ILittleReader reader)
         {
-            reader.Jump(64);
+            reader.Discard(64);
         }
 
         /// <summary>

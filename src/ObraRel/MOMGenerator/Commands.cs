@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.IO;
 using Muxer.Mom;
-using Demuxer.Mpeg2;
 
 namespace ObraRel.MOMGenerator
 {

@@ -3,7 +3,6 @@ namespace ObraRel.MOMGenerator
   using Scenarist;
   using Scenarist.AuthoringDBFile;
   using Scenarist.AuthoringDBFile.AssetBlock;
-  using Scenarist.AuthoringDBFile.GPRListBlock;
   using Scenarist.AuthoringDBFile.LayoutBlock;
   using Scenarist.AuthoringDBFile.PGIGTextSTBlock;
   using Scenarist.AuthoringDBFile.PiPMetadataBlock;

@@ -4,7 +4,7 @@ using UserInterface;
 namespace UserInterface.Log
 {
 	/// <summary>
-	/// These are message type codes that MessageItem.Type can take.
+	/// These are message type codes that MessageItem.MessageID can take.
 	/// </summary>
 	public static class Log
 	{
@@ -21,12 +21,14 @@ namespace UserInterface.Log
 	internal struct MessageItem
 	{
 		public string Message;
-		public int Type;
-		public int Red;
-		public int Green;
-		public int Blue;
+		public int MessageID;
+		public int ColorValueR;
+		public int ColorValueG;
+		public int ColorValueB;
 		public bool IsBold;
 		public bool IsItalic;
 		public bool IsUnderline;
+		public bool IsVisible;
+		public bool ShowAllways;
 	}
 }

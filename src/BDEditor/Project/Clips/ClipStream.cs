@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing.Design;
 using System.ComponentModel;
 using System.Xml.Serialization;
-using BDEditor.Project.Elementary;
 using BDEditor.Project.Element;
 using BDEditor.Project.Data;
 using BDEditor.Properties;

@@ -1,5 +1,4 @@
 using BDEditor.InfoParser;
-using BDEditor.MesInfoCoding;
 using BDEditor.Properties;
 using BDEditor.Utils;
 using System;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using BDEditor.Project.Element;
 using BDEditor.Project.Data;
-using BDEditor.Project.MovieObjects;
 using BDEditor.Project.CPS;
 using BDEditor.Properties;
 

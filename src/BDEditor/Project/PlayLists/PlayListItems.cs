@@ -1,8 +1,6 @@
 namespace BDEditor.Project.PlayLists
 {
     using BDEditor.Constants;
-    using BDEditor.Constants.Ofc;
-    using BDEditor.Core;
     using BDEditor.Project.Clips;
     using BDEditor.Properties;
     using BDEditor.Utils;

@@ -4,11 +4,8 @@ using BDEditor.Utils;
 using BDEditor.Project.Element;
 using BDEditor.Project.STNTable;
 using System.Windows.Forms;
-using BDEditor.Project.ProjectMenu;
-using BDEditor.UI.Project_BD;
 using BDEditor.Project.UOP;
 using BDEditor.Project040;
-using BDEditor.Project041;
 
 namespace BDEditor.Project.PlayLists
 {

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using BDEditor.IO;
 using System.Xml.Serialization;
 
 namespace BDEditor.Project.STNTable

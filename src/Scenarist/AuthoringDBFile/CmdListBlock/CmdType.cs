@@ -3,7 +3,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
 using System.IO;
 //-----------------------
-using Common;
 using Scenarist.AuthoringDBFile.FolderBlock;
 
 namespace Scenarist.AuthoringDBFile.CmdListBlock

@@ -1,7 +1,6 @@
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
 //----------------------
-using Common;
 
 namespace Scenarist.AuthoringDBFile.FileRecords
 {

@@ -7,9 +7,7 @@ using System.IO;
 using STM.Constants;
 using Scenarist.AuthoringDBFile;
 using System.IO.Compression;
-using Scenarist.ProjectGenerator.Decoders;
 using System.Management;
-using Scenarist.ProjectGenerator.PCH;
 
 namespace Scenarist.ProjectGenerator.Assets
 {

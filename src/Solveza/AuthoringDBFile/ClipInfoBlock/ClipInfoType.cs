@@ -3,7 +3,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using Muxer.ClipInfo;
 
-namespace Solveza.AuthoringDBFile.ClipInfoBlock
+namespace Scenarist.AuthoringDBFile.ClipInfoBlock
 {
 	/// <summary>
 	/// Clip entry of the authoring project, serialized to XML. Its stream loops list the assets

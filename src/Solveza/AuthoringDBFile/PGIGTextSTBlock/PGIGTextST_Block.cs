@@ -1,8 +1,8 @@
 using System;
 using System.Xml.Serialization;
-using Solveza.AuthoringDBFile.AssetBlock;
+using Scenarist.AuthoringDBFile.AssetBlock;
 
-namespace Solveza.AuthoringDBFile.PGIGTextSTBlock
+namespace Scenarist.AuthoringDBFile.PGIGTextSTBlock
 {
     public class EffectSequence_BlockType
     {

@@ -1,16 +1,14 @@
 using cJxwT5Abi5ieaPFhYb;
 using Muxer.ClipInfo;
-using Muxer.Common;
 using Muxer.Playlist;
 using Muxer.Project;
-using Muxer.Utilities;
-using Solveza.AuthoringDBFile.AssetBlock;
-using Solveza.AuthoringDBFile.ClipInfoBlock;
-using Solveza.AuthoringDBFile.PiPMetadataBlock;
-using Solveza.AuthoringDBFile.PlayItemBlock;
-using Solveza.AuthoringDBFile.PLMarkBlock;
-using Solveza.AuthoringDBFile.SubPathBlock;
-using Solveza.AuthoringDBFile.SubPlayItemBlock;
+using Scenarist.AuthoringDBFile.AssetBlock;
+using Scenarist.AuthoringDBFile.ClipInfoBlock;
+using Scenarist.AuthoringDBFile.PiPMetadataBlock;
+using Scenarist.AuthoringDBFile.PlayItemBlock;
+using Scenarist.AuthoringDBFile.PLMarkBlock;
+using Scenarist.AuthoringDBFile.SubPathBlock;
+using Scenarist.AuthoringDBFile.SubPlayItemBlock;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,7 +17,7 @@ using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
 using static btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9;
 
-namespace Solveza.AuthoringDBFile.PlayListBlock
+namespace Scenarist.AuthoringDBFile.PlayListBlock
 {
     public class PlayList_type
     {

@@ -25,7 +25,7 @@ namespace BDEditor
                 return false;
             }
             MesReader mer = new MesReader(MESFilename); //Read the information from the file
-            if (mer.GetInt("Container_Format_Id") != 2 || mer.GetInt(Constants.MesReaderFileFormatErrorMessage) != 1)
+            if (mer.GetInt("Container_Format_Id") != 2 || mer.GetInt(Constants.Constants.MesReaderFileFormatErrorMessage) != 1)
             {
                 return false;
             }

@@ -25,7 +25,7 @@ namespace BDEditor
                 return false;
             }
             MesReader mer = new MesReader(MESFilename); //Read the information from the file
-            if (mer.GetInt("Container_Format_Id") != 36 || mer.GetInt(Constants.MesReaderFileFormatErrorMessage) != 1)
+            if (mer.GetInt("Container_Format_Id") != 36 || mer.GetInt(Constants.Constants.MesReaderFileFormatErrorMessage) != 1)
             {
                 return false;
             }
@@ -190,7 +190,7 @@ namespace BDEditor
                 return false;
             }
             MesReader mer = new MesReader(MESFilename); //Read the information from the file
-            if (mer.GetInt("Container_Format_Id") != 27 || mer.GetInt(Constants.MesReaderFileFormatErrorMessage) != 1)
+            if (mer.GetInt("Container_Format_Id") != 27 || mer.GetInt(Constants.Constants.MesReaderFileFormatErrorMessage) != 1)
             {
                 return false;
             }
@@ -330,8 +330,8 @@ namespace BDEditor
             }
             MesReader mer = new MesReader(MESFilename); //Read the information from the file
             // Container id 2 or 234 is accepted, in both cases only when the format field is 1.
-            if ((mer.GetInt("Container_Format_Id") != 2 || mer.GetInt(Constants.MesReaderFileFormatErrorMessage) != 1) &&
-                (mer.GetInt("Container_Format_Id") != 234 || mer.GetInt(Constants.MesReaderFileFormatErrorMessage) != 1))
+            if ((mer.GetInt("Container_Format_Id") != 2 || mer.GetInt(Constants.Constants.MesReaderFileFormatErrorMessage) != 1) &&
+                (mer.GetInt("Container_Format_Id") != 234 || mer.GetInt(Constants.Constants.MesReaderFileFormatErrorMessage) != 1))
             {
                 return false;
             }
@@ -360,8 +360,8 @@ namespace BDEditor
                 return false;
             }
             MesReader mer = new MesReader(MESFilename); //Read the information from the file
-            if ((mer.GetInt("Container_Format_Id") != 2 || mer.GetInt(Constants.MesReaderFileFormatErrorMessage) != 1) &&
-                (mer.GetInt("Container_Format_Id") != 234 || mer.GetInt(Constants.MesReaderFileFormatErrorMessage) != 1))
+            if ((mer.GetInt("Container_Format_Id") != 2 || mer.GetInt(Constants.Constants.MesReaderFileFormatErrorMessage) != 1) &&
+                (mer.GetInt("Container_Format_Id") != 234 || mer.GetInt(Constants.Constants.MesReaderFileFormatErrorMessage) != 1))
             {
                 return false;
             }

@@ -6,6 +6,7 @@ using Microsoft.Win32;
 using Muxer;
 using Muxer.TransportStream;
 using MESManager;
+using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
 
 namespace BDEditor
 {
@@ -24,8 +25,8 @@ namespace BDEditor
                 if (num == 1)
                 {
                     text = registryKey.GetValue("InstallDir").ToString();
-                    BDEditor.Constants.EXPORTEDBD = text;
-                    BDEditor.Constants.IMAGEBASE = text;
+                    BDEditor.Constants.Constants.EXPORTEDBD = text;
+                    BDEditor.Constants.Constants.IMAGEBASE = text;
                 }
                 else if (num == 2)
                 {
@@ -36,8 +37,8 @@ namespace BDEditor
                     }
                     else
                     {
-                        BDEditor.Constants.EXPORTEDBD = text;
-                        BDEditor.Constants.IMAGEBASE = text;
+                        BDEditor.Constants.Constants.EXPORTEDBD = text;
+                        BDEditor.Constants.Constants.IMAGEBASE = text;
                     }
                 }
 			}
@@ -46,19 +47,19 @@ namespace BDEditor
 			{
                 if (DeriveLocale.getLanguage().Equals("fr"))
                 {
-                    MessageBox.Show(BDEditor.Constants.CAUSEOFERROR_FRENCH + "\n\n" + BDEditor.Constants.RESOLUTION_FRENCH, BDEditor.Constants.TITLEOFERROR_FRENCH, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    MessageBox.Show(BDEditor.Constants.Constants.CAUSEOFERROR_FRENCH + "\n\n" + BDEditor.Constants.Constants.RESOLUTION_FRENCH, BDEditor.Constants.Constants.TITLEOFERROR_FRENCH, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 
                     Environment.Exit(-2);
                 }
                 else if (DeriveLocale.getLanguage().Equals("ja"))
                 {
-                    MessageBox.Show(BDEditor.Constants.CAUSEOFERROR_JAPANESE + "\n\n" + BDEditor.Constants.RESOLUTION_JAPANESE, BDEditor.Constants.TITLEOFERROR_JAPANESE, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    MessageBox.Show(BDEditor.Constants.Constants.CAUSEOFERROR_JAPANESE + "\n\n" + BDEditor.Constants.Constants.RESOLUTION_JAPANESE, BDEditor.Constants.Constants.TITLEOFERROR_JAPANESE, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 
                     Environment.Exit(-2);
                 }
                 else
                 {
-                    MessageBox.Show(BDEditor.Constants.CAUSEOFERROR + "\n\n" + BDEditor.Constants.RESOLUTION, BDEditor.Constants.TITLEOFERROR, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    MessageBox.Show(BDEditor.Constants.Constants.CAUSEOFERROR + "\n\n" + BDEditor.Constants.Constants.RESOLUTION, BDEditor.Constants.Constants.TITLEOFERROR, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 
                     Environment.Exit(-2);
                 }

@@ -34,9 +34,9 @@ namespace BlbObjects
         private BlbClipAtcDelta Read(IBigReader c)
         {
             // Leading bytes are skipped before the data start offset.
-            c.Discard(14u);
+            c.Fill(14u);
             SetDataStart(c.ReadUInt32());
-            SetClipId(Blb.IdToInt(c.ReadUInt16(5u)));
+            SetClipId(Blb.ParsePrefix(c.ReadUInt16(5u)));
             // Remaining fields are read and discarded so the reader ends past this record.
             c.ReadUInt16();
             c.ReadUInt16();

@@ -156,25 +156,25 @@ namespace BlbObjects
             // decoding then throws.
             HashAddSourceFile(indexSourceFile, anyHashSha1);
 
-            BlbIndexFile indexFile = BlbIndexFile.Decode(indexSourceFile);
+            BlbIndexFile indexFile = BlbIndexFile.Read(indexSourceFile);
             ret.IndexFile = indexFile;
             SourceFile movieObjectSourceFile = GetRequiredMandatoryBdmvDirectoryFileSingle(
                 "MovieObject.bdmv", "BDMV", sourceRootDirectory);
             HashAddSourceFile(movieObjectSourceFile, anyHashSha1);
 
-            BlbMovieObjectFile movieObjectFile = BlbMovieObjectFile.Decode(movieObjectSourceFile);
+            BlbMovieObjectFile movieObjectFile = BlbMovieObjectFile.Read(movieObjectSourceFile);
             IReadOnlyCollection<BlbMovieObject> movieObjectCollection =
-                movieObjectFile.MovieObjectCollection_Get();
+                movieObjectFile.GetObjects();
             ret.MovieObjectFile = movieObjectFile;
 
             // fill in title information
             #region FillInTitleInformation
-            BlbTitle firstPlayback = indexFile.FirstPlayback_Get();
+            BlbTitle firstPlayback = indexFile.GetFirstPlay();
 
             // A null-object title has no movie object to link and is left unchanged.
-            if (!firstPlayback.NullObject_Get())
+            if (!firstPlayback.IsMovieObject())
             {
-                int movieObjectId = firstPlayback.MovieObjectId_Obtain();
+                int movieObjectId = firstPlayback.GetPlaylist();
 
                 // A negative ID means the title carries no movie object reference, so nothing is
                 // linked.
@@ -189,15 +189,15 @@ namespace BlbObjects
                     }
 
                     BlbMovieObject movieObjectFound = movieObjectCollection.ElementAt(movieObjectId);
-                    firstPlayback.MovieObject_Set(movieObjectFound);
+                    firstPlayback.SetMovieObject(movieObjectFound);
                 }
             }
 
-            BlbTitle topMenu = indexFile.TopMenu_Get();
+            BlbTitle topMenu = indexFile.GetTopMenu();
 
-            if (!topMenu.NullObject_Get())
+            if (!topMenu.IsMovieObject())
             {
-                int movieObjectId = topMenu.MovieObjectId_Obtain();
+                int movieObjectId = topMenu.GetPlaylist();
 
                 if (movieObjectId >= 0)
                 {
@@ -208,16 +208,16 @@ namespace BlbObjects
                     }
 
                     BlbMovieObject movieObjectFound = movieObjectCollection.ElementAt(movieObjectId);
-                    topMenu.MovieObject_Set(movieObjectFound);
+                    topMenu.SetMovieObject(movieObjectFound);
                 }
             }
 
             // Regular titles follow the same linking rules as first playback and top menu.
-            foreach (BlbTitle title in indexFile.TitleCollection_Obtain())
+            foreach (BlbTitle title in indexFile.GetTitles())
             {
-                if (!title.NullObject_Get())
+                if (!title.IsMovieObject())
                 {
-                    int movieObjectId = title.MovieObjectId_Obtain();
+                    int movieObjectId = title.GetPlaylist();
 
                     if (movieObjectId >= 0)
                     {
@@ -228,7 +228,7 @@ namespace BlbObjects
                         }
 
                         BlbMovieObject movieObjectFound = movieObjectCollection.ElementAt(movieObjectId);
-                        title.MovieObject_Set(movieObjectFound);
+                        title.SetMovieObject(movieObjectFound);
                     }
                 }
             }
@@ -245,7 +245,7 @@ namespace BlbObjects
                 HashAddSourceFile(kvpIdFile.Value, anyHashSha1);
 
                 BlbPlaylistFile playlistFile =
-                    BlbPlaylistFile.Decode(kvpIdFile.Value, kvpIdFile.Key);
+                    BlbPlaylistFile.Instance(kvpIdFile.Value, kvpIdFile.Key);
                 // The indexer overwrites, so two files that parse to the same number leave only
                 // the later one in the dictionary, though both were hashed.
                 ret.PlaylistFilesEditable[kvpIdFile.Key] = playlistFile;
@@ -262,7 +262,7 @@ namespace BlbObjects
                 HashAddSourceFile(kvpIdFile.Value, anyHashSha1);
 
                 BlbClipInfoFile clipInfoFile =
-                    BlbClipInfoFile.Decode(kvpIdFile.Value, kvpIdFile.Key);
+                    BlbClipInfoFile.Parse(kvpIdFile.Value, kvpIdFile.Key);
                 ret.ClipInfoFilesEditable[kvpIdFile.Key] = clipInfoFile;
 
                 // add information from the clip associated '.m2ts' file
@@ -300,7 +300,7 @@ namespace BlbObjects
         private static SourceFile GetClipStreamFile(int clipNumber, string fileExtension, string directoryName, SourceVolume sourceRootDirectory)
         {
             return GetRequiredMandatoryBdmvDirectoryFileSingle(
-                Blb.GetClipNumberFileName(clipNumber, fileExtension), directoryName, sourceRootDirectory);
+                Blb.ToPrefix(clipNumber, fileExtension), directoryName, sourceRootDirectory);
         }
 
         /// <summary>
@@ -310,12 +310,12 @@ namespace BlbObjects
         private static KeyValuePair<int, SourceFile> GetBdmvDirectoryIdentifiedFile(SourceNode node, string fileExtension)
         {
             // node was of wrong type, file number undetectable, or file was of wrong type
-            int fileNumber = Blb.RetrieveNumberedDetectNumber(node.NodeName_Get(), out string parsedFileExtension);
+            int fileNumber = Blb.ParsePrefix(node.Name, out string parsedFileExtension);
 
             if ((!(node is SourceFile)) || fileNumber == -1 || !string.Equals(parsedFileExtension, fileExtension, StringComparison.OrdinalIgnoreCase))
             {
                 throw new ReportableException(
-                    StringObfuscator.SFL("CNSNI NBrhL@pL_X_]^dbb_RSPcLZU"), node.NodeName_Get(), fileExtension, null);
+                    StringObfuscator.SFL("CNSNI NBrhL@pL_X_]^dbb_RSPcLZU"), node.Name, fileExtension, null);
             }
 
             return new KeyValuePair<int, SourceFile>(fileNumber, (SourceFile)node);
@@ -329,7 +329,7 @@ namespace BlbObjects
         private static void HashAddSourceFile(SourceFile sourceFile, HashSHA1 anyHashSha1)
         {
             IByteStream hds = sourceFile.GetByteStream(0);
-            ulong expectedSizeBytes = sourceFile.FileLength_Obtain();
+            ulong expectedSizeBytes = sourceFile.Length;
             ulong sizeRemainingBytes = expectedSizeBytes;
             ulong currentOffset = 0;
             uint grabbedCount = 20 * 1024;
@@ -339,7 +339,7 @@ namespace BlbObjects
             {
                 // The loop uses a strict greater-than, so a file of exactly 20,480 bytes is hashed
                 // by the remainder step as a single block.
-                anyHashSha1.TransformBlock(
+                anyHashSha1.Update(
                     hds.Read(
                     currentOffset, new byte[grabbedCount], 0, (uint)grabbedCount),
                     grabbedCount);
@@ -350,7 +350,7 @@ namespace BlbObjects
             // read any remaining data
             if (sizeRemainingBytes > 0)
             {
-                anyHashSha1.TransformBlock(
+                anyHashSha1.Update(
                     hds.Read(
                     currentOffset, new byte[sizeRemainingBytes],
                     0, (uint)sizeRemainingBytes),
@@ -384,16 +384,16 @@ namespace BlbObjects
         private static void HashAddSourceFileEvenThoughIncomplete(
             SourceFile sourceFile, HashSHA1 anyHashSha1)
         {
-            ulong actualSizeBytes = sourceFile.FileLength_Obtain();
+            ulong actualSizeBytes = sourceFile.Length;
 
             // add the actual size of the file
-            anyHashSha1.TransformBlock(BigWriter.GetUInt64Bytes(actualSizeBytes), 8);
+            anyHashSha1.Update(BigWriter.GetUInt64Bytes(actualSizeBytes), 8);
 
             // calculate how much to hash of the first source file
             ulong hashSize = (actualSizeBytes <= (6 * 1024)) ? actualSizeBytes : (6 * 1024);
 
             IByteStream hds = sourceFile.GetByteStream(0);
-            anyHashSha1.TransformBlock(
+            anyHashSha1.Update(
                     hds.Read(0, new byte[hashSize], 0, (uint)hashSize),
                     (uint)hashSize);
         }

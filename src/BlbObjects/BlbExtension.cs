@@ -27,7 +27,7 @@ namespace BlbObjects
 
             // Each entry is read from where the shared reader stopped, so entries are decoded
             // strictly in order.
-            bigReader.Discard(12);
+            bigReader.Fill(12);
 
             ret.Id1 = bigReader.ReadUInt16();
             ret.Id2 = bigReader.ReadUInt16();
@@ -35,7 +35,7 @@ namespace BlbObjects
             uint offset = bigReader.ReadUInt32();
             uint length = bigReader.ReadUInt32();
 
-            ulong fileLength = sourceFile.FileLength_Obtain();
+            ulong fileLength = sourceFile.Length;
             // The entry's offset counts from the start of the extension block, not from the start
             // of the file.
             ulong dataStart = extensionOffset + offset;
@@ -47,7 +47,7 @@ namespace BlbObjects
             {
                 throw new ReportableException(
                     StringObfuscator.SFL("WG`SV_MBQeT`RUWLP@TaWafh`VgDNUT]U_E\\KWWY"),
-                    extensionOffset.ToString(), sourceFile.NodeName_Get(), null);
+                    extensionOffset.ToString(), sourceFile.Name, null);
             }
 
             IByteStream thisFile = sourceFile.GetByteStream(0);

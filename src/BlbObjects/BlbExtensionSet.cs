@@ -37,7 +37,7 @@ namespace BlbObjects
                     new BigReader(sourceFile.GetByteStream(fileOffset), 0, null);
 
             // skip the leading 12 bytes
-            bigReader.Discard(12);
+            bigReader.Fill(12);
 
             // Zero means no extension data. Values 1 to 7 are rejected because they would point
             // inside the eight bytes that follow.
@@ -48,7 +48,7 @@ namespace BlbObjects
             {
                 throw new ReportableException(
                     StringObfuscator.SFL("WG`SV_MBQeT`RUWLP@TaWafh`VgDNUT]U_E\\KWWY"),
-                    fileOffset.ToString(), sourceFile.NodeName_Get(), null);
+                    fileOffset.ToString(), sourceFile.Name, null);
             }
 
             // only process extension data if there is any to process

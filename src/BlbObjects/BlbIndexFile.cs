@@ -131,7 +131,7 @@ namespace BlbObjects
       // indexes block, a title with an unknown object type or a bad object name, or a non-BDJ
       // title with no movie object.
       BlbIndexFile index = new BlbIndexFile();
-      BigReader reader = new BigReader(file.OpenRead(0UL), 0UL);
+      BigReader reader = new BigReader(file.GetByteStream(0UL), 0UL);
       // 78 bytes cover the fixed header: 4 magic, 4 version, 4 indexes offset, 4 extension offset,
       // 24 skipped, 4 length, 2 flag bytes and 32 user-data bytes.
       reader.Fill(78U);
@@ -167,7 +167,7 @@ namespace BlbObjects
       index.SetUserData(reader.ReadBytes(32U));
       // A second stream is opened at the indexes offset, so the two readers do not depend on each
       // other's position.
-      BigReader indexesReader = new BigReader(file.OpenRead(0UL), indexesStart);
+      BigReader indexesReader = new BigReader(file.GetByteStream(0UL), indexesStart);
       // 30 bytes are 4 length bytes, a 12-byte first-play entry, a 12-byte top-menu entry and a
       // 2-byte title count.
       indexesReader.Fill(30U);
@@ -190,7 +190,7 @@ namespace BlbObjects
 
         // Only numbered titles must point to a movie object. First play and top menu may keep the
         // -1 "none" id.
-        if (!title.IsBdj() && title.GetMovieObjectId() < 0)
+        if (!title.IsMovieObject() && title.GetPlaylist() < 0)
           throw new ReportableException(ResourceStrings.Get(117942), (1 + n).ToString());
         
         index.GetTitleList().Add(title);
@@ -198,7 +198,7 @@ namespace BlbObjects
 
       // An offset of zero means the file has no extension data, so Extensions stays null.
       if (extensionStart != 0U)
-        index.SetExtensions(BlbExtensionSet.Read(file, extensionStart));
+        index.SetExtensions(BlbExtensionSet.Decode(file, extensionStart));
       
       return index;
     }
@@ -233,7 +233,7 @@ namespace BlbObjects
             movieObjectId = -1;
           
           // For these titles, playback type 1 sets the flag passed to CreateHdmv.
-          return BlbTitle.CreateHdmv(number, movieObjectId, playbackType == 1, (BlbTitle.Search) accessType);
+          return BlbTitle.CreateMovie(number, movieObjectId, playbackType == 1, (BlbTitle.Search) accessType);
 
         case 2:
           // The object name is 5 bytes followed by 1 padding byte, which keeps the entry at 12
@@ -245,14 +245,14 @@ namespace BlbObjects
             name[x] = reader.ReadByte();
           
           reader.ReadByte();
-          x = Blb.ParseObjectName(name);
+          x = Blb.ParsePrefix(name);
 
           if (x < 0)
             throw new ReportableException(ResourceStrings.Get(117986), ((uint) number).ToString());
           
           // For these titles, playback type 3 sets the flag passed to CreateBdj, unlike the value
           // 1 used for the other object type.
-          return BlbTitle.CreateBdj(number, x, playbackType == 3, (BlbTitle.Search) accessType);
+          return BlbTitle.CreateTimeBased(number, x, playbackType == 3, (BlbTitle.Search) accessType);
 
         default:
           // Object types 0 and 3 are rejected.

@@ -67,7 +67,7 @@ namespace BlbObjects
     {
       BlbMovieObjectFile result = new BlbMovieObjectFile();
       
-      BigReader reader = new BigReader(file.OpenRead(0UL), 0UL);
+      BigReader reader = new BigReader(file.GetByteStream(0UL), 0UL);
 
       // 50 bytes cover the magic, the version, the extension offset, 28 skipped bytes, a 4-byte
       // length, 4 reserved bytes and the 2-byte object count.
@@ -127,7 +127,7 @@ namespace BlbObjects
 
       // An offset of zero means the file has no extension data, so Extensions stays null.
       if (extensionStart != 0U)
-        result.SetExtensions(BlbExtensionSet.Read(file, extensionStart));
+        result.SetExtensions(BlbExtensionSet.Decode(file, extensionStart));
       
       return result;
     }

@@ -97,12 +97,12 @@ namespace BlbObjects {
 			// The item and playlist indexes are turned into text once, so every error raised below
 			// can name the failing item.
 			string i = h.ToString(), m = e.ToString();
-			c.Discard(34u);
+			c.Fill(34u);
 			// A zero length for the play item is rejected before anything else is parsed.
 			if (c.ReadUInt16() == 0) {
 				throw new BriveVel.ReportableException(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(118806), i, m, null);
 			}
-			int clipId = Blb.ParseClipId(c.ReadString(5u));
+			int clipId = Blb.ParsePrefix(c.ReadString(5u));
 			byte tag0 = c.ReadByte();
 			byte tag1 = c.ReadByte();
 			byte tag2 = c.ReadByte();
@@ -135,7 +135,7 @@ namespace BlbObjects {
 			if (isMultiAngle) {
 				// These four bytes and the angle flags are present only when the multi-angle bit
 				// is set; reading them for a single-angle item would shift every later field.
-				c.Discard(4u);
+				c.Fill(4u);
 				byte angleCount = c.ReadByte();
 				flags = c.ReadByte();
 				IsDifferentAudios = ((flags >> 1) & 1) != 0;
@@ -143,10 +143,10 @@ namespace BlbObjects {
 				// The loop starts at 1 because angle 0 is the main clip added above; an angle
 				// count of 0 or 1 adds no further clips.
 				for (int angle = 1; angle < angleCount; angle++) {
-					angles.Add(BlbPlayitemClip.Read(c, e));
+					angles.Add(BlbPlayitemClip.Instance(c, e));
 				}
 			}
-			c.Discard(16u);
+			c.Fill(16u);
 			// A zero length for the stream table is rejected, so an item always has a non-empty
 			// table to read from.
 			if (c.ReadUInt16() == 0) {
@@ -177,7 +177,7 @@ namespace BlbObjects {
 				BlbPlayitemStream.StreamInfo streamInfo = BlbPlayitemStream.ReadStreamInfo(c);
 				// Only MPEG-2, MPEG-4, HEVC and VC-1 video are accepted; any other coding stops
 				// the whole read with an exception rather than skipping the stream.
-				switch (streamInfo.CodingType) {
+				switch (streamInfo.Coding) {
 				case Blb.StreamCoding.Mpeg2:
 				case Blb.StreamCoding.Mpeg4:
 				case Blb.StreamCoding.HEVC:
@@ -190,7 +190,7 @@ namespace BlbObjects {
 			}
 			for (int num3 = 0; num3 < audioCount; num3++) {
 				BlbPlayitemStream.StreamInfo streamInfo2 = BlbPlayitemStream.ReadStreamInfo(c);
-				switch (streamInfo2.CodingType) {
+				switch (streamInfo2.Coding) {
 				// Any audio coding not listed below aborts the read; the same set is accepted for
 				// secondary audio.
 				default:
@@ -206,7 +206,7 @@ namespace BlbObjects {
 				case Blb.StreamCoding.DRAExtension:
 				case Blb.StreamCoding.DolbyDigitalPlus2:
 				case Blb.StreamCoding.DTSHD2:
-					audioStreams.Add(BlbPlayitemAudioStream.Read(c, streamInfo2));
+					audioStreams.Add(BlbPlayitemAudioStream.ReadAudio(c, streamInfo2));
 					continue;
 				}
 			}
@@ -216,14 +216,14 @@ namespace BlbObjects {
 			for (int num4 = 0; num4 < pgCount + pg2Count; num4++) {
 				BlbPlayitemStream.StreamInfo streamInfo3 = BlbPlayitemStream.ReadStreamInfo(c);
 				BlbPlayitemStream blbPlayitemStream;
-				switch (streamInfo3.CodingType) {
+				switch (streamInfo3.Coding) {
 				default:
 					throw new BriveVel.ReportableException(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(118932), i, m, null);
 				case Blb.StreamCoding.PG:
-					blbPlayitemStream = BlbPlayitemPGStream.Read(c, streamInfo3);
+					blbPlayitemStream = BlbPlayitemPGStream.ReadPG(c, streamInfo3);
 					break;
 				case Blb.StreamCoding.Text:
-					blbPlayitemStream = BlbPlayitemTextStream.Read(c, streamInfo3);
+					blbPlayitemStream = BlbPlayitemTextStream.ReadText(c, streamInfo3);
 					break;
 				}
 				if (num4 < pgCount) {
@@ -236,9 +236,9 @@ namespace BlbObjects {
 			for (int num5 = 0; num5 < igCount; num5++) {
 				BlbPlayitemStream.StreamInfo streamInfo4 = BlbPlayitemStream.ReadStreamInfo(c);
 				// Only IG coding is accepted in the IG table.
-				switch (streamInfo4.CodingType) {
+				switch (streamInfo4.Coding) {
 				case Blb.StreamCoding.IG:
-					igStreams.Add(BlbPlayitemIGStream.Read(c, streamInfo4));
+					igStreams.Add(BlbPlayitemIGStream.ReadIG(c, streamInfo4));
 					break;
 				default:
 					throw new BriveVel.ReportableException(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(118932), i, m, null);
@@ -246,7 +246,7 @@ namespace BlbObjects {
 			}
 			for (int num6 = 0; num6 < audio2Count; num6++) {
 				BlbPlayitemStream.StreamInfo streamInfo5 = BlbPlayitemStream.ReadStreamInfo(c);
-				switch (streamInfo5.CodingType) {
+				switch (streamInfo5.Coding) {
 				default:
 					throw new BriveVel.ReportableException(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(118932), i, m, null);
 				case Blb.StreamCoding.LPCM:
@@ -260,18 +260,18 @@ namespace BlbObjects {
 				case Blb.StreamCoding.DRAExtension:
 				case Blb.StreamCoding.DolbyDigitalPlus2:
 				case Blb.StreamCoding.DTSHD2:
-					audio2Streams.Add(BlbPlayitemAudio2Stream.Read(c, streamInfo5));
+					audio2Streams.Add(BlbPlayitemAudio2Stream.ReadAudio2(c, streamInfo5));
 					continue;
 				}
 			}
 			for (int num7 = 0; num7 < video2Count; num7++) {
 				BlbPlayitemStream.StreamInfo streamInfo6 = BlbPlayitemStream.ReadStreamInfo(c);
-				switch (streamInfo6.CodingType) {
+				switch (streamInfo6.Coding) {
 				case Blb.StreamCoding.Mpeg2:
 				case Blb.StreamCoding.Mpeg4:
 				case Blb.StreamCoding.HEVC:
 				case Blb.StreamCoding.VC1:
-					vid2Streams.Add(BlbPlayitemVideo2Stream.Read(c, streamInfo6));
+					vid2Streams.Add(BlbPlayitemVideo2Stream.Read2(c, streamInfo6));
 					continue;
 				default:
 					throw new BriveVel.ReportableException(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(118932), i, m, null);

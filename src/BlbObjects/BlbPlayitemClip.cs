@@ -27,7 +27,7 @@ namespace BlbObjects
         {
             r.Fill(0x0a);
 
-            C25Id = Blb.BZS(r.ReadString(5));
+            C25Id = Blb.ParsePrefix(r.ReadString(5));
 
             byte magic1 = r.ReadByte();
             byte magic2 = r.ReadByte();

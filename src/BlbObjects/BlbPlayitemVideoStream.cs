@@ -41,7 +41,7 @@ namespace BlbObjects
         /// </summary>
         protected internal override bool IsUhdOnly()
         {
-            if (GetCoding()==StreamCoding.HEVC)
+            if (GetStreamCoding()==StreamCoding.HEVC)
                 return true;
             if (GetVideoFormat()==VideoFormat.P2160)
                 return true;
@@ -56,8 +56,8 @@ namespace BlbObjects
         /// </summary>
         protected internal override bool IsHdOnly()
         {
-            if (GetCoding()==StreamCoding.Mpeg2
-                || GetCoding()==StreamCoding.VC1)
+            if (GetStreamCoding()==StreamCoding.Mpeg2
+                || GetStreamCoding()==StreamCoding.VC1)
                 return true;
             if (GetVideoFormat()==VideoFormat.I480
                 || GetVideoFormat()==VideoFormat.I576
@@ -93,7 +93,7 @@ namespace BlbObjects
 
             // Dynamic range, colour space and the flag are read only for HEVC. For other codings,
             // the same two bytes are skipped and SDR, 0 and false are set.
-            if (GetCoding()==StreamCoding.HEVC)
+            if (GetStreamCoding()==StreamCoding.HEVC)
             {
                 e=c.ReadByte();
                 SetDynamicRange((DynamicRange)((e>>4)&0XF));

@@ -25,7 +25,7 @@ namespace BlbObjects
 
             // Each section gets its own reader whose origin is that section's start offset, so
             // later Position calls are relative to the section, not the file.
-            IBigReader r = new BigReader(s.ByteStream(0, null), 0, null);
+            IBigReader r = new BigReader(s.GetByteStream(0, null), 0, null);
             r.Fill(0x3a);
 
             byte magic1 = r.ReadByte();
@@ -75,7 +75,7 @@ namespace BlbObjects
 
             r.ReadByte();
 
-            IBigReader r2 = new BigReader(s.ByteStream(listStart, null), 0, null);
+            IBigReader r2 = new BigReader(s.GetByteStream(listStart, null), 0, null);
 
             r2.Fill(0x0a);
 
@@ -94,7 +94,7 @@ namespace BlbObjects
             // each item advances it; swapping the loops would misread every record.
             for (int i = 0; i < playitems_count; i++)
             {
-                playitems.Add(BlbPlayitem.Instance_AA(r2, index, i));
+                playitems.Add(BlbPlayitem.Read(r2, index, i));
             }
 
             for (int i = 0; i < subpath_count; i++)
@@ -104,7 +104,7 @@ namespace BlbObjects
 
             // The paths section is only checked for a nonzero length here; its contents are not
             // parsed.
-            r2 = new BigReader(s.ByteStream(pathsStart, null), 0, null);
+            r2 = new BigReader(s.GetByteStream(pathsStart, null), 0, null);
             r2.Fill(6);
 
             if (r2.ReadUInt32() == 0)
@@ -116,7 +116,7 @@ namespace BlbObjects
             // null.
             if (extensionsStart != 0)
             {
-                ExtensionSet = BlbExtensionSet.Init(s, extensionsStart);
+                ExtensionSet = BlbExtensionSet.Decode(s, extensionsStart);
             }
 
             return this;
@@ -137,9 +137,9 @@ namespace BlbObjects
 
             if (ExtensionSet != null)
             {
-                foreach (BlbExtension e in ExtensionSet.Extensions)
+                foreach (BlbExtension e in ExtensionSet.Items)
                 {
-                    if (e.ID1 == 0x02 && e.ID2 == 0x02)
+                    if (e.Id1 == 0x02 && e.Id2 == 0x02)
                     {
                         IBigReader r = new BigReader(new InMemoryStream(e.ExtensionData, 0, null, true), 0, null);
                         // Skips the extension's leading bytes and a 32-bit length, then reads the

@@ -51,7 +51,7 @@ namespace BlbObjects
 
             for (int i = 0; i < subplayitem_count; i++)
             {
-                subplayitems.Add(BlbSubplayitem.Instance_AA(r, playlist_file_index, index, i));
+                subplayitems.Add(BlbSubplayitem.Read(r, playlist_file_index, index, i));
             }
 
             return this;

@@ -132,7 +132,7 @@ namespace BlbObjects
             }
             // The first five units hold the clip name. Blb converts them to a clip number, which
             // becomes the first entry in clips.
-            int clipNumber = Blb.VuvNkfql3u2(reader.ReadString(5u));
+            int clipNumber = Blb.ParsePrefix(reader.ReadString(5u));
             byte codec0 = reader.ReadByte();
             byte codec1 = reader.ReadByte();
             byte codec2 = reader.ReadByte();
@@ -172,7 +172,7 @@ namespace BlbObjects
                 // count of 0 or 1 therefore adds nothing.
                 for (int index = 1; index < (long)(ulong)clipCount; index++)
                 {
-                    this.clips.Add(BlbPlayitemClip.V1ANImyfZ34(reader, playlistNumber));
+                    this.clips.Add(BlbPlayitemClip.Instance(reader, playlistNumber));
                 }
             }
             return this;

@@ -82,11 +82,11 @@ namespace BlbObjects
             // Each section gets its own reader, opened at the address read from the header, so a
             // section's offsets do not depend on how far the previous reader has advanced. The
             // header reader starts at 0.
-            TelleRia.BigReader binInfo = new TelleRia.BigReader(sourceInfo.Read(0, (Nullable<ulong>)null), 0, (Nullable<ulong>)null);
+            TelleRia.BigReader binInfo = new TelleRia.BigReader(sourceInfo.GetByteStream(0, (Nullable<ulong>)null), 0, (Nullable<ulong>)null);
 
             //// Header.
 
-            binInfo.Skip(222);
+            binInfo.Fill(222);
             var type = binInfo.ReadByte();
             var ext1 = binInfo.ReadByte();
             var ext2 = binInfo.ReadByte();
@@ -104,7 +104,7 @@ namespace BlbObjects
             binInfo.ReadUInt32();
             uint extensionDataAddress = binInfo.ReadUInt32();
 
-            binInfo.Skip(12);
+            binInfo.Discard(12);
 
             // A zero length here means the header block is empty, and the file is rejected.
             if (binInfo.ReadUInt32() == 0)
@@ -123,7 +123,7 @@ namespace BlbObjects
             }
             this.applicationType = (Blb.ApplicationType)binInfo.ReadByte();
 
-            binInfo.Skip(3);
+            binInfo.Discard(3);
 
             byte flags = binInfo.ReadByte();
             bool hasAtcDeltas = (flags & 1) != 0;
@@ -131,7 +131,7 @@ namespace BlbObjects
             this.streamInfoAddress = binInfo.ReadUInt32();
             this.sequenceInfoAddress = binInfo.ReadUInt32();
 
-            binInfo.Skip(128);
+            binInfo.Discard(128);
 
             int type3 = binInfo.ReadUInt16();
             // The block length must be exactly 30. The reads that follow consume 1 + 4 + 25 bytes
@@ -155,7 +155,7 @@ namespace BlbObjects
                 byte count = binInfo.ReadByte();
                 for (int i = 0; i < count; i++)
                 {
-                    this.atcDeltas.Add(BlbClipAtcDelta.Parse(binInfo));
+                    this.atcDeltas.Add(BlbClipAtcDelta.read(binInfo));
                 }
             }
 
@@ -164,23 +164,23 @@ namespace BlbObjects
             // same position.
             if (this.ApplicationType() == Blb.ApplicationType.SubTextSubtitle)
             {
-                binInfo.Skip(2);
+                binInfo.Fill(2);
                 binInfo.ReadByte();
                 byte fontIdCount = binInfo.ReadByte();
                 // The fixed 6-byte entries ahead of the names are skipped in one step, and then
                 // one 5-character font id is read per entry. For example, 3 fonts skip 18 bytes
                 // and then read 15.
-                binInfo.Skip(fontIdCount * 6u);
+                binInfo.Fill(fontIdCount * 6u);
                 for (int i = 0; i < fontIdCount; i++)
                 {
-                    this.fontIds.Add(Blb.FontId(binInfo.ReadString(5)));
+                    this.fontIds.Add(Blb.ParsePrefix(binInfo.ReadString(5)));
                 }
             }
 
             //// Sequence info.
 
-            TelleRia.BigReader binMenu = new TelleRia.BigReader(sourceInfo.Read(menuInfoAddress, (Nullable<ulong>)null), 0, (Nullable<ulong>)null);
-            binMenu.Skip(12);
+            TelleRia.BigReader binMenu = new TelleRia.BigReader(sourceInfo.GetByteStream(menuInfoAddress, (Nullable<ulong>)null), 0, (Nullable<ulong>)null);
+            binMenu.Fill(12);
             // A zero length for the sequence section is rejected, as is a count other than 1 two
             // bytes later.
             if (binMenu.ReadUInt32() == 0)
@@ -201,8 +201,8 @@ namespace BlbObjects
 
             //// Stream info.
 
-            TelleRia.BigReader binStreams = new TelleRia.BigReader(sourceInfo.Read(streamListAddress, (Nullable<ulong>)null), 0, (Nullable<ulong>)null);
-            binStreams.Skip(14);
+            TelleRia.BigReader binStreams = new TelleRia.BigReader(sourceInfo.GetByteStream(streamListAddress, (Nullable<ulong>)null), 0, (Nullable<ulong>)null);
+            binStreams.Fill(14);
             // The stream section must be non-empty and must describe exactly one program.
             if (binStreams.ReadUInt32() == 0)
             {
@@ -223,7 +223,7 @@ namespace BlbObjects
             // StreamInfos is empty and both Has methods return false.
             for (int elementIndex = 0; elementIndex < elementCount; elementIndex++)
             {
-                var streamInfo = BlbClipStream.ParseStreamInfo(binStreams, clipFileId, elementIndex);
+                var streamInfo = BlbClipStream.ReadStreamInfo(binStreams, clipFileId, elementIndex);
                 BlbClipStream stream;
 
                 switch (streamInfo.codingType)
@@ -268,8 +268,8 @@ namespace BlbObjects
 
             //// Program info.
 
-            TelleRia.BigReader binMenuTable = new TelleRia.BigReader(sourceInfo.Read(programTableAddress, (Nullable<ulong>)null), 0, (Nullable<ulong>)null);
-            binMenuTable.Skip(6);
+            TelleRia.BigReader binMenuTable = new TelleRia.BigReader(sourceInfo.GetByteStream(programTableAddress, (Nullable<ulong>)null), 0, (Nullable<ulong>)null);
+            binMenuTable.Fill(6);
             // The program table is checked only when its length field is nonzero. An empty table
             // is accepted without further reads.
             if (binMenuTable.ReadUInt32() != 0)
@@ -287,7 +287,7 @@ namespace BlbObjects
 
             if (extensionDataAddress != 0)
             {
-                this.extensions = BlbExtensionSet.Parse(sourceInfo, extensionDataAddress);
+                this.extensions = BlbExtensionSet.Decode(sourceInfo, extensionDataAddress);
             }
 
             return this;
@@ -318,13 +318,13 @@ namespace BlbObjects
             }
             // Only the first extension with major id 2 and minor id 4 is used, and any later match
             // is ignored.
-            foreach(var ext in this.Extensions().Extensions)
+            foreach(var ext in this.Extensions().Items)
             {
-                if (ext.IdMajor() == 2 && ext.IdMinor() == 4)
+                if (ext.Id1 == 2 && ext.Id2 == 4)
                 {
                     var source = new TelleRia.InMemoryStream(ext.ExtensionData, 0, null, true);
                     var data = new TelleRia.BigReader(source, 0, (Nullable<ulong>)null);
-                    data.Skip(8);
+                    data.Fill(8);
                     data.ReadUInt32();
                     data.ReadUInt16();
                     var count = data.ReadUInt16();
@@ -332,7 +332,7 @@ namespace BlbObjects
                     // The first table of count 4-byte values is skipped, and the second table is
                     // returned. For example, count 4 skips 16 bytes and then reads 4 sector
                     // numbers from the next 16.
-                    data.Skip(count * 4u);
+                    data.Fill(count * 4u);
                     for (int i = 0; i < count; i++)
                     {
                         sectors[i] = data.ReadUInt32();
@@ -412,7 +412,7 @@ namespace BlbObjects
         {
             // The reader is expected to be positioned at the entry. The first 14 bytes are
             // skipped, and the 16-bit keyframe is widened to uint.
-            data.Skip(14);
+            data.Fill(14);
             this.keyframe = data.ReadUInt16();
             this.lastStreamInfoAddress = data.ReadUInt32();
             this.firstProgramInfoAddress = data.ReadUInt32();

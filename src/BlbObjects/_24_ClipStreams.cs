@@ -1,4 +1,3 @@
-using Blb = BlsBlb.BlbDataDefinition;
 using StringResources = btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9;
 
 namespace BlbObjects

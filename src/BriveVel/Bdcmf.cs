@@ -199,7 +199,7 @@ namespace BriveVel
                 string importPathFullPath = Path.GetFullPath(importPath);
                 if (importIsDirectory)
                 {
-                    importedAuthoringVolume = SourceVolumeFS.Open(importPathFullPath);
+                    importedAuthoringVolume = SourceVolumeFS.FromFolder(importPathFullPath);
                 }
                 else
                 {
@@ -209,7 +209,7 @@ namespace BriveVel
                     {
                         importPathFullPath += Resources.IsoExtension;
                     }
-                    importedAuthoringVolume = SourceVolumeUDF.Open(importPathFullPath);
+                    importedAuthoringVolume = SourceVolumeUDF.CreateFromPath(importPathFullPath);
                 }
 
                 // Replaces any model kept from an earlier call. The export methods act on whatever
@@ -251,7 +251,7 @@ namespace BriveVel
                     throw new ReportableException(Resources.UnableToDoConcurrentWork);
                 }
 
-                VirtualVolume volumeInstance = vm.CreateVolume();
+                VirtualVolume volumeInstance = vm.BuildDiscVolume();
 
                 RefreshReportableErrorsList();
 
@@ -267,22 +267,22 @@ namespace BriveVel
 
                 //NOTE instance is created before the stream instance.
                 //     this is because we need progress information about the stream as its Length.
-                currentProgress = new ReportableProgress(VirtualVolume.SectorsToBytes(volumeInstance.TerminalNode.OffsetInVolume), progress);
+                currentProgress = new ReportableProgress(VirtualVolume.UdfByteFromSector(volumeInstance.Postamble.GetDisplayStart()), progress);
 
-                sFile = StorageFile.Open(exportPath);
+                sFile = StorageFile.FromPath(exportPath);
                 if (sFile.IsReadOnly())
                 {
-                    throw new ReportableException(Resources.ExportFileIsReadOnly, sFile.FullPath);
+                    throw new ReportableException(Resources.ExportFileIsReadOnly, sFile.Path);
                 }
-                IByteStream fs = sFile.OpenWrite(TelleRia.FileAccessMode.Create);
+                IByteStream fs = sFile.Open(TelleRia.FileAccessMode.Create);
 
-                volumeInstance.WriteTo(fs, false, currentProgress);
+                volumeInstance.WriteImage(fs, false, currentProgress);
 
                 fs.CloseStream();
 
                 // Cancellation is checked only after the whole volume has been written and the
                 // stream closed.
-                if (currentProgress.IsCanceled())
+                if (currentProgress.Cancelled())
                 {
                     throw new ReportableException(Resources.OperationCanceled);
                 }
@@ -290,7 +290,7 @@ namespace BriveVel
                 {
                     sFile = null;
                     // Forces progress to 100% on success, whatever value WriteTo left.
-                    currentProgress.LoadedProgress = currentProgress.MaxProgress;
+                    currentProgress.Current = currentProgress.Total;
                 }
             }
             catch (ReportableException)
@@ -306,7 +306,7 @@ namespace BriveVel
                 fIsExporting = false;
                 currentProgress = null;
 
-                StorageFile.ReleaseAll();
+                StorageFile.CloseAllStreams();
             }
 
             if (sFile != null)
@@ -334,7 +334,7 @@ namespace BriveVel
                     throw new ReportableException(Resources.UnableToDoConcurrentWork);
                 }
 
-                VirtualVolume volumeInstance = vm.CreateBdcmfVolume();
+                VirtualVolume volumeInstance = vm.BuildCmfVolume();
 
                 RefreshReportableErrorsList();
 
@@ -345,7 +345,7 @@ namespace BriveVel
 
                 fIsExporting = true;
 
-                StorageFolder rootFolder = StorageFolder.Open(exportPath);
+                StorageFolder rootFolder = StorageFolder.FromPath(exportPath);
 
                 // The output subfolder name is the model prefix plus one of two layout-specific
                 // names.
@@ -356,7 +356,7 @@ namespace BriveVel
                 {
                     throw new ReportableException(Resources.ExportFileIsReadOnly, defaultDirectoryPath);
                 }
-                sFolder = rootFolder.CreateSubfolder(defaultDirectoryPath);
+                sFolder = rootFolder.CreateFolder(defaultDirectoryPath);
 
 
                 //NOTE instance is created before the stream instance.
@@ -373,14 +373,14 @@ namespace BriveVel
                         throw new ArgumentException();
                     }
                     VirtualPromiseFile fileVPP = f as VirtualPromiseFile;
-                    if (!(fileVPP.DataPromiser is Model.BdcmfPromiser))
+                    if (!(fileVPP.target is Model.BdcmfPromiser))
                     {
                         throw new ArgumentException();
                     }
-                    Model.BdcmfPromiser bdcPromiser = fileVPP.DataPromiser as Model.BdcmfPromiser;
+                    Model.BdcmfPromiser bdcPromiser = fileVPP.target as Model.BdcmfPromiser;
 
                     //summarize
-                    maxProgress += bdcPromiser.LengthInBytes;
+                    maxProgress += bdcPromiser.C9NZ3pGudeC();
                 }
                 currentProgress = new ReportableProgress(maxProgress, progressCallback);
 
@@ -392,16 +392,16 @@ namespace BriveVel
                 foreach (var f in volumeInstance.RootNode.EnumerateDescendants())
                 {
                     VirtualPromiseFile fileVPP = f as VirtualPromiseFile;
-                    Model.BdcmfPromiser bdcPromiser = fileVPP.DataPromiser as Model.BdcmfPromiser;
+                    Model.BdcmfPromiser bdcPromiser = fileVPP.target as Model.BdcmfPromiser;
 
-                    var fileStream = sFolder.Search(fileVPP.Path);
+                    var fileStream = sFolder.CreateFile(fileVPP.Path);
 
                     // The UD volume reports its own progress while writing. Its returned bytes, as
                     // hex with the delimiters removed, become the discriminator for the later
                     // metadata files.
                     if (bdcPromiser is Model.BdcmfUdPromiser)
                     {
-                        ud_discriminator = BitConverter.ToString((bdcPromiser as Model.BdcmfUdPromiser).Volume.WriteTo(fileStream, true, currentProgress)).Replace(Resources.DelimiterHex, "");
+                        ud_discriminator = BitConverter.ToString((bdcPromiser as Model.BdcmfUdPromiser).volume.WriteImage(fileStream, true, currentProgress)).Replace(Resources.DelimiterHex, "");
                     }
                     else
                     {
@@ -434,7 +434,7 @@ namespace BriveVel
                             {
                                 throw new ArgumentException();
                             }
-                            bdcmfShaPromiser.SetShaCalculationLimit(shaCalculationLimit);
+                            bdcmfShaPromiser.SetHash(shaCalculationLimit);
 
                             // Cleared so that each limit is used by exactly one Sha file. A second
                             // Sha file without a new limit is rejected.
@@ -442,7 +442,7 @@ namespace BriveVel
                         }
 
                         //note here is the only place it should truncate long to int.
-                        ulong length64 = bdcPromiser.LengthInBytes;
+                        ulong length64 = bdcPromiser.C9NZ3pGudeC();
                         // GetBytes yields a single array, so lengths above int.MaxValue are
                         // refused before the uint cast.
                         if (length64 > int.MaxValue)
@@ -450,30 +450,30 @@ namespace BriveVel
                             throw new InvalidOperationException();
                         }
 
-                        fileStream.WriteFromBeginning(0, bdcPromiser.GetBytes(), 0u, (uint)length64);
+                        fileStream.Write(0, bdcPromiser.GetData(), 0u, (uint)length64);
                         // Progress is advanced by hand here, because only the UD volume write
                         // reports progress itself.
-                        currentProgress.LoadedProgress = currentProgress.LoadedProgress + length64;
+                        currentProgress.Current = currentProgress.Current + length64;
                     }
 
-                    fileStream.Close();
+                    fileStream.CloseStream();
 
                     // Checked after each file is closed. Files already written stay written, and
                     // the run then ends with the cancellation error.
-                    if (currentProgress.IsCanceled())
+                    if (currentProgress.Cancelled())
                     {
                         break;
                     }
                 }
 
-                if (currentProgress.IsCanceled())
+                if (currentProgress.Cancelled())
                 {
                     throw new ReportableException(Resources.OperationCanceled);
                 }
                 else
                 {
                     sFolder = null;
-                    currentProgress.LoadedProgress = currentProgress.MaxProgress;
+                    currentProgress.Current = currentProgress.Total;
                 }
             }
             catch (ReportableException)
@@ -489,7 +489,7 @@ namespace BriveVel
                 fIsExporting = false;
                 currentProgress = null;
 
-                StorageFile.ReleaseAll();
+                StorageFile.CloseAllStreams();
             }
 
             if (sFolder != null)

@@ -101,7 +101,7 @@ namespace BriveVel
             }
         }
 
-        internal bool Cancelled { get { return _cancelled; } }
+        internal bool Cancelled() { return _cancelled; }
 
         internal ReportableProgress(double total, Bdcmf.ExportProgress progress)
         {

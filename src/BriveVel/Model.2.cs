@@ -17,6 +17,26 @@ namespace BriveVel
 {
     internal partial class Model
     {
+        private BlbObjects.BlbContent Pr5NAB1DyEc;
+        private VirtualDirectory nD0NAqbYd0I;
+        private VirtualDirectory vMnNAGWIyTq;
+        private VirtualDirectory QlBNA0aKEFO;
+        private VirtualDirectory dqmNAinfE8j;
+        private VirtualDirectory RyENADsvVdH;
+        private VirtualDirectory QB4NAblGbH3;
+        private VirtualDirectory fbUNAwwCWtn;
+        private VirtualDirectory uAKNAvO4ywE;
+        private VirtualDirectory WuHNA74fBV2;
+        private VirtualDirectory sxJNA40jIFG;
+        private VirtualDirectory eeXNAcvABVP;
+        private VirtualDirectory EdFNAj7DIVj;
+        private VirtualDirectory AdDNAzyJfgh;
+        private VirtualDirectory c7hNPJVJWg6;
+        private VirtualDirectory pQxNPNWu8L6;
+        private VirtualDirectory j5fNPZNiqJq;
+        private VirtualDirectory fMoNPuaAwJu;
+        private VirtualDirectory NTONP1euv07;
+
         internal BlbObjects.BlbContent Content
         {
             get { return Pr5NAB1DyEc; }
@@ -331,7 +351,7 @@ namespace BriveVel
                 return null;
             }
             VirtualVolume discVolume = Volume.Clone();
-            VirtualVolume cmfVolume = VirtualVolume.Create(true);
+            VirtualVolume cmfVolume = VirtualVolume.FromIso(true);
             // The folder name, and so the package file names, differ for UHD packages.
             string folderName = IsUhd ? StringTable.Get(113596) : StringTable.Get(2994);
             cmfVolume.SetName(discVolume.GetName() + StringTable.Get(3008) + folderName);
@@ -543,7 +563,7 @@ namespace BriveVel
             else
             {
                 promiseFile = VirtualPromiseFile.Create(name, aacsDirectory, promiser);
-                promiseFiles.GetChildren().Add((VirtualNode)promiseFile);
+                promiseFiles.Children.Add((VirtualNode)promiseFile);
             }
 
             // The mirror is re-pointed at the current promise file, which may be a newly created
@@ -560,7 +580,7 @@ namespace BriveVel
                 return;
             }
             mirrorFile = VirtualMirrorFile.Create(promiseFile, promiseFile.GetFileName(), duplicateDirectory);
-            mirrorFiles.GetChildren().Add((VirtualNode)mirrorFile);
+            mirrorFiles.Children.Add((VirtualNode)mirrorFile);
         }
 
         private string GetDescription()

@@ -158,14 +158,14 @@ namespace BriveVel {
                 foreach (SourceExtentUDF source_extent in source_file.SourceExtents) {
                     // Extent start sectors must rise strictly, because the target offsets below
                     // are built by adding sizes in list order.
-                    if ((previous_source_extent != null) && (previous_source_extent.DataStartOffSector >= source_extent.DataStartOffSector))
+                    if ((previous_source_extent != null) && (previous_source_extent.BlockAddress >= source_extent.BlockAddress))
                         throw new ReportableException("Phrase_ClipSourceExtentNotMonotonic", clip_ref.ToString());
 
                     // An extent that starts exactly where the last recorded extent ends is not
                     // split off. Its size only advances the target offset.
-                    if ((previous_source_extent != null) && ((previous_source_extent.DataStartOffSector + previous_source_extent.DataSizeInSectors) == source_extent.DataStartOffSector)) {
+                    if ((previous_source_extent != null) && ((previous_source_extent.BlockAddress + previous_source_extent.BlockRunLength) == source_extent.BlockAddress)) {
                         // These are contiguous source extents that can be glued together in one file.
-                        target_offset_sector += source_extent.DataSizeInSectors;
+                        target_offset_sector += source_extent.BlockRunLength;
                         continue;
                     }
 
@@ -177,11 +177,11 @@ namespace BriveVel {
                     source_extent_item.Add("StreamFile",      stream_file);
                     // The source start sector is kept with each piece so that pieces from all
                     // clips can be ordered across files.
-                    source_extent_item.Add("TargetLocation",  source_extent.DataStartOffSector);
-                    source_extent_item.Add("TargetStreamIdx", stream_file.Segments.Count - 1);
+                    source_extent_item.Add("TargetLocation",  source_extent.BlockAddress);
+                    source_extent_item.Add("TargetStreamIdx", stream_file.vsegs.Count - 1);
                     source_extents.Add(source_extent_item);
 
-                    target_offset_sector += source_extent.DataSizeInSectors;
+                    target_offset_sector += source_extent.BlockRunLength;
                     previous_source_extent = source_extent;
                 }
             }
@@ -193,7 +193,7 @@ namespace BriveVel {
             foreach (Dictionary<string,object> item in orderedExtents) {
                 VirtualStreamFile tgtstream_file = (VirtualStreamFile) item["StreamFile"];
                 int               tgtstream_idx  = (int)               item["TargetStreamIdx"];
-                virtual_group.DiscChildren.Add(tgtstream_file.Segments[tgtstream_idx]);
+                virtual_group.DiscChildren.Add(tgtstream_file.vsegs[tgtstream_idx]);
             }
             return virtual_group;
             #endregion Locals
@@ -345,7 +345,7 @@ namespace BriveVel {
                 // goes forward since it assumes the locations are strictly monotonic.
                 if (sourceSegment == null || sourceStreamIdx < sourceSegment.StreamOffOfs || sourceStreamIdx >= sourceSegment.StreamOffOfs + sourceSegment.SizeofOfs) {
                     sourceSegment = null;
-                    foreach (VirtualSegment source_segment in stream_file.Segments) {
+                    foreach (VirtualSegment source_segment in stream_file.vsegs) {
                         if (sourceStreamIdx < source_segment.StreamOffOfs)
                             break;
                         if (sourceStreamIdx < source_segment.StreamOffOfs + source_segment.SizeofOfs) {
@@ -367,7 +367,7 @@ namespace BriveVel {
                 // Past that limit the stream file is split at the current position, and the
                 // returned index selects the new segment.
                 if (sourceStreamIdx >= sourceStreamEndIdx || dataEndIdx > sourceStreamEndIdx) {
-                    sourceSegment = stream_file.Segments[stream_file.PromiseSizeInSectorsIE(sourceStreamIdx)];
+                    sourceSegment = stream_file.vsegs[stream_file.PromiseSizeInSectorsIE(sourceStreamIdx)];
                 }
 
                 // The order is main first, then aacs. sourceStreamIdx ends just after the pair,

@@ -71,6 +71,8 @@ namespace BriveVel {
                 }
             }
             public abstract IByteStream GetByteStream(ulong localOffset = 0, ulong? maxLength = new ulong?());
+            public ulong Size { get { return this.Length; } }
+            public IByteStream OpenStream(ulong offset = 0, ulong? length = null) { return GetByteStream(offset, length); }
             protected AacsPromiser(string FileName, uint Length) {
                 // Offset always starts at 0. TotalLength stays 0 until a subclass sets it, and the
                 // placeholder streams are sized from that value.

@@ -328,6 +328,13 @@ namespace BriveVel
                 return (model.e6wNnsi9Z8i().KRANmsoQx22().AkeNxhU4I2w() - model.e6wNnsi9Z8i().C2ONmQJivks().AkeNxhU4I2w());
             }
 
+            public ulong Size { get { return C9NZ3pGudeC(); } }
+
+            public IByteStream OpenStream(ulong offset = 0, ulong? length = null)
+            {
+                return new InMemoryStream(GetData(), 0, null, false).CreateSubStream(offset, length);
+            }
+
             #region Properties
 
             [MethodImpl(MethodImplOptions.NoInlining)]

@@ -103,7 +103,7 @@ namespace BriveVel
                     VirtualSegment second = null;
                     if (model.VersionMajor > 1u)
                     {
-                        foreach (VirtualSegment d in c.Segments)
+                        foreach (VirtualSegment d in c.vsegs)
                         {
                             // Keeps the first segment, in segment order, that starts at or after
                             // the boundary. Later matching segments are ignored.
@@ -137,7 +137,7 @@ namespace BriveVel
                     {
                         NoDotCount++;
                         NoDotSectors += index;
-                        rR2NYGMbBil.Add(c.Segments[0]);
+                        rR2NYGMbBil.Add(c.vsegs[0]);
                     }
                     else if (u > 0)
                     {
@@ -201,7 +201,9 @@ namespace BriveVel
             /// Builds a new in-memory stream on every call and returns a reader limited to the
             /// requested offset and length. Bytes after the first eight stay zero.
             /// </summary>
-            public IByteStream GetStream(ulong offset = 0, ulong? length = null)
+            public ulong Size { get { return LengthInBytes; } }
+
+            public IByteStream OpenStream(ulong offset = 0, ulong? length = null)
             {
                 InMemoryStream stream = new InMemoryStream(null, 0, null, true);
                 byte[] bytes = new byte[104];

@@ -181,13 +181,13 @@ namespace BriveVel
       {
          using (HashSHA1 Dummy = new HashSHA1())
          {
-            this.Content = BlbContent.ReturnSha1(Source,
+            this.Content = BlbContent.Decode(Source,
                                                  Dummy);
 
             // BitConverter gives pairs like "A1-B2-..." and removing the dashes leaves plain
             // uppercase hex. For a 20-byte SHA-1 that is 40 characters. CheckSha1 compares against
             // this exact form.
-            this.UncompressedAuthorFileSha1 = System.BitConverter.ToString(Dummy.Sha1()).Replace("-",
+            this.UncompressedAuthorFileSha1 = System.BitConverter.ToString(Dummy.GetHash()).Replace("-",
                                                                                                  "");
 
             // The RF and L options together decide the layer mode. Any combination that cannot be
@@ -242,7 +242,7 @@ namespace BriveVel
             Exceptions.Add("Language10-16.L4LR.xml");
          }
 
-         Vv = VirtualVolume.Create(true,
+         Vv = VirtualVolume.FromIso(true,
                                    Source,
                                    Exceptions);
 
@@ -281,7 +281,7 @@ namespace BriveVel
          {
             UncompressedShell(Tmp);
 
-            string Actual = System.BitConverter.ToString(Tmp.Sha1()).Replace("-",
+            string Actual = System.BitConverter.ToString(Tmp.GetHash()).Replace("-",
                                                                              "");
 
             if (Actual != UncompressedAuthorFileSha1)
@@ -309,7 +309,7 @@ namespace BriveVel
       {
          // Child paths are the parent path joined with "/". An existing entry of any kind at that
          // path counts as a duplicate.
-         string Temp = Parent.Path() + "/" + DirName;
+         string Temp = Parent.Path + "/" + DirName;
 
          if (Vv.FindOneFile(Temp) != null)
          {
@@ -323,7 +323,7 @@ namespace BriveVel
       VirtualDirectory FindOrCreateSubdirectory(string DirName,
                                                 VirtualDirectory Parent)
       {
-         string Temp = Parent.Path() + "/" + DirName;
+         string Temp = Parent.Path + "/" + DirName;
 
          // Unlike AddNewSubdirectory, an existing directory here is reused rather than rejected.
          VirtualDirectory RetVal = Vv.FindOneFile(Temp) as VirtualDirectory;
@@ -341,12 +341,12 @@ namespace BriveVel
       {
          // Throws on the first child not found in DirectoryContents. The method therefore returns
          // true or throws, and never returns false.
-         foreach (VirtualChild Child in Directory.Children())
+         foreach (VirtualChild Child in Directory.Children)
          {
             if (DirectoryContents.Contains(Child) == false)
             {
                throw new ReportableException("A directory was found, with a child missing from our list.",
-                                             Directory.Path());
+                                             Directory.Path);
             }
          }
 
@@ -388,10 +388,10 @@ namespace BriveVel
       {
          using (HashSHA1 Temp = new HashSHA1())
          {
-            Temp.AppendData(Input,
+            Temp.Update(Input,
                             (uint)Input.Length);
 
-            byte[] RetVal = Temp.Sha1();
+            byte[] RetVal = Temp.GetHash();
 
             // A SHA-1 digest is always 20 bytes. Any other length means the hasher misbehaved.
             if (RetVal.Length != 20)
@@ -406,10 +406,10 @@ namespace BriveVel
       {
          using (HashSHA256 Temp = new HashSHA256())
          {
-            Temp.AppendData(Input,
+            Temp.Update(Input,
                             (uint)Input.Length);
 
-            byte[] RetVal = Temp.Sha2();
+            byte[] RetVal = Temp.GetHash();
 
             // A SHA-256 digest is always 32 bytes.
             if (RetVal.Length != 32)

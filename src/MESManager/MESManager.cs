@@ -43,12 +43,15 @@ namespace MESManager
         public static string GetHashFileName(string File)
         {
             FileStream fileStream = new FileStream(File, FileMode.Open, FileAccess.Read, FileShare.Read);
-            bool bMESExists = System.IO.File.Exists(File + ".MES");
+            bool bMESExists = false;
             bool bAuxExists = false;
             bool bMOMExists = false;
-            // The .aux and .MOM companions only feed the hash for ".ext" sources.
+            // The .MES, .aux and .MOM companions only feed the hash for ".ext" sources. Beside a
+            // stream, FILE.mes is the map pair's own output, which exists when the pair is assigned
+            // and may be gone when it is looked up, so it must not change the name.
             if (Path.GetExtension(File).ToLower() == ".ext")
             {
+                bMESExists = System.IO.File.Exists(File + ".MES");
                 bAuxExists = System.IO.File.Exists(File + ".aux");
                 bMOMExists = System.IO.File.Exists(File + ".MOM");
             }

@@ -12,6 +12,13 @@ namespace ObmeLio
 
         public abstract IByteStream GetByteStream(ulong offset = 0, ulong? length = null);
 
+        public ulong Size { get { return Length; } }
+
+        public IByteStream OpenStream(ulong offset = 0, ulong? length = null)
+        {
+            return GetByteStream(offset, length);
+        }
+
         internal uint Lbn
         {
             get { return this.LogicalBlockNumber; }

@@ -29,10 +29,10 @@ namespace ObmeLio
                 String s = this.Name;
                 // Builds the path relative to the volume root by walking parents up to the root,
                 // which adds no name.
-                for (SourceDirectory sd = this.Parent; sd != this.Volume.Root; sd = sd.Parent)
+                for (SourceDirectory sd = this.Parent; sd != this.Volume.GetRoot(); sd = sd.Parent)
                     s = sd.Name + Shared.ParentDirectoryName + s;
                 //vratim subor a v nom proud dat
-                return StorageFile.FromPath(this.Volume.VolumeRoot + Shared.ParentDirectoryName + s)
+                return StorageFile.FromPath(this.Volume.GetRoot() + Shared.ParentDirectoryName + s)
                     .Open(FileAccessMode.Read)
                     .GetSubStream(cOffset, cLength, false);
             }

@@ -101,13 +101,13 @@ namespace ObmeLio
             if (fileExtents.Count > 0)
             {
                 SourceExtentUDF previousExtent = fileExtents[fileExtents.Count - 1];
-                if (previousExtent.PartitionOffset + previousExtent.Length == partitionOffset)
+                if (previousExtent.BlockAddress + previousExtent.ByteLength == partitionOffset)
                 {
                     // Both counts grow together, so a merged extent still holds its total sectors
                     // and its total bytes. For example, 2 sectors and 4096 bytes merged with 1
                     // sector and 100 bytes give 3 sectors and 4196 bytes.
-                    previousExtent.Length += sectorLength;
-                    previousExtent.StreamLength += streamLength;
+                    previousExtent.ByteLength += sectorLength;
+                    previousExtent.ByteLength += streamLength;
                     return previousExtent;
                 }
             }
@@ -136,14 +136,14 @@ namespace ObmeLio
             // addresses FIDs by byte position from that single start.
             if (allocations.Count != 1)
             {
-                throw new ReportableException("non-single-step directory encoding is not supported", directory.FileName);
+                throw new ReportableException("non-single-step directory encoding is not supported", directory.Name);
             }
             UInt32 directoryLocation = locationBase + allocations[0].Location;
             // Each directory location is recorded. A directory reached twice, such as through a
             // loop in the tree, throws instead of recursing forever.
             if (!visitedDirectories.Add(directoryLocation))
             {
-                throw new ReportableException("directory ICB is referenced more than once", directory.FileName);
+                throw new ReportableException("directory ICB is referenced more than once", directory.Name);
             }
             UInt32 directoryLength = allocations[0].Length;
             // Zero-length files have no allocation to take a location from. They take the sector
@@ -156,37 +156,37 @@ namespace ObmeLio
                 TagIdentifier tag = DescriptorTag.Peek(stream, fidOffset);
                 if (tag != TagIdentifier.FileIdentifierDescriptor)
                 {
-                    throw new ReportableException("non-FID descriptor found in directory ICB", null);
+                    throw new ReportableException("non-FID descriptor found in directory ICB");
                 }
-                FileIdentifierDescriptor.Result fid = FileIdentifierDescriptor.Decode(stream, fidOffset);
+                FileIdentifierDescriptor.Result fid = FileIdentifierDescriptor.ReadBlock(stream, fidOffset);
                 // Advance before any filtering so FIDs of other kinds, such as parent or deleted
                 // entries, are stepped over.
-                position += fid.EntryLength;
-                if (fid.FileCharacteristics == FidType.Directory || fid.FileCharacteristics == FidType.File)
+                position += fid.Length;
+                if (fid.FidType == FidType.Directory || fid.FidType == FidType.File)
                 {
-                    if (fid.Name == null)
+                    if (fid.FileName == null)
                     {
-                        throw new ReportableException("directory FID has no name", null);
+                        throw new ReportableException("directory FID has no name");
                     }
-                    if (fid.Name.Contains("/") || fid.Name.Contains("\\"))
+                    if (fid.FileName.Contains("/") || fid.FileName.Contains("\\"))
                     {
-                        throw new ReportableException("directory or file has slash in name", null);
+                        throw new ReportableException("directory or file has slash in name");
                     }
-                    UInt64 entryOffset = UdfAddressToOffset(locationBase + fid.FileEntryCluster, 0);
+                    UInt64 entryOffset = UdfAddressToOffset(locationBase + fid.Content, 0);
                     tag = DescriptorTag.Peek(stream, entryOffset);
 
                     BaseFileEntryDescriptor.Result entry;
                     if (tag == TagIdentifier.FileEntryDescriptor)
                     {
-                        entry = FileEntryDescriptor.Decode(stream, entryOffset);
+                        entry = FileEntryDescriptor.ReadBlock(stream, entryOffset);
                     }
                     else if (tag == TagIdentifier.ExtendedFileEntryDescriptor)
                     {
-                        entry = ExtendedFileEntryDescriptor.Decode(stream, entryOffset);
+                        entry = ExtendedFileEntryDescriptor.ReadBlock(stream, entryOffset);
                     }
                     else
                     {
-                        throw new ReportableException("fid points at something other than fe/efe", null);
+                        throw new ReportableException("fid points at something other than fe/efe");
                     }
                     Collection<FileEntryAllocation> entryAllocations = entry.AllocationList;
                     AllocType allocationType = entry.AllocationType;
@@ -198,7 +198,7 @@ namespace ObmeLio
                         UInt32 extentLocation = entry.NextAllocationExtent.Location;
                         // A link in partition 0 is made relative to the file set base. Any other
                         // partition number is read as an absolute sector.
-                        if (entry.NextAllocationExtent.PartitionNumber != 0)
+                        if (entry.NextAllocationExtent.PartitionReferenceNumber != 0)
                         {
                             extentLocation += locationBase;
                         }
@@ -212,9 +212,9 @@ namespace ObmeLio
                             entryAllocations.Add(allocation);
                         }
                     }
-                    if (fid.FileCharacteristics == FidType.Directory)
+                    if (fid.FidType == FidType.Directory)
                     {
-                        AddExtentsUDF(SourceDirectory.Create(fid.Name, directory), partitionEnd, locationBase, partitionStart, entryAllocations, extentList, stream, visitedDirectories);
+                        AddExtentsUDF(SourceDirectory.Create(fid.FileName, directory), partitionEnd, locationBase, partitionStart, entryAllocations, extentList, stream, visitedDirectories);
                     }
                     else
                     {
@@ -224,9 +224,9 @@ namespace ObmeLio
                         UInt64 byteCount = 0;
                         foreach (FileEntryAllocation allocation in entryAllocations)
                         {
-                            if (allocation.PartitionNumber != 0)
+                            if (allocation.PartitionReferenceNumber != 0)
                             {
-                                throw new ReportableException("file allocations are assumed to be in this parition", null);
+                                throw new ReportableException("file allocations are assumed to be in this parition");
                             }
                             UInt32 location = allocation.Location;
                             UInt64 allocationLength = allocation.Length;
@@ -252,7 +252,7 @@ namespace ObmeLio
                                         fileStart = location;
                                     }
                                 }
-                                MakeUDFExtent(fid.Name, location, allocationSectors, allocationLength, fileExtents, partitionEnd, partitionStart, extentList);
+                                MakeUDFExtent(fid.FileName, location, allocationSectors, allocationLength, fileExtents, partitionEnd, partitionStart, extentList);
                             }
                         }
                         SourceExtentUDF lastExtent = fileExtents.LastOrDefault();
@@ -260,18 +260,18 @@ namespace ObmeLio
                         {
                             // Only the final extent may hold fewer bytes than its sectors. A
                             // padded extent in the middle would leave gaps in the joined stream.
-                            if (extent != lastExtent && extent.StreamLength != extent.Length * 2048UL)
+                            if (extent != lastExtent && extent.ByteLength != extent.ByteLength * 2048UL)
                             {
-                                throw new ReportableException("map file contains fragmented padded extent", fid.Name);
+                                throw new ReportableException("map file contains fragmented padded extent", fid.FileName);
                             }
                         }
                         if (fileExtents.Count == 0)
                         {
                             // An empty file still gets one zero-length extent at its assigned
                             // location, so every file has at least one extent.
-                            MakeUDFExtent(fid.Name, fileStart, 0, 0, fileExtents, partitionEnd, partitionStart, extentList);
+                            MakeUDFExtent(fid.FileName, fileStart, 0, 0, fileExtents, partitionEnd, partitionStart, extentList);
                         }
-                        SourceFileUDF.Create(fid.Name, fileStart, (UInt32)sectorCount, byteCount, fileExtents, directory);
+                        SourceFileUDF.Create(fid.FileName, fileStart, (UInt32)sectorCount, byteCount, fileExtents, directory);
                         // The running location moves past this file's sectors. This assumes the
                         // file is contiguous from its lowest sector.
                         nextLocation = fileStart + (UInt32)sectorCount;
@@ -298,7 +298,7 @@ namespace ObmeLio
                 new ReadOnlyCollection<SourceExtentUDF>(sortedExtents);
             // Extents are exposed in partition order, whatever order the directory walk found them
             // in.
-            foreach (SourceExtentUDF extent in extentList.OrderBy(x => x.PartitionOffset))
+            foreach (SourceExtentUDF extent in extentList.OrderBy(x => x.BlockAddress))
             {
                 sortedExtents.Add(extent);
             }
@@ -386,7 +386,7 @@ namespace ObmeLio
             // at sector 0 is rejected.
             if (volumeIdLatin1 == null || partitionStart == 0 || partitionNumber == UInt32.MaxValue)
             {
-                throw new ReportableException("vds is missing required descriptor(s)", null);
+                throw new ReportableException("vds is missing required descriptor(s)");
             }
             // The last usable absolute sector is derived here. For example, start 1000 and size
             // 500 give 1501; in free-space mode, a reserve VDS at 2000 gives 2256.
@@ -398,10 +398,10 @@ namespace ObmeLio
             // (file type 250). Its first allocation then gives the real file set location.
             if (tag == TagIdentifier.ExtendedFileEntryDescriptor)
             {
-                BaseFileEntryDescriptor.Result fileSetEntry = ExtendedFileEntryDescriptor.Decode(stream, descriptorOffset);
+                BaseFileEntryDescriptor.Result fileSetEntry = ExtendedFileEntryDescriptor.ReadBlock(stream, descriptorOffset);
                 if (fileSetEntry.FileType != 250)
                 {
-                    throw new ReportableException("udf main ae fsd in non-directory icb", null);
+                    throw new ReportableException("udf main ae fsd in non-directory icb");
                 }
                 fileSetLocation += partitionNumber + fileSetEntry.AllocationList[0].Location;
                 descriptorOffset = UdfAddressToOffset(fileSetLocation, 0);
@@ -409,22 +409,22 @@ namespace ObmeLio
             }
             if (tag != TagIdentifier.FileSetDescriptor)
             {
-                throw new ReportableException("udf main ae fsd in non-directory icb", null);
+                throw new ReportableException("udf main ae fsd in non-directory icb");
             }
             rootLocation = FileSetDescriptor.RootLocation(stream, descriptorOffset);
             descriptorOffset = UdfAddressToOffset(fileSetLocation + rootLocation, 0);
             tag = DescriptorTag.Peek(stream, descriptorOffset);
             if (tag == TagIdentifier.FileEntryDescriptor)
             {
-                rootEntry = FileEntryDescriptor.Decode(stream, descriptorOffset);
+                rootEntry = FileEntryDescriptor.ReadBlock(stream, descriptorOffset);
             }
             else if (tag == TagIdentifier.ExtendedFileEntryDescriptor)
             {
-                rootEntry = ExtendedFileEntryDescriptor.Decode(stream, descriptorOffset);
+                rootEntry = ExtendedFileEntryDescriptor.ReadBlock(stream, descriptorOffset);
             }
             else
             {
-                throw new ReportableException("udf main ae root fsd is not pointing to a FileEntryDescriptor", null);
+                throw new ReportableException("udf main ae root fsd is not pointing to a FileEntryDescriptor");
             }
             extentList = new Collection<SourceExtentUDF>();
             root = SourceDirectory.CreateRoot();

@@ -123,7 +123,7 @@ namespace ObmeLio
             get
             {
                 // Do not change this
-                Version version = typeof(ObmeLio.VirtualRoot).Assembly.GetName().Version;
+                Version version = typeof(ObmeLio.VirtualVolume).Assembly.GetName().Version;
                 // The revision is placed third and the build fourth.
                 return string.Format("{0} {1}.{2}.{3}.{4}", "ObmeLio", version.Major, version.Minor, version.Revision, version.Build);
             }
@@ -138,7 +138,7 @@ namespace ObmeLio
         internal static uint ComputeVolumeSequenceInformationSize(bool utfSixteenCharSet)
         {
             return ComputeNonTerminatingVolumeDescriptorSize(utfSixteenCharSet)
-                + (utfSixteenCharSet ? Utilities.ComputeUdfLogicalBlockSize(utfSixteenCharSet) : 0);
+                + (utfSixteenCharSet ? Utilities.GetLongAllocationDescriptorSize(utfSixteenCharSet) : 0);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static uint ComputeVolumeDescriptorSequenceSize(bool utfSixteenCharSet)
@@ -151,21 +151,21 @@ namespace ObmeLio
         {
             // The directory count plus 3 is rounded up to the alignment boundary used for this
             // char set.
-            return Utilities.AlignUpToBoundary(directoryCount + 3, utfSixteenCharSet);
+            return Utilities.GetLengthRoundedToNearestBlock(directoryCount + 3, utfSixteenCharSet);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static uint ComputeMetadataLength(uint directoryCount, bool utfSixteenCharSet)
         {
             return ComputeVolumeSequenceInformationSize(utfSixteenCharSet)
                 + ComputeLogicalVolumeDirectoryLength(directoryCount, utfSixteenCharSet)
-                + Utilities.ComputeUdfLogicalBlockSize(utfSixteenCharSet);
+                + Utilities.GetLongAllocationDescriptorSize(utfSixteenCharSet);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static uint ComputeLogicalVolumeFileLengthImpl(uint directoryCount, uint fileCount, bool utfSixteenCharSet)
         {
             // The files area ends on an alignment boundary, and the second image starts at this
             // length.
-            return Utilities.AlignUpToBoundary(
+            return Utilities.GetLengthRoundedToNearestBlock(
                 ComputeMetadataLength(directoryCount, utfSixteenCharSet)
                 + fileCount,
                 utfSixteenCharSet);
@@ -179,7 +179,7 @@ namespace ObmeLio
         internal static uint ComputeLogicalVolumeLength(uint directoryCount, uint fileCount, bool utfSixteenCharSet)
         {
             return ComputeLogicalVolumeFilesLength(directoryCount, fileCount, utfSixteenCharSet)
-                + (utfSixteenCharSet ? Utilities.ComputeUdfLogicalBlockSize(utfSixteenCharSet) : 0);
+                + (utfSixteenCharSet ? Utilities.GetLongAllocationDescriptorSize(utfSixteenCharSet) : 0);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static uint ComputeTotalVolumeLength(uint directoryCount, uint fileCount, bool utfSixteenCharSet)
@@ -188,7 +188,7 @@ namespace ObmeLio
             {
                 return ComputeLogicalVolumeLength(directoryCount, fileCount, utfSixteenCharSet)
                     + ComputeLogicalVolumeDirectoryLength(directoryCount, utfSixteenCharSet)
-                    + Utilities.ComputeUdfLogicalBlockSize(utfSixteenCharSet)
+                    + Utilities.GetLongAllocationDescriptorSize(utfSixteenCharSet)
                     + 256;
             }
             return ComputeLogicalVolumeLength(directoryCount, fileCount, utfSixteenCharSet) + 256;
@@ -309,6 +309,84 @@ namespace ObmeLio
             }
         }
 
+        // Names the descriptors and the volume's layout use for the values above.
+        internal string VolumeIdentifier { get; set; }
+
+        internal bool AllLongAllocationDescriptors { get { return UtfSixteenCharSet; } }
+
+        internal DateTimeOffset Now { get { return CreationTime; } }
+
+        // First sector of the physical partition, where file data is addressed from.
+        internal uint ReservedBlocks { get { return VolumeDescriptorSequenceSize; } }
+
+        // First sector of the partition that holds the directories.
+        internal uint JustReservedBlocks { get { return VolumeSequenceInformationSize; } }
+
+        // Length in sectors of the metadata file that holds the directories.
+        internal uint LongAndShortFELinkCount { get { return LogicalVolumeDirectoryLength; } }
+
+        internal bool IsBlsCompatible() { return UtfSixteenCharSet; }
+
+        internal uint GetMetadataStart() { return JustReservedBlocks; }
+
+        internal uint GetPartitionStart() { return ReservedBlocks; }
+
+        internal uint GetPartitionEnd() { return PartitionEndLocation; }
+
+        internal uint GetMetadataFilePosition() { return VolumeDescriptorSequenceSize; }
+
+        internal uint GetMetadataPartitionSize() { return LogicalVolumeDirectoryLength; }
+
+        internal uint GetFileCount() { return LogicalVolumeFileCount; }
+
+        internal uint GetDirectoryCount() { return LogicalVolumeDirectoryCount; }
+
+        internal ulong GetNextUniqueId() { return LogicalVolumeDescriptorSequence; }
+
+        internal DateTimeOffset GetRecordingTime() { return CreationTime; }
+
+        internal string GetVolumeName() { return VolumeIdentifier; }
+
+        internal string GetVolumeSetName() { return PrimaryVolumeDescriptorSetIdentifier; }
+
+        internal string GetApplicationId() { return VolumeSetIdentifier; }
+
+        internal void FromPreamble(VirtualDirectory root) { StartWriting(root); }
+
+        internal void Postamble() { FinishWriting(); }
+
+        internal IByteStream ToStream() { return FileSystemImage; }
+
+        internal static uint GetWriteVolumeDescriptorSequenceSize(bool utfSixteenCharSet)
+        {
+            return ComputeVolumeSequenceInformationSize(utfSixteenCharSet);
+        }
+
+        internal static uint GetDataStart(uint directoryCount, bool utfSixteenCharSet)
+        {
+            return ComputeMetadataLength(directoryCount, utfSixteenCharSet);
+        }
+
+        internal static uint GetPostambleStart(uint directoryCount, uint fileCount, bool utfSixteenCharSet)
+        {
+            return ComputeLogicalVolumeFileLengthImpl(directoryCount, fileCount, utfSixteenCharSet);
+        }
+
+        internal static uint GetVolumeEnd(uint directoryCount, uint fileCount, bool utfSixteenCharSet)
+        {
+            return ComputeTotalVolumeLength(directoryCount, fileCount, utfSixteenCharSet);
+        }
+
+        internal static uint GetDirectorySize(VirtualDirectory directory, out Collection<String> overlongIdentifiers)
+        {
+            return ComputeLogicalVolumeDirectoryContentLength(directory, out overlongIdentifiers);
+        }
+
+        internal static uint GetFileEntrySize(VirtualFile file, bool utfSixteenCharSet)
+        {
+            return ComputeFileDataSectorCount(file, utfSixteenCharSet);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal VirtualArrangement(bool utfSixteenCharSet, string cdRomDeviceVolumeSetIdentifier, uint directorySectorCount, uint fileSectorCount)
         {
@@ -333,7 +411,7 @@ namespace ObmeLio
 
             // The location is converted to a byte position within the current image, and
             // addedOffset is then added as a byte offset.
-            ulong ipLocation = Utilities.AddUint32ToWriteLocation(location - LogicalVolumeSpaceOffset, 0)
+            ulong ipLocation = Utilities.BlocksToBytes(location - LogicalVolumeSpaceOffset, 0)
                 + addedOffset;
 
             return new LittleWriter(this.FileSystemImage, ipLocation);
@@ -349,7 +427,7 @@ namespace ObmeLio
                 throw new ArgumentException("location");
             }
 
-            ulong ipLocation = Utilities.AddUint32ToWriteLocation(location - LogicalVolumeSpaceOffset, 0)
+            ulong ipLocation = Utilities.BlocksToBytes(location - LogicalVolumeSpaceOffset, 0)
                 + addedOffset;
 
             return new LittleReader(this.FileSystemImage, ipLocation);
@@ -367,7 +445,7 @@ namespace ObmeLio
                 UtfSixteenCharSet);
 
             InMemoryStream vs = new InMemoryStream();
-            vs.SetLength(Utilities.AddUint32ToWriteLocation(lengthInSectors - LogicalVolumeSpaceOffset, 0));
+            vs.ResizeStreamToNewLength(Utilities.BlocksToBytes(lengthInSectors - LogicalVolumeSpaceOffset, 0));
 
             this.FileSystemImage = vs;
 
@@ -420,7 +498,7 @@ namespace ObmeLio
             uint lengthInSectors = ComputeTotalVolumeLength(directorySectorCount, fileSectorCount, UtfSixteenCharSet);
 
             InMemoryStream vs = new InMemoryStream();
-            vs.SetLength(Utilities.AddUint32ToWriteLocation(lengthInSectors - LogicalVolumeSpaceOffset, 0));
+            vs.ResizeStreamToNewLength(Utilities.BlocksToBytes(lengthInSectors - LogicalVolumeSpaceOffset, 0));
 
             this.FileSystemImage = vs;
 
@@ -502,7 +580,7 @@ namespace ObmeLio
             }
             const byte VSD_STD_STRUCT_VER = 1;
             buffer[6] = VSD_STD_STRUCT_VER;
-            this.FileSystemImage.Write(Utilities.AddUint32ToWriteLocation(location, 0), buffer, 0, 7);
+            this.FileSystemImage.Write(Utilities.BlocksToBytes(location, 0), buffer, 0, 7);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -527,7 +605,7 @@ namespace ObmeLio
         private void WriteFileSetDescriptorSequence(uint location, VirtualDirectory root)
         {
             // The root location is given relative to the start of the partition.
-            FileSetDescriptor.Write(this, location++, root.Location - VolumeSequenceInformationSize);
+            FileSetDescriptor.Write(this, location++, root.GetDisplayStart() - VolumeSequenceInformationSize);
             // Unlike the terminators written above, this one is placed with in-partition
             // addressing.
             TerminatingDescriptor.WriteInPartition(this, location++);
@@ -541,7 +619,7 @@ namespace ObmeLio
 
             // Implicit parent identifier
             uint directoryFileIdentifierLength = FileIdentifierDescriptor.GetParentIdentifierMinimumLength();
-            foreach (VirtualChild child in directory.VirtualChildren)
+            foreach (VirtualChild child in directory.Children)
             {
                 bool requiresSparseEncoding;
 
@@ -558,7 +636,7 @@ namespace ObmeLio
             }
             // Unlike the allocation count, this counts opaque children too, and it adds one sector
             // for the directory's own file entry.
-            return Utilities.ComputeSectorCount(directoryFileIdentifierLength) + 1;
+            return Utilities.BytesToBlocks(directoryFileIdentifierLength) + 1;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -568,7 +646,7 @@ namespace ObmeLio
             uint directoryFileIdentifierLength = FileIdentifierDescriptor.GetParentIdentifierMinimumLength();
 
             bool requiresSparseEncoding;
-            foreach (VirtualChild child in directory.VirtualChildren)
+            foreach (VirtualChild child in directory.Children)
             {
                 if (child.Opaque)
                 {
@@ -590,25 +668,25 @@ namespace ObmeLio
 
             // The first sector of a directory holds its file entry, and the remaining sectors hold
             // its identifier descriptors, starting at Location + 1.
-            uint logicalVolumeDirectoryLength_IDs_Length = directory.SectorSize - 1;
+            uint logicalVolumeDirectoryLength_IDs_Length = directory.GetDisplaySize() - 1;
 
             // Opaque children are left out both here and in the loop below, so this recorded
             // length matches what is actually written.
             uint fileIdentifierDescriptorsLength = ComputeLogicalVolumeDirectoryAllocation(directory);
-            if (Utilities.ComputeSectorCount(fileIdentifierDescriptorsLength) > logicalVolumeDirectoryLength_IDs_Length)
+            if (Utilities.BytesToBlocks(fileIdentifierDescriptorsLength) > logicalVolumeDirectoryLength_IDs_Length)
             {
                 throw new ArgumentException("Emergency - UDF 2.60 Main Volume Directory must be greater than a single sector to store its grid of FileEntryDescriptors");
             }
 
             uint logicalVolumeDirectoryFileEntryDescriptorsLengthSoFar = 0;
-            uint directoryCapacity = directory.SectorSize * 2048;
-            uint selfLocation = directory.Location + 1;
+            uint directoryCapacity = directory.GetDisplaySize() * 2048;
+            uint selfLocation = directory.GetDisplayStart() + 1;
 
             // The parent entry of the root points to the root itself
-            VirtualDirectory parentDirectory = directory.Parent != null ? directory.Parent : directory;
+            VirtualDirectory parentDirectory = directory.parent != null ? directory.parent : directory;
             logicalVolumeDirectoryFileEntryDescriptorsLengthSoFar += FileIdentifierDescriptor.Write(this,
                 selfLocation, logicalVolumeDirectoryFileEntryDescriptorsLengthSoFar,
-                parentDirectory.Location,
+                parentDirectory.GetDisplayStart(),
                 FidType.Parent,
                 null,
                 0);
@@ -619,7 +697,7 @@ namespace ObmeLio
                 throw new ArgumentException("UDF 2.60 Memory file length of directory exceeds its capacity");
             }
 
-            foreach (VirtualChild virtualChild in directory.VirtualChildren)
+            foreach (VirtualChild virtualChild in directory.Children)
             {
                 if (virtualChild.Opaque)
                 {
@@ -651,7 +729,7 @@ namespace ObmeLio
                 logicalVolumeDirectoryFileEntryDescriptorsLengthSoFar +=
                     FileIdentifierDescriptor.Write(this,
                         selfLocation, logicalVolumeDirectoryFileEntryDescriptorsLengthSoFar,
-                        virtualChild.Location,
+                        virtualChild.GetDisplayStart(),
                         virtualChildType,
                         virtualChild.Name,
                         virtualChildUniqueId);
@@ -665,7 +743,7 @@ namespace ObmeLio
             if (UtfSixteenCharSet)
             {
                 ExtendedFileEntryDescriptor.Write(this,
-                    directory.Location,
+                    directory.GetDisplayStart(),
                     (UInt16)directoryFileEntryLinkCountCounter,
                     fileIdentifierDescriptorsLength,
                     logicalVolumeDirectoryLength_IDs_Length,
@@ -673,7 +751,7 @@ namespace ObmeLio
                 return;
             }
             FileEntryDescriptor.Write(this,
-                directory.Location,
+                directory.GetDisplayStart(),
                 (UInt16)directoryFileEntryLinkCountCounter,
                 fileIdentifierDescriptorsLength,
                 logicalVolumeDirectoryLength_IDs_Length,
@@ -684,9 +762,9 @@ namespace ObmeLio
         internal static uint ComputeFileDataSectorCount(VirtualFile file, bool utfSixteenCharSet)
         {
             uint totalSegmentLength = 0;
-            foreach (VirtualSegment vSegment in file.VerbatimSegments)
+            foreach (VirtualSegment vSegment in file.vsegs)
             {
-                totalSegmentLength += FileEntryAllocation.ComputeBytesForBlock(vSegment.Length);
+                totalSegmentLength += FileEntryAllocation.ComputeBytesForBlock(vSegment.sizeInBytes);
             }
 
             AllocType allocationType = utfSixteenCharSet ? AllocType.Long : AllocType.Short;
@@ -731,8 +809,8 @@ namespace ObmeLio
                 return;
             }
 
-            uint writeOffset = file.Location;
-            uint writeLimit = writeOffset + file.SectorSize;
+            uint writeOffset = file.GetDisplayStart();
+            uint writeLimit = writeOffset + file.GetDisplaySize();
 
             // An overlay that has diverged takes its data type from the diverged file rather than
             // the overlay itself.
@@ -766,10 +844,10 @@ namespace ObmeLio
             }
 
             Collection<FileEntryAllocation> allocations = new Collection<FileEntryAllocation>();
-            foreach (VirtualSegment verbatim in file.VerbatimSegments)
+            foreach (VirtualSegment verbatim in file.vsegs)
             {
                 FileEntryAllocation.AppendSegment(allocations,
-                    verbatim.Length, verbatim.Location - this.VolumeDescriptorSequenceSize, 0);
+                    verbatim.sizeInBytes, verbatim.GetDisplayStart() - this.VolumeDescriptorSequenceSize, 0);
             }
             int allocationsLength = allocations.Count;
             int allocationsIterator = 0;
@@ -791,7 +869,7 @@ namespace ObmeLio
             }
             allocationsLength -= count;
 
-            ulong informationLength = file.Length;
+            ulong informationLength = file.sizeInBytes;
             uint fileAttributes = file.Attributes;
             if (UtfSixteenCharSet)
             {

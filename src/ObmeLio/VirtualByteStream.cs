@@ -32,7 +32,7 @@ namespace ObmeLio
             UInt64 length = 0;
             foreach (SourceExtentUDF extent in extents)
             {
-                length += extent.StreamLength;
+                length += extent.ByteLength;
             }
             return length;
         }
@@ -70,24 +70,24 @@ namespace ObmeLio
                 SourceExtentUDF extent = extents[index];
                 // The first extent is the one containing the position. The firstOffset value
                 // becomes the offset inside it once earlier extents' lengths are subtracted.
-                if (firstIndex < 0 && firstOffset < extent.StreamLength)
+                if (firstIndex < 0 && firstOffset < extent.ByteLength)
                 {
                     firstIndex = index;
                 }
                 // The last extent is the first one whose cumulative end covers the whole request.
                 // A read that runs past the final extent matches none and throws below.
-                if (firstIndex >= 0 && firstOffset + count <= spanLength + extent.StreamLength)
+                if (firstIndex >= 0 && firstOffset + count <= spanLength + extent.ByteLength)
                 {
                     lastIndex = index;
                     break;
                 }
                 if (firstIndex < 0)
                 {
-                    firstOffset -= extent.StreamLength;
+                    firstOffset -= extent.ByteLength;
                 }
                 else
                 {
-                    spanLength += extent.StreamLength;
+                    spanLength += extent.ByteLength;
                 }
             }
             if (firstIndex < 0 || lastIndex < 0)
@@ -102,7 +102,7 @@ namespace ObmeLio
                 // The absolute sector times 2048 plus the offset in the extent gives the byte
                 // position in the image. For example, partition 1000, extent offset 5 and
                 // firstOffset 10 give 2058250.
-                UInt64 sourcePosition = (partitionStart + singleExtent.PartitionOffset) * 2048 + firstOffset;
+                UInt64 sourcePosition = (partitionStart + singleExtent.BlockAddress) * 2048 + firstOffset;
                 return sourceStream.Read(sourcePosition, buffer, offset, count);
             }
             else
@@ -110,10 +110,10 @@ namespace ObmeLio
                 remaining = count;
                 bufferOffset = offset;
                 SourceExtentUDF firstExtent = extents[firstIndex];
-                UInt64 firstSector = partitionStart + firstExtent.PartitionOffset;
+                UInt64 firstSector = partitionStart + firstExtent.BlockAddress;
                 // The first piece reads from firstOffset to that extent's end. Middle extents are
                 // read whole, and the last supplies whatever count remains.
-                UInt32 firstLength = (UInt32)(firstExtent.StreamLength - firstOffset);
+                UInt32 firstLength = (UInt32)(firstExtent.ByteLength - firstOffset);
                 UInt64 firstPosition = firstSector * 2048 + firstOffset;
                 // The buffer returned by each read is carried forward, because a read may return a
                 // different array.
@@ -123,15 +123,15 @@ namespace ObmeLio
                 for (Int32 middleIndex = firstIndex + 1; middleIndex < lastIndex; middleIndex++)
                 {
                     SourceExtentUDF middleExtent = extents[middleIndex];
-                    UInt64 middleSector = partitionStart + middleExtent.PartitionOffset;
-                    UInt32 middleLength = (UInt32)middleExtent.StreamLength;
+                    UInt64 middleSector = partitionStart + middleExtent.BlockAddress;
+                    UInt32 middleLength = (UInt32)middleExtent.ByteLength;
                     UInt64 middlePosition = middleSector * 2048;
                     buffer = sourceStream.Read(middlePosition, buffer, bufferOffset, middleLength);
                     remaining -= middleLength;
                     bufferOffset += middleLength;
                 }
                 SourceExtentUDF lastExtent = extents[lastIndex];
-                UInt64 lastPosition = (partitionStart + lastExtent.PartitionOffset) * 2048;
+                UInt64 lastPosition = (partitionStart + lastExtent.BlockAddress) * 2048;
                 buffer = sourceStream.Read(lastPosition, buffer, bufferOffset, remaining);
                 return buffer;
             }

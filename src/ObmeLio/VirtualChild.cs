@@ -18,11 +18,14 @@ namespace ObmeLio
       // original's parent.
       parent = null;
       isInRecords = original.isInRecords;
+      Opaque = original.Opaque;
     }
 
     // Properties
 
     internal VirtualDirectory parent { get; set; }
     internal bool isInRecords { get; set; }
+    // Left out of the directory records, as the hidden copy-protection folders are.
+    internal bool Opaque { get; set; }
   }
 }

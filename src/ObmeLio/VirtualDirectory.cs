@@ -59,11 +59,11 @@ namespace ObmeLio
 
             foreach (VirtualChild child in source.Children)
             {
-                Children.Add(substitutions.Substitute(child));
+                Children.Add(substitutions.Lookup(child));
             }
         }
 
-        internal override VirtualNode GetClone(VirtualSubstitutions substitutions)
+        internal override VirtualNode Duplicate(VirtualSubstitutions substitutions)
         {
             return new VirtualDirectory(this, substitutions);
         }

@@ -41,7 +41,7 @@ namespace ObmeLio
                 throw new ArgumentException("item.Volume neq child.Volume");
             }
 
-            if (item.Parent != null)
+            if (item.parent != null)
             {
                 throw new ArgumentException("item.Parent neq null");
             }
@@ -54,7 +54,7 @@ namespace ObmeLio
 
             // Walks up from the owner to the root; inserting the owner itself or one of its
             // ancestors would create a cycle.
-            for (VirtualDirectory inspect = Owner; inspect != null; inspect = inspect.Parent)
+            for (VirtualDirectory inspect = Owner; inspect != null; inspect = inspect.parent)
             {
                 if (item == inspect)
                 {
@@ -66,7 +66,7 @@ namespace ObmeLio
             // detached.
             base.InsertItem(index, item);
 
-            item.Parent = Owner;
+            item.parent = Owner;
 
             if (item is VirtualDirectory)
             {
@@ -84,7 +84,7 @@ namespace ObmeLio
 
             base.RemoveItem(index);
 
-            item.Parent = null;
+            item.parent = null;
 
             if (item is VirtualDirectory)
             {

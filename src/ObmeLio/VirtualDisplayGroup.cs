@@ -64,11 +64,11 @@ namespace ObmeLio
 
             foreach (VirtualNode child in source.ReadOnlyChildren)
             {
-                Children.Add(substitutions.Substitute(child));
+                Children.Add(substitutions.Lookup(child));
             }
         }
 
-        internal override VirtualNode GetClone(VirtualSubstitutions substitutions)
+        internal override VirtualNode Duplicate(VirtualSubstitutions substitutions)
         {
             return new VirtualDisplayGroup(this, substitutions);
         }

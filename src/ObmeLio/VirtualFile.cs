@@ -35,7 +35,7 @@ namespace ObmeLio
       // segment of the copy refers back to the original file.
       foreach (VirtualSegment oldSegment in original.vsegs)
       {
-        VirtualSegment newSegment = substs.Substitute(oldSegment);
+        VirtualSegment newSegment = substs.Lookup(oldSegment);
         newSegment.vfile = this;
         segments.Add(newSegment);
       }
@@ -46,6 +46,8 @@ namespace ObmeLio
 
     internal uint sizeInLbas { get; private set; }
 
+    public ulong Size { get { return sizeInBytes; } }
+
     public ulong sizeInBytes
     {
       get { return sizeInBytes_; }
@@ -55,7 +57,7 @@ namespace ObmeLio
       protected set
       {
         sizeInBytes_ = value;
-        sizeInLbas = VirtualVolume.LbasFromBytes(value);
+        sizeInLbas = VirtualVolume.SectorFromUdfByte(value);
         if (segments.Count != 1) throw new ArgumentException(kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(SPC_ENUM_PARM));
         segments[0].extent = sizeInLbas;
       }
@@ -135,6 +137,9 @@ namespace ObmeLio
     // Data
 
     private ulong sizeInBytes_;
+    internal string kind;
+    private uint extent;
+    private string tag;
     private Collection<VirtualSegment> segments;
     private ReadOnlyCollection<VirtualSegment> segments_;
     private const int SPC_ENUM = 108072;

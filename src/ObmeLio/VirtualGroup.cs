@@ -87,11 +87,11 @@ namespace ObmeLio
 
             foreach (VirtualNode child in source.Children)
             {
-                Children.Add(substitutions.Substitute(child));
+                Children.Add(substitutions.Lookup(child));
             }
         }
 
-        internal override VirtualNode GetClone(VirtualSubstitutions substitutions)
+        internal override VirtualNode Duplicate(VirtualSubstitutions substitutions)
         {
             return new VirtualGroup(this, substitutions);
         }

@@ -42,13 +42,13 @@ namespace ObmeLio
             }
 
             // A node can sit in only one group at a time; detach it first.
-            if (item.Container != null)
+            if (item.Group != null)
             {
                 throw new ArgumentException("item.Container neq null");
             }
 
             // Rejects the owner and its ancestor groups to keep the tree acyclic.
-            for (VirtualGroup inspect = Owner; inspect != null; inspect = inspect.Container)
+            for (VirtualGroup inspect = Owner; inspect != null; inspect = inspect.Group)
             {
                 if (item == inspect)
                 {
@@ -60,7 +60,7 @@ namespace ObmeLio
 
             // Container is set only after the base insert, so a failed check leaves the item
             // untouched.
-            item.Container = Owner;
+            item.Group = Owner;
 
             if (item is VirtualGroup)
             {
@@ -77,7 +77,7 @@ namespace ObmeLio
 
             base.RemoveItem(index);
 
-            item.Container = null;
+            item.Group = null;
 
             if (item is VirtualGroup)
             {

@@ -12,7 +12,7 @@ namespace ObmeLio
     {
       // The target goes through the substitutions too, so a mirror copied with its target points
       // at the copied target.
-      target = substs.Substitute(original.target);
+      target = substs.Lookup(original.target);
     }
 
     // Properties
@@ -38,11 +38,11 @@ namespace ObmeLio
     internal static VirtualMirrorFile CreateIn(VirtualFile target, string name, VirtualDirectory pDir)
     {
       VirtualMirrorFile newChild = Create(target, name);
-      pDir.children.Add(newChild);
+      pDir.Children.Add(newChild);
       return newChild;
     }
 
-    internal override VirtualNode Clone(VirtualSubstitutions substs)
+    internal override VirtualNode Duplicate(VirtualSubstitutions substs)
     {
       return new VirtualMirrorFile(this, substs);
     }

@@ -31,7 +31,7 @@ namespace ObmeLio
       return new VirtualOverlayFile(sourceFile, targetFile, vvol);
     }
 
-    internal override VirtualNode Clone(VirtualSubstitutions substs)
+    internal override VirtualNode Duplicate(VirtualSubstitutions substs)
     {
       return new VirtualOverlayFile(this, substs);
     }

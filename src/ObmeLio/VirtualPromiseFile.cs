@@ -26,7 +26,7 @@ namespace ObmeLio
       {
         // Changing the target resizes the file, which requires it to be a single segment.
         target_ = value;
-        sizeInBytes = target_.sizeInBytes;
+        sizeInBytes = target_.Size;
       }
     }
 
@@ -38,12 +38,12 @@ namespace ObmeLio
     }
     internal static VirtualPromiseFile CreateIn(string name, VirtualDirectory pDir, ISourcePromiser target)
     {
-      VirtualPromiseFile newChild = Create(name, pDir.vvol, target);
-      pDir.children.Add(newChild);
+      VirtualPromiseFile newChild = Create(name, pDir.Volume, target);
+      pDir.Children.Add(newChild);
       return newChild;
     }
 
-    internal override VirtualNode Clone(VirtualSubstitutions substs)
+    internal override VirtualNode Duplicate(VirtualSubstitutions substs)
     {
       return new VirtualPromiseFile(this, substs);
     }
@@ -55,10 +55,10 @@ namespace ObmeLio
     internal override byte[] ReadAllBytes()
     {
       TelleRia.IByteStream stream1 = target.OpenStream(0, null);
-      uint size = (uint)target.sizeInBytes;
+      uint size = (uint)target.Size;
       // The cast to uint drops high bits for large sizes, and this comparison is what catches
       // that.
-      if (size != target.sizeInBytes) throw new ArgumentException(kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(SPC_CLASS));
+      if (size != target.Size) throw new ArgumentException(kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(SPC_CLASS));
       return stream1.Read(0, new byte[size], 0, size);
     }
 

@@ -13,25 +13,35 @@ namespace ObmeLio
       : base(original, substs)
     {
       // The owning file is substituted so a cloned segment can belong to the cloned file.
-      vfile = substs.Substitute(original.vfile);
+      vfile = substs.Lookup(original.vfile);
       firstLba = original.firstLba;
-      sizeInLbas = original.sizeInLbas;
+      extent = original.extent;
+    }
+
+    internal VirtualSegment(VirtualFile file, uint firstLba, uint extent)
+      : base(file.Volume, null)
+    {
+      vfile = file;
+      this.firstLba = firstLba;
+      this.extent = extent;
     }
 
     // Properties
 
     internal VirtualFile vfile { get; set; }
     internal uint firstLba { get; private set; }
-    internal uint sizeInLbas { get; set; }
+    internal uint extent { get; set; }
 
     // Methods
 
-    internal override VirtualNode Clone(VirtualSubstitutions substs)
+    internal override VirtualNode Duplicate(VirtualSubstitutions substs)
     {
       return new VirtualSegment(this, substs);
     }
 
     // Implement ISourcePromiser
+
+    public ulong Size { get { return sizeInBytes; } }
 
     public ulong sizeInBytes
     {
@@ -40,8 +50,8 @@ namespace ObmeLio
       // to 5000, which is 904 bytes.
       get
       {
-        ulong firstByte = VirtualVolume.BytesFromLbas(firstLba);
-        ulong afterLastByte = VirtualVolume.BytesFromLbas(firstLba + extent);
+        ulong firstByte = VirtualVolume.UdfByteFromSector(firstLba);
+        ulong afterLastByte = VirtualVolume.UdfByteFromSector(firstLba + extent);
         if (afterLastByte > vfile.sizeInBytes) afterLastByte = vfile.sizeInBytes;
         if (afterLastByte < firstByte) throw new InvalidOperationException(kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(SPC_CALL));
         return afterLastByte - firstByte;

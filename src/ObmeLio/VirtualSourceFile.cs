@@ -13,8 +13,8 @@ namespace ObmeLio
     }
     internal static VirtualSourceFile CreateIn(SourceFile source, VirtualDirectory pDir)
     {
-      VirtualSourceFile newChild = Create(source, pDir.vvol);
-      pDir.children.Add(newChild);
+      VirtualSourceFile newChild = Create(source, pDir.Volume);
+      pDir.Children.Add(newChild);
       return newChild;
     }
 
@@ -35,7 +35,7 @@ namespace ObmeLio
 
     // Methods
 
-    internal override VirtualNode Clone(VirtualSubstitutions substs)
+    internal override VirtualNode Duplicate(VirtualSubstitutions substs)
     {
       return new VirtualSourceFile(this, substs);
     }

@@ -58,12 +58,12 @@ namespace ObmeLio
     /// </summary>
     internal static VirtualStreamFile CreateIn(SourceFile source, StreamFileType streamFileType, VirtualDirectory pDir)
     {
-      VirtualStreamFile newChild = Create(source, streamFileType, pDir.vvol);
-      pDir.children.Add(newChild);
+      VirtualStreamFile newChild = Create(source, streamFileType, pDir.Volume);
+      pDir.Children.Add(newChild);
       return newChild;
     }
 
-    internal override VirtualNode Clone(VirtualSubstitutions substs)
+    internal override VirtualNode Duplicate(VirtualSubstitutions substs)
     {
       return new VirtualStreamFile(this, substs);
     }

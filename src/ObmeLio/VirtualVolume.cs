@@ -67,20 +67,20 @@ namespace ObmeLio
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return Udf.Utilities.SectorSizeFromIsIso(this.IsIso);
+                return Udf.Utilities.GetLongAllocationDescriptorSize(this.IsIso);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static uint SectorFromUdfByte(ulong UdfByteValue)
         {
-            return Udf.Utilities.SectorFromUdfByte(UdfByteValue);
+            return Udf.Utilities.BytesToBlocks(UdfByteValue);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static ulong UdfByteFromSector(uint SectorValue)
         {
-            return Udf.Utilities.UdfByteFromSector(SectorValue, 0u);
+            return Udf.Utilities.BlocksToBytes(SectorValue, 0u);
         }
 
         internal string ApplicationUseForPrimary
@@ -284,9 +284,9 @@ namespace ObmeLio
             this._Groups = new Dictionary<string, VirtualGroup>();
 
             this.Preamble = VirtualVolumePreamble.Create(this);
-            this.RootDirectory = VirtualDirectory.CreateRoot(@"", this);
+            this.RootDirectory = VirtualDirectory.Create(@"", this);
 
-            this.RootGroup = VirtualGroup.CreateRoot(@"", this);
+            this.RootGroup = VirtualGroup.Create(@"", this);
 
             this.Postamble = VirtualVolumePostamble.Create(this);
             this.VolumeBreak = VirtualVolumeBreak.Create(this);
@@ -318,7 +318,7 @@ namespace ObmeLio
 
             VirtualVolume element = new VirtualVolume(IsIso);
 
-            element.AddToVirtualDirectory(sourceVolume.GetRootDirectory(), VirtualArrangementPaths, element.RootDirectory);
+            element.AddToVirtualDirectory(sourceVolume.GetRoot(), VirtualArrangementPaths, element.RootDirectory);
 
             return element;
         }
@@ -344,9 +344,9 @@ namespace ObmeLio
             // Root, groups and nodes are remapped to copies through the substitution table. The
             // preamble, postamble, layer break and volume break references are shared with the
             // source volume.
-            this.RootDirectory = Replacement.ReplaceCopy<VirtualDirectory>(Copy.RootDirectory)!;
-            this.RootGroup = Replacement.ReplaceCopy<VirtualGroup>(Copy.RootGroup)!;
-            this.DisplayGroup = Replacement.ReplaceCopy<VirtualDisplayGroup>(Copy.DisplayGroup)!;
+            this.RootDirectory = Replacement.Lookup<VirtualDirectory>(Copy.RootDirectory)!;
+            this.RootGroup = Replacement.Lookup<VirtualGroup>(Copy.RootGroup)!;
+            this.DisplayGroup = Replacement.Lookup<VirtualDisplayGroup>(Copy.DisplayGroup)!;
 
             this._ReportableErrors = new Collection<ReportableError>();
             this.ReportableErrors = new ReadOnlyCollection<ReportableError>(this._ReportableErrors);
@@ -355,7 +355,7 @@ namespace ObmeLio
             this.OrderedNodes = new ReadOnlyCollection<VirtualNode>(this._OrderedNodes);
             foreach (VirtualNode node in Copy._OrderedNodes)
             {
-                this._OrderedNodes.Add(Replacement.ReplaceCopy<VirtualNode>(node!)!);
+                this._OrderedNodes.Add(Replacement.Lookup<VirtualNode>(node!)!);
             }
         }
 
@@ -394,7 +394,7 @@ namespace ObmeLio
                 return null;
             }
 
-            return directoryValue.GetChildByName(ChildName);
+            return directoryValue.FindChild(ChildName);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -419,11 +419,11 @@ namespace ObmeLio
 
             VirtualGroup? parent;
 
-            parent = node.GetParent();
+            parent = node.Group;
 
             if (parent != null)
             {
-                path = parent.GetVirtualPath() + VirtualNodeDisplayMode.SlashCharacterStr + node.GetNodeName();
+                path = parent.GroupPath + VirtualNodeDisplayMode.SlashCharacterStr + node.Name;
             }
 
             string pathUpper = path.ToUpper();
@@ -445,7 +445,7 @@ namespace ObmeLio
         {
             string path;
 
-            path = node.GetVirtualPath().ToUpper();
+            path = node.GroupPath.ToUpper();
 
             // The root has an empty path and can never be removed.
             if (path == "")
@@ -470,7 +470,7 @@ namespace ObmeLio
 
             nodes.SetVirtualPath(path);
 
-            foreach (VirtualNode node in nodes.GetChildren())
+            foreach (VirtualNode node in nodes.Children)
             {
                 if (node is VirtualGroup)
                 {
@@ -486,11 +486,11 @@ namespace ObmeLio
 
             VirtualDirectory? parent;
 
-            parent = node.GetParent();
+            parent = node.parent;
 
             if (parent != null)
             {
-                path = parent.GetVirtualPath() + VirtualNodeDisplayMode.SlashCharacterStr + node.GetNodeName();
+                path = parent.Path + VirtualNodeDisplayMode.SlashCharacterStr + node.Name;
             }
 
             string pathUpper = path.ToUpper();
@@ -510,7 +510,7 @@ namespace ObmeLio
         {
             string path;
 
-            path = node.GetVirtualPath().ToUpper();
+            path = node.Path.ToUpper();
 
             if (path == "")
             {
@@ -532,7 +532,7 @@ namespace ObmeLio
 
             nodes.SetVirtualPath(path);
 
-            foreach (VirtualChild? node in nodes.GetDirectoryEntries())
+            foreach (VirtualChild? node in nodes.Children)
             {
                 if (node is VirtualDirectory)
                 {
@@ -548,7 +548,7 @@ namespace ObmeLio
 
             // The source root maps onto the existing virtual root; a new directory is created only
             // for its children.
-            if (sourceDirectory.GetParent() == null)
+            if (sourceDirectory.Parent == null)
             {
                 // This is the source directory representing the root directory on the source device.
                 // But, we do not use that directory as our virtual directory.
@@ -556,12 +556,12 @@ namespace ObmeLio
             }
             else
             {
-                childVirtualDirectory = VirtualDirectory.Create(sourceDirectory.GetNodeName(), virtualDirectory);
+                childVirtualDirectory = VirtualDirectory.Create(sourceDirectory.Name, virtualDirectory);
             }
 
             foreach (SourceNode node in sourceDirectory.GetChildren())
             {
-                string nodePath = sourceDirectory.GetRelativePath() + VirtualNodeDisplayMode.SlashCharacterStr + node.GetNodeName();
+                string nodePath = sourceDirectory.GetRelativePath() + VirtualNodeDisplayMode.SlashCharacterStr + node.Name;
                 foreach (string path in VirtualArrangementPaths)
                 {
                     // Source entries whose relative path matches a listed arrangement path,
@@ -592,14 +592,14 @@ namespace ObmeLio
         [MethodImpl(MethodImplOptions.NoInlining)]
         private uint RoundUpToSector(uint Position)
         {
-            return Udf.Utilities.RoundUpToSector(Position, this.IsIso);
+            return Udf.Utilities.GetLengthRoundedToNearestBlock(Position, this.IsIso);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsEmpty(VirtualDisplayGroup Group)
         {
             // Any child at all makes the group non-empty.
-            foreach (VirtualNode node in Group.GetChildren())
+            foreach (VirtualNode node in Group.Children)
             {
                 return false;
             }
@@ -613,7 +613,7 @@ namespace ObmeLio
             VirtualNode? firstChild = null;
             VirtualNode? lastChild = null;
 
-            foreach (VirtualNode childNode in Group.GetChildren())
+            foreach (VirtualNode childNode in Group.Children)
             {
                 if (childNode is VirtualDisplayGroup)
                 {
@@ -662,7 +662,7 @@ namespace ObmeLio
             this.VolumeBreak.SetDisplayStart(layerBreakPosition);
             this.LayerBreak.SetDisplayStart(layerBreakPosition);
 
-            this.DisplayGroup.GetChildCollection().Add(this.LayerBreak);
+            this.DisplayGroup.Children.Add(this.LayerBreak);
             this._PlacedNodes.Add(this.LayerBreak);
         }
 
@@ -680,7 +680,7 @@ namespace ObmeLio
             if (node is VirtualGroup)
             {
                 VirtualDisplayGroup placeDisplayGroup = VirtualDisplayGroup.Create(node);
-                foreach (VirtualNode childNode in (node as VirtualGroup)!.GetChildren())
+                foreach (VirtualNode childNode in (node as VirtualGroup)!.Children)
                 {
                     if (!this.PlaceTree(childNode, placementRequest, placeDisplayGroup))
                     {
@@ -692,13 +692,13 @@ namespace ObmeLio
                 // appear in the display tree.
                 if (!this.IsEmpty(placeDisplayGroup))
                 {
-                    displayGroup.GetChildCollection().Add(placeDisplayGroup);
+                    displayGroup.Children.Add(placeDisplayGroup);
                 }
             }
             else if (node is VirtualDirectory)
             {
                 VirtualDisplayGroup placeDisplayGroup = VirtualDisplayGroup.Create(node);
-                foreach (VirtualNode childNode in (node as VirtualDirectory)!.GetDirectoryEntries())
+                foreach (VirtualNode childNode in (node as VirtualDirectory)!.Children)
                 {
                     if (!this.PlaceTree(childNode, placementRequest, placeDisplayGroup))
                     {
@@ -708,12 +708,12 @@ namespace ObmeLio
 
                 if (!this.IsEmpty(placeDisplayGroup))
                 {
-                    displayGroup.GetChildCollection().Add(placeDisplayGroup);
+                    displayGroup.Children.Add(placeDisplayGroup);
                 }
             }
             else if (node is VirtualFile)
             {
-                foreach (VirtualNode childNode in (node as VirtualFile)!.GetSegments())
+                foreach (VirtualNode childNode in (node as VirtualFile)!.vsegs)
                 {
                     if (!this.PlaceTree(childNode, placementRequest, displayGroup))
                     {
@@ -724,7 +724,7 @@ namespace ObmeLio
             else if (node is VirtualSegment)
             {
                 VirtualSegment virtualSegment = (node as VirtualSegment)!;
-                VirtualFile virtualFile = virtualSegment.GetVirtualFile()!;
+                VirtualFile virtualFile = virtualSegment.vfile!;
 
                 // Overlay segments are skipped here and are positioned later in Prepare, relative
                 // to the segment they overlay.
@@ -775,7 +775,7 @@ namespace ObmeLio
                         return false;
                     }
 
-                    if (virtualFile.GetSegments().Count != 1)
+                    if (virtualFile.vsegs.Count != 1)
                     {
                         return false;
                     }
@@ -812,7 +812,7 @@ namespace ObmeLio
                     // stops this pass so that the layer break is inserted before the remainder is
                     // placed.
                     virtualFile.SplitSegment(datalayerSize);
-                    virtualSegment = virtualFile.GetSegments()[0];
+                    virtualSegment = virtualFile.vsegs[0];
                     node = virtualSegment;
                 }
 
@@ -830,14 +830,14 @@ namespace ObmeLio
                 if ((virtualFile is VirtualStreamFile) && (virtualFile as VirtualStreamFile)!.GetStreamFileType() == VirtualStreamFile.StreamFileType.Stereo)
                 {
                     VirtualDisplayGroup virtualStreamDisplayGroup = VirtualDisplayGroup.Create(virtualSegment);
-                    displayGroup.GetChildCollection().Add(virtualStreamDisplayGroup);
+                    displayGroup.Children.Add(virtualStreamDisplayGroup);
                     // Stereo stream segments get their own display group, keyed by unique id, so
                     // overlay segments can later be attached to the group of their target segment.
-                    this._StreamSegmentDisplayGroups[virtualSegment.GetUniqueId()] = virtualStreamDisplayGroup;
+                    this._StreamSegmentDisplayGroups[virtualSegment.Key] = virtualStreamDisplayGroup;
                 }
                 else
                 {
-                    displayGroup.GetChildCollection().Add(virtualSegment);
+                    displayGroup.Children.Add(virtualSegment);
                 }
 
                 if (placeDatalayerBreak)
@@ -860,13 +860,13 @@ namespace ObmeLio
         {
             // Each pass places only the root-group children whose placement request matches;
             // children that are not groups always count as None.
-            foreach (VirtualNode node in this.RootGroup.GetChildren())
+            foreach (VirtualNode node in this.RootGroup.Children)
             {
                 PlacementRequest placementPhase = PlacementRequest.None;
 
                 if (node is VirtualGroup)
                 {
-                    placementPhase = (node as VirtualGroup)!.GetPlacementRequest();
+                    placementPhase = (node as VirtualGroup)!.PlacementRequest;
                 }
 
                 switch (placementRequest)
@@ -919,11 +919,11 @@ namespace ObmeLio
                 {
                     // Reported names are cut to their first 20 characters.
                     string name = element.Length <= ReportedNameLimit ? element : element.Substring(0, ReportedNameLimit);
-                    this._ReportableErrors.Add(new ReportableError(ReportableError.Severity.Error, IxterenSR.InvalidDirectoryEntryName, name, virtualDirectory.GetNodeName(), null));
+                    this._ReportableErrors.Add(new ReportableError(ReportableError.Severity.Error, IxterenSR.InvalidDirectoryEntryName, name, virtualDirectory.Name, null));
                 }
             }
 
-            foreach (VirtualChild? node in virtualDirectory.GetDirectoryEntries())
+            foreach (VirtualChild? node in virtualDirectory.Children)
             {
                 if (node is VirtualDirectory)
                 {
@@ -935,7 +935,7 @@ namespace ObmeLio
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void PlaceDirectoryEntries(VirtualDirectory virtualDirectory)
         {
-            foreach (VirtualChild? node in virtualDirectory.GetDirectoryEntries())
+            foreach (VirtualChild? node in virtualDirectory.Children)
             {
                 if (node is VirtualDirectory)
                 {
@@ -971,7 +971,7 @@ namespace ObmeLio
 
             this._OrderedNodes.Clear();
             this._ReportableErrors.Clear();
-            this.DisplayGroup.GetChildCollection().Clear();
+            this.DisplayGroup.Children.Clear();
 
             this.Preamble.SetDisplayStart(0);
             // The preamble starts at the size of the volume descriptor sequence, and each
@@ -983,7 +983,7 @@ namespace ObmeLio
 
             this._PlacedNodes.Add(this.Preamble);
             this._OrderedNodes.Add(this.Preamble);
-            this.DisplayGroup.GetChildCollection().Add(this.Preamble);
+            this.DisplayGroup.Children.Add(this.Preamble);
 
             // The metadata size excludes the descriptor sequence; the data start, postamble and
             // volume end are all computed from it.
@@ -1035,7 +1035,7 @@ namespace ObmeLio
 
             foreach (KeyValuePair<string, VirtualDirectory> directory in this._Directories)
             {
-                foreach (VirtualChild child in directory.Value.GetDirectoryEntries())
+                foreach (VirtualChild child in directory.Value.Children)
                 {
                     VirtualOverlayFile? overlayFile = child as VirtualOverlayFile;
                     if (overlayFile == null)
@@ -1043,31 +1043,31 @@ namespace ObmeLio
                         continue;
                     }
 
-                    if (overlayFile.GetOverlayFileForWrite() == null)
+                    if (overlayFile.DivergedFile == null)
                     {
                         continue;
                     }
 
                     int overlayIndex = 0;
-                    foreach (VirtualSegment overlaySegment in overlayFile.GetSegments())
+                    foreach (VirtualSegment overlaySegment in overlayFile.vsegs)
                     {
                         int overlaySegmentNumber = ++overlayIndex;
 
                         VirtualSegment? targetSegment = null;
                         int targetSegmentNumber = 0;
-                        foreach (VirtualSegment targetCandidate in overlayFile.GetOverlayFileForWrite()!.GetSegments())
+                        foreach (VirtualSegment targetCandidate in overlayFile.DivergedFile!.GetSegments())
                         {
                             int targetCandidateNumber = ++targetSegmentNumber;
 
-                            uint targetCandidateEndPosition = targetCandidate.GetPositionFromVolume() + targetCandidate.GetDisplaySize();
+                            uint targetCandidateEndPosition = targetCandidate.GetDisplayStart() + targetCandidate.GetDisplaySize();
                             // Overlay positions are matched against target segments by volume
                             // position; the first target whose range contains the overlay start is
                             // used, even if the overlay runs past that target's end.
-                            if (overlaySegment.GetPositionFromFileEntry() >= targetCandidate.GetPositionFromVolume() && overlaySegment.GetPositionFromFileEntry() < targetCandidateEndPosition)
+                            if (overlaySegment.firstLba >= targetCandidate.GetDisplayStart() && overlaySegment.firstLba < targetCandidateEndPosition)
                             {
-                                if ((overlaySegment.GetPositionFromFileEntry() + overlaySegment.GetDisplaySize()) > targetCandidateEndPosition)
+                                if ((overlaySegment.firstLba + overlaySegment.GetDisplaySize()) > targetCandidateEndPosition)
                                 {
-                                    this._ReportableErrors.Add(new ReportableError(ReportableError.Severity.Error, IxterenSR.OverlaySegmentCrossesTarget, overlaySegmentNumber.ToString(), targetCandidate.GetVirtualFile().GetNodeName(), targetCandidateNumber.ToString()));
+                                    this._ReportableErrors.Add(new ReportableError(ReportableError.Severity.Error, IxterenSR.OverlaySegmentCrossesTarget, overlaySegmentNumber.ToString(), targetCandidate.vfile.Name, targetCandidateNumber.ToString()));
                                 }
 
                                 targetSegment = targetCandidate;
@@ -1077,20 +1077,20 @@ namespace ObmeLio
 
                         if (targetSegment == null)
                         {
-                            this._ReportableErrors.Add(new ReportableError(ReportableError.Severity.Error, IxterenSR.OverlaySegmentOutsideTarget, overlaySegmentNumber.ToString(), overlayFile.GetOverlayFileForWrite()!.GetNodeName(), null));
+                            this._ReportableErrors.Add(new ReportableError(ReportableError.Severity.Error, IxterenSR.OverlaySegmentOutsideTarget, overlaySegmentNumber.ToString(), overlayFile.DivergedFile!.GetNodeName(), null));
                         }
                         else
                         {
                             // For example, an overlay at volume position 5100 in a target segment
                             // at volume position 5000 displayed from sector 300 is placed at
                             // sector 400.
-                            overlaySegment.SetDisplayStart(targetSegment.GetDisplayStart() + overlaySegment.GetPositionFromFileEntry() - targetSegment.GetPositionFromVolume());
+                            overlaySegment.SetDisplayStart(targetSegment.GetDisplayStart() + overlaySegment.firstLba - targetSegment.GetDisplayStart());
                             this._PlacedNodes.Add(overlaySegment);
 
                             VirtualDisplayGroup? displayGroup;
-                            if (this._StreamSegmentDisplayGroups.TryGetValue(targetSegment.GetUniqueId(), out displayGroup) && displayGroup != null)
+                            if (this._StreamSegmentDisplayGroups.TryGetValue(targetSegment.Key, out displayGroup) && displayGroup != null)
                             {
-                                displayGroup.GetChildCollection().Add(overlaySegment);
+                                displayGroup.Children.Add(overlaySegment);
                             }
                         }
                     }
@@ -1111,11 +1111,11 @@ namespace ObmeLio
 
             this._PlacedNodes.Add(this.Postamble);
             this._OrderedNodes.Add(this.Postamble);
-            this.DisplayGroup.GetChildCollection().Add(this.Postamble);
+            this.DisplayGroup.Children.Add(this.Postamble);
 
             this._PlacedNodes.Add(this.VolumeBreak);
             this._OrderedNodes.Add(this.VolumeBreak);
-            this.DisplayGroup.GetChildCollection().Add(this.VolumeBreak);
+            this.DisplayGroup.Children.Add(this.VolumeBreak);
 
             if (this.LayerCount > 1u)
             {
@@ -1167,25 +1167,25 @@ namespace ObmeLio
 
             foreach (KeyValuePair<string, VirtualDirectory> element in this._Directories)
             {
-                foreach (VirtualChild node in element.Value.GetDirectoryEntries())
+                foreach (VirtualChild node in element.Value.Children)
                 {
                     if (node is VirtualFile)
                     {
                         VirtualFile file = (node as VirtualFile)!;
                         int index = 0;
-                        int numberOfSegments = file.GetSegments().Count;
-                        foreach (VirtualSegment segment in file.GetSegments())
+                        int numberOfSegments = file.vsegs.Count;
+                        foreach (VirtualSegment segment in file.vsegs)
                         {
                             int segmentNumber = ++index;
                             if (!this._PlacedNodes.Contains(segment))
                             {
                                 if (numberOfSegments > 1)
                                 {
-                                    this._ReportableErrors.Add(new ReportableError(ReportableError.Severity.Error, IxterenSR.SegmentNotPlaced, segmentNumber.ToString(), file.GetNodeName(), null));
+                                    this._ReportableErrors.Add(new ReportableError(ReportableError.Severity.Error, IxterenSR.SegmentNotPlaced, segmentNumber.ToString(), file.Name, null));
                                 }
                                 else
                                 {
-                                    this._ReportableErrors.Add(new ReportableError(ReportableError.Severity.Error, IxterenSR.FileNotPlaced, file.GetNodeName(), null, null));
+                                    this._ReportableErrors.Add(new ReportableError(ReportableError.Severity.Error, IxterenSR.FileNotPlaced, file.Name, null, null));
                                 }
                             }
 
@@ -1195,15 +1195,15 @@ namespace ObmeLio
                             {
                                 if ((segment.GetDisplaySize() % StreamAlignmentSectors) != 0)
                                 {
-                                    this._ReportableErrors.Add(new ReportableError(ReportableError.Severity.Error, IxterenSR.SegmentSizeNotAligned, segmentNumber.ToString(), file.GetNodeName(), StreamAlignmentSectors.ToString()));
+                                    this._ReportableErrors.Add(new ReportableError(ReportableError.Severity.Error, IxterenSR.SegmentSizeNotAligned, segmentNumber.ToString(), file.Name, StreamAlignmentSectors.ToString()));
                                 }
                             }
 
                             // Segments of a file must be placed in strictly increasing position
                             // order.
-                            if (segmentNumber >= 2 && segment.GetDisplayStart() <= file.GetSegments()[segmentNumber - 2].GetDisplayStart())
+                            if (segmentNumber >= 2 && segment.GetDisplayStart() <= file.vsegs[segmentNumber - 2].GetDisplayStart())
                             {
-                                this._ReportableErrors.Add(new ReportableError(ReportableError.Severity.Error, IxterenSR.SegmentOrderInvalid, segmentNumber.ToString(), file.GetNodeName(), null));
+                                this._ReportableErrors.Add(new ReportableError(ReportableError.Severity.Error, IxterenSR.SegmentOrderInvalid, segmentNumber.ToString(), file.Name, null));
                             }
                         }
                     }
@@ -1241,8 +1241,8 @@ namespace ObmeLio
                 size -= CopyBufferLength;
 
                 destinationPosition += CopyBufferLength;
-                Progress.SetValue(Progress.GetValue() + CopyBufferLength);
-                if (Progress.IsCancelled())
+                Progress.Current = Progress.Current + CopyBufferLength;
+                if (Progress.Cancelled())
                 {
                     return;
                 }
@@ -1259,10 +1259,10 @@ namespace ObmeLio
 
                 streamDestination.Write(destinationPosition, data, 0u, (uint)size);
                 hash.Update(data, (uint)size);
-                Progress.SetValue(Progress.GetValue() + size);
+                Progress.Current = Progress.Current + size;
                 // The cancellation result is ignored here because the method returns in either
                 // case.
-                Progress.IsCancelled();
+                Progress.Cancelled();
                 return;
             }
         }
@@ -1290,8 +1290,8 @@ namespace ObmeLio
                 size -= CopyBufferLength;
                 sourcePosition += CopyBufferLength;
                 destinationPosition += CopyBufferLength;
-                Progress.SetValue(Progress.GetValue() + CopyBufferLength);
-                if (Progress.IsCancelled())
+                Progress.Current = Progress.Current + CopyBufferLength;
+                if (Progress.Cancelled())
                 {
                     return;
                 }
@@ -1307,7 +1307,7 @@ namespace ObmeLio
                 data = streamSource.Read(sourcePosition, data, 0u, (uint)size);
                 streamDestination.Write(destinationPosition, data, 0u, (uint)size);
                 hash.Update(data, (uint)size);
-                Progress.SetValue(Progress.GetValue() + size);
+                Progress.Current = Progress.Current + size;
             }
         }
 
@@ -1349,8 +1349,8 @@ namespace ObmeLio
                 size -= CopyBufferLength;
                 offset += CopyBufferLength;
                 destinationPosition += CopyBufferLength;
-                Progress.SetValue(Progress.GetValue() + CopyBufferLength);
-                if (Progress.IsCancelled())
+                Progress.Current = Progress.Current + CopyBufferLength;
+                if (Progress.Cancelled())
                 {
                     return;
                 }
@@ -1359,8 +1359,8 @@ namespace ObmeLio
             if (size > 0)
             {
                 this.SourcePacketCopy(streamSource, offset, streamDestination, destinationPosition, (uint)size, IsProtected, hash);
-                Progress.SetValue(Progress.GetValue() + size);
-                Progress.IsCancelled();
+                Progress.Current = Progress.Current + size;
+                Progress.Cancelled();
                 return;
             }
         }
@@ -1380,7 +1380,7 @@ namespace ObmeLio
             {
                 foreach (VirtualNode node in this._OrderedNodes)
                 {
-                    if (Progress.IsCancelled())
+                    if (Progress.Cancelled())
                     {
                         break;
                     }
@@ -1420,12 +1420,12 @@ namespace ObmeLio
                     else if (node is ISourcePromiser)
                     {
                         ISourcePromiser iSourcePromiser = (node as ISourcePromiser)!;
-                        size = iSourcePromiser.GetContentSize();
+                        size = iSourcePromiser.Size;
                         if (size > 0)
                         {
-                            IByteStream streamSource = iSourcePromiser.PromiseSource(0, null);
+                            IByteStream streamSource = iSourcePromiser.OpenStream(0, null);
                             VirtualSegment? virtualSegment = node as VirtualSegment;
-                            if (virtualSegment != null && virtualSegment.GetVirtualFile() is VirtualStreamFile)
+                            if (virtualSegment != null && virtualSegment.vfile is VirtualStreamFile)
                             {
                                 this.SourcePacketCopy(streamSource, target, nodePosition, size, IsProtected, hash, Progress);
                             }
@@ -1452,7 +1452,7 @@ namespace ObmeLio
                     position = nodePosition + size;
                 }
 
-                return hash.Finish();
+                return hash.GetHash();
             }
         }
     }

@@ -119,5 +119,30 @@ namespace ObmeLio {
         /// <summary>Duplicate this entity for the new volume reference.</summary>
         /// <param name="substitutions">The mapping from old to new volume entities.</param>
         internal abstract VirtualNode Duplicate(VirtualSubstitutions substitutions);
+
+        // Place of the node in the volume's layout, in sectors.
+        private uint displayStart;
+
+        private uint displaySize;
+
+        internal uint GetDisplayStart()
+        {
+            return displayStart;
+        }
+
+        internal void SetDisplayStart(uint start)
+        {
+            displayStart = start;
+        }
+
+        internal uint GetDisplaySize()
+        {
+            return displaySize;
+        }
+
+        internal void SetDisplaySize(uint size)
+        {
+            displaySize = size;
+        }
     }
 }

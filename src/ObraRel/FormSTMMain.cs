@@ -714,24 +714,26 @@ namespace ObraRel
             if (graphicMOM.GetOffset() >= 54000000L)
                 graphicMOM.SetOffset(-54000000L + num);
             graphicMOM.Save();
-            BDEditor.Utils.FileUtils.GetPESInfo(Path.GetDirectoryName(fileName) + "\\" + Path.GetFileNameWithoutExtension(fileName), out var nHor, out var nVer, out var ratio);
+            BDEditor.Utils.FileUtils.GetPESInfo(Path.GetDirectoryName(fileName) + "\\" + Path.GetFileNameWithoutExtension(fileName), out var nHor, out var nVer, out _);
             int videoFormat = BDEditor.Utils.FileUtils.GetVideoFormat(nHor, nVer);
             var destFileName = Path.ChangeExtension(fileName, ".mes");
-            var destFileName2 = Path.ChangeExtension(fileName, ".mpm");
+            var destFileName2 = Path.ChangeExtension(fileName, ".mom");
             File.Delete(destFileName);
             var array = new string[0];
-            StringUtils.AddStr(ref array, "InformationFileForMP00000003");
-            StringUtils.AddStr(ref array, "<0201-4970-080800>");
-            StringUtils.AddStr(ref array, "[MOM]");
+            // Every line is a name=value pair, the form MesReader reads; the muxer asks a PG
+            // stream for its type and its block count.
+            StringUtils.AddStr(ref array, "H.STREAM_TYPE=0x90");
             var blockCount = graphicMOM.BlockCount;
             // A MOM with no blocks is still reported as one block, so NoOfMOM is never zero.
             if (blockCount == 0L)
                 blockCount = 1L;
+            StringUtils.AddStr(ref array, "H.REAL_MUX_SIZE=" + blockCount);
             StringUtils.AddStr(ref array, "NoOfMOM=" + blockCount);
             StringUtils.AddStr(ref array, "NoOfMOMUnits=" + graphicMOM.UnitCount);
             StringUtils.AddStr(ref array, "MOMStartPTS=" + num);
             StringUtils.AddStr(ref array, "VideoFormat=" + videoFormat);
-            StringUtils.AddStr(ref array, "AspectRatio=" + ratio);
+            // HD graphics (1080, 720) are 16:9 (code 3); SD ones are taken as 4:3 (code 2).
+            StringUtils.AddStr(ref array, "AspectRatio=" + (videoFormat >= 4 ? 3 : 2));
             // PTS values run on a 90 kHz clock and TimeSpan ticks are 100 ns. Multiplying by
             // 1000/9 converts between them: 90000 PTS gives 10,000,000 ticks, which is one second.
             // The multiplication comes first to keep integer precision.

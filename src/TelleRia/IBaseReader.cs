@@ -46,5 +46,11 @@ namespace TelleRia
         /// </summary>
         /// <param name="offset">absolute, to the beginning of file</param>
         void Seek(uint offset);
+
+        void Fill(uint count);
+
+        void Discard(uint count);
+
+        string ReadString(uint count);
     } // IBaseReader
 } // TelleRia

@@ -10,6 +10,8 @@ namespace TelleRia
         /// </summary>
         void Rewind();
 
+        void Flush();
+
         /// <summary>
         /// Puts a byte to the output stream 
         /// </summary>

@@ -46,6 +46,13 @@ namespace TelleRia
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal bool IsReadOnly()
+		{
+			FileInfo info = new FileInfo(base.Path);
+			return info.Exists && info.IsReadOnly;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal void Delete()
 		{
 			// The shared stream on this path must be closed first, or the delete can fail because
@@ -266,6 +273,13 @@ namespace TelleRia
 			protected override IByteStream CreateSubStreamCore(ulong offset, ulong? length, bool writable)
 			{
 				return new StorageFileStream(this.wrapper, offset, length, writable);
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			protected override void SetLengthCore(ulong length)
+			{
+				// Files grow by writing past their end; the wrapper keeps no other way to resize.
+				throw new NotSupportedException();
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]

@@ -66,8 +66,26 @@ namespace TelleRia
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal bool IsReadOnly(string name)
+		{
+			// A folder can be written unless it or the named entry in it carries the read-only
+			// attribute.
+			string path = base.Path + Shared.DirectorySeparator + name;
+			foreach (string item in new[] { base.Path, path })
+			{
+				if ((File.Exists(item) || Directory.Exists(item)) && (File.GetAttributes(item) & FileAttributes.ReadOnly) != 0)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal IByteStream CreateFile(string name)
 		{
+			// A name with folders in it gets those folders made first.
+			Directory.CreateDirectory(System.IO.Path.GetDirectoryName(base.Path + Shared.DirectorySeparator + name));
 			// Opens in Create mode, so an existing file of that name is emptied, and the new
 			// stream becomes the shared write stream.
 			return StorageFile.FromPath(new FileInfo(base.Path + Shared.DirectorySeparator + name).FullName).Open(FileAccessMode.Create);

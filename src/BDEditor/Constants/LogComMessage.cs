@@ -124,5 +124,57 @@ namespace BDEditor.Constants
         /// 无法区分57项中的693个PTS网格
         /// </summary>
         public static string WARN_PESPTSGRID = "Warning! Cannot distinguish 693 rather than 57 cord in the PTS grid. ";
+
+        public static string FILE = "File: ";
+
+        public static string O_HEIGHT = " x ";
+
+        public static string O_COMMA = ", ";
+
+        public static string ERROR = "Error";
+
+        public static string ERR_MPEG2 = " Error! 720x576 progressive MPEG-2 video is not allowed. ";
+
+        public static string ERR_FRAMERATEMVC = " Error! The entry point frame rate of the MVC stream is out of range. Contained: ";
+
+        public static string WARN_MAXGOP = " Warning! More than 24 frames per GOP at 23.976/24 fps. Contained: ";
+
+        public static string WARN_MAXGOP2 = " Warning! More than 25 frames per GOP at 25 fps. Contained: ";
+
+        public static string WARN_MAXGOP3 = " Warning! More than 50 frames per GOP at 50 fps. Contained: ";
+
+        public static string WARN_MAXGOP4 = " Warning! More than 60 frames per GOP at 59.94/60 fps. Contained: ";
+
+        public static string WARN_MAXGOP5 = " Warning! More than 24 frames per GOP at 24 fps in the MVC stream. Contained: ";
+
+        public static string WARN_COLOURPRIMMVC = " Warning! Color primaries of the MVC stream are not BT.709. Contained: ";
+
+        public static string WARN_TRANSFERCHRMVC = " Warning! Transfer characteristics of the MVC stream are not BT.709. Contained: ";
+
+        public static string WARN_BITDEPTHMVC = " Warning! Bit depth of the MVC stream is out of range. Contained: ";
+
+        public static string WARN_NOEPCPMVC = " Warning! The MVC stream has no color primaries at its entry points. ";
+
+        public static string WARN_USEDINMENU = " Warning! This file is used in a menu, where it is not allowed. ";
+
+        public static string FHDDisk = "Blu-ray Disc project.";
+
+        public static string UHD_SDR66 = "Ultra HD Blu-ray project, SDR, 66 GB disc.";
+
+        public static string UHD_HDR10 = "Ultra HD Blu-ray project, HDR10, 66 GB disc.";
+
+        public static string UHD_HLG10 = "Ultra HD Blu-ray project, HLG10, 66 GB disc.";
+
+        public static string UHD_SLHDR1 = "Ultra HD Blu-ray project, SL-HDR1, 66 GB disc.";
+
+        public static string UHD_HDRLIGHT = "Ultra HD Blu-ray project, HDR, 100 GB disc.";
+
+        public static string UHD_HDRDOL = "Ultra HD Blu-ray project, HDR with Dolby Vision, 100 GB disc.";
+
+        public static string UHD_HDRLIGHTDOL = "Ultra HD Blu-ray project, HDR with Dolby Vision, 100 GB disc, high rate.";
+
+        public static string UHD_HDRLIGHTHDR10 = "Ultra HD Blu-ray project, HDR10, 100 GB disc, high rate.";
+
+        public static string CompComplete = "Finished compilation. ";
     }
 }

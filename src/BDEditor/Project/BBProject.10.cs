@@ -10,6 +10,7 @@ using Muxer.MovieObject;
 using BDEditor.Project.Index;
 using BDEditor.Utils;
 using BDEditor.MOMParser;
+using BDEditor.Constants;
 
 namespace BDEditor.Project
 {
@@ -27,7 +28,7 @@ namespace BDEditor.Project
 		private void fillTitlesIndex(MuxerProject muxerProject)
         {
             muxerProject.IndexTable = new IndexTableFile();
-            muxerProject.IndexTable.version_number = ProjectInfo.BDVersion;
+            muxerProject.IndexTable.version_number = ProjectInfo.BDVersion.PadLeft(4, '0');
 
             byte[] providerData = StringUtils.StringToBytes(IndexFile.ContentProviderData);
             // The content provider field is always exactly 32 bytes. Shorter data is padded with
@@ -255,7 +256,7 @@ namespace BDEditor.Project
 			if (MovieObjects != null) 
 			{
 				muxerProject.MovieObject = new MovieObjectFile ();
-				muxerProject.MovieObject.version_number = ProjectInfo.BDVersion;
+				muxerProject.MovieObject.version_number = ProjectInfo.BDVersion.PadLeft(4, '0');
 				muxerProject.MovieObject.MovieObjects = new MovieObjectFileMovieObjects ();
 				muxerProject.MovieObject.MovieObjects.Loop_MovieObject = new MovieObjectFileMovieObjectsMovieObject[MovieObjects.Length];
 				for (int i = 0; i < MovieObjects.Length; i++) {
@@ -275,7 +276,7 @@ namespace BDEditor.Project
 
 			for (int i = 0; i < muxerProject.Clips.Length; i++) {
 				if (muxerProject.Clips [i].primary_video != null) {
-					BDUHDConstraints.CheckBDUHDConstrainsHevc (muxerProject.Clips [i].primary_video.file_name, logCompilation);
+					BDUHDConstraints.CheckHDVideoFile (muxerProject.Clips [i].primary_video.file_name, logCompilation);
 				}
 			}			
 		}
@@ -288,7 +289,7 @@ namespace BDEditor.Project
 
 			for (int i = 0; i < muxerProject.Clips.Length; i++) {
 				if (muxerProject.Clips [i].primary_video != null) {
-					BDUHDConstraints.CheckBDUHDConstrainsAvc (muxerProject.Clips [i].primary_video.file_name, logCompilation);
+					BDUHDConstraints.CheckLegacyHDVideoFile (muxerProject.Clips [i].primary_video.file_name, logCompilation);
 				}
 			}			
 		}
@@ -301,7 +302,7 @@ namespace BDEditor.Project
 
 			for (int i = 0; i < muxerProject.Clips.Length; i++) {
 				if (muxerProject.Clips [i].primary_video != null) {
-					BDUHDConstraints.CheckBDUHDConstrainsM2V_VC1 (muxerProject.Clips [i].primary_video.file_name, logCompilation);
+					BDUHDConstraints.CheckHDAudioFileInMenu (muxerProject.Clips [i].primary_video.file_name, logCompilation);
 				}
 			}
 		}
@@ -314,7 +315,7 @@ namespace BDEditor.Project
 
 			for (int i = 0; i < muxerProject.Clips.Length; i++) {
 				if (muxerProject.Clips [i].primary_video != null) {
-					BDConstraints.CheckBDConstrainsM2V (muxerProject.Clips [i].primary_video.file_name, true, logCompilation);
+					BDConstraints.CheckHDVideoFile (muxerProject.Clips [i].primary_video.file_name, true, logCompilation);
 				}
 			}
 		}

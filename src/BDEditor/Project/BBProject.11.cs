@@ -10,15 +10,10 @@ using BDEditor.Project.Index;
 using BDEditor.Options;
 using BDEditor.Constants;
 using BDEditor.Utils;
-using BDEditor.Project.TextSubPlayer;
 
-using Muxer.IG;
-using Muxer.Common;
 using Muxer.Project;
-using Muxer.TextSubtitle;
-using Muxer.Helpers;
-using RawMath;
-using Muxer.Base.Structs.Transport_Stream;
+using PlayList = BDEditor.Project.PlayLists.PlayList;
+using PlayItem = BDEditor.Project.PlayLists.PlayItem;
 
 namespace BDEditor.Project
 {
@@ -306,11 +301,6 @@ namespace BDEditor.Project
 				MuxerProject muxerProject = new MuxerProject();
 				muxerProject.ip = this.ip;
 				muxerProject.hid = this.hid;
-
-				// "300" is rewritten to "3.1" before the int.Parse calls below. int.Parse on "3.1"
-				// throws, and the outer catch logs that and returns false.
-				if (this.ProjectInfo.BDVersion == "300")
-					this.ProjectInfo.BDVersion = "3.1";
 
 				bool isUHD = false;
 				if (int.Parse(this.ProjectInfo.BDVersion) >= 300)

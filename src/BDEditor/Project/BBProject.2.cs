@@ -160,9 +160,9 @@ namespace BDEditor.Project
             {
                 for (int a = 0; a < scenarist.Disc.Asset_Block.PGInfo.PG.Length; ++a)
                 {
-                    // A "sup" suffix is appended to the PG path for MES generation, while the MES
-                    // lookup below uses the bare path.
-                    mainForm.MUItoMOM_MES(scenarist.Disc.Asset_Block.PGInfo.PG[a].FilePath + "sup");
+                    // The unit list beside the PG stream is named after it with ".mui" added; its
+                    // MOM/MES pair is assigned under the stream's path, which the lookup below uses.
+                    mainForm.MUItoMOM_MES(scenarist.Disc.Asset_Block.PGInfo.PG[a].FilePath + ".mui");
 
                     long duration = 0; 
                     var mes = MESManager.MESManager.GetMESFileName(scenarist.Disc.Asset_Block.PGInfo.PG[a].FilePath);

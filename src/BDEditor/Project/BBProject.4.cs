@@ -16,6 +16,7 @@ namespace BDEditor.Project
 	using System.Runtime.CompilerServices;
 	using System.Windows.Forms;
 	using Utils;
+	using Clip = BDEditor.Project.Clips.Clip;
 
 	/// <summary>
 	/// Project model holding settings, assets, clips, playlists, index, movie objects and Java

@@ -15,6 +15,7 @@ using Muxer.ClipInfo;
 using Muxer.Playlist;
 using BDEditor.Constants;
 using System.Runtime.CompilerServices;
+using Clip = Muxer.Project.Clip;
 
 namespace BDEditor.Project
 {
@@ -59,7 +60,7 @@ namespace BDEditor.Project
                 for(int i = 0; i < this.Clips.clips.Length; i++)
                 {
                     Clpi newClip = new Clpi();
-                    newClip.version_number = ProjectInfo.BDVersion;
+                    newClip.version_number = ProjectInfo.BDVersion.PadLeft(4, '0');
                     Clip newMuxClip = new Clip();
                     newMuxClip.OnBufferUnderflow = this.OnBufferUnderflow;
                     newMuxClip.OnUnrecognizedStream = this.OnUnrecognizedStream;
@@ -338,7 +339,7 @@ namespace BDEditor.Project
                             {
                                 AudioFile audioFile = this.Assets.GetAudio(this.Clips.clips[i].Audio[j].LinkDataID);
 
-                                Array.Resize(ref newMuxClip.primary_audio, newMuxClip.primary_audio.Length + 1);
+                                { var items = newMuxClip.primary_audio; Array.Resize(ref items, items.Length + 1); newMuxClip.primary_audio = items; }
                                 newMuxClip.primary_audio[newMuxClip.primary_audio.Length - 1] = new AudioClipItem();
                                 newMuxClip.primary_audio[newMuxClip.primary_audio.Length - 1].PID = this.Clips.clips[i].Audio[j].PID;
                                 newMuxClip.primary_audio[newMuxClip.primary_audio.Length - 1].language = this.Clips.clips[i].Audio[j].Language;
@@ -419,7 +420,7 @@ namespace BDEditor.Project
                                         }
                                     }
 
-                                    Array.Resize(ref newMuxClip.interactive_graphics, newMuxClip.interactive_graphics.Length + 1);
+                                    { var items = newMuxClip.interactive_graphics; Array.Resize(ref items, items.Length + 1); newMuxClip.interactive_graphics = items; }
                                     newMuxClip.interactive_graphics[newMuxClip.interactive_graphics.Length - 1] = new InteractiveGraphicsClipItem();
                                     newMuxClip.interactive_graphics[newMuxClip.interactive_graphics.Length - 1].file_name = assetsIES.FileName;
                                     newMuxClip.interactive_graphics[newMuxClip.interactive_graphics.Length - 1].PID = this.Clips.clips[i].IES[j].PID;
@@ -469,7 +470,7 @@ namespace BDEditor.Project
                                         }
                                     }
 
-                                    Array.Resize(ref newMuxClip.presentation_graphics, newMuxClip.presentation_graphics.Length + 1);
+                                    { var items = newMuxClip.presentation_graphics; Array.Resize(ref items, items.Length + 1); newMuxClip.presentation_graphics = items; }
                                     newMuxClip.presentation_graphics[newMuxClip.presentation_graphics.Length - 1] = new PresentationGraphicsClipItem();
                                     newMuxClip.presentation_graphics[newMuxClip.presentation_graphics.Length - 1].file_name = assetsPES.FileName;
                                     newMuxClip.presentation_graphics[newMuxClip.presentation_graphics.Length - 1].PID = this.Clips.clips[i].PES[j].PID;
@@ -502,7 +503,7 @@ namespace BDEditor.Project
                             {
                                 var assetsAudio = this.Assets.GetAudio(this.Clips.clips[i].SecAudio[j].LinkDataID);
 
-                                Array.Resize(ref newMuxClip.secondary_audio, newMuxClip.secondary_audio.Length + 1);
+                                { var items = newMuxClip.secondary_audio; Array.Resize(ref items, items.Length + 1); newMuxClip.secondary_audio = items; }
                                 newMuxClip.secondary_audio[newMuxClip.secondary_audio.Length - 1] = new SecondaryAudioClipItem();
                                 newMuxClip.secondary_audio[newMuxClip.secondary_audio.Length - 1].PID = this.Clips.clips[i].SecAudio[j].PID;
                                 newMuxClip.secondary_audio[newMuxClip.secondary_audio.Length - 1].language = this.Clips.clips[i].SecAudio[j].Language;
@@ -523,7 +524,7 @@ namespace BDEditor.Project
                                     if (isSupportedLFEType == false)
                                     {
                                         addLog?.Invoke(3, SpecError.AUDICANTBESEC + assetsAudio.FileName + " can not be used in PG Textst PID: " + this.Clips.clips[i].ClipID.ToString(), 255, 0, 0, false, true);
-                                        Array.Resize(ref newMuxClip.secondary_audio, newMuxClip.secondary_audio.Length - 1);
+                                        { var items = newMuxClip.secondary_audio; Array.Resize(ref items, items.Length - 1); newMuxClip.secondary_audio = items; }
                                         continue;
                                     }
 
@@ -556,13 +557,13 @@ namespace BDEditor.Project
                             for (int j = 0; j < this.Clips.clips[i].SecVideo.Length; j++)
                             {
                                 var assetsVideo = this.Assets.GetVideo(this.Clips.clips[i].SecVideo[j].LinkDataID);
-                                UInt16 secPID = this.Clips.clips[i].SecVideo[j].PID;
+                                UInt16 secPID = (UInt16)this.Clips.clips[i].SecVideo[j].PID;
 
                                 // Secondary video with no asset gets no muxer item and no stream
                                 // entry. Unlike secondary audio, no placeholder is used.
                                 if (assetsVideo != null)
                                 {
-                                    Array.Resize(ref newMuxClip.secondary_video, newMuxClip.secondary_video.Length + 1);
+                                    { var items = newMuxClip.secondary_video; Array.Resize(ref items, items.Length + 1); newMuxClip.secondary_video = items; }
                                     newMuxClip.secondary_video[newMuxClip.secondary_video.Length - 1] = new SecondaryVideoClipItem();
                                     newMuxClip.secondary_video[newMuxClip.secondary_video.Length - 1].file_name = assetsVideo.FileName;
                                     newMuxClip.secondary_video[newMuxClip.secondary_video.Length - 1].PID = this.Clips.clips[i].SecVideo[j].PID;

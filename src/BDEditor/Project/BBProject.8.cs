@@ -14,6 +14,8 @@ using Muxer.Project;
 using Muxer.TransportStream;
 using BDEditor.Project.Clips;
 using BDEditor.Project.PlayLists;
+using PlayList = BDEditor.Project.PlayLists.PlayList;
+using PlayItem = BDEditor.Project.PlayLists.PlayItem;
 
 namespace BDEditor.Project
 {
@@ -139,7 +141,7 @@ namespace BDEditor.Project
                             // HEVC path, and any other codec value leaves subres at 4.
                             if (mesReader.GetInt("CodecIndex") == 36)
                             {
-                                subres = addStaticMetadataHevc(muxPList, mesReader, (int)muxClip.primary_video.file_index);
+                                subres = addStaticMetadataHevc(muxPList, mesReader, (int)muxClip.file_index);
                             }
 
 

@@ -25,7 +25,7 @@ namespace BDEditor.Project
             Muxer.Playlist.MoviePlayListFileMPLS completePlaylist = new Muxer.Playlist.MoviePlayListFileMPLS();
             completePlaylist.PlayList = new Muxer.Playlist.MoviePlayListFileMPLSPlayList();
 
-            completePlaylist.version_number = ProjectInfo.BDVersion;
+            completePlaylist.version_number = ProjectInfo.BDVersion.PadLeft(4, '0');
 
             completePlaylist.file_index = (uint)myPList.PlayListID;
 

@@ -6,21 +6,17 @@ using BDEditor.Project.Index;
 using BDEditor.Project.Data;
 using System.IO;
 using System.Web;
-using Muxer.Subtitles;
-using XmlSlicer.Common.Events;
 using BDEditor.Project.CPS;
 using BDEditor.Utils;
 using BDEditor.Project.Java;
 using BDEditor.Project.PlayLists;
 using BDEditor.Project.Registers;
 using BDEditor.Events;
-using Common.Utils;
 using BDEditor.Project.Clips;
 using Muxer.Events;
 using System.Windows.Forms;
 
 using Scenarist5.AuthoringDBFile;
-using Project.Constants;
 namespace BDEditor.Project
 {
     /// <summary>

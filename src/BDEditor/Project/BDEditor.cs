@@ -142,7 +142,7 @@ namespace BDEditor.Project
         {
             // Every panel placed through here is wired back to OnSelect, which keeps one selection
             // across the whole structure view.
-            panel.OnSelect += new BDEditor.StructureEditor.OnSelectEvent(OnSelect);
+            panel.OnSelect += new STPanel.OnSelectEvent(OnSelect);
             panel.Parent = basePanel;
             // Position comes from the element's stored layout, so the element must carry its
             // coordinates before the panel is shown.
@@ -153,7 +153,7 @@ namespace BDEditor.Project
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void ShowStructureOnPanel(Panel basePanel, ToolTip tip, ContextMenuStrip menuTitle, ContextMenuStrip menuMO, ContextMenuStrip menuPL, ContextMenuStrip menuPI, ContextMenuStrip menuSP, ContextMenuStrip menuSI, ContextMenuStrip menuJO, BDEditor.Project.mainForm form)
+        public void ShowStructureOnPanel(Panel basePanel, ToolTip tip, ContextMenuStrip menuTitle, ContextMenuStrip menuMO, ContextMenuStrip menuPL, ContextMenuStrip menuPI, ContextMenuStrip menuSP, ContextMenuStrip menuSI, ContextMenuStrip menuJO, BDEditor.mainForm form)
         {
             // Any exception ends the layout quietly; the panel may then stay hidden with only part
             // of the structure added.

@@ -63,5 +63,14 @@ namespace BriveVel.BriveVel {
                 return ResourceManager.GetString("UsageLine4", resourceCulture);
             }
         }
+
+        // Texts kept in code: the package folder names and the names of promised clip groups.
+        internal static string FileNameMyDocumentsBDROM { get { return "BDROM"; } }
+
+        internal static string FileNameDocumentsBDROM { get { return "BDROM"; } }
+
+        internal static string ClipPromiseName { get { return "Clip {0}"; } }
+
+        internal static string ClipPromiseNameAlsoClip { get { return " + {0}"; } }
     }
 }

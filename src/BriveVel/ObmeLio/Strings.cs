@@ -109,5 +109,12 @@ namespace BriveVel.ObmeLio {
                 return ResourceManager.GetString("VerifyFsDelete", resourceCulture);
             }
         }
+
+        // Kinds of virtual files, kept in code.
+        internal static string FileKind { get { return "File"; } }
+
+        internal static string MonoStreamKind { get { return "Mono stream"; } }
+
+        internal static string StereoStreamKind { get { return "Stereo stream"; } }
     }
 }

@@ -1,3 +1,4 @@
+using BitStream = BDEditor.BitStream;
 using Muxer.ObjectEditorAttributes;
 using Muxer.Utils;
 using System;

@@ -37,9 +37,9 @@ namespace Muxer.BDN
 			stepsField = -1;
 		}
 
-		[XmlElement("Crop", typeof(BDNEventInlineEffectCrop))]
-		[XmlElement("Position", typeof(BDNEventInlineEffectPosition))]
-		[XmlElement("Fade", typeof(BDNEventInlineEffectFade))]
+		[XmlElement("Crop", typeof(BDNEffectCrop))]
+		[XmlElement("Position", typeof(BDNEffectPosition))]
+		[XmlElement("Fade", typeof(BDNEffectFade))]
 		[XmlElement("Color", typeof(BDNEventInlineEffectColor))]
 		public object Item
 		{

@@ -36,7 +36,7 @@ namespace Muxer.BdcCompiler
 
             for (int i = 0; i < Codes.Length / 3; i++)
             {
-                cmd.Add(HDMVCommand.GenerateCode(Codes[3 * i], Codes[3 * i + 1], Codes[3 * i + 2], data));
+                cmd.Add(HDMVCommand.Create(Codes[3 * i], Codes[3 * i + 1], Codes[3 * i + 2], data));
             }
 
             HDMVCommand[] Commands = cmd.ToArray();

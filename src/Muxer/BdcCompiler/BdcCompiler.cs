@@ -42,6 +42,18 @@ namespace Muxer.BdcCompiler
         public StringToken Command { [MethodImpl(MethodImplOptions.NoInlining)] get { return command; } [MethodImpl(MethodImplOptions.NoInlining)] set { command = value; } }
         List<StringToken> _params;
         public List<StringToken> Params { [MethodImpl(MethodImplOptions.NoInlining)] get { return _params; } [MethodImpl(MethodImplOptions.NoInlining)] set { _params = value; } }
+        /// <summary>The command token followed by its parameters, the tokens that names and numbers are
+        /// substituted in.</summary>
+        public List<StringToken> tokens
+        {
+            get
+            {
+                List<StringToken> list = new List<StringToken>();
+                if (command != null) list.Add(command);
+                list.AddRange(_params);
+                return list;
+            }
+        }
         public bool IsEmpty
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -124,7 +136,7 @@ namespace Muxer.BdcCompiler
                     //label
                     string label = source.Substring(index, length - 1);
                     string labelUpper = label.ToUpper();
-                    if (HDMVCompiler.B9X1Fx4tLI.mWdPpXHGHi(label))
+                    if (HDMVCompiler.KWTree.IsNumber(label))
                     {
                         //errors command
                         errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceNumberAsLabel, label), index));
@@ -352,11 +364,11 @@ namespace Muxer.BdcCompiler
                     continue;
                 }
                 string name;
-                int kind = HDMVCompiler.B9X1Fx4tLI.HtdPaQx5fa(tokens.Command.Text, out name);
+                int kind = HDMVCompiler.KWTree.KeyWord(tokens.Command.Text, out name);
                 if (kind == 0)
                 {
                     // SomeCommand #x
-                    Type type = HDMVCommandsAndCodes.WYqNcdU0Tx(name);
+                    Type type = HDMVCommandsAndCodes.GetKeyWordType(name);
                     if (type == null)
                     {
                         commands.Add(null);
@@ -367,13 +379,13 @@ namespace Muxer.BdcCompiler
                         HDMVCommand command = (HDMVCommand)Activator.CreateInstance(type);
                         // A command whose parameters fail is replaced by null; errors were already
                         // added by the call.
-                        if (command.qAwZVuS02Lu(tokens.Command, tokens.Params, errors, labels)) commands.Add(command); else commands.Add(null);
+                        if (command.ParseParams(tokens.Command, tokens.Params, errors, labels)) commands.Add(command); else commands.Add(null);
                     }
                 }
                 else
                     if (kind == 1)
                     {
-                        commands.Add(ncCompare.DOQuVZp9vH(tokens.Command, tokens.Params, errors, labels));
+                        commands.Add(ncCompare.CompareCommandFactory(tokens.Command, tokens.Params, errors, labels));
                     }
                     else
                     {
@@ -471,22 +483,22 @@ namespace Muxer.BdcCompiler
 
             //parse param
             string text = values[key].Text;
-            if (!HDMVCommand.PnUZlwlkdM(text))
+            if (!HDMVCommand.IsValidOperand(text))
             {
                 errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceWrongArgument, text), values[key].Position));
                 return false;
             }
 
             // SPRs are refused here with their own error, so a register result always means a GPR.
-            if (HDMVCommand.kiTZL4CaxC(text))
+            if (HDMVCommand.IsPlayerStatusRegister(text))
             {
                 errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceMustNotBeSPR, name), values[key].Position));
                 return false;
             }
-            isRegister = HDMVCommand.KZaZUCupka(text);
+            isRegister = HDMVCommand.IsGeneralPurposeRegister(text);
             // The same out value carries either a register number or an immediate, depending on
             // isRegister.
-            value = isRegister ? (uint)HDMVCommand.a9AZdZWtK3(text) : (uint)HDMVCommand.Vd5ZsWm5d3(text);
+            value = isRegister ? (uint)HDMVCommand.ParseGeneralPurposeRegister(text) : (uint)HDMVCommand.ParseNumber(text);
             return true;
         }
     }

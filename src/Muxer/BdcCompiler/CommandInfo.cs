@@ -67,5 +67,20 @@ namespace Muxer.BdcCompiler
         {
             get { return HDMVCommandsAndCodes.GetCodeGroup(CommandCode); }
         }
+
+        internal int GetArgumentCount()
+        {
+            return HDMVCommandsAndCodes.GetArgumentCount(CommandCode);
+        }
+
+        internal bool IsDestinationImmediate()
+        {
+            return (CommandCode & 0x00800000) != 0;
+        }
+
+        internal bool IsSourceImmediate()
+        {
+            return (CommandCode & 0x00400000) != 0;
+        }
     }
 }

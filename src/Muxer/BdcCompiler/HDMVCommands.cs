@@ -21,11 +21,11 @@ namespace Muxer.BdcCompiler
         /// </summary>
         public override string ToString()
         {
-            if (armoury.TmpOptions.MakeLabels)
+            if (GetDecompileData().Options.MakeLabels)
                 if (Immediate1)
                 {
                     string sLabel;
-                    if (this.armoury.InsertedLabels.TryGetValue(this.NumberForJumpCommands, out sLabel))
+                    if (GetDecompileData().Labels.TryGetLabel(GetBranchDestination(), out sLabel))
                         return Command + @" " + sLabel;
                     return base.ToString();
                 }
@@ -163,7 +163,7 @@ namespace Muxer.BdcCompiler
         {
             // With the comparison-by-if option, the command prints as an "if a op b" expression.
             // Each operand is formatted according to whether it is immediate.
-            if (armoury.TmpOptions.ComparationByIf)
+            if (GetDecompileData().Options.ComparationByIf)
                 return @"if " + FormatArg(Argument1, Immediate1) + " " + GetOperator() + " " + FormatArg(Argument2, Immediate2);
             else
                 return base.ToString();
@@ -185,10 +185,10 @@ namespace Muxer.BdcCompiler
             bool IsOK = true;
 
             string scmp;
-            // The operator must be known to CompareOperators with a count of exactly 2. Anything
+            // The operator must be a keyword of the comparison kind (2) in KWTree. Anything
             // else is reported, but checking continues so that bad operands are reported in the
             // same pass.
-            int cmpOpCount = HDMVCompiler.CompareOperators.GetCount(Arguments[1].Text, out scmp);
+            int cmpOpCount = HDMVCompiler.KWTree.KeyWord(Arguments[1].Text, out scmp);
             if (cmpOpCount != 2)
             {
                 Errors.Add(new HDMVCompiler.CompileError(String.Format(HDMVCompiler.CompileError.ceWrongComparationOperator, Arguments[1].Text), Arguments[1]));
@@ -301,7 +301,7 @@ namespace Muxer.BdcCompiler
             // Options is reset to the opcode's base value before the flags are ORed in, so a
             // repeated Compile does not carry flags over from an earlier run.
             Options = OptionsInUse;
-            int ArgsCount = HDMVCommandsAndCodes.GetCountOfArgs((uint)OptionsInUse);
+            int ArgsCount = HDMVCommandsAndCodes.GetArgumentCount((uint)OptionsInUse);
             if (Arguments.Count != ArgsCount)
             {
                 Errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceIncorrectCountOfArguments, Token.Text, ArgsCount, Arguments.Count), Token));
@@ -375,7 +375,7 @@ namespace Muxer.BdcCompiler
         public override bool Compile(StringToken Token, List<StringToken> Arguments, List<HDMVCompiler.CompileError> Errors, Dictionary<string, int> Labels)
         {
             Options = OptionsInUse;
-            int ArgsCount = HDMVCommandsAndCodes.GetCountOfArgs((uint)OptionsInUse);
+            int ArgsCount = HDMVCommandsAndCodes.GetArgumentCount((uint)OptionsInUse);
             if (Arguments.Count != ArgsCount)
             {
                 Errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceIncorrectCountOfArguments, Token.Text, ArgsCount, Arguments.Count), Token));
@@ -474,7 +474,7 @@ namespace Muxer.BdcCompiler
         public override bool Compile(StringToken Token, List<StringToken> Arguments, List<HDMVCompiler.CompileError> Errors, Dictionary<string, int> Labels)
         {
             Options = OptionsInUse;
-            int ArgsCount = HDMVCommandsAndCodes.GetCountOfArgs((uint)OptionsInUse);
+            int ArgsCount = HDMVCommandsAndCodes.GetArgumentCount((uint)OptionsInUse);
             if (Arguments.Count != ArgsCount)
             {
                 Errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceIncorrectCountOfArguments, Token.Text, ArgsCount, Arguments.Count), Token));

@@ -143,5 +143,25 @@ namespace Muxer.BdcCompiler
             return ((byte)(value >> 29));
         }
 
+        /// <summary>
+        /// Operands a command takes, from its name: none for Nop and the reboot, one for jumps and
+        /// button switches, two for the set and compare commands.
+        /// </summary>
+        internal static int GetArgumentCount(uint code)
+        {
+            string id = GetCommandID(code);
+            if (id == "" || id == "Nop" || id == "RebootSystemRegCommand") return 0;
+            if (id.StartsWith("Jump") || id.StartsWith("GoTo") || id == "EnableButton" || id == "DisableButton") return 1;
+            return 2;
+        }
+
+        /// <summary>
+        /// The class of a command keyword (JUMP_TITLE is ncJumpTitle), or null when none exists.
+        /// </summary>
+        internal static Type GetKeyWordType(string keyWord)
+        {
+            return Type.GetType("Muxer.BdcCompiler.nc" + keyWord.Replace("_", ""), false, true);
+        }
+
     }
 }

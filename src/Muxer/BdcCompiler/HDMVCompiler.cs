@@ -289,7 +289,7 @@ namespace Muxer.BdcCompiler
             }
 
             // выбиваем из пар команды
-            HDMVCommand[] temp = CommandsParser.Parse(linetokens, foundLabels, errors);
+            HDMVCommand[] temp = CommandsParser.ParseCommands(linetokens, foundLabels, errors);
 
             // перебираем все команды
             for (int i = 0; i < temp.Length; i++)
@@ -1053,6 +1053,10 @@ namespace Muxer.BdcCompiler
             {
                 _message = Message;
                 _position = Position;
+            }
+
+            public CompileError(string Message, StringToken token) : this(Message, token.Position)
+            {
             }
 
             #region IComparable Members

@@ -49,12 +49,12 @@ namespace Muxer.BdcCompiler
             return result;
         }
 
-        public override bool Compile(HDMVCommand.StringToken Cmnd, List<HDMVCommand.StringToken> args, List<HDMVCompiler.CompileError> Errors, Dictionary<string, int> labels)
+        public override bool Compile(StringToken Cmnd, List<StringToken> args, List<HDMVCompiler.CompileError> Errors, Dictionary<string, int> labels)
         {
             Dictionary<string, MultyParamsParser.Value> vars_rvals;
             // When no argument parses, an error is recorded but compilation goes on; with neither
             // button nor page present, nothing after that is encoded apart from the opcode.
-            if (MultyParamsParser.Parse(
+            if (MultyParamsParser.ParseParams(
                 args,
                 Errors,
     out vars_rvals,
@@ -129,7 +129,7 @@ namespace Muxer.BdcCompiler
                         Errors.Add(new HDMVCompiler.CompileError(
                             string.Format(
                                 HDMVCompiler.CompileError.ceBigValue, 4095),
-                            vars_rvals["wbid"].GetPosition())
+                            vars_rvals["wbid"].Position)
                         );
                         return false;
                     }
@@ -144,7 +144,7 @@ namespace Muxer.BdcCompiler
                         Errors.Add(new HDMVCompiler.CompileError(
                             string.Format(
                                 HDMVCompiler.CompileError.ceBigValue, 0xffff),
-                            vars_rvals["wbid"].GetPosition())
+                            vars_rvals["wbid"].Position)
                         );
                         return false;
                     }
@@ -166,7 +166,7 @@ namespace Muxer.BdcCompiler
                         Errors.Add(new HDMVCompiler.CompileError(
                             string.Format(
                                 HDMVCompiler.CompileError.ceBigValue, 4095),
-                            vars_rvals[stm ? "stm" : "wapgid"].GetPosition())
+                            vars_rvals[stm ? "stm" : "wapgid"].Position)
                         );
                         return false;
                     }
@@ -180,7 +180,7 @@ namespace Muxer.BdcCompiler
                         Errors.Add(new HDMVCompiler.CompileError(
                             string.Format(
                                 HDMVCompiler.CompileError.ceBigValue, 255),
-                            vars_rvals[stm ? "stm" : "wapgid"].GetPosition())
+                            vars_rvals[stm ? "stm" : "wapgid"].Position)
                         );
                         return false;
                     }

@@ -23,12 +23,12 @@ namespace Muxer.BdcCompiler
                     );
         }
 
-        public override bool Compile(HDMVCommand.StringToken Cmnd, List<HDMVCommand.StringToken> args, List<HDMVCompiler.CompileError> Errors, Dictionary<string, int> labels)
+        public override bool Compile(StringToken Cmnd, List<StringToken> args, List<HDMVCompiler.CompileError> Errors, Dictionary<string, int> labels)
         {
             Opcode = GetCommandCode();
             // The argument count is taken from the command table rather than hard-coded, and must
             // match exactly.
-            int ParamsCnt = HDMVCommandsAndCodes.GetParamsCount(GetCommandCode());
+            int ParamsCnt = HDMVCommandsAndCodes.GetArgumentCount(GetCommandCode());
 
             if (args.Count != ParamsCnt)
             {

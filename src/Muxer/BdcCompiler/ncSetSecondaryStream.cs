@@ -145,7 +145,7 @@ namespace Muxer.BdcCompiler
                     _stream_status = false;
                     break;
                 default:
-                    errors.Add(new HDMVCompiler.CompileError(HDMVCompiler.CompileError.ceOnlyOnOff, outParams[ncSetSecondaryStreamParameters.StreamStatus].ValuePosition));
+                    errors.Add(new HDMVCompiler.CompileError(HDMVCompiler.CompileError.ceOnlyOnOff, outParams[ncSetSecondaryStreamParameters.StreamStatus].Position));
                     return false;
             }
             bool _audio_status;
@@ -158,7 +158,7 @@ namespace Muxer.BdcCompiler
                     _audio_status = false;
                     break;
                 default:
-                    errors.Add(new HDMVCompiler.CompileError(HDMVCompiler.CompileError.ceOnlyOnOff, outParams[ncSetSecondaryStreamParameters.AudioStatus].ValuePosition));
+                    errors.Add(new HDMVCompiler.CompileError(HDMVCompiler.CompileError.ceOnlyOnOff, outParams[ncSetSecondaryStreamParameters.AudioStatus].Position));
                     return false;
             }
             bool _pg_text_status;
@@ -171,7 +171,7 @@ namespace Muxer.BdcCompiler
                     _pg_text_status = false;
                     break;
                 default:
-                    errors.Add(new HDMVCompiler.CompileError(HDMVCompiler.CompileError.ceOnlyOnOff, outParams[ncSetSecondaryStreamParameters.PipPgTextStatus].ValuePosition));
+                    errors.Add(new HDMVCompiler.CompileError(HDMVCompiler.CompileError.ceOnlyOnOff, outParams[ncSetSecondaryStreamParameters.PipPgTextStatus].Position));
                     return false;
             }
             bool streamEntityGiven = outParams.ContainsKey(ncSetSecondaryStreamParameters.StreamEntity);
@@ -191,15 +191,15 @@ namespace Muxer.BdcCompiler
             UInt32 _pg_text_st = 0;
             // CheckNumber's flag output separates the two forms: true gives a 12-bit field checked
             // against 4095, false an immediate checked against 255.
-            if (streamEntityGiven && !MultyParamsParser.CheckNumber(ncSetSecondaryStreamParameters.StreamEntity, ncSetSecondaryStreamParameters.StreamEntityName, out _change_entity, out _entity, outParams, errors))
+            if (streamEntityGiven && !MultyParamsParser.ParseRegisterOrValue(ncSetSecondaryStreamParameters.StreamEntity, ncSetSecondaryStreamParameters.StreamEntityName, out _change_entity, out _entity, outParams, errors))
             {
                 return false;
             }
-            if (streamIdGiven && !MultyParamsParser.CheckNumber(ncSetSecondaryStreamParameters.StreamId, ncSetSecondaryStreamParameters.StreamIdName, out _stream_select, out _stream, outParams, errors))
+            if (streamIdGiven && !MultyParamsParser.ParseRegisterOrValue(ncSetSecondaryStreamParameters.StreamId, ncSetSecondaryStreamParameters.StreamIdName, out _stream_select, out _stream, outParams, errors))
             {
                 return false;
             }
-            if (audioIdGiven && !MultyParamsParser.CheckNumber(ncSetSecondaryStreamParameters.AudioId, ncSetSecondaryStreamParameters.AudioIdName, out _audio_select, out _audio, outParams, errors))
+            if (audioIdGiven && !MultyParamsParser.ParseRegisterOrValue(ncSetSecondaryStreamParameters.AudioId, ncSetSecondaryStreamParameters.AudioIdName, out _audio_select, out _audio, outParams, errors))
             {
                 return false;
             }
@@ -207,12 +207,12 @@ namespace Muxer.BdcCompiler
             {
                 if (pipIndexGiven)
                 {
-                    if (!MultyParamsParser.CheckNumber(ncSetSecondaryStreamParameters.PipPgTextIndex, ncSetSecondaryStreamParameters.PipName, out _pg_text_select, out _pg_text_st, outParams, errors))
+                    if (!MultyParamsParser.ParseRegisterOrValue(ncSetSecondaryStreamParameters.PipPgTextIndex, ncSetSecondaryStreamParameters.PipName, out _pg_text_select, out _pg_text_st, outParams, errors))
                     {
                         return false;
                     }
                 }
-                else if (!MultyParamsParser.CheckNumber(ncSetSecondaryStreamParameters.PipNumber, ncSetSecondaryStreamParameters.PipName, out _pg_text_select, out _pg_text_st, outParams, errors))
+                else if (!MultyParamsParser.ParseRegisterOrValue(ncSetSecondaryStreamParameters.PipNumber, ncSetSecondaryStreamParameters.PipName, out _pg_text_select, out _pg_text_st, outParams, errors))
                 {
                     return false;
                 }
@@ -223,11 +223,11 @@ namespace Muxer.BdcCompiler
             {
                 if (pipIndexGiven)
                 {
-                    errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceArgumentsMustBeOneType, ncSetSecondaryStreamParameters.AudioIdName, ncSetSecondaryStreamParameters.PipName), Math.Max(outParams[ncSetSecondaryStreamParameters.AudioId].ValuePosition, outParams[ncSetSecondaryStreamParameters.PipPgTextIndex].ValuePosition)));
+                    errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceArgumentsMustBeOneType, ncSetSecondaryStreamParameters.AudioIdName, ncSetSecondaryStreamParameters.PipName), Math.Max(outParams[ncSetSecondaryStreamParameters.AudioId].Position, outParams[ncSetSecondaryStreamParameters.PipPgTextIndex].Position)));
                 }
                 else
                 {
-                    errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceArgumentsMustBeOneType, ncSetSecondaryStreamParameters.AudioIdName, ncSetSecondaryStreamParameters.PipName), Math.Max(outParams[ncSetSecondaryStreamParameters.AudioId].ValuePosition, outParams[ncSetSecondaryStreamParameters.PipNumber].ValuePosition)));
+                    errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceArgumentsMustBeOneType, ncSetSecondaryStreamParameters.AudioIdName, ncSetSecondaryStreamParameters.PipName), Math.Max(outParams[ncSetSecondaryStreamParameters.AudioId].Position, outParams[ncSetSecondaryStreamParameters.PipNumber].Position)));
                 }
                 return false;
             }
@@ -251,7 +251,7 @@ namespace Muxer.BdcCompiler
                 // encoded.
                 if (_change_entity || (_entity != 0 && _entity != 15))
                 {
-                    HDMVCompiler.CompileError warning = new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceValueCanBeOnly, ncSetSecondaryStreamParameters.StreamEntityValues), outParams[ncSetSecondaryStreamParameters.StreamEntity].ValuePosition);
+                    HDMVCompiler.CompileError warning = new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceValueCanBeOnly, ncSetSecondaryStreamParameters.StreamEntityValues), outParams[ncSetSecondaryStreamParameters.StreamEntity].Position);
                     warning.Warning = true;
                     errors.Add(warning);
                 }
@@ -275,7 +275,7 @@ namespace Muxer.BdcCompiler
                     // 4095 is the largest value that fits the 12-bit field.
                     if (_stream > 4095)
                     {
-                        errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), outParams[ncSetSecondaryStreamParameters.StreamId].ValuePosition));
+                        errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), outParams[ncSetSecondaryStreamParameters.StreamId].Position));
                         return false;
                     }
                     destinationOperand |= _stream;
@@ -285,7 +285,7 @@ namespace Muxer.BdcCompiler
                     // An immediate must fit the 8 bits that the stream id occupies.
                     if (_stream > 255)
                     {
-                        errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), outParams[ncSetSecondaryStreamParameters.StreamId].ValuePosition));
+                        errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), outParams[ncSetSecondaryStreamParameters.StreamId].Position));
                         return false;
                     }
                     destinationOperand |= _stream;
@@ -304,7 +304,7 @@ namespace Muxer.BdcCompiler
                 {
                     if (_audio > 4095)
                     {
-                        errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), outParams[ncSetSecondaryStreamParameters.AudioId].ValuePosition));
+                        errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), outParams[ncSetSecondaryStreamParameters.AudioId].Position));
                         return false;
                     }
                     // Example: audio 5 gives 0x00050000, in bits 16 and up of the source.
@@ -314,7 +314,7 @@ namespace Muxer.BdcCompiler
                 {
                     if (_audio > 255)
                     {
-                        errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), outParams[ncSetSecondaryStreamParameters.AudioId].ValuePosition));
+                        errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), outParams[ncSetSecondaryStreamParameters.AudioId].Position));
                         return false;
                     }
                     sourceOperand |= _audio << 16;
@@ -337,7 +337,7 @@ namespace Muxer.BdcCompiler
                 // The PiP value has one 12-bit field for both forms, so 4095 is the only bound.
                 if (_pg_text_st > 4095)
                 {
-                    errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), (ChangeAudioAndPiP_PG_text_Status ? outParams[ncSetSecondaryStreamParameters.PipPgTextIndex].ValuePosition : outParams[ncSetSecondaryStreamParameters.PipNumber].ValuePosition)));
+                    errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), (ChangeAudioAndPiP_PG_text_Status ? outParams[ncSetSecondaryStreamParameters.PipPgTextIndex].Position : outParams[ncSetSecondaryStreamParameters.PipNumber].Position)));
                     return false;
                 }
                 sourceOperand |= _pg_text_st;

@@ -158,12 +158,12 @@ namespace Muxer.BdcCompiler
             return result;
         }
 
-        public override bool Compile(HDMVCommand.StringToken Cmnd, List<HDMVCommand.StringToken> args, List<HDMVCompiler.CompileError> Errors, Dictionary<string, int> labels)
+        public override bool Compile(StringToken Cmnd, List<StringToken> args, List<HDMVCompiler.CompileError> Errors, Dictionary<string, int> labels)
         {
             Dictionary<string, MultyParamsParser.Value> vars_rvals;
             // The parser accepts named arguments in any order; only "sg" is required, every stream
             // argument is optional.
-            MultyParamsParser.Parse(args, Errors, out vars_rvals, "sg", "pas", "sas", "pag", "aag");
+            MultyParamsParser.ParseParams(args, Errors, out vars_rvals, "sg", "pas", "sas", "pag", "aag");
 
             if (!vars_rvals.ContainsKey("sg"))
             {
@@ -194,7 +194,7 @@ namespace Muxer.BdcCompiler
 
             // "sg" is matched case-insensitively through ToUpper, so "on", "On" and "ON" all set
             // the flag.
-            switch (vars_rvals["sg"].GetText().ToUpper())
+            switch (vars_rvals["sg"].Text.ToUpper())
             {
                 case "ON":
                     sgs = true;
@@ -203,7 +203,7 @@ namespace Muxer.BdcCompiler
                     sgs = false;
                     break;
                 default:
-                    Errors.Add(new HDMVCompiler.CompileError(HDMVCompiler.CompileError.ceOnlyOnOff, vars_rvals["sg"].GetPosition()));
+                    Errors.Add(new HDMVCompiler.CompileError(HDMVCompiler.CompileError.ceOnlyOnOff, vars_rvals["sg"].Position));
                     return false;
             }
 
@@ -274,7 +274,7 @@ namespace Muxer.BdcCompiler
                         "pas",
                         "sas"
                     ),
-                    Math.Max(vars_rvals["pas"].GetPosition(), vars_rvals["sas"].GetPosition()))
+                    Math.Max(vars_rvals["pas"].Position, vars_rvals["sas"].Position))
                 );
                 return false;
             }
@@ -289,7 +289,7 @@ namespace Muxer.BdcCompiler
                         "pag",
                         "aag"
                     ),
-                    Math.Max(vars_rvals["pag"].GetPosition(), vars_rvals["aag"].GetPosition()))
+                    Math.Max(vars_rvals["pag"].Position, vars_rvals["aag"].Position))
                 );
 
                 return false;
@@ -325,7 +325,7 @@ namespace Muxer.BdcCompiler
                         Errors.Add(new HDMVCompiler.CompileError(
                             string.Format(
                                 HDMVCompiler.CompileError.ceBigValue, 4095),
-                            vars_rvals["pas"].GetPosition())
+                            vars_rvals["pas"].Position)
                    );
                         return false;
                     }
@@ -339,7 +339,7 @@ namespace Muxer.BdcCompiler
                         Errors.Add(new HDMVCompiler.CompileError(
                             string.Format(
                                 HDMVCompiler.CompileError.ceBigValue, 255),
-                            vars_rvals["pas"].GetPosition())
+                            vars_rvals["pas"].Position)
                    );
                         return false;
                     }
@@ -357,7 +357,7 @@ namespace Muxer.BdcCompiler
                     Errors.Add(new HDMVCompiler.CompileError(
                         string.Format(
                             HDMVCompiler.CompileError.ceBigValue, 4095),
-                        vars_rvals["sas"].GetPosition())
+                        vars_rvals["sas"].Position)
                     );
                     return false;
                 }
@@ -375,7 +375,7 @@ namespace Muxer.BdcCompiler
                         Errors.Add(new HDMVCompiler.CompileError(
                             string.Format(
                                 HDMVCompiler.CompileError.ceBigValue, 4095),
-                            vars_rvals["pag"].GetPosition())
+                            vars_rvals["pag"].Position)
                    );
                         return false;
                     }
@@ -388,7 +388,7 @@ namespace Muxer.BdcCompiler
                         Errors.Add(new HDMVCompiler.CompileError(
                             string.Format(
                                 HDMVCompiler.CompileError.ceBigValue, 255),
-                            vars_rvals["pag"].GetPosition())
+                            vars_rvals["pag"].Position)
                    );
                         return false;
                     }
@@ -407,7 +407,7 @@ namespace Muxer.BdcCompiler
                         Errors.Add(new HDMVCompiler.CompileError(
                             string.Format(
                                 HDMVCompiler.CompileError.ceBigValue, 4095),
-                            vars_rvals["aag"].GetPosition())
+                            vars_rvals["aag"].Position)
                         );
                         return false;
                     }
@@ -420,7 +420,7 @@ namespace Muxer.BdcCompiler
                         Errors.Add(new HDMVCompiler.CompileError(
                             string.Format(
                                 HDMVCompiler.CompileError.ceBigValue, 255),
-                            vars_rvals["aag"].GetPosition())
+                            vars_rvals["aag"].Position)
                         );
                         return false;
                     }

@@ -164,7 +164,7 @@ namespace Muxer.BdcCompiler
 			}
 			bool enable;
 			// Compared after ToUpper, so the on/off keyword is case-insensitive.
-			string ss = res[Strings.Get(9762)].GetText().ToUpper();
+			string ss = res[Strings.Get(9762)].Text.ToUpper();
 			if(ss == Strings.Get(9890))
 			{
 				enable = true;
@@ -175,45 +175,45 @@ namespace Muxer.BdcCompiler
 			}
 			else
 			{
-				errors.Add(new HDMVCompiler.CompileError(HDMVCompiler.CompileError.ceOnlyOnOff, res[Strings.Get(9762)].GetPosition()));
+				errors.Add(new HDMVCompiler.CompileError(HDMVCompiler.CompileError.ceOnlyOnOff, res[Strings.Get(9762)].Position));
 			    return false;
 			}
 			var existsPID = res.ContainsKey(Strings.Get(9794));
 			var pidRef = false;
 			uint pid = 0u;
-			if(existsPID && !MultyParamsParser.TryGetOperand(Strings.Get(9794), Strings.Get(9908), out pidRef, out pid, res, errors))
+			if(existsPID && !MultyParamsParser.ParseRegisterOrValue(Strings.Get(9794), Strings.Get(9908), out pidRef, out pid, res, errors))
 			    return false;
 			var existsStyle = res.ContainsKey(Strings.Get(10916));
 			var styleRef = false;
 			uint style = 0u;
-			if(existsStyle && !MultyParamsParser.TryGetOperand(Strings.Get(10916), Strings.Get(10960), out styleRef, out style, res, errors))
+			if(existsStyle && !MultyParamsParser.ParseRegisterOrValue(Strings.Get(10916), Strings.Get(10960), out styleRef, out style, res, errors))
 			    return false;
 			var existsIGPid = res.ContainsKey(Strings.Get(9810));
 			var igpidRef = false;
 			uint igpid = 0u;
-			if(existsIGPid && !MultyParamsParser.TryGetOperand(Strings.Get(9810), Strings.Get(9922), out igpidRef, out igpid, res, errors))
+			if(existsIGPid && !MultyParamsParser.ParseRegisterOrValue(Strings.Get(9810), Strings.Get(9922), out igpidRef, out igpid, res, errors))
 			    return false;
 			var existsAngle = res.ContainsKey(Strings.Get(9834));
 			var angleRef = false;
 			uint angle = 0u;
-			if(existsAngle && !MultyParamsParser.TryGetOperand(Strings.Get(9834), Strings.Get(9944), out angleRef, out angle, res, errors))
+			if(existsAngle && !MultyParamsParser.ParseRegisterOrValue(Strings.Get(9834), Strings.Get(9944), out angleRef, out angle, res, errors))
 			    return false;
 			var existsEnablePG = res.ContainsKey(Strings.Get(9844));
 			var enablePGRef = false;
 			uint enablePG = 0u;
-			if(existsEnablePG && !MultyParamsParser.TryGetOperand(Strings.Get(9844), Strings.Get(5830), out enablePGRef, out enablePG, res, errors))
+			if(existsEnablePG && !MultyParamsParser.ParseRegisterOrValue(Strings.Get(9844), Strings.Get(5830), out enablePGRef, out enablePG, res, errors))
 			    return false;
 			// Style has no register form; it is always packed as an immediate 2-bit field.
 			if(styleRef)
 			{
-				errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceMustBeImmediateValue, (object)Strings.Get(10960), (object)this.Command), res[Strings.Get(10916)].GetPosition()));
+				errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceMustBeImmediateValue, (object)Strings.Get(10960), (object)this.Command), res[Strings.Get(10916)].Position));
 			    return false;
 			}
 			// PID and IG share the single immediate flag of operand 1, so mixing a register
 			// reference with an immediate value cannot be encoded.
 			if(existsPID && existsIGPid && pidRef != igpidRef)
 			{
-				errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceArgumentsMustBeOneType, (object)Strings.Get(9908), (object)Strings.Get(9922)), System.Math.Max(res[Strings.Get(9794)].GetPosition(), res[Strings.Get(9810)].GetPosition())));
+				errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceArgumentsMustBeOneType, (object)Strings.Get(9908), (object)Strings.Get(9922)), System.Math.Max(res[Strings.Get(9794)].Position, res[Strings.Get(9810)].Position)));
 			    return false;
 			}
 			// Angle and the last parameter share the immediate flag of operand 2, so they must be
@@ -221,7 +221,7 @@ namespace Muxer.BdcCompiler
 			var angleEnable = existsAngle && existsEnablePG;
 			if(angleEnable && angleRef != enablePGRef)
 			{
-				errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceArgumentsMustBeOneType, (object)Strings.Get(9944), (object)Strings.Get(5830)), System.Math.Max(res[Strings.Get(9834)].GetPosition(), res[Strings.Get(9844)].GetPosition())));
+				errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceArgumentsMustBeOneType, (object)Strings.Get(9944), (object)Strings.Get(5830)), System.Math.Max(res[Strings.Get(9834)].Position, res[Strings.Get(9844)].Position)));
 			    return false;
 			}
 			// Reserved starts from the opcode so the operand-type flags OR into the same word.
@@ -241,7 +241,7 @@ namespace Muxer.BdcCompiler
 					// A register reference is a 12-bit register number, so values up to 4095 fit;
 					// an immediate value is limited to one byte.
 					if (pid > 4095) {
-						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[Strings.Get(9794)].GetPosition()));
+						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[Strings.Get(9794)].Position));
 					    return false;
 					}
 					// The value lands in bits 16 and up of Extra, below the presence flag at bit
@@ -251,7 +251,7 @@ namespace Muxer.BdcCompiler
 				else
 				{
 					if (pid > 255) {
-						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), res[Strings.Get(9794)].GetPosition()));
+						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), res[Strings.Get(9794)].Position));
 					    return false;
 					}
 					this._Extra |= pid << 16;
@@ -265,7 +265,7 @@ namespace Muxer.BdcCompiler
 				// The IG value is checked against 4095 even when it is immediate, unlike the other
 				// operands that allow only 255 then.
 				if (igpid > 4095) {
-					errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[Strings.Get(9810)].GetPosition()));
+					errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[Strings.Get(9810)].Position));
 				    return false;
 				}
 				this._Extra |= igpid;
@@ -274,7 +274,7 @@ namespace Muxer.BdcCompiler
 			{
 				// Style occupies bits 12-13, so only 0-3 fit; for example 2 gives 0x2000.
 				if (style > 3) {
-					errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 3), res[Strings.Get(10916)].GetPosition()));
+					errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 3), res[Strings.Get(10916)].Position));
 				    return false;
 				}
 				this._Extra |= style << 12;
@@ -287,7 +287,7 @@ namespace Muxer.BdcCompiler
 				if(angleRef)
 				{
 					if (angle > 4095) {
-						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[Strings.Get(9834)].GetPosition()));
+						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[Strings.Get(9834)].Position));
 					    return false;
 					}
 					this._Extra2 |= angle << 16;
@@ -295,7 +295,7 @@ namespace Muxer.BdcCompiler
 				else
 				{
 					if (angle > 255) {
-						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), res[Strings.Get(9834)].GetPosition()));
+						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), res[Strings.Get(9834)].Position));
 					    return false;
 					}
 					this._Extra2 |= angle << 16;
@@ -309,7 +309,7 @@ namespace Muxer.BdcCompiler
 				if(enablePGRef)
 				{
 					if (enablePG > 4095) {
-						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[Strings.Get(9844)].GetPosition()));
+						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[Strings.Get(9844)].Position));
 					    return false;
 					}
 					this._Extra2 |= enablePG;
@@ -317,7 +317,7 @@ namespace Muxer.BdcCompiler
 				else
 				{
 					if (enablePG > 255) {
-						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), res[Strings.Get(9844)].GetPosition()));
+						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), res[Strings.Get(9844)].Position));
 					    return false;
 					}
 					this._Extra2 |= enablePG;

@@ -55,7 +55,7 @@ namespace Muxer.Mom
             StreamWriter momtxt = null;
             if (options.OutputFilesOptions.Mom)
             {
-                momFile = new FileStream(ouputfilename + ".mom", FileMode.Create, FileAccess.Write, FileShare.Read);
+                momFile = new FileStream(ouputfilename + (UseMESManager ? ".MOM" : ".mpm"), FileMode.Create, FileAccess.Write, FileShare.Read);
                 mom = new BinaryWriter(new BufferedStream(momFile, 1024*64));
                 // Seven single-byte characters form the "mom0200" file signature ahead of the
                 // records.
@@ -81,7 +81,7 @@ namespace Muxer.Mom
             bool ErrorOccure = false;
             string ErrorMessage = "";
             for (int i = 0; i < list.Values.Count; i++)
-                if (list.Values[i].Type == ErrorWarningItemType.Error)
+                if (list.Values[i].Type == ErrorWarningInformation.Error)
                 {
                     ErrorOccure = true;
                     ErrorMessage = list.Values[i].GetText();
@@ -94,7 +94,7 @@ namespace Muxer.Mom
                 mom.Close();
                 momFile.Close();
                 if (ErrorOccure)
-                    File.Delete(ouputfilename + ".mom");
+                    File.Delete(ouputfilename + (UseMESManager ? ".MOM" : ".mpm"));
             }
             if (options.OutputFilesOptions.MomTxt)
             {
@@ -105,7 +105,7 @@ namespace Muxer.Mom
             }
             if (options.OutputFilesOptions.Mes)
             {
-                using (StreamWriter bw = new StreamWriter(ouputfilename + ".mes"))
+                using (StreamWriter bw = new StreamWriter(ouputfilename + (UseMESManager ? ".MESTR1" : ".mes")))
                 {
                     bw.WriteLine("MesFile002");
                     bw.WriteLine("TrackType=Audio");
@@ -159,7 +159,7 @@ namespace Muxer.Mom
                     bw.Close();
                     if (ErrorOccure)
                     {
-                        File.Delete(ouputfilename + ".mes");
+                        File.Delete(ouputfilename + (UseMESManager ? ".MESTR1" : ".mes"));
                         // The exception is raised only after all outputs are closed and deleted,
                         // and only when a .mes file is requested. Otherwise errors stay in the
                         // sequence's list.

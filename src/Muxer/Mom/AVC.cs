@@ -75,7 +75,7 @@ namespace Muxer.Mom
 
             if (options.OutputFilesOptions.Mom)
             {
-                MOMFS = new FileStream(FileName + ".mom", FileMode.Create, FileAccess.Write, FileShare.Read);
+                MOMFS = new FileStream(FileName + (UseMESManager ? ".MOM" : ".mpm"), FileMode.Create, FileAccess.Write, FileShare.Read);
                 MOMBW = new BinaryWriter(new BufferedStream(MOMFS, 65536));
                 // BinaryWriter.Write(char) writes each character in UTF-8, so these seven calls
                 // produce a seven-byte ASCII header at the start of the map file.
@@ -126,7 +126,7 @@ namespace Muxer.Mom
             // from fields that Run set.
             if (options.OutputFilesOptions.Mes)
             {
-                using (StreamWriter MES = new StreamWriter(FileName + ".mes"))
+                using (StreamWriter MES = new StreamWriter(FileName + (UseMESManager ? ".MESTR1" : ".mes")))
                 {
                     MES.WriteLine("MUXER ELEMENTARY STREAM INFORMATION FILE VERSION 1");
 
@@ -250,7 +250,7 @@ namespace Muxer.Mom
 
         private partial class video_sequence
         {
-            protected ErrorWarningList Errors;
+            protected ErrorWarningList Errors = new ErrorWarningList();
             public OnProgressDelegate OnProgress;
             public bool ChunkSizeIsSet;
             public bool ChunkSize;
@@ -284,7 +284,7 @@ namespace Muxer.Mom
             public bool Reserved;
             public bool IsUsingBPyramide;
             public ulong[] FramePositions;
-            public MOMTxtItem[] MomTxtItems;
+            public MOMTxtItem[] MomTxtItems = new MOMTxtItem[0];
             private ulong Position;
             public bool AnalyseInfoFlags1Reserved1;
             public TimeSpan Length;
@@ -316,7 +316,7 @@ namespace Muxer.Mom
             public TimeWithFrames FramesNumber;
             private long FirstTimestamp;
             private bool Started;
-            private BPyrDetection BPyrDetector;
+            private BPyrDetection BPyrDetector = new BPyrDetection();
 
 
             private ulong ToTimestamp(long Value)

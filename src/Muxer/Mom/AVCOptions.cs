@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Drawing.Design;
+using Muxer.ObjectEditorAttributes;
 
 namespace Muxer.Mom
 {

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using TsReader;
+using Muxer.Utils;
 
 namespace Muxer.Mom
 {
@@ -8,8 +8,22 @@ namespace Muxer.Mom
     {
         private partial class video_sequence
         {
+            // Stream facts the main loop keeps between groups.
+            private long yANMzNPB41, zXDMjxgYtY;
+            private int Nv3UOws6Ao, Va0UJIeq3u, orHU1rS43J, XO7UPGtRCd, ziEUkxh00p;
+            private bool bpxUcceO4R, gCxUSjy6kv, fw7U5n2mk8, VcqUgKmy3Z, t7hUHtXBvI, M3BUNPYb4S = true, atuM4F698I = true, FqLUumvtjc = true, M3iUrSVocc;
+            private bool eq0UKFQOkF, tyFUVBvjdg, S7RUtfTnnV, wQCUxnm2H3, BqvUm6jmZO, hv0UohoCYH, vhiUpHdilX, MFNUfig6iw;
+            private bool BXBUFFAryO = true, YUEULfqQJ2 = true, PleU9pPCUf = true, c0GU6WTYV4 = true, lxPUEaBiUO = true, IKbUhwlExw;
+            private ulong YXFUdfBv92, bE9UXOLWGe, GYWUyVvdcM, zggUB5mW9R, x05Uqdn6d0, soRUGl7aMu, AFLU0nAaQh, R4jUWCMvUE, RaRUUnYM0P, HtaUeK8F3R;
+            private ulong[] PwZUIMSLEL = new ulong[0];
+            private uint tojU8OwE1y, uMrU2j97wa;
+            private byte mX9UQj4hTE, K03Ua6A3wE, ATDUYtse5E, TJ1UMRk1Wy;
+            private ushort VeYURgWmUm, JvUUsIAXc9;
+            private double pkrUTuGvVc;
+            private TimeWithFrames EDxU7SKUuT;
+
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public void xb4MwHnqOI(BufferedStream stream, BinaryWriter momWriter, StreamWriter logWriter, Options options, string name, SpiReader spiReader)
+            public void Run(BufferedStream stream, BinaryWriter momWriter, StreamWriter logWriter, Options options, string name, SpiReader spiReader)
             {
                 // The DTS log is opened only when a main log writer is given. Every later write to
                 // it is also guarded by a log-writer check.
@@ -19,7 +33,7 @@ namespace Muxer.Mom
                 {
                     // FileMode.Create overwrites any earlier log. FileShare.Read lets others read
                     // it while it is written.
-                    dtsLogStream = new FileStream(gDCUicAGc5 + "MUXER_DTS_LOG_FILENAME", FileMode.Create, FileAccess.Write, FileShare.Read);
+                    dtsLogStream = new FileStream(OutMomSuffix + "MUXER_DTS_LOG_FILENAME", FileMode.Create, FileAccess.Write, FileShare.Read);
                     dtsLogWriter = new StreamWriter(new BufferedStream(dtsLogStream, 65536));
                     dtsLogWriter.WriteLine("MUXER_DTS_LOG_HEADER");
                 }
@@ -49,7 +63,7 @@ namespace Muxer.Mom
                     int markedGopCount = 0;
                     do
                     {
-                        frames = gopsMaker.muIBvVHnGZ(out hasMoreGops);
+                        frames = gopsMaker.MakeGOPs(out hasMoreGops);
                         yANMzNPB41++;
                         // A mark on a group's last frame is a boundary for the SPI reader. The
                         // marked count is checked against the reader at the end.
@@ -69,61 +83,61 @@ namespace Muxer.Mom
                         // first group. Later groups go to the homogeneity branch.
                         if (!bpxUcceO4R)
                         {
-                            YXFUdfBv92 = frames[0].emQByIAIcy.g6lgiBKa4L;
-                            bE9UXOLWGe = frames[0].emQByIAIcy.mXVB9sAfwy;
-                            GYWUyVvdcM = frames[0].emQByIAIcy.fg8BrwUxBi;
-                            gCxUSjy6kv = frames[0].emQByIAIcy.KQbBKQGNHc;
-                            fw7U5n2mk8 = frames[0].emQByIAIcy.zXuBVgdvu1;
+                            YXFUdfBv92 = frames[0].Sps.chroma_format_idc;
+                            bE9UXOLWGe = frames[0].Sps.pic_width_in_mbs_minus1;
+                            GYWUyVvdcM = frames[0].Sps.pic_height_in_map_units_minus1;
+                            gCxUSjy6kv = frames[0].Sps.frame_mbs_only_flag;
+                            fw7U5n2mk8 = frames[0].Sps.mb_adaptive_frame_field_flag;
                             mX9UQj4hTE = frames[0].pic_struct;
-                            VcqUgKmy3Z = frames[0].emQByIAIcy.v1eBxPPhPc;
-                            zggUB5mW9R = frames[0].emQByIAIcy.Rq7Bmow6H3;
-                            x05Uqdn6d0 = frames[0].emQByIAIcy.aqYB8NJwV7;
-                            soRUGl7aMu = frames[0].emQByIAIcy.XVcB2oOXwg;
-                            AFLU0nAaQh = frames[0].emQByIAIcy.VqjBo0ugM9;
+                            VcqUgKmy3Z = frames[0].Sps.frame_cropping_flag;
+                            zggUB5mW9R = frames[0].Sps.frame_crop_left_offset;
+                            x05Uqdn6d0 = frames[0].Sps.frame_crop_right_offset;
+                            soRUGl7aMu = frames[0].Sps.frame_crop_top_offset;
+                            AFLU0nAaQh = frames[0].Sps.frame_crop_bottom_offset;
                             // Missing timing fields stop the run. Every DTS and PTS needs them, so
                             // later steps cannot work without them.
-                            if (!frames[0].emQByIAIcy.X4BBplB3d2)
+                            if (!frames[0].Sps.vui_parameters_present_flag)
                             {
-                                gXkMvd3eFe.Add(new FieldNotPresentButNeedForCalculateLogItem("fixed_frame_rate_flag"));
+                                Errors.Add(new FieldNotPresentButNeedForCalculateLogItem("fixed_frame_rate_flag"));
                                 throw new NotExistValueException("fixed_frame_rate_flag");
                             }
 
-                            if (!frames[0].emQByIAIcy.gabBnFffEJ.NqoNN6ZxI4y)
+                            if (!frames[0].Sps.vui.timing_info_present_flag)
                             {
-                                gXkMvd3eFe.Add(new FieldNotPresentButNeedForCalculateLogItem("num_units_in_tick"));
+                                Errors.Add(new FieldNotPresentButNeedForCalculateLogItem("num_units_in_tick"));
                                 throw new NotExistValueException("num_units_in_tick");
                             }
 
-                            if (!frames[0].emQByIAIcy.gabBnFffEJ.VklNNhuHc1e)
+                            if (!frames[0].Sps.vui.fixed_frame_rate_flag)
                             {
-                                gXkMvd3eFe.Add(new FieldValueNotCoincideWithSpecificationLogItem(options.AVCOptions.FieldValueNotCoincideWithSpecification.fixed_frame_rate_flag, "fixed_frame_rate_flag", 0, 1));
+                                Errors.Add(new FieldValueNotCoincideWithSpecificationLogItem(options.AVCOptions.FieldValueNotCoincideWithSpecification.fixed_frame_rate_flag, "fixed_frame_rate_flag", 0, 1));
                             }
 
-                            if (frames[0].emQByIAIcy.SCUB12tbml)
+                            if (frames[0].Sps.gaps_in_frame_num_value_allowed_flag)
                             {
-                                gXkMvd3eFe.Add(new FieldValueNotCoincideWithSpecificationLogItem(options.AVCOptions.FieldValueNotCoincideWithSpecification.gaps_in_frame_num_value_allowed_flag, "gaps_in_frame_num_value_allowed_flag", 1, 0));
+                                Errors.Add(new FieldValueNotCoincideWithSpecificationLogItem(options.AVCOptions.FieldValueNotCoincideWithSpecification.gaps_in_frame_num_value_allowed_flag, "gaps_in_frame_num_value_allowed_flag", 1, 0));
                             }
 
-                            if (frames[0].emQByIAIcy.gabBnFffEJ.t3dNNIvYscU && !frames[0].emQByIAIcy.gabBnFffEJ.VklNNhuHc1e)
+                            if (frames[0].Sps.vui.nal_hrd_parameters_present_flag && !frames[0].Sps.vui.fixed_frame_rate_flag)
                             {
-                                gXkMvd3eFe.Add(new FieldValueNotCoincideWithSpecificationLogItem(options.AVCOptions.FieldValueNotCoincideWithSpecification.low_delay_hrd_flag, "low_delay_hrd_flag", 0, 1));
+                                Errors.Add(new FieldValueNotCoincideWithSpecificationLogItem(options.AVCOptions.FieldValueNotCoincideWithSpecification.low_delay_hrd_flag, "low_delay_hrd_flag", 0, 1));
                             }
 
                             // The duration is scaled into 90 kHz units. Example: num_units_in_tick
                             // 1001 stored as 90,090,000.
-                            mDWUDGIkKW = (long)frames[0].emQByIAIcy.gabBnFffEJ.fTqNNTR8n3y * 90000L;
-                            NwwUbeA40U = frames[0].emQByIAIcy.gabBnFffEJ.SCZNNEWoWav;
-                            PMQU46GQgS = frames[0].DJQBgexjxM;
-                            EDxU7SKUuT = frames[0].H6JBLGu9gr();
-                            t7hUHtXBvI = frames[0].emQByIAIcy.KQbBKQGNHc;
+                            TimeScaleNumerator = (long)frames[0].Sps.vui.num_units_in_tick * 90000L;
+                            TimeScaleDenominator = frames[0].Sps.vui.time_scale;
+                            FirstTimestamp = frames[0].Pts;
+                            EDxU7SKUuT = frames[0].GetTimeCode();
+                            t7hUHtXBvI = frames[0].Sps.frame_mbs_only_flag;
                             // Width in macroblocks minus 1, then height in map units minus 1, then
                             // the frame-only flag, choose the video format code. Interlacing that
                             // does not match the expected scan logs an item and clears the
                             // format-valid flag, but the code is still set.
-                            switch (frames[0].emQByIAIcy.mXVB9sAfwy)
+                            switch (frames[0].Sps.pic_width_in_mbs_minus1)
                             {
                                 case 44uL:
-                                    switch (frames[0].emQByIAIcy.fg8BrwUxBi)
+                                    switch (frames[0].Sps.pic_height_in_map_units_minus1)
                                     {
                                         case 14uL:
                                             if (!t7hUHtXBvI)
@@ -134,7 +148,7 @@ namespace Muxer.Mom
 
                                             Va0UJIeq3u = 1;
                                             M3BUNPYb4S = false;
-                                            gXkMvd3eFe.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].emQByIAIcy.mXVB9sAfwy), new NameValue("mb_height", frames[0].emQByIAIcy.fg8BrwUxBi), new NameValue("interlacing", t7hUHtXBvI)));
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
                                             break;
                                         case 17uL:
                                             if (!t7hUHtXBvI)
@@ -145,7 +159,7 @@ namespace Muxer.Mom
 
                                             Va0UJIeq3u = 2;
                                             M3BUNPYb4S = false;
-                                            gXkMvd3eFe.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].emQByIAIcy.mXVB9sAfwy), new NameValue("mb_height", frames[0].emQByIAIcy.fg8BrwUxBi), new NameValue("interlacing", t7hUHtXBvI)));
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
                                             break;
                                         case 29uL:
                                             if (t7hUHtXBvI)
@@ -157,7 +171,7 @@ namespace Muxer.Mom
 
                                             Va0UJIeq3u = 3;
                                             M3BUNPYb4S = false;
-                                            gXkMvd3eFe.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].emQByIAIcy.mXVB9sAfwy), new NameValue("mb_height", frames[0].emQByIAIcy.fg8BrwUxBi), new NameValue("interlacing", t7hUHtXBvI)));
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
                                             break;
                                         case 35uL:
                                             if (t7hUHtXBvI)
@@ -169,7 +183,7 @@ namespace Muxer.Mom
 
                                             Va0UJIeq3u = 7;
                                             M3BUNPYb4S = false;
-                                            gXkMvd3eFe.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].emQByIAIcy.mXVB9sAfwy), new NameValue("mb_height", frames[0].emQByIAIcy.fg8BrwUxBi), new NameValue("interlacing", t7hUHtXBvI)));
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
                                             break;
                                         default:
                                             if (t7hUHtXBvI)
@@ -182,7 +196,7 @@ namespace Muxer.Mom
                                             }
 
                                             M3BUNPYb4S = false;
-                                            gXkMvd3eFe.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].emQByIAIcy.mXVB9sAfwy), new NameValue("mb_height", frames[0].emQByIAIcy.fg8BrwUxBi), new NameValue("interlacing", t7hUHtXBvI)));
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
                                             break;
                                     }
 
@@ -190,7 +204,7 @@ namespace Muxer.Mom
                                 case 79uL:
                                     // Only a height of 44 with the flag set counts as a match. Any
                                     // other height still sets code 5 but logs the item.
-                                    if (frames[0].emQByIAIcy.fg8BrwUxBi == 44uL && t7hUHtXBvI)
+                                    if (frames[0].Sps.pic_height_in_map_units_minus1 == 44uL && t7hUHtXBvI)
                                     {
                                         Va0UJIeq3u = 5;
                                         break;
@@ -198,11 +212,11 @@ namespace Muxer.Mom
 
                                     Va0UJIeq3u = 5;
                                     M3BUNPYb4S = false;
-                                    gXkMvd3eFe.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].emQByIAIcy.mXVB9sAfwy), new NameValue("mb_height", frames[0].emQByIAIcy.fg8BrwUxBi), new NameValue("interlacing", t7hUHtXBvI)));
+                                    Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
                                     break;
                                 case 89uL:
                                 case 119uL:
-                                    switch (frames[0].emQByIAIcy.fg8BrwUxBi)
+                                    switch (frames[0].Sps.pic_height_in_map_units_minus1)
                                     {
                                         case 33uL:
                                             if (!t7hUHtXBvI)
@@ -213,7 +227,7 @@ namespace Muxer.Mom
 
                                             Va0UJIeq3u = 4;
                                             M3BUNPYb4S = false;
-                                            gXkMvd3eFe.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].emQByIAIcy.mXVB9sAfwy), new NameValue("mb_height", frames[0].emQByIAIcy.fg8BrwUxBi), new NameValue("interlacing", t7hUHtXBvI)));
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
                                             break;
                                         case 67uL:
                                             if (t7hUHtXBvI)
@@ -224,7 +238,7 @@ namespace Muxer.Mom
 
                                             Va0UJIeq3u = 6;
                                             M3BUNPYb4S = false;
-                                            gXkMvd3eFe.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].emQByIAIcy.mXVB9sAfwy), new NameValue("mb_height", frames[0].emQByIAIcy.fg8BrwUxBi), new NameValue("interlacing", t7hUHtXBvI)));
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
                                             break;
                                         default:
                                             if (t7hUHtXBvI)
@@ -237,13 +251,13 @@ namespace Muxer.Mom
                                             }
 
                                             M3BUNPYb4S = false;
-                                            gXkMvd3eFe.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].emQByIAIcy.mXVB9sAfwy), new NameValue("mb_height", frames[0].emQByIAIcy.fg8BrwUxBi), new NameValue("interlacing", t7hUHtXBvI)));
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
                                             break;
                                     }
 
                                     break;
                                 case 239uL:
-                                    switch (frames[0].emQByIAIcy.fg8BrwUxBi)
+                                    switch (frames[0].Sps.pic_height_in_map_units_minus1)
                                     {
                                         case 33uL:
                                             if (!t7hUHtXBvI)
@@ -254,7 +268,7 @@ namespace Muxer.Mom
 
                                             Va0UJIeq3u = 4;
                                             M3BUNPYb4S = false;
-                                            gXkMvd3eFe.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].emQByIAIcy.mXVB9sAfwy), new NameValue("mb_height", frames[0].emQByIAIcy.fg8BrwUxBi), new NameValue("interlacing", t7hUHtXBvI)));
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
                                             break;
                                         case 67uL:
                                         case 134uL:
@@ -266,7 +280,7 @@ namespace Muxer.Mom
 
                                             Va0UJIeq3u = 6;
                                             M3BUNPYb4S = false;
-                                            gXkMvd3eFe.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].emQByIAIcy.mXVB9sAfwy), new NameValue("mb_height", frames[0].emQByIAIcy.fg8BrwUxBi), new NameValue("interlacing", t7hUHtXBvI)));
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
                                             break;
                                         default:
                                             if (t7hUHtXBvI)
@@ -279,7 +293,7 @@ namespace Muxer.Mom
                                             }
 
                                             M3BUNPYb4S = false;
-                                            gXkMvd3eFe.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].emQByIAIcy.mXVB9sAfwy), new NameValue("mb_height", frames[0].emQByIAIcy.fg8BrwUxBi), new NameValue("interlacing", t7hUHtXBvI)));
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
                                             break;
                                     }
 
@@ -287,7 +301,7 @@ namespace Muxer.Mom
                                 // An unknown width falls back to code 3 or 1, following the flag,
                                 // and is always logged.
                                 default:
-                                    if (frames[0].emQByIAIcy.KQbBKQGNHc)
+                                    if (frames[0].Sps.frame_mbs_only_flag)
                                     {
                                         Va0UJIeq3u = 3;
                                     }
@@ -297,7 +311,7 @@ namespace Muxer.Mom
                                     }
 
                                     M3BUNPYb4S = false;
-                                    gXkMvd3eFe.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].emQByIAIcy.mXVB9sAfwy), new NameValue("mb_height", frames[0].emQByIAIcy.fg8BrwUxBi), new NameValue("interlacing", t7hUHtXBvI)));
+                                    Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
                                     break;
                             }
 
@@ -328,8 +342,8 @@ namespace Muxer.Mom
                             // With 33 map units and fields, 34 * 16 * 2 = 1088.
                             ziEUkxh00p = (2 - frameMbsOnly) * (int)(GYWUyVvdcM * 16uL + 16uL);
                             ziEUkxh00p -= (int)(soRUGl7aMu + AFLU0nAaQh) * cropUnitY;
-                            uint timeScale = frames[0].emQByIAIcy.gabBnFffEJ.SCZNNEWoWav;
-                            int unitsInTick = (int)frames[0].emQByIAIcy.gabBnFffEJ.fTqNNTR8n3y;
+                            uint timeScale = frames[0].Sps.vui.time_scale;
+                            int unitsInTick = (int)frames[0].Sps.vui.num_units_in_tick;
                             // Frame rate = time_scale / (2 * num_units_in_tick). Example: 24000 /
                             // 2002 ≈ 23.976 gives code 1, and 60000 / 2002 ≈ 29.97 gives code 4.
                             // Float math is why each band is ±0.001 wide. An unmatched rate falls
@@ -337,83 +351,83 @@ namespace Muxer.Mom
                             float frameRate = (float)(int)timeScale / (float)(unitsInTick * 2);
                             if (frameRate > 23.975024627685546 && frameRate < 23.977024627685548)
                             {
-                                rlGUZLR9wC = 1;
+                                FrameRate = 1;
                             }
                             else if (frameRate > 23.999 && frameRate < 24.001)
                             {
-                                rlGUZLR9wC = 2;
+                                FrameRate = 2;
                             }
                             else if (frameRate > 24.999 && frameRate < 25.001)
                             {
-                                rlGUZLR9wC = 3;
+                                FrameRate = 3;
                             }
                             else if (frameRate > 29.969029830932616 && frameRate < 29.97102983093262)
                             {
-                                rlGUZLR9wC = 4;
+                                FrameRate = 4;
                             }
                             else if (frameRate > 29.999 && frameRate < 30.001)
                             {
-                                rlGUZLR9wC = 5;
+                                FrameRate = 5;
                             }
                             else if (frameRate > 49.999 && frameRate < 50.001)
                             {
-                                rlGUZLR9wC = 6;
+                                FrameRate = 6;
                             }
                             else if (frameRate > 59.93905966186524 && frameRate < 59.94105966186523)
                             {
-                                rlGUZLR9wC = 7;
+                                FrameRate = 7;
                             }
                             else if (frameRate > 59.999 && frameRate < 60.001)
                             {
-                                rlGUZLR9wC = 8;
+                                FrameRate = 8;
                             }
                             else if (frameRate > 99.999 && frameRate < 100.001)
                             {
-                                rlGUZLR9wC = 9;
+                                FrameRate = 9;
                             }
                             else if (frameRate > 119.999 && frameRate < 120.001)
                             {
-                                rlGUZLR9wC = 10;
+                                FrameRate = 10;
                             }
                             else
                             {
-                                rlGUZLR9wC = 1;
+                                FrameRate = 1;
                                 FqLUumvtjc = false;
-                                gXkMvd3eFe.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.frame_rate, "frame_rate", MediaFile.FrameRateText(rlGUZLR9wC), 1, new NameValue("num_units_in_tick", frames[0].emQByIAIcy.gabBnFffEJ.SCZNNEWoWav), new NameValue("time_scale", frames[0].emQByIAIcy.gabBnFffEJ.fTqNNTR8n3y)));
+                                Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.frame_rate, "frame_rate", MediaFile.FrameRateText(FrameRate), 1, new NameValue("num_units_in_tick", frames[0].Sps.vui.time_scale), new NameValue("time_scale", frames[0].Sps.vui.num_units_in_tick)));
                             }
 
-                            if (frames[0].JvgBSIM9Ta != null)
+                            if (frames[0].Pps != null)
                             {
-                                M3iUrSVocc = frames[0].JvgBSIM9Ta.pLagAyiuHG;
+                                M3iUrSVocc = frames[0].Pps.entropy_coding_mode_flag;
                             }
 
-                            if (frames[0].emQByIAIcy != null)
+                            if (frames[0].Sps != null)
                             {
-                                eq0UKFQOkF = frames[0].emQByIAIcy.bNTgsWvBeC;
-                                tyFUVBvjdg = frames[0].emQByIAIcy.ymfggWMpAg;
-                                S7RUtfTnnV = frames[0].emQByIAIcy.oNxgBFldVM;
-                                wQCUxnm2H3 = frames[0].emQByIAIcy.f67gqEPRtZ;
-                                if (frames[0].emQByIAIcy.gabBnFffEJ != null)
+                                eq0UKFQOkF = frames[0].Sps.constraint_set0_flag;
+                                tyFUVBvjdg = frames[0].Sps.constraint_set1_flag;
+                                S7RUtfTnnV = frames[0].Sps.constraint_set2_flag;
+                                wQCUxnm2H3 = frames[0].Sps.constraint_set3_flag;
+                                if (frames[0].Sps.vui != null)
                                 {
-                                    BqvUm6jmZO = frames[0].emQByIAIcy.gabBnFffEJ.NqoNN6ZxI4y;
-                                    tojU8OwE1y = frames[0].emQByIAIcy.gabBnFffEJ.fTqNNTR8n3y;
-                                    uMrU2j97wa = frames[0].emQByIAIcy.gabBnFffEJ.SCZNNEWoWav;
-                                    hv0UohoCYH = frames[0].emQByIAIcy.gabBnFffEJ.VklNNhuHc1e;
-                                    vhiUpHdilX = frames[0].emQByIAIcy.gabBnFffEJ.wkQNNnWhnCt;
-                                    p2NUnGxd8X = frames[0].emQByIAIcy.gabBnFffEJ.LIZNNa5BUjf;
-                                    K03Ua6A3wE = frames[0].emQByIAIcy.gabBnFffEJ.CfKNNArjdM7;
-                                    jjGUAsRSg7 = frames[0].emQByIAIcy.gabBnFffEJ.P8yNNP7qAnY;
+                                    BqvUm6jmZO = frames[0].Sps.vui.timing_info_present_flag;
+                                    tojU8OwE1y = frames[0].Sps.vui.num_units_in_tick;
+                                    uMrU2j97wa = frames[0].Sps.vui.time_scale;
+                                    hv0UohoCYH = frames[0].Sps.vui.fixed_frame_rate_flag;
+                                    vhiUpHdilX = frames[0].Sps.vui.colour_description_present_flag;
+                                    ColourPrimaries = frames[0].Sps.vui.colour_primaries;
+                                    K03Ua6A3wE = frames[0].Sps.vui.transfer_characteristics;
+                                    MatrixCoefficients = frames[0].Sps.vui.matrix_coeffs;
                                 }
                             }
 
                             // Without aspect info the code defaults to 3. Either way, the
                             // format-specific check below sets the final value.
-                            if (frames[0].emQByIAIcy.gabBnFffEJ.fSPNNKBAiFg)
+                            if (frames[0].Sps.vui.aspect_ratio_info_present_flag)
                             {
-                                orHU1rS43J = (frames[0].emQByIAIcy.gabBnFffEJ.wrRNNVdn9xJ == 2 || frames[0].emQByIAIcy.gabBnFffEJ.wrRNNVdn9xJ == 3) ? 2 : 3;
-                                aZwUlcmWPB = frames[0].emQByIAIcy.gabBnFffEJ.wrRNNVdn9xJ;
-                                VeYURgWmUm = frames[0].emQByIAIcy.gabBnFffEJ.bZMNNtabWLs;
-                                JvUUsIAXc9 = frames[0].emQByIAIcy.gabBnFffEJ.iJANNx6bENS;
+                                orHU1rS43J = (frames[0].Sps.vui.aspect_ratio_idc == 2 || frames[0].Sps.vui.aspect_ratio_idc == 3) ? 2 : 3;
+                                AspectRatioIdc = frames[0].Sps.vui.aspect_ratio_idc;
+                                VeYURgWmUm = frames[0].Sps.vui.sar_width;
+                                JvUUsIAXc9 = frames[0].Sps.vui.sar_height;
                             }
                             else
                             {
@@ -424,13 +438,13 @@ namespace Muxer.Mom
                             // format code. Anything else keeps code 3, clears the aspect-valid
                             // flag and is logged. Value 255 is accepted quietly for formats 1 and
                             // 3 but still clears the flag.
-                            if (frames[0].emQByIAIcy.gabBnFffEJ.fSPNNKBAiFg)
+                            if (frames[0].Sps.vui.aspect_ratio_info_present_flag)
                             {
                                 switch (Va0UJIeq3u)
                                 {
                                     case 1:
                                     case 3:
-                                        switch (frames[0].emQByIAIcy.gabBnFffEJ.wrRNNVdn9xJ)
+                                        switch (frames[0].Sps.vui.aspect_ratio_idc)
                                         {
                                             case 3:
                                                 orHU1rS43J = 2;
@@ -446,14 +460,14 @@ namespace Muxer.Mom
                                             default:
                                                 orHU1rS43J = 3;
                                                 PleU9pPCUf = false;
-                                                gXkMvd3eFe.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(orHU1rS43J), 1, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("aspect_ratio_idc", frames[0].emQByIAIcy.gabBnFffEJ.wrRNNVdn9xJ)));
+                                                Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(orHU1rS43J), 1, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("aspect_ratio_idc", frames[0].Sps.vui.aspect_ratio_idc)));
                                                 break;
                                         }
 
                                         break;
                                     case 2:
                                     case 7:
-                                        switch (frames[0].emQByIAIcy.gabBnFffEJ.wrRNNVdn9xJ)
+                                        switch (frames[0].Sps.vui.aspect_ratio_idc)
                                         {
                                             case 2:
                                                 orHU1rS43J = 2;
@@ -464,13 +478,13 @@ namespace Muxer.Mom
                                             default:
                                                 orHU1rS43J = 3;
                                                 PleU9pPCUf = false;
-                                                gXkMvd3eFe.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(orHU1rS43J), 1, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("aspect_ratio_idc", frames[0].emQByIAIcy.gabBnFffEJ.wrRNNVdn9xJ)));
+                                                Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(orHU1rS43J), 1, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("aspect_ratio_idc", frames[0].Sps.vui.aspect_ratio_idc)));
                                                 break;
                                         }
 
                                         break;
                                     case 5:
-                                        if (frames[0].emQByIAIcy.gabBnFffEJ.wrRNNVdn9xJ == 1)
+                                        if (frames[0].Sps.vui.aspect_ratio_idc == 1)
                                         {
                                             orHU1rS43J = 3;
                                             break;
@@ -478,7 +492,7 @@ namespace Muxer.Mom
 
                                         orHU1rS43J = 3;
                                         PleU9pPCUf = false;
-                                        gXkMvd3eFe.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(orHU1rS43J), 1, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("aspect_ratio_idc", frames[0].emQByIAIcy.gabBnFffEJ.wrRNNVdn9xJ)));
+                                        Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(orHU1rS43J), 1, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("aspect_ratio_idc", frames[0].Sps.vui.aspect_ratio_idc)));
                                         break;
                                     case 4:
                                     case 6:
@@ -486,7 +500,7 @@ namespace Muxer.Mom
                                         // these formats accept 14 or 255.
                                         if (XO7UPGtRCd == 1920)
                                         {
-                                            if (frames[0].emQByIAIcy.gabBnFffEJ.wrRNNVdn9xJ == 1)
+                                            if (frames[0].Sps.vui.aspect_ratio_idc == 1)
                                             {
                                                 orHU1rS43J = 3;
                                                 break;
@@ -494,9 +508,9 @@ namespace Muxer.Mom
 
                                             orHU1rS43J = 3;
                                             PleU9pPCUf = false;
-                                            gXkMvd3eFe.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(orHU1rS43J), 1, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("aspect_ratio_idc", frames[0].emQByIAIcy.gabBnFffEJ.wrRNNVdn9xJ)));
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(orHU1rS43J), 1, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("aspect_ratio_idc", frames[0].Sps.vui.aspect_ratio_idc)));
                                         }
-                                        else if (frames[0].emQByIAIcy.gabBnFffEJ.wrRNNVdn9xJ == 14 || frames[0].emQByIAIcy.gabBnFffEJ.wrRNNVdn9xJ == 255)
+                                        else if (frames[0].Sps.vui.aspect_ratio_idc == 14 || frames[0].Sps.vui.aspect_ratio_idc == 255)
                                         {
                                             orHU1rS43J = 3;
                                         }
@@ -504,7 +518,7 @@ namespace Muxer.Mom
                                         {
                                             orHU1rS43J = 3;
                                             PleU9pPCUf = false;
-                                            gXkMvd3eFe.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(orHU1rS43J), 1, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("aspect_ratio_idc", frames[0].emQByIAIcy.gabBnFffEJ.wrRNNVdn9xJ)));
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(orHU1rS43J), 1, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("aspect_ratio_idc", frames[0].Sps.vui.aspect_ratio_idc)));
                                         }
 
                                         break;
@@ -513,85 +527,85 @@ namespace Muxer.Mom
                             else
                             {
                                 PleU9pPCUf = false;
-                                gXkMvd3eFe.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(orHU1rS43J), 1, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("aspect_ratio_info_present_flag", frames[0].emQByIAIcy.gabBnFffEJ.fSPNNKBAiFg)));
+                                Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(orHU1rS43J), 1, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("aspect_ratio_info_present_flag", frames[0].Sps.vui.aspect_ratio_info_present_flag)));
                             }
 
-                            zSLUwilLMI = frames[0].emQByIAIcy.YJvgRebaDn;
-                            PLCUvYPehX = frames[0].emQByIAIcy.uyegGDiZIm;
+                            Profile = frames[0].Sps.profile_idc;
+                            ProfileLevel = frames[0].Sps.level_idc;
                             // Profile must be 77 or 100. Level must be one of 30, 31, 32, 40 or
                             // 41. Formats 4 to 6 also need level 40 or 41.
-                            if (frames[0].emQByIAIcy.YJvgRebaDn != 77 && frames[0].emQByIAIcy.YJvgRebaDn != 100)
+                            if (frames[0].Sps.profile_idc != 77 && frames[0].Sps.profile_idc != 100)
                             {
-                                gXkMvd3eFe.Add(new FieldValueNotCoincideWithSpecificationEnumLogItem(options.AVCOptions.FieldValueNotCoincideWithSpecification.Profile, "Profile", frames[0].emQByIAIcy.YJvgRebaDn, 1, 77, 100));
+                                Errors.Add(new FieldValueNotCoincideWithSpecificationEnumLogItem(options.AVCOptions.FieldValueNotCoincideWithSpecification.Profile, "Profile", frames[0].Sps.profile_idc, 1, 77, 100));
                             }
 
-                            if (frames[0].emQByIAIcy.uyegGDiZIm != 41 && frames[0].emQByIAIcy.uyegGDiZIm != 40 && frames[0].emQByIAIcy.uyegGDiZIm != 32 && frames[0].emQByIAIcy.uyegGDiZIm != 31 && frames[0].emQByIAIcy.uyegGDiZIm != 30)
+                            if (frames[0].Sps.level_idc != 41 && frames[0].Sps.level_idc != 40 && frames[0].Sps.level_idc != 32 && frames[0].Sps.level_idc != 31 && frames[0].Sps.level_idc != 30)
                             {
-                                gXkMvd3eFe.Add(new FieldValueNotCoincideWithSpecificationEnumLogItem(options.AVCOptions.FieldValueNotCoincideWithSpecification.Level, "Level", frames[0].emQByIAIcy.uyegGDiZIm, 1, 41, 40, 32, 31, 30));
+                                Errors.Add(new FieldValueNotCoincideWithSpecificationEnumLogItem(options.AVCOptions.FieldValueNotCoincideWithSpecification.Level, "Level", frames[0].Sps.level_idc, 1, 41, 40, 32, 31, 30));
                             }
 
-                            if ((Va0UJIeq3u == 4 || Va0UJIeq3u == 5 || Va0UJIeq3u == 6) && PLCUvYPehX != 41 && PLCUvYPehX != 40)
+                            if ((Va0UJIeq3u == 4 || Va0UJIeq3u == 5 || Va0UJIeq3u == 6) && ProfileLevel != 41 && ProfileLevel != 40)
                             {
-                                gXkMvd3eFe.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.profile_level_video_format, new NameValue("profile_idc", zSLUwilLMI), new NameValue("level_idc", PLCUvYPehX), new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u))));
+                                Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.profile_level_video_format, new NameValue("profile_idc", Profile), new NameValue("level_idc", ProfileLevel), new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u))));
                             }
 
                             // The first group's bit rate and buffer size are kept. They set the
                             // GOP-length limits used for every group, together with the 40 Mbit/s
                             // and 30 Mbit limits.
-                            frames[0].emQByIAIcy.UyigQ9Iotj(out R4jUWCMvUE, out RaRUUnYM0P, out ATDUYtse5E, out TJ1UMRk1Wy);
+                            frames[0].Sps.Get_cpb_size(out R4jUWCMvUE, out RaRUUnYM0P, out ATDUYtse5E, out TJ1UMRk1Wy);
                             if (R4jUWCMvUE > 40000000uL)
                             {
                                 BXBUFFAryO = false;
-                                gXkMvd3eFe.Add(new BigValueLogItem(options.AVCOptions.BigValue.bit_rate, "bit_rate", R4jUWCMvUE, 1, 40000000));
+                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.bit_rate, "bit_rate", R4jUWCMvUE, 1, 40000000));
                             }
 
                             if (RaRUUnYM0P > 30000000uL)
                             {
                                 YUEULfqQJ2 = false;
-                                gXkMvd3eFe.Add(new BigValueLogItem(options.AVCOptions.BigValue.cpb_size, "cpb_size", RaRUUnYM0P, 1, 30000000));
+                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.cpb_size, "cpb_size", RaRUUnYM0P, 1, 30000000));
                             }
 
                             bpxUcceO4R = true;
                         }
                         else
                         {
-                            if (profileIdc != frames[0].emQByIAIcy.YJvgRebaDn)
+                            if (profileIdc != frames[0].Sps.profile_idc)
                             {
-                                gXkMvd3eFe.Add(new HomogeneityErrorLogItem(options.AVCOptions.HomogeneityError.profile_idc, "profile_idc", frames[0].emQByIAIcy.YJvgRebaDn, (int)gopIndex + 1, profileIdc));
+                                Errors.Add(new HomogeneityErrorLogItem(options.AVCOptions.HomogeneityError.profile_idc, "profile_idc", frames[0].Sps.profile_idc, (int)gopIndex + 1, profileIdc));
                             }
 
-                            if (levelIdc != frames[0].emQByIAIcy.uyegGDiZIm)
+                            if (levelIdc != frames[0].Sps.level_idc)
                             {
-                                gXkMvd3eFe.Add(new HomogeneityErrorLogItem(options.AVCOptions.HomogeneityError.level_idc, "level_idc", frames[0].emQByIAIcy.uyegGDiZIm, (int)gopIndex + 1, levelIdc));
+                                Errors.Add(new HomogeneityErrorLogItem(options.AVCOptions.HomogeneityError.level_idc, "level_idc", frames[0].Sps.level_idc, (int)gopIndex + 1, levelIdc));
                             }
 
-                            if (picWidth != frames[0].emQByIAIcy.mXVB9sAfwy)
+                            if (picWidth != frames[0].Sps.pic_width_in_mbs_minus1)
                             {
-                                gXkMvd3eFe.Add(new HomogeneityErrorLogItem(options.AVCOptions.HomogeneityError.pic_width_in_mbs_minus1, "pic_width_in_mbs_minus1", frames[0].emQByIAIcy.mXVB9sAfwy, (int)gopIndex + 1, picWidth));
+                                Errors.Add(new HomogeneityErrorLogItem(options.AVCOptions.HomogeneityError.pic_width_in_mbs_minus1, "pic_width_in_mbs_minus1", frames[0].Sps.pic_width_in_mbs_minus1, (int)gopIndex + 1, picWidth));
                             }
 
-                            if (picHeight != frames[0].emQByIAIcy.fg8BrwUxBi)
+                            if (picHeight != frames[0].Sps.pic_height_in_map_units_minus1)
                             {
-                                gXkMvd3eFe.Add(new HomogeneityErrorLogItem(options.AVCOptions.HomogeneityError.pic_height_in_map_units_minus1, "pic_height_in_map_units_minus1", frames[0].emQByIAIcy.fg8BrwUxBi, (int)gopIndex + 1, picHeight));
+                                Errors.Add(new HomogeneityErrorLogItem(options.AVCOptions.HomogeneityError.pic_height_in_map_units_minus1, "pic_height_in_map_units_minus1", frames[0].Sps.pic_height_in_map_units_minus1, (int)gopIndex + 1, picHeight));
                             }
 
-                            if (frames[0].emQByIAIcy.gabBnFffEJ != null)
+                            if (frames[0].Sps.vui != null)
                             {
-                                if (aspectRatioIdc != frames[0].emQByIAIcy.gabBnFffEJ.wrRNNVdn9xJ)
+                                if (aspectRatioIdc != frames[0].Sps.vui.aspect_ratio_idc)
                                 {
-                                    gXkMvd3eFe.Add(new HomogeneityErrorLogItem(options.AVCOptions.HomogeneityError.aspect_ratio_idc, "aspect_ratio_idc", frames[0].emQByIAIcy.gabBnFffEJ.wrRNNVdn9xJ, (int)gopIndex + 1, aspectRatioIdc));
+                                    Errors.Add(new HomogeneityErrorLogItem(options.AVCOptions.HomogeneityError.aspect_ratio_idc, "aspect_ratio_idc", frames[0].Sps.vui.aspect_ratio_idc, (int)gopIndex + 1, aspectRatioIdc));
                                 }
 
                                 // This is reduced the same way as the stored reference, so only
                                 // real rate changes get logged.
-                                int numerator = (int)frames[0].emQByIAIcy.gabBnFffEJ.SCZNNEWoWav;
-                                int denominator = (int)frames[0].emQByIAIcy.gabBnFffEJ.fTqNNTR8n3y;
-                                int divisor = BWBMD2rQpb(numerator, denominator);
+                                int numerator = (int)frames[0].Sps.vui.time_scale;
+                                int denominator = (int)frames[0].Sps.vui.num_units_in_tick;
+                                int divisor = Gcd(numerator, denominator);
                                 numerator /= divisor;
                                 denominator /= divisor;
                                 if (frameRateNumerator != numerator || frameRateDenominator != denominator)
                                 {
-                                    gXkMvd3eFe.Add(new HomogeneityErrorLogItem(options.AVCOptions.HomogeneityError.frame_rate, "frame_rate", numerator.ToString() + " / " + denominator.ToString(), (int)gopIndex + 1, frameRateNumerator.ToString() + " / " + frameRateDenominator.ToString()));
+                                    Errors.Add(new HomogeneityErrorLogItem(options.AVCOptions.HomogeneityError.frame_rate, "frame_rate", numerator.ToString() + " / " + denominator.ToString(), (int)gopIndex + 1, frameRateNumerator.ToString() + " / " + frameRateDenominator.ToString()));
                                 }
                             }
 
@@ -599,27 +613,27 @@ namespace Muxer.Mom
                             ulong currentCpbSize;
                             // Only bit rate and buffer size are compared; the other two outputs
                             // are discarded.
-                            frames[0].emQByIAIcy.UyigQ9Iotj(out currentBitRate, out currentCpbSize, out _, out _);
+                            frames[0].Sps.Get_cpb_size(out currentBitRate, out currentCpbSize, out _, out _);
                             if (currentBitRate != bitRate)
                             {
-                                gXkMvd3eFe.Add(new HomogeneityErrorLogItem(options.AVCOptions.HomogeneityError.bit_rate, "bit_rate", currentBitRate, (int)gopIndex + 1, bitRate));
+                                Errors.Add(new HomogeneityErrorLogItem(options.AVCOptions.HomogeneityError.bit_rate, "bit_rate", currentBitRate, (int)gopIndex + 1, bitRate));
                             }
 
                             if (currentCpbSize != cpbSize)
                             {
-                                gXkMvd3eFe.Add(new HomogeneityErrorLogItem(options.AVCOptions.HomogeneityError.cpb_size, "cpb_size", currentCpbSize, (int)gopIndex + 1, cpbSize));
+                                Errors.Add(new HomogeneityErrorLogItem(options.AVCOptions.HomogeneityError.cpb_size, "cpb_size", currentCpbSize, (int)gopIndex + 1, cpbSize));
                             }
 
-                            if (frameMbsOnlyFlag != frames[0].emQByIAIcy.KQbBKQGNHc)
+                            if (frameMbsOnlyFlag != frames[0].Sps.frame_mbs_only_flag)
                             {
-                                gXkMvd3eFe.Add(new HomogeneityErrorLogItem(options.AVCOptions.HomogeneityError.frame_mbs_only_flag, "frame_mbs_only_flag", frames[0].emQByIAIcy.KQbBKQGNHc, (int)gopIndex + 1, frameMbsOnlyFlag));
+                                Errors.Add(new HomogeneityErrorLogItem(options.AVCOptions.HomogeneityError.frame_mbs_only_flag, "frame_mbs_only_flag", frames[0].Sps.frame_mbs_only_flag, (int)gopIndex + 1, frameMbsOnlyFlag));
                             }
 
                             // A frame with no picture parameter set skips this check, and the
                             // reference value stays unchanged.
-                            if (frames[0].JvgBSIM9Ta != null && entropyCodingModeFlag != frames[0].JvgBSIM9Ta.pLagAyiuHG)
+                            if (frames[0].Pps != null && entropyCodingModeFlag != frames[0].Pps.entropy_coding_mode_flag)
                             {
-                                gXkMvd3eFe.Add(new HomogeneityErrorLogItem(options.AVCOptions.HomogeneityError.entropy_coding_mode_flag, "entropy_coding_mode_flag", frames[0].JvgBSIM9Ta.pLagAyiuHG, (int)gopIndex + 1, entropyCodingModeFlag));
+                                Errors.Add(new HomogeneityErrorLogItem(options.AVCOptions.HomogeneityError.entropy_coding_mode_flag, "entropy_coding_mode_flag", frames[0].Pps.entropy_coding_mode_flag, (int)gopIndex + 1, entropyCodingModeFlag));
                             }
                         }
 
@@ -632,68 +646,68 @@ namespace Muxer.Mom
                             switch (Va0UJIeq3u)
                             {
                                 case 1:
-                                    switch (rlGUZLR9wC)
+                                    switch (FrameRate)
                                     {
                                         case 4:
                                             if (frames.Length > 60)
                                             {
-                                                gXkMvd3eFe.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 60, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 60, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
                                                 c0GU6WTYV4 = false;
                                             }
 
                                             break;
                                         default:
-                                            gXkMvd3eFe.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC))));
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
                                             c0GU6WTYV4 = false;
                                             break;
                                     }
 
                                     break;
                                 case 2:
-                                    switch (rlGUZLR9wC)
+                                    switch (FrameRate)
                                     {
                                         case 3:
                                             if (frames.Length > 50)
                                             {
-                                                gXkMvd3eFe.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 50, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 50, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
                                                 c0GU6WTYV4 = false;
                                             }
 
                                             break;
                                         default:
-                                            gXkMvd3eFe.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC))));
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
                                             c0GU6WTYV4 = false;
                                             break;
                                     }
 
                                     break;
                                 case 3:
-                                    switch (rlGUZLR9wC)
+                                    switch (FrameRate)
                                     {
                                         case 1:
                                         case 2:
                                         case 4:
                                             break;
                                         default:
-                                            gXkMvd3eFe.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC))));
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
                                             break;
                                     }
 
                                     break;
                                 case 7:
-                                    if (rlGUZLR9wC != 3)
+                                    if (FrameRate != 3)
                                     {
-                                        gXkMvd3eFe.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC))));
+                                        Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
                                     }
 
                                     break;
                                 case 4:
-                                    switch (rlGUZLR9wC)
+                                    switch (FrameRate)
                                     {
                                         case 3:
                                             if (frames.Length > 50)
                                             {
-                                                gXkMvd3eFe.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 50, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 50, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -701,44 +715,44 @@ namespace Muxer.Mom
                                         case 4:
                                             if (frames.Length > 60)
                                             {
-                                                gXkMvd3eFe.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 60, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 60, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
                                                 c0GU6WTYV4 = false;
                                             }
 
                                             break;
                                         default:
-                                            gXkMvd3eFe.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC))));
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
                                             c0GU6WTYV4 = false;
                                             break;
                                     }
 
                                     break;
                                 case 6:
-                                    switch (rlGUZLR9wC)
+                                    switch (FrameRate)
                                     {
                                         case 1:
                                         case 2:
                                             if (frames.Length > 24)
                                             {
-                                                gXkMvd3eFe.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 24, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 24, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
                                                 c0GU6WTYV4 = false;
                                             }
 
                                             break;
                                         default:
-                                            gXkMvd3eFe.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC))));
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
                                             c0GU6WTYV4 = false;
                                             break;
                                     }
 
                                     break;
                                 case 5:
-                                    switch (rlGUZLR9wC)
+                                    switch (FrameRate)
                                     {
                                         case 7:
                                             if (frames.Length > 60)
                                             {
-                                                gXkMvd3eFe.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 60, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 60, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -746,7 +760,7 @@ namespace Muxer.Mom
                                         case 6:
                                             if (frames.Length > 50)
                                             {
-                                                gXkMvd3eFe.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 50, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 50, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -755,13 +769,13 @@ namespace Muxer.Mom
                                         case 2:
                                             if (frames.Length > 24)
                                             {
-                                                gXkMvd3eFe.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 24, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 24, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
                                                 c0GU6WTYV4 = false;
                                             }
 
                                             break;
                                         default:
-                                            gXkMvd3eFe.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC))));
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
                                             c0GU6WTYV4 = false;
                                             break;
                                     }
@@ -774,68 +788,68 @@ namespace Muxer.Mom
                             switch (Va0UJIeq3u)
                             {
                                 case 1:
-                                    switch (rlGUZLR9wC)
+                                    switch (FrameRate)
                                     {
                                         case 4:
                                             if (frames.Length > 120)
                                             {
-                                                gXkMvd3eFe.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 120, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 120, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
                                                 c0GU6WTYV4 = false;
                                             }
 
                                             break;
                                         default:
-                                            gXkMvd3eFe.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC))));
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
                                             c0GU6WTYV4 = false;
                                             break;
                                     }
 
                                     break;
                                 case 2:
-                                    switch (rlGUZLR9wC)
+                                    switch (FrameRate)
                                     {
                                         case 3:
                                             if (frames.Length > 100)
                                             {
-                                                gXkMvd3eFe.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 100, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 100, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
                                                 c0GU6WTYV4 = false;
                                             }
 
                                             break;
                                         default:
-                                            gXkMvd3eFe.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC))));
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
                                             c0GU6WTYV4 = false;
                                             break;
                                     }
 
                                     break;
                                 case 3:
-                                    switch (rlGUZLR9wC)
+                                    switch (FrameRate)
                                     {
                                         case 1:
                                         case 2:
                                         case 4:
                                             break;
                                         default:
-                                            gXkMvd3eFe.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC))));
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
                                             break;
                                     }
 
                                     break;
                                 case 7:
-                                    if (rlGUZLR9wC != 3)
+                                    if (FrameRate != 3)
                                     {
-                                        gXkMvd3eFe.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC))));
+                                        Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
                                     }
 
                                     break;
                                 case 4:
-                                    switch (rlGUZLR9wC)
+                                    switch (FrameRate)
                                     {
                                         case 3:
                                             if (frames.Length > 100)
                                             {
-                                                gXkMvd3eFe.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 100, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 100, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -843,44 +857,44 @@ namespace Muxer.Mom
                                         case 4:
                                             if (frames.Length > 120)
                                             {
-                                                gXkMvd3eFe.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 120, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 120, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
                                                 c0GU6WTYV4 = false;
                                             }
 
                                             break;
                                         default:
-                                            gXkMvd3eFe.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC))));
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
                                             c0GU6WTYV4 = false;
                                             break;
                                     }
 
                                     break;
                                 case 6:
-                                    switch (rlGUZLR9wC)
+                                    switch (FrameRate)
                                     {
                                         case 1:
                                         case 2:
                                             if (frames.Length > 48)
                                             {
-                                                gXkMvd3eFe.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 48, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 48, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
                                                 c0GU6WTYV4 = false;
                                             }
 
                                             break;
                                         default:
-                                            gXkMvd3eFe.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC))));
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
                                             c0GU6WTYV4 = false;
                                             break;
                                     }
 
                                     break;
                                 case 5:
-                                    switch (rlGUZLR9wC)
+                                    switch (FrameRate)
                                     {
                                         case 7:
                                             if (frames.Length > 120)
                                             {
-                                                gXkMvd3eFe.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 120, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 120, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -888,7 +902,7 @@ namespace Muxer.Mom
                                         case 6:
                                             if (frames.Length > 100)
                                             {
-                                                gXkMvd3eFe.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 100, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 100, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -897,13 +911,13 @@ namespace Muxer.Mom
                                         case 2:
                                             if (frames.Length > 48)
                                             {
-                                                gXkMvd3eFe.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 48, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 48, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
                                                 c0GU6WTYV4 = false;
                                             }
 
                                             break;
                                         default:
-                                            gXkMvd3eFe.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(rlGUZLR9wC))));
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
                                             c0GU6WTYV4 = false;
                                             break;
                                     }
@@ -927,7 +941,7 @@ namespace Muxer.Mom
                             // between this group's first frame and the last frame written.
                             // Example: reader value 3003, first decode time 9000, last decode time
                             // 6000 gives an added offset of 6006 - 3000 = 3006.
-                            timeOffset += 2L * spiReader.GetCurrentAndJumpToNext() - (frames[0].yFVBsYtuE6 - lastDecodeTime);
+                            timeOffset += 2L * spiReader.GetCurrentAndJumpToNext() - (frames[0].Dts - lastDecodeTime);
                         }
 
                         foreach (frame_info frame in frames)
@@ -936,7 +950,7 @@ namespace Muxer.Mom
                             // duration, minus 1. Example: a presentation time of 9009 with a
                             // duration of 3003 gives index 2. A duration of zero would raise a
                             // divide-by-zero error, which the general catch records.
-                            CrfUjffD5k.gSDq9cGwZL = frame.DJQBgexjxM / (long)(ulong)frame.HspBW31jpl() - 1L;
+                            BPyrDetector.GOPNum = frame.Pts / (long)(ulong)frame.HspBW31jpl() - 1L;
                             if (frame.JW7BBeUFmv > pkrUTuGvVc)
                             {
                                 pkrUTuGvVc = frame.JW7BBeUFmv;
@@ -946,7 +960,7 @@ namespace Muxer.Mom
                             // largest run seen so far, not this frame's.
                             if (frame.JW7BBeUFmv > 3.0)
                             {
-                                gXkMvd3eFe.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_B_frames, "NumberOfBFramesInAContigousSequenceText", pkrUTuGvVc, (int)gopIndex + 1, 3));
+                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_B_frames, "NumberOfBFramesInAContigousSequenceText", pkrUTuGvVc, (int)gopIndex + 1, 3));
                                 lxPUEaBiUO = false;
                             }
 
@@ -955,17 +969,17 @@ namespace Muxer.Mom
                             // the fixed shift. Both branches add the SPI time offset.
                             if (HtaUeK8F3R > 0uL)
                             {
-                                dts = eEXM0rHt3g(frame.yFVBsYtuE6 + timeOffset, 2L);
+                                dts = ToTimestampWithShift(frame.Dts + timeOffset, 2L);
                             }
                             else
                             {
-                                dts = qD0MGgKpwY(frame.yFVBsYtuE6 + timeOffset) - HtaUeK8F3R;
+                                dts = ToTimestamp(frame.Dts + timeOffset) - HtaUeK8F3R;
                             }
 
                             // The raw decode time is kept without the offset. The next SPI jump
                             // measures its gap against this value.
-                            lastDecodeTime = frame.yFVBsYtuE6;
-                            pts = qD0MGgKpwY(frame.DJQBgexjxM + timeOffset);
+                            lastDecodeTime = frame.Dts;
+                            pts = ToTimestamp(frame.Pts + timeOffset);
                             // The DTS list stops growing at 5000 entries. It is resized by one
                             // each time, which costs a copy per frame, but only up to that cap.
                             if (PwZUIMSLEL.Length < 5000)
@@ -980,7 +994,7 @@ namespace Muxer.Mom
                                 // This uses the same bit as frame types 0 and 1.
                                 bool dtsShifted = IKbUhwlExw && dts != pts;
                                 int spsFlag;
-                                if (frame.emQByIAIcy == null)
+                                if (frame.Sps == null)
                                 {
                                     spsFlag = 0;
                                 }
@@ -992,13 +1006,13 @@ namespace Muxer.Mom
                                 // The high nibble is 1 when the frame carries a sequence header.
                                 // Bit 0 is set for frame types 0 or 1, or for a shifted frame
                                 // whose DTS and PTS differ.
-                                momWriter.Write((byte)((spsFlag << 4) | ((frame.w5dBXacj43.zo0gr6lHnL == 0 || frame.w5dBXacj43.zo0gr6lHnL == 1 || dtsShifted) ? 1 : 0)));
+                                momWriter.Write((byte)((spsFlag << 4) | ((frame.AccessUnitDelimiter.primary_pic_type == 0 || frame.AccessUnitDelimiter.primary_pic_type == 1 || dtsShifted) ? 1 : 0)));
                                 // 40-bit values are written as a high byte followed by the low 32
                                 // bits. Each record is 25 bytes, which the in-place rewrite
                                 // depends on.
-                                momWriter.Write((byte)(frame.WPkBl1W106 >> 32));
-                                momWriter.Write((uint)frame.WPkBl1W106);
-                                momWriter.Write(frame.G7oBRnX5Rn);
+                                momWriter.Write((byte)(frame.Size >> 32));
+                                momWriter.Write((uint)frame.Size);
+                                momWriter.Write(frame.StartPosition);
                                 momWriter.Write((byte)(dts >> 32));
                                 momWriter.Write((uint)dts);
                                 momWriter.Write((byte)(pts >> 32));
@@ -1009,14 +1023,14 @@ namespace Muxer.Mom
                             if (logWriter != null)
                             {
                                 bool dtsShifted = IKbUhwlExw && dts != pts;
-                                logWriter.WriteLine(((frame.emQByIAIcy != null) ? "1" : "0") + ((frame.w5dBXacj43.zo0gr6lHnL == 0 || frame.w5dBXacj43.zo0gr6lHnL == 1 || dtsShifted) ? "1" : "0") + frame.WPkBl1W106.ToString().PadLeft(13) + " " + frame.G7oBRnX5Rn.ToString().PadLeft(20) + " " + dts.ToString().PadLeft(13) + "      " + dts.ToString("x") + "   " + pts.ToString().PadLeft(12) + "      " + pts.ToString("x") + "   " + (frame.NeVBGneyji ? "1" : "0"));
+                                logWriter.WriteLine(((frame.Sps != null) ? "1" : "0") + ((frame.AccessUnitDelimiter.primary_pic_type == 0 || frame.AccessUnitDelimiter.primary_pic_type == 1 || dtsShifted) ? "1" : "0") + frame.Size.ToString().PadLeft(13) + " " + frame.StartPosition.ToString().PadLeft(20) + " " + dts.ToString().PadLeft(13) + "      " + dts.ToString("x") + "   " + pts.ToString().PadLeft(12) + "      " + pts.ToString("x") + "   " + (frame.NeVBGneyji ? "1" : "0"));
                                 string frameTypeText = "-----";
-                                if (frame.w5dBXacj43.zo0gr6lHnL == 1)
+                                if (frame.AccessUnitDelimiter.primary_pic_type == 1)
                                 {
                                     frameTypeText = "I-   ";
                                 }
 
-                                if (frame.w5dBXacj43.zo0gr6lHnL == 2)
+                                if (frame.AccessUnitDelimiter.primary_pic_type == 2)
                                 {
                                     frameTypeText = " P   ";
                                 }
@@ -1027,14 +1041,14 @@ namespace Muxer.Mom
                                 // once the shift has been applied.
                                 if (!IKbUhwlExw && options.AVCOptions.ShiftDTSForBPyramides)
                                 {
-                                    Array.Resize(ref hBiUCcErqY, hBiUCcErqY.Length + 1);
-                                    hBiUCcErqY[hBiUCcErqY.Length - 1].ulPMQlojpT = frame.emQByIAIcy != null;
-                                    hBiUCcErqY[hBiUCcErqY.Length - 1].sInMl60BwN = frame.w5dBXacj43.zo0gr6lHnL;
-                                    hBiUCcErqY[hBiUCcErqY.Length - 1].balMRDejPl = frame.WPkBl1W106;
-                                    hBiUCcErqY[hBiUCcErqY.Length - 1].GCwMspM4vY = frame.G7oBRnX5Rn;
-                                    hBiUCcErqY[hBiUCcErqY.Length - 1].ty4MgVriDZ = dts;
-                                    hBiUCcErqY[hBiUCcErqY.Length - 1].DqCMBvfZ3P = pts;
-                                    hBiUCcErqY[hBiUCcErqY.Length - 1].NdlMqtiAWM = frame.NeVBGneyji;
+                                    Array.Resize(ref MomTxtItems, MomTxtItems.Length + 1);
+                                    MomTxtItems[MomTxtItems.Length - 1].BadPTS = frame.Sps != null;
+                                    MomTxtItems[MomTxtItems.Length - 1].Tier = frame.AccessUnitDelimiter.primary_pic_type;
+                                    MomTxtItems[MomTxtItems.Length - 1].StreamPos = frame.Size;
+                                    MomTxtItems[MomTxtItems.Length - 1].APCount = frame.StartPosition;
+                                    MomTxtItems[MomTxtItems.Length - 1].AP = dts;
+                                    MomTxtItems[MomTxtItems.Length - 1].AA = pts;
+                                    MomTxtItems[MomTxtItems.Length - 1].FEL = frame.NeVBGneyji;
                                 }
                             }
 
@@ -1042,16 +1056,16 @@ namespace Muxer.Mom
                             {
                                 // A sequence header with this value resets the allowance to zero.
                                 // Any reorder depth above zero will then start the rewrite.
-                                if (frame.emQByIAIcy != null && frame.emQByIAIcy.AwHgckdRZo == 2uL)
+                                if (frame.Sps != null && frame.Sps.pic_order_cnt_type == 2uL)
                                 {
-                                    CrfUjffD5k.eBOqrcah8S = 0L;
+                                    BPyrDetector.POCBase = 0L;
                                 }
 
                                 // Reorder depth is the number of frames already output minus this
                                 // frame's presentation index. It is capped at 3. Example: with 10
                                 // frames written and a presentation index of 6, the depth of 4 is
                                 // cut to 3.
-                                long reorderDepth = CrfUjffD5k.w1Hq1gVG9Q - CrfUjffD5k.gSDq9cGwZL;
+                                long reorderDepth = BPyrDetector.FrameNum - BPyrDetector.GOPNum;
                                 if (reorderDepth > 3L)
                                 {
                                     reorderDepth = 3L;
@@ -1060,7 +1074,7 @@ namespace Muxer.Mom
                                 // The rewrite is triggered the first time the reorder depth
                                 // exceeds the allowance. The flag set afterwards means it never
                                 // runs twice.
-                                if (reorderDepth > CrfUjffD5k.eBOqrcah8S && !IKbUhwlExw)
+                                if (reorderDepth > BPyrDetector.POCBase && !IKbUhwlExw)
                                 {
                                     if (logWriter != null)
                                     {
@@ -1083,7 +1097,7 @@ namespace Muxer.Mom
                                     // later frame then takes the other DTS branch and subtracts
                                     // the same value, so stored and new DTS values stay
                                     // consistent.
-                                    HtaUeK8F3R = mj6MiHhx8q(2);
+                                    HtaUeK8F3R = FramesToClock(2);
                                     // Only the first 5000 DTS values are kept, so only those
                                     // records are rewritten. The loop also indexes the
                                     // frame-detail array, which is filled only when a log writer
@@ -1100,7 +1114,7 @@ namespace Muxer.Mom
                                         dtsPosition += 25L;
                                         if (logWriter != null)
                                         {
-                                            logWriter.WriteLine((hBiUCcErqY[index].ulPMQlojpT ? "1" : "0") + ((hBiUCcErqY[index].sInMl60BwN == 0 || hBiUCcErqY[index].sInMl60BwN == 1) ? "1" : "0") + hBiUCcErqY[index].balMRDejPl.ToString().PadLeft(13) + " " + hBiUCcErqY[index].GCwMspM4vY.ToString().PadLeft(20) + " " + correctedDts.ToString().PadLeft(13) + "      " + correctedDts.ToString("x") + "   " + hBiUCcErqY[index].DqCMBvfZ3P.ToString().PadLeft(12) + "      " + hBiUCcErqY[index].DqCMBvfZ3P.ToString("x") + "   " + (hBiUCcErqY[index].NdlMqtiAWM ? "1" : "0"));
+                                            logWriter.WriteLine((MomTxtItems[index].BadPTS ? "1" : "0") + ((MomTxtItems[index].Tier == 0 || MomTxtItems[index].Tier == 1) ? "1" : "0") + MomTxtItems[index].StreamPos.ToString().PadLeft(13) + " " + MomTxtItems[index].APCount.ToString().PadLeft(20) + " " + correctedDts.ToString().PadLeft(13) + "      " + correctedDts.ToString("x") + "   " + MomTxtItems[index].AA.ToString().PadLeft(12) + "      " + MomTxtItems[index].AA.ToString("x") + "   " + (MomTxtItems[index].FEL ? "1" : "0"));
                                         }
                                     }
 
@@ -1111,7 +1125,7 @@ namespace Muxer.Mom
 
                             // The written-frame counter advances after the reorder check, so a
                             // frame's depth does not count itself.
-                            CrfUjffD5k.w1Hq1gVG9Q++;
+                            BPyrDetector.FrameNum++;
                         }
 
                         if (logWriter != null)
@@ -1121,47 +1135,47 @@ namespace Muxer.Mom
 
                         // The values computed here are overwritten before any use, and the end PTS
                         // is recalculated after the loop.
-                        dts = qD0MGgKpwY(frames[0].yFVBsYtuE6 + timeOffset);
-                        pts = qD0MGgKpwY(frames[0].DJQBgexjxM + timeOffset);
+                        dts = ToTimestamp(frames[0].Dts + timeOffset);
+                        pts = ToTimestamp(frames[0].Pts + timeOffset);
                         // A jump is scheduled for the next group only when an SPI reader exists
                         // and this group's last frame carries the mark.
                         spiJumpPending = spiReader != null && frames[frames.Length - 1].NeVBGneyji;
                         // These values become the reference for the homogeneity checks on the next
                         // group. Each group is compared with the one just before it, not with the
                         // first group.
-                        profileIdc = frames[0].emQByIAIcy.YJvgRebaDn;
-                        levelIdc = frames[0].emQByIAIcy.uyegGDiZIm;
-                        picWidth = frames[0].emQByIAIcy.mXVB9sAfwy;
-                        picHeight = frames[0].emQByIAIcy.fg8BrwUxBi;
+                        profileIdc = frames[0].Sps.profile_idc;
+                        levelIdc = frames[0].Sps.level_idc;
+                        picWidth = frames[0].Sps.pic_width_in_mbs_minus1;
+                        picHeight = frames[0].Sps.pic_height_in_map_units_minus1;
                         // Without timing info, the aspect and frame-rate references keep their
                         // last values.
-                        if (frames[0].emQByIAIcy.gabBnFffEJ != null)
+                        if (frames[0].Sps.vui != null)
                         {
-                            aspectRatioIdc = frames[0].emQByIAIcy.gabBnFffEJ.wrRNNVdn9xJ;
-                            frameRateNumerator = (int)frames[0].emQByIAIcy.gabBnFffEJ.SCZNNEWoWav;
-                            frameRateDenominator = (int)frames[0].emQByIAIcy.gabBnFffEJ.fTqNNTR8n3y;
+                            aspectRatioIdc = frames[0].Sps.vui.aspect_ratio_idc;
+                            frameRateNumerator = (int)frames[0].Sps.vui.time_scale;
+                            frameRateDenominator = (int)frames[0].Sps.vui.num_units_in_tick;
                             // The frame-rate ratio is reduced by its common divisor, so equal
                             // rates written with different scales compare equal. Example:
                             // 60000/2002 and 30000/1001 both reduce to 30000/1001.
-                            int divisor = BWBMD2rQpb(frameRateNumerator, frameRateDenominator);
+                            int divisor = Gcd(frameRateNumerator, frameRateDenominator);
                             frameRateNumerator /= divisor;
                             frameRateDenominator /= divisor;
                         }
 
-                        frames[0].emQByIAIcy.UyigQ9Iotj(out bitRate, out cpbSize, out _, out _);
-                        frameMbsOnlyFlag = frames[0].emQByIAIcy.KQbBKQGNHc;
-                        if (frames[0].JvgBSIM9Ta != null)
+                        frames[0].Sps.Get_cpb_size(out bitRate, out cpbSize, out _, out _);
+                        frameMbsOnlyFlag = frames[0].Sps.frame_mbs_only_flag;
+                        if (frames[0].Pps != null)
                         {
-                            entropyCodingModeFlag = frames[0].JvgBSIM9Ta.pLagAyiuHG;
+                            entropyCodingModeFlag = frames[0].Pps.entropy_coding_mode_flag;
                         }
 
-                        if (yicM7YBqIL != null)
+                        if (OnProgress != null)
                         {
                             bool cancel;
                             // Progress is reported in megabytes read. The warning list is handed
                             // over and a fresh one starts, so each list is reported once.
-                            yicM7YBqIL((int)(stream.Position >> 20), out cancel, gXkMvd3eFe);
-                            gXkMvd3eFe = new ErrorWarningList();
+                            OnProgress((int)(stream.Position >> 20), out cancel, Errors);
+                            Errors = new ErrorWarningList();
                             // Cancelling returns at once. The finally block still closes the input
                             // stream.
                             if (cancel)
@@ -1180,13 +1194,13 @@ namespace Muxer.Mom
                     // The last group is scanned for its largest presentation time. With B-frames,
                     // the final frame in decode order is not always the last one shown.
                     int lastFrameIndex = 0;
-                    long lastPts = frames[0].DJQBgexjxM;
+                    long lastPts = frames[0].Pts;
                     for (int index = 0; index < frames.Length; index++)
                     {
-                        if (frames[index].DJQBgexjxM > lastPts)
+                        if (frames[index].Pts > lastPts)
                         {
                             lastFrameIndex = index;
-                            lastPts = frames[index].DJQBgexjxM;
+                            lastPts = frames[index].Pts;
                         }
                     }
 
@@ -1211,11 +1225,11 @@ namespace Muxer.Mom
                         // The end time is the largest presentation time in the last group plus
                         // that frame's duration. The SPI offset is added only when a reader is
                         // present.
-                        pts = qD0MGgKpwY(frames[lastFrameIndex].DJQBgexjxM + frames[lastFrameIndex].HspBW31jpl() + timeOffset);
+                        pts = ToTimestamp(frames[lastFrameIndex].Pts + frames[lastFrameIndex].HspBW31jpl() + timeOffset);
                     }
                     else
                     {
-                        pts = qD0MGgKpwY(frames[lastFrameIndex].DJQBgexjxM + frames[lastFrameIndex].HspBW31jpl());
+                        pts = ToTimestamp(frames[lastFrameIndex].Pts + frames[lastFrameIndex].HspBW31jpl());
                     }
 
                     // Turns the 90 kHz end time into 100 ns TimeSpan ticks after removing the
@@ -1223,7 +1237,7 @@ namespace Muxer.Mom
                     // 131070 + 90000 gives 90000 * 1000 / 9 = 10,000,000 ticks, which is one
                     // second. An end pts below 131070 would wrap, because the subtraction is
                     // unsigned.
-                    rPRU3hADP1 = new TimeSpan((long)((pts - 131070uL) * 1000uL) / 9L);
+                    Length = new TimeSpan((long)((pts - 131070uL) * 1000uL) / 9L);
                     MFNUfig6iw = frames[frames.Length - 1].NeVBGneyji;
                     if (momWriter != null)
                     {
@@ -1258,11 +1272,11 @@ namespace Muxer.Mom
                 {
                     // An end-of-data exception is logged with the false flag and the general case
                     // with true. Neither one propagates to the caller.
-                    gXkMvd3eFe.Add(new ExceptionLogItem(false, ex));
+                    Errors.Add(new ExceptionLogItem(false, ex));
                 }
                 catch (Exception ex2)
                 {
-                    gXkMvd3eFe.Add(new ExceptionLogItem(true, ex2));
+                    Errors.Add(new ExceptionLogItem(true, ex2));
                 }
                 finally
                 {
@@ -1270,13 +1284,13 @@ namespace Muxer.Mom
                     stream.Close();
                 }
 
-                if (yicM7YBqIL != null)
+                if (OnProgress != null)
                 {
                     bool cancel;
                     // A final report with position 0 delivers any items logged after the last
                     // group, including caught exceptions.
-                    yicM7YBqIL(0, out cancel, gXkMvd3eFe);
-                    gXkMvd3eFe = new ErrorWarningList();
+                    OnProgress(0, out cancel, Errors);
+                    Errors = new ErrorWarningList();
                     if (cancel)
                     {
                         return;

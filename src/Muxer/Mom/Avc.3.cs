@@ -19,67 +19,67 @@ namespace Muxer.Mom
                     [MethodImpl(MethodImplOptions.NoInlining)]
                     public override void Parse(nal_unit nal)
                     {
-                        fSPNNKBAiFg = nal.Reader.GetBits(1) == 1uL;
-                        if (fSPNNKBAiFg)
+                        aspect_ratio_info_present_flag = nal.Reader.GetBits(1) == 1uL;
+                        if (aspect_ratio_info_present_flag)
                         {
-                            wrRNNVdn9xJ = (byte)nal.Reader.GetBits(8);
-                            if (wrRNNVdn9xJ == 0xff)
+                            aspect_ratio_idc = (byte)nal.Reader.GetBits(8);
+                            if (aspect_ratio_idc == 0xff)
                             {
-                                bZMNNtabWLs = (ushort)nal.Reader.GetBits(16);
-                                iJANNx6bENS = (ushort)nal.Reader.GetBits(16);
+                                sar_width = (ushort)nal.Reader.GetBits(16);
+                                sar_height = (ushort)nal.Reader.GetBits(16);
                             }
                         }
-                        hmUNNmoeTo9 = nal.Reader.GetBits(1) == 1uL;
-                        if (hmUNNmoeTo9)
-                            oVINN8r7keb = nal.Reader.GetBits(1) == 1uL;
-                        sJwNN2PmZ6d = nal.Reader.GetBits(1) == 1uL;
+                        overscan_info_present_flag = nal.Reader.GetBits(1) == 1uL;
+                        if (overscan_info_present_flag)
+                            overscan_appropriate_flag = nal.Reader.GetBits(1) == 1uL;
+                        video_signal_type_present_flag = nal.Reader.GetBits(1) == 1uL;
 
-                        if (sJwNN2PmZ6d)
+                        if (video_signal_type_present_flag)
                         {
-                            qZ8NNoqEVXv = (byte)nal.Reader.GetBits(3);
-                            k5ONNpdutIO = nal.Reader.GetBits(1) == 1uL;
-                            wkQNNnWhnCt = nal.Reader.GetBits(1) == 1uL;
-                            if (wkQNNnWhnCt)
+                            video_format = (byte)nal.Reader.GetBits(3);
+                            video_full_range_flag = nal.Reader.GetBits(1) == 1uL;
+                            colour_description_present_flag = nal.Reader.GetBits(1) == 1uL;
+                            if (colour_description_present_flag)
                             {
-                                LIZNNa5BUjf = (byte)nal.Reader.GetBits(8);
-                                CfKNNArjdM7 = (byte)nal.Reader.GetBits(8);
-                                P8yNNP7qAnY = (byte)nal.Reader.GetBits(8);
+                                colour_primaries = (byte)nal.Reader.GetBits(8);
+                                transfer_characteristics = (byte)nal.Reader.GetBits(8);
+                                matrix_coeffs = (byte)nal.Reader.GetBits(8);
                             }
                         }
-                        TFYNNkcSqSH = nal.Reader.GetBits(1) == 1uL;
-                        if (TFYNNkcSqSH)
+                        chroma_loc_info_present_flag = nal.Reader.GetBits(1) == 1uL;
+                        if (chroma_loc_info_present_flag)
                         {
-                            pwhNNHWUKp0 = (long)nal.Reader.GetUe();
-                            zCvNNOHNCjA = (long)nal.Reader.GetUe();
+                            chroma_sample_loc_type_top_field = (long)nal.Reader.GetUe();
+                            chroma_sample_loc_type_bottom_field = (long)nal.Reader.GetUe();
                         }
-                        NqoNN6ZxI4y = nal.Reader.GetBits(1) == 1uL;
-                        if (NqoNN6ZxI4y)
+                        timing_info_present_flag = nal.Reader.GetBits(1) == 1uL;
+                        if (timing_info_present_flag)
                         {
-                            fTqNNTR8n3y = (uint)nal.Reader.GetBits(32);
-                            SCZNNEWoWav = (uint)nal.Reader.GetBits(32);
-                            VklNNhuHc1e = nal.Reader.GetBits(1) == 1uL;
+                            num_units_in_tick = (uint)nal.Reader.GetBits(32);
+                            time_scale = (uint)nal.Reader.GetBits(32);
+                            fixed_frame_rate_flag = nal.Reader.GetBits(1) == 1uL;
                         }
-                        t3dNNIvYscU = nal.Reader.GetBits(1) == 1uL;
-                        if (t3dNNIvYscU)
-                            vqBNNC44mLv = new hrd_parameters(nal);
-                        ANTNNeQvb6Y = nal.Reader.GetBits(1) == 1uL;
-                        if (ANTNNeQvb6Y)
-                            iZ6NNfyS8OS = new hrd_parameters(nal);
+                        nal_hrd_parameters_present_flag = nal.Reader.GetBits(1) == 1uL;
+                        if (nal_hrd_parameters_present_flag)
+                            nal_hrd_parameters = new hrd_parameters(nal);
+                        vcl_hrd_parameters_present_flag = nal.Reader.GetBits(1) == 1uL;
+                        if (vcl_hrd_parameters_present_flag)
+                            vcl_hrd_parameters = new hrd_parameters(nal);
                         // This flag is present only when at least one HRD block was read.
-                        if (t3dNNIvYscU || ANTNNeQvb6Y)
-                            jCZNN3U0aPC = nal.Reader.GetBits(1) == 1uL;
+                        if (nal_hrd_parameters_present_flag || vcl_hrd_parameters_present_flag)
+                            low_delay_hrd_flag = nal.Reader.GetBits(1) == 1uL;
 
-                        nwlNNYDd2hZ = nal.Reader.GetBits(1) == 1uL;
-                        surNNWvyLyS = nal.Reader.GetBits(1) == 1uL;
-                        if (surNNWvyLyS)
+                        pic_struct_present_flag = nal.Reader.GetBits(1) == 1uL;
+                        bitstream_restriction_flag = nal.Reader.GetBits(1) == 1uL;
+                        if (bitstream_restriction_flag)
                         {
-                            OfeNNFAl3Eb = nal.Reader.GetBits(1) == 1uL;
-                            TNNNNMtm8gt = nal.Reader.GetUe();
-                            HqwNNUUAnKC = nal.Reader.GetUe();
-                            jGANNLBhqO6 = nal.Reader.GetUe();
-                            hODNNdXEvLi = nal.Reader.GetUe();
-                            VMBNNXISRTv = nal.Reader.GetUe();
-                            MpHNNyuK6GR = nal.Reader.GetUe();
+                            motion_vectors_over_pic_boundaries_flag = nal.Reader.GetBits(1) == 1uL;
+                            max_bytes_per_pic_denom = nal.Reader.GetUe();
+                            max_bits_per_mb_denom = nal.Reader.GetUe();
+                            log2_max_mv_length_horizontal = nal.Reader.GetUe();
+                            log2_max_mv_length_vertical = nal.Reader.GetUe();
+                            max_num_reorder_frames = nal.Reader.GetUe();
+                            max_dec_frame_buffering = nal.Reader.GetUe();
                         }
                     }
 
@@ -228,7 +228,7 @@ namespace Muxer.Mom
                             if (Vui != null)
                             {
                                 byte delayLength;
-                                if (Vui.t3dNNIvYscU)
+                                if (Vui.nal_hrd_parameters_present_flag)
                                 {
                                     if (initial_cpb_removal_delay == null)
                                         initial_cpb_removal_delay = new List<long>();
@@ -238,9 +238,9 @@ namespace Muxer.Mom
                                     // Both the delay and its offset use the HRD's
                                     // initial_cpb_removal_delay length, once for each scheduler
                                     // index from 0 to cpb_cnt_minus1.
-                                    delayLength = (byte)(Vui.vqBNNC44mLv.initial_cpb_removal_delay_length_minus1 + 1);
+                                    delayLength = (byte)(Vui.nal_hrd_parameters.initial_cpb_removal_delay_length_minus1 + 1);
 
-                                    for (ulong SchedSelIdx = 0; SchedSelIdx <= Vui.vqBNNC44mLv.cpb_cnt_minus1; SchedSelIdx++)
+                                    for (ulong SchedSelIdx = 0; SchedSelIdx <= Vui.nal_hrd_parameters.cpb_cnt_minus1; SchedSelIdx++)
                                     {
                                         initial_cpb_removal_delay.Add((long)nal.Reader.GetBits(delayLength));
                                         initial_cpb_removal_delay_offset.Add((long)nal.Reader.GetBits(delayLength));
@@ -248,16 +248,16 @@ namespace Muxer.Mom
                                 }
                                 // When both HRD flags are set, the second HRD's entries are
                                 // appended after the first's in the same lists.
-                                if (Vui.ANTNNeQvb6Y)
+                                if (Vui.vcl_hrd_parameters_present_flag)
                                 {
                                     if (initial_cpb_removal_delay == null)
                                         initial_cpb_removal_delay = new List<long>();
                                     if (initial_cpb_removal_delay_offset == null)
                                         initial_cpb_removal_delay_offset = new List<long>();
 
-                                    delayLength = (byte)(Vui.iZ6NNfyS8OS.initial_cpb_removal_delay_length_minus1 + 1);
+                                    delayLength = (byte)(Vui.vcl_hrd_parameters.initial_cpb_removal_delay_length_minus1 + 1);
 
-                                    for (ulong SchedSelIdx = 0; SchedSelIdx <= Vui.iZ6NNfyS8OS.cpb_cnt_minus1; SchedSelIdx++)
+                                    for (ulong SchedSelIdx = 0; SchedSelIdx <= Vui.vcl_hrd_parameters.cpb_cnt_minus1; SchedSelIdx++)
                                     {
                                         initial_cpb_removal_delay.Add((long)nal.Reader.GetBits(delayLength));
                                         initial_cpb_removal_delay_offset.Add((long)nal.Reader.GetBits(delayLength));
@@ -342,16 +342,16 @@ namespace Muxer.Mom
                         {
                             if (Vui != null)
                             {
-                                if (Vui.t3dNNIvYscU || Vui.ANTNNeQvb6Y)
+                                if (Vui.nal_hrd_parameters_present_flag || Vui.vcl_hrd_parameters_present_flag)
                                 {
                                     // The first HRD takes priority for field lengths; the 24-bit
                                     // fallback is the default length when no HRD is present.
-                                    byte cpbRemovalDelayLength = (byte)(Vui.t3dNNIvYscU ?
-                                        Vui.vqBNNC44mLv.cpb_removal_delay_length_minus1 + 1 : Vui.ANTNNeQvb6Y ?
-                                        Vui.iZ6NNfyS8OS.cpb_removal_delay_length_minus1 + 1 : 24);
-                                    byte dpbOutputDelayLength = (byte)(Vui.t3dNNIvYscU ?
-                                        Vui.vqBNNC44mLv.dpb_output_delay_length_minus1 + 1 : Vui.ANTNNeQvb6Y ?
-                                        Vui.iZ6NNfyS8OS.dpb_output_delay_length_minus1 + 1 : 24);
+                                    byte cpbRemovalDelayLength = (byte)(Vui.nal_hrd_parameters_present_flag ?
+                                        Vui.nal_hrd_parameters.cpb_removal_delay_length_minus1 + 1 : Vui.vcl_hrd_parameters_present_flag ?
+                                        Vui.vcl_hrd_parameters.cpb_removal_delay_length_minus1 + 1 : 24);
+                                    byte dpbOutputDelayLength = (byte)(Vui.nal_hrd_parameters_present_flag ?
+                                        Vui.nal_hrd_parameters.dpb_output_delay_length_minus1 + 1 : Vui.vcl_hrd_parameters_present_flag ?
+                                        Vui.vcl_hrd_parameters.dpb_output_delay_length_minus1 + 1 : 24);
 
                                     CpbRemovalDelay = nal.Reader.GetBits(cpbRemovalDelayLength);
                                     DpbOutputDelay = nal.Reader.GetBits(dpbOutputDelayLength);
@@ -361,7 +361,7 @@ namespace Muxer.Mom
                                 // pic_struct is read only when the VUI flag at this position is
                                 // set; otherwise PicStruct stays 0 and no clock timestamps are
                                 // read.
-                                if (Vui.nwlNNYDd2hZ)
+                                if (Vui.pic_struct_present_flag)
                                 {
                                     PicStruct = (byte)nal.Reader.GetBits(4);
                                     NumClockTS = GetNumClockTS(PicStruct);
@@ -439,9 +439,9 @@ namespace Muxer.Mom
                                     }
                                     // The first HRD's time_offset_length takes priority; with no
                                     // HRD the fallback is 0x9 + 0x10, which is 25 bits.
-                                    time_offset_length = Vui.t3dNNIvYscU ?
-                                        Vui.vqBNNC44mLv.time_offset_length : Vui.ANTNNeQvb6Y ?
-                                        Vui.iZ6NNfyS8OS.time_offset_length : (byte)(0x9 + 0x10);
+                                    time_offset_length = Vui.nal_hrd_parameters_present_flag ?
+                                        Vui.nal_hrd_parameters.time_offset_length : Vui.vcl_hrd_parameters_present_flag ?
+                                        Vui.vcl_hrd_parameters.time_offset_length : (byte)(0x9 + 0x10);
                                     if (time_offset_length > 0)
                                     {
                                         time_offset = (long)nal.Reader.GetBits(time_offset_length);
@@ -517,6 +517,21 @@ namespace Muxer.Mom
                 public int FrameIndex;
                 public bool IsKeyFrame;
                 public bool IsGopStart;
+                public long Size;
+                public bool NeVBGneyji;
+                public double JW7BBeUFmv;
+                public long PicDataPos, MOMPktPos;
+                public bool IsEndSequence, NotFirstInStream;
+                public int NoSHPb;
+                public double Fov_fix;
+                public struct view_info { public byte num_views_minus1; }
+                public view_info dof;
+
+                public long GetPTS() { return Pts; }
+
+                public long HspBW31jpl() { return (long)Duration; }
+
+                public byte SPSsize() { return 0; }
 
 
                 [MethodImpl(MethodImplOptions.NoInlining)]

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Muxer.Utils;
 using System.Runtime.CompilerServices;
 namespace Muxer.Mom
 {
@@ -31,6 +32,9 @@ namespace Muxer.Mom
                     }
                 }
 
+                private int j2NBzrRo8h;
+                private long lQFBjrlyuj, cpbBaseTime, nextDecodeTime;
+
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 private bool IsSPS(FrameNals c)
                 {
@@ -47,12 +51,12 @@ namespace Muxer.Mom
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 public frame_info[] MakeGOPs(out bool bRes)
                 {
-                    sMoqZwpIWx = new List<FrameNals>();
+                    frameNalsList = new List<FrameNals>();
                     bRes = false;
                     List<frame_info> firstFrameReflist = new List<frame_info>();
-                    if (bIlqNT0WJQ != null)
+                    if (this.currentFrameNals != null)
                     {
-                        sMoqZwpIWx.Add(bIlqNT0WJQ);
+                        frameNalsList.Add(this.currentFrameNals);
                     }
 
                     try
@@ -60,21 +64,21 @@ namespace Muxer.Mom
                         do
                         {
                             FrameNals currentFrameNals = new FrameNals();
-                            bRes = ReadNalUnitsUntilPrimary(RsJqJtHFSD, out currentFrameNals.nal_units, out currentFrameNals.StreamPos, out currentFrameNals.HeaderPosition);
+                            bRes = ReadNextAccessUnit(videoFileStream, out currentFrameNals.nal_units, out currentFrameNals.StreamPos, out currentFrameNals.HeaderPosition);
                             // The top three bits of the first NAL's first byte become the layer
                             // id. MakeGOPs treats ids below 2 as base pictures, and 7 is checked
                             // as a special leading pair.
-                            currentFrameNals.layer_id = (byte)(currentFrameNals.nal_units[0].First_Byte.buffer[0] >> 5);
+                            currentFrameNals.layer_id = (byte)(currentFrameNals.nal_units[0].nal_ref_idc);
                             currentFrameNals.containSPS = IsSPS(currentFrameNals);
                             // Only the last NAL of a frame is checked, so an end code (type 10 or
                             // 11) ends the sequence only when it closes the frame.
                             currentFrameNals.IsEndSequence = (currentFrameNals.nal_units[currentFrameNals.nal_units.Count - 1].nal_unit_type == 10 || currentFrameNals.nal_units[currentFrameNals.nal_units.Count - 1].nal_unit_type == 11);
                             // A frame carrying an SPS is the start of the next GOP once one is
-                            // already held. It is kept back in bIlqNT0WJQ and added at the start
+                            // already held. It is kept back in this.currentFrameNals and added at the start
                             // of the next call rather than to this one.
-                            if (bIlqNT0WJQ == null || !currentFrameNals.containSPS)
+                            if (this.currentFrameNals == null || !currentFrameNals.containSPS)
                             {
-                                sMoqZwpIWx.Add(currentFrameNals);
+                                frameNalsList.Add(currentFrameNals);
                             }
 
                             // Frames without an SPS keep the loop reading while more data exists.
@@ -85,18 +89,18 @@ namespace Muxer.Mom
 
                             // The first SPS frame opens this GOP. An end-of-sequence frame seen
                             // before it stops reading.
-                            if (bIlqNT0WJQ == null)
+                            if (this.currentFrameNals == null)
                             {
                                 if (currentFrameNals.IsEndSequence)
                                 {
                                     break;
                                 }
 
-                                bIlqNT0WJQ = currentFrameNals;
+                                this.currentFrameNals = currentFrameNals;
                                 continue;
                             }
 
-                            bIlqNT0WJQ = currentFrameNals;
+                            this.currentFrameNals = currentFrameNals;
                             break;
                         }
                         while (bRes);
@@ -105,47 +109,57 @@ namespace Muxer.Mom
                         // assumed base, so the loop starts at 1.
                         int lastBaseIndex = 0;
                         int pendingCount = 0;
-                        for (int j = 1; j < sMoqZwpIWx.Count; j++)
+                        for (int j = 1; j < frameNalsList.Count; j++)
                         {
-                            if (sMoqZwpIWx[j].layer_id < 2)
+                            if (frameNalsList[j].layer_id < 2)
                             {
-                                sMoqZwpIWx[lastBaseIndex].NoSHPb = pendingCount;
+                                frameNalsList[lastBaseIndex].NoSHPb = pendingCount;
                                 lastBaseIndex = j;
                                 pendingCount = 0;
                             }
                             else
                             {
-                                sMoqZwpIWx[j].NoSHPb = -1;
+                                frameNalsList[j].NoSHPb = -1;
                                 pendingCount++;
                             }
                         }
 
-                        sMoqZwpIWx[lastBaseIndex].NoSHPb = pendingCount;
+                        frameNalsList[lastBaseIndex].NoSHPb = pendingCount;
                         // When the list opens with two layer-7 frames and holds no base frame
                         // after index 0, the first frame is marked -1 like the others.
-                        if (lastBaseIndex == 0 && sMoqZwpIWx.Count > 1 && sMoqZwpIWx[0].layer_id == 7 && sMoqZwpIWx[1].layer_id == 7)
+                        if (lastBaseIndex == 0 && frameNalsList.Count > 1 && frameNalsList[0].layer_id == 7 && frameNalsList[1].layer_id == 7)
                         {
-                            sMoqZwpIWx[lastBaseIndex].NoSHPb = -1;
+                            frameNalsList[lastBaseIndex].NoSHPb = -1;
                         }
 
                         lastBaseIndex = 0;
                         double pendingFrames = 0.0;
-                        for (int k = 0; k < sMoqZwpIWx.Count; k++)
+                        for (int k = 0; k < frameNalsList.Count; k++)
                         {
-                            FrameNals frameNals = sMoqZwpIWx[k];
+                            FrameNals frameNals = frameNalsList[k];
                             // Once the first frame has been parsed, its VUI becomes the one used
                             // for all later frames.
-                            if (firstFrameReflist.Count > 0 && firstFrameReflist[0].sps != null && firstFrameReflist[0].sps.vui != null)
+                            if (firstFrameReflist.Count > 0 && firstFrameReflist[0].Sps != null && firstFrameReflist[0].Sps.vui != null)
                             {
-                                dW8quDRQib = firstFrameReflist[0].sps.vui;
+                                vui = firstFrameReflist[0].Sps.vui;
                             }
 
                             // j2NBzrRo8h is the running offset before this frame. The frame's SPS
                             // size is added after it so the next frame starts past it.
                             int streamPos = j2NBzrRo8h;
-                            frame_info frame_info = NewFrameInfo(frameNals.nal_units, dW8quDRQib, ref j2NBzrRo8h, frameNals.containSPS);
-                            frame_info.HeaderPosition = frameNals.HeaderPosition;
-                            frame_info.bPicMetadata = frameNals.StreamPos;
+                            frame_info frame_info = ParseFrame(frameNals.nal_units, vui, ref j2NBzrRo8h, frameNals.containSPS);
+                            frame_info.Size = frameNals.HeaderPosition;
+                            frame_info.StartPosition = frameNals.StreamPos;
+                            // Times in clock ticks from the HRD: removal after the last buffering
+                            // period, output after removal. Without picture timing the frames follow
+                            // each other in decode order.
+                            sei_rbsp timing = frame_info.SeiList == null ? null : frame_info.SeiList.Find(sei => sei.HasPicTiming);
+                            frame_info.Duration = frame_info.GetFieldCount();
+                            frame_info.Dts = timing == null ? nextDecodeTime : cpbBaseTime + (long)timing.CpbRemovalDelay;
+                            frame_info.Pts = frame_info.Dts + (long)frame_info.GetDpbOutputDelay();
+                            if (frame_info.SeiList != null && frame_info.SeiList.Exists(sei => sei.Messages.Exists(m => m.BufferingPeriod != null)))
+                                cpbBaseTime = frame_info.Dts;
+                            nextDecodeTime = frame_info.Dts + (long)frame_info.Duration;
                             frame_info.IsEndSequence = frameNals.IsEndSequence;
                             byte SPSsize = frame_info.SPSsize();
                             j2NBzrRo8h += SPSsize;

@@ -76,7 +76,7 @@ public partial class Avc : MediaFile
             public override void Parse(nal_unit c)
             {
                 // Three bits, so the value is always in 0 to 7.
-                primary_pic_type = (byte)c.bits.GetBits(3);
+                primary_pic_type = (byte)c.Reader.GetBits(3);
             }
         }
 
@@ -105,23 +105,23 @@ public partial class Avc : MediaFile
                 // These NAL unit types carry three extra header bytes before the slice fields, and
                 // they are skipped here.
                 if (c.nal_unit_type == 16 || c.nal_unit_type == 20)
-                    c.bits.GetBits(24);
+                    c.Reader.GetBits(24);
 
                 sps = active_sps;
 
-                first_mb_in_slice = c.bits.GetUe();
-                slice_type = c.bits.GetUe();
-                pic_parameter_set_id = c.bits.GetUe();
+                first_mb_in_slice = c.Reader.GetUe();
+                slice_type = c.Reader.GetUe();
+                pic_parameter_set_id = c.Reader.GetUe();
                 if (active_sps == null)
                     return;
 
                 if (active_sps.separate_colour_plane_flag)
-                    colour_plane_id = (byte)c.bits.GetBits(2); // 2 bits
+                    colour_plane_id = (byte)c.Reader.GetBits(2); // 2 bits
                 // The frame_num width comes from the SPS, for example log2_max_frame_num_minus4 =
                 // 0 gives 4 bits.
-                frame_num = c.bits.GetBits((byte)(active_sps.log2_max_frame_num_minus4 + 4));
+                frame_num = c.Reader.GetBits((byte)(active_sps.log2_max_frame_num_minus4 + 4));
                 if (!active_sps.frame_mbs_only_flag)
-                    field_pic_flag = c.bits.GetBits(1) == 1;
+                    field_pic_flag = c.Reader.GetBits(1) == 1;
             }
 
             /// <summary>
@@ -190,11 +190,11 @@ public partial class Avc : MediaFile
             }
             public override void Parse(nal_unit c)
             {
-                pic_parameter_set_id = c.bits.GetUe();
-                seq_parameter_set_id = c.bits.GetUe();
-                entropy_coding_mode_flag = c.bits.GetBits(1) == 1;
-                pic_order_present_flag = c.bits.GetBits(1) == 1;
-                num_slice_groups_minus1 = c.bits.GetUe();
+                pic_parameter_set_id = c.Reader.GetUe();
+                seq_parameter_set_id = c.Reader.GetUe();
+                entropy_coding_mode_flag = c.Reader.GetBits(1) == 1;
+                pic_order_present_flag = c.Reader.GetBits(1) == 1;
+                num_slice_groups_minus1 = c.Reader.GetUe();
                 // num_slice_groups_minus1 shall be in the range of 0 to 7, inclusive
                 if (num_slice_groups_minus1 > 7)
                     throw new FormatException("Invalid num_slice_groups_minus1 in picture parameter set.");
@@ -203,13 +203,13 @@ public partial class Avc : MediaFile
                 // read nothing more, and the parse continues with the reference index counts.
                 if (num_slice_groups_minus1 > 0)
                 {
-                    slice_group_map_type = c.bits.GetUe();
+                    slice_group_map_type = c.Reader.GetUe();
                     switch (slice_group_map_type)
                     {
                         case 0:
                             run_lenth_minus1 = new ulong[num_slice_groups_minus1 + 1];
                             for (ulong i = 0; i <= num_slice_groups_minus1; i++)
-                                run_lenth_minus1[i] = c.bits.GetUe();
+                                run_lenth_minus1[i] = c.Reader.GetUe();
                             break;
 
                         case 2:
@@ -219,20 +219,20 @@ public partial class Avc : MediaFile
                             // last array entry always stays 0.
                             for (ulong i = 0; i < num_slice_groups_minus1; i++)
                             {
-                                top_left[i] = c.bits.GetUe();
-                                bottom_right[i] = c.bits.GetUe();
+                                top_left[i] = c.Reader.GetUe();
+                                bottom_right[i] = c.Reader.GetUe();
                             }
                             break;
 
                         case 3:
                         case 4:
                         case 5:
-                            slice_group_change_direction_flag = c.bits.GetBits(1) == 1;
-                            slice_group_change_rate_minus1 = c.bits.GetUe();
+                            slice_group_change_direction_flag = c.Reader.GetBits(1) == 1;
+                            slice_group_change_rate_minus1 = c.Reader.GetUe();
                             break;
 
                         case 6:
-                            pic_size_in_map_units_minus1 = c.bits.GetUe();
+                            pic_size_in_map_units_minus1 = c.Reader.GetUe();
                             // a picture never holds more map units than the largest MaxFS of any level (139264 macroblocks)
                             if (pic_size_in_map_units_minus1 >= 139264)
                                 throw new FormatException("Invalid pic_size_in_map_units_minus1 in picture parameter set.");
@@ -242,22 +242,22 @@ public partial class Avc : MediaFile
                             byte no_bits = (byte)Math.Ceiling(Math.Log(num_slice_groups_minus1 + 1, 2));
                             slice_group_id = new ulong[pic_size_in_map_units_minus1 + 1];
                             for (ulong i = 0; i <= pic_size_in_map_units_minus1; i++)
-                                slice_group_id[i] = c.bits.GetBits(no_bits);
+                                slice_group_id[i] = c.Reader.GetBits(no_bits);
                             break;
                     }
                 }
 
-                num_ref_idx_l0_default_active_minus1 = c.bits.GetUe();
-                num_ref_idx_l1_default_active_minus1 = c.bits.GetUe();
-                weighted_pred_flag = c.bits.GetBits(1) == 1;
-                weighted_bipred_idc = (byte)c.bits.GetBits(2);
-                pic_init_qp_minus26 = c.bits.GetSe();
-                pic_init_qs_minus26 = c.bits.GetSe();
-                chroma_qp_index_offset = c.bits.GetSe();
+                num_ref_idx_l0_default_active_minus1 = c.Reader.GetUe();
+                num_ref_idx_l1_default_active_minus1 = c.Reader.GetUe();
+                weighted_pred_flag = c.Reader.GetBits(1) == 1;
+                weighted_bipred_idc = (byte)c.Reader.GetBits(2);
+                pic_init_qp_minus26 = c.Reader.GetSe();
+                pic_init_qs_minus26 = c.Reader.GetSe();
+                chroma_qp_index_offset = c.Reader.GetSe();
 
-                deblocking_filter_control_present_flag = c.bits.GetBits(1) == 1;
-                constrained_intra_pred_flag = c.bits.GetBits(1) == 1;
-                redundant_pic_cnt_present_flag = c.bits.GetBits(1) == 1;
+                deblocking_filter_control_present_flag = c.Reader.GetBits(1) == 1;
+                constrained_intra_pred_flag = c.Reader.GetBits(1) == 1;
+                redundant_pic_cnt_present_flag = c.Reader.GetBits(1) == 1;
             }
         }
 
@@ -488,82 +488,82 @@ public partial class Avc : MediaFile
 
             public override void Parse(nal_unit c)
             {
-                profile_idc = (byte)c.bits.GetBits(8);
+                profile_idc = (byte)c.Reader.GetBits(8);
 
-                constraint_set0_flag = c.bits.GetBits(1) == 1;
-                constraint_set1_flag = c.bits.GetBits(1) == 1;
-                constraint_set2_flag = c.bits.GetBits(1) == 1;
-                constraint_set3_flag = c.bits.GetBits(1) == 1;
+                constraint_set0_flag = c.Reader.GetBits(1) == 1;
+                constraint_set1_flag = c.Reader.GetBits(1) == 1;
+                constraint_set2_flag = c.Reader.GetBits(1) == 1;
+                constraint_set3_flag = c.Reader.GetBits(1) == 1;
                 // Skips the four remaining reserved constraint bits so that level_idc starts on
                 // the right bit.
-                c.bits.GetBits(4);
+                c.Reader.GetBits(4);
 
-                level_idc = (byte)c.bits.GetBits(8);
-                seq_parameter_set_id = c.bits.GetUe();
+                level_idc = (byte)c.Reader.GetBits(8);
+                seq_parameter_set_id = c.Reader.GetUe();
                 // Only these profiles carry the chroma, bit depth and scaling matrix fields. For
                 // other profiles those fields stay at their defaults.
                 if (profile_idc == 100 || profile_idc == 110 || profile_idc == 122 || profile_idc == 244 || profile_idc == 44 || profile_idc == 83 || profile_idc == 86 || profile_idc == 118 || profile_idc == 128)
                 {
-                    chroma_format_idc = c.bits.GetUe();
+                    chroma_format_idc = c.Reader.GetUe();
                     if (chroma_format_idc == 3)
-                        separate_colour_plane_flag = c.bits.GetBits(1) == 1;
-                    bit_depth_luma_minus8 = c.bits.GetUe();
-                    bit_depth_chroma_minus8 = c.bits.GetUe();
-                    qpprime_y_zero_transform_bypass_flag = c.bits.GetBits(1) == 1;
+                        separate_colour_plane_flag = c.Reader.GetBits(1) == 1;
+                    bit_depth_luma_minus8 = c.Reader.GetUe();
+                    bit_depth_chroma_minus8 = c.Reader.GetUe();
+                    qpprime_y_zero_transform_bypass_flag = c.Reader.GetBits(1) == 1;
 
-                    seq_scaling_matrix_present_flag = c.bits.GetBits(1) == 1;
+                    seq_scaling_matrix_present_flag = c.Reader.GetBits(1) == 1;
                     // Reads eight list flags: six 4x4 lists of 16 entries followed by two 8x8
                     // lists of 64 entries.
                     if (seq_scaling_matrix_present_flag)
                         for (int i = 0; i < 8; i++)
                         {
-                            if (c.bits.GetBits(1) == 1)
-                                scaling_list(c.bits, (byte)((i < 6) ? 16 : 64));
+                            if (c.Reader.GetBits(1) == 1)
+                                scaling_list(c.Reader, (byte)((i < 6) ? 16 : 64));
                         }
                 }
 
-                log2_max_frame_num_minus4 = c.bits.GetUe();
-                pic_order_cnt_type = c.bits.GetUe();
+                log2_max_frame_num_minus4 = c.Reader.GetUe();
+                pic_order_cnt_type = c.Reader.GetUe();
                 if (pic_order_cnt_type == 0)
                 {
-                    log2_max_pic_order_cnt_lsb_minus4 = c.bits.GetUe();
+                    log2_max_pic_order_cnt_lsb_minus4 = c.Reader.GetUe();
                 }
                 else if (pic_order_cnt_type == 1)
                 {
-                    delta_pic_order_always_zero_flag = c.bits.GetBits(1) == 1;
-                    offset_for_non_ref_pic = c.bits.GetSe();
-                    offset_for_top_to_bottom_field = c.bits.GetSe();
-                    num_ref_frames_in_pic_order_cnt_cycle = c.bits.GetUe();
+                    delta_pic_order_always_zero_flag = c.Reader.GetBits(1) == 1;
+                    offset_for_non_ref_pic = c.Reader.GetSe();
+                    offset_for_top_to_bottom_field = c.Reader.GetSe();
+                    num_ref_frames_in_pic_order_cnt_cycle = c.Reader.GetUe();
                     // These offsets are read only to keep the bit position, and they are not
                     // stored.
                     for (ulong i = 0; i < num_ref_frames_in_pic_order_cnt_cycle; i++)
-                        c.bits.GetSe(); // offset_for_ref_frame[ i ]
+                        c.Reader.GetSe(); // offset_for_ref_frame[ i ]
                 }
 
-                num_ref_frames = c.bits.GetUe();
-                gaps_in_frame_num_value_allowed_flag = c.bits.GetBits(1) == 1;
+                num_ref_frames = c.Reader.GetUe();
+                gaps_in_frame_num_value_allowed_flag = c.Reader.GetBits(1) == 1;
 
-                pic_width_in_mbs_minus1 = c.bits.GetUe();
-                pic_height_in_map_units_minus1 = c.bits.GetUe();
-                frame_mbs_only_flag = c.bits.GetBits(1) == 1;
+                pic_width_in_mbs_minus1 = c.Reader.GetUe();
+                pic_height_in_map_units_minus1 = c.Reader.GetUe();
+                frame_mbs_only_flag = c.Reader.GetBits(1) == 1;
 
                 // mb_adaptive_frame_field_flag is present only when field coding is allowed.
                 // Otherwise it stays false.
                 if (!frame_mbs_only_flag)
-                    mb_adaptive_frame_field_flag = c.bits.GetBits(1) == 1;
+                    mb_adaptive_frame_field_flag = c.Reader.GetBits(1) == 1;
 
-                direct_8x8_inference_flag = c.bits.GetBits(1) == 1;
-                frame_cropping_flag = c.bits.GetBits(1) == 1;
+                direct_8x8_inference_flag = c.Reader.GetBits(1) == 1;
+                frame_cropping_flag = c.Reader.GetBits(1) == 1;
 
                 if (frame_cropping_flag)
                 {
-                    frame_crop_left_offset = c.bits.GetUe();
-                    frame_crop_right_offset = c.bits.GetUe();
-                    frame_crop_top_offset = c.bits.GetUe();
-                    frame_crop_bottom_offset = c.bits.GetUe();
+                    frame_crop_left_offset = c.Reader.GetUe();
+                    frame_crop_right_offset = c.Reader.GetUe();
+                    frame_crop_top_offset = c.Reader.GetUe();
+                    frame_crop_bottom_offset = c.Reader.GetUe();
                 }
 
-                vui_parameters_present_flag = c.bits.GetBits(1) == 1;
+                vui_parameters_present_flag = c.Reader.GetBits(1) == 1;
                 // The VUI follows directly in the same bit reader, so the fields before it must
                 // have been consumed exactly.
                 if (vui_parameters_present_flag)
@@ -598,25 +598,25 @@ public partial class Avc : MediaFile
                 /// </summary>
                 public override void Parse(nal_unit c)
                 {
-                    cpb_cnt_minus1 = c.bits.GetUe();
+                    cpb_cnt_minus1 = c.Reader.GetUe();
                     // cpb_cnt_minus1 shall be in the range of 0 to 31, inclusive
                     if (cpb_cnt_minus1 > 31)
                         throw new FormatException("Invalid cpb_cnt_minus1 in HRD parameters.");
-                    bit_rate_scale = (byte)c.bits.GetBits(4);
-                    cpb_size_scale = (byte)c.bits.GetBits(4);
+                    bit_rate_scale = (byte)c.Reader.GetBits(4);
+                    cpb_size_scale = (byte)c.Reader.GetBits(4);
                     bit_rate_value_minus1 = new ulong[cpb_cnt_minus1 + 1];
                     cpb_size_value_minus1 = new ulong[cpb_cnt_minus1 + 1];
                     cbr_flag = new bool[cpb_cnt_minus1 + 1];
                     for (ulong schedSelIdx = 0; schedSelIdx <= cpb_cnt_minus1; schedSelIdx++)
                     {
-                        bit_rate_value_minus1[schedSelIdx] = c.bits.GetUe();
-                        cpb_size_value_minus1[schedSelIdx] = c.bits.GetUe();
-                        cbr_flag[schedSelIdx] = c.bits.GetBits(1) == 1;
+                        bit_rate_value_minus1[schedSelIdx] = c.Reader.GetUe();
+                        cpb_size_value_minus1[schedSelIdx] = c.Reader.GetUe();
+                        cbr_flag[schedSelIdx] = c.Reader.GetBits(1) == 1;
                     }
-                    initial_cpb_removal_delay_length_minus1 = (byte)c.bits.GetBits(5);
-                    cpb_removal_delay_length_minus1 = (byte)c.bits.GetBits(5);
-                    dpb_output_delay_length_minus1 = (byte)c.bits.GetBits(5);
-                    time_offset_length = (byte)c.bits.GetBits(5);
+                    initial_cpb_removal_delay_length_minus1 = (byte)c.Reader.GetBits(5);
+                    cpb_removal_delay_length_minus1 = (byte)c.Reader.GetBits(5);
+                    dpb_output_delay_length_minus1 = (byte)c.Reader.GetBits(5);
+                    time_offset_length = (byte)c.Reader.GetBits(5);
                 }
             }
 

@@ -497,6 +497,8 @@ namespace Muxer.Mom
     }
     internal partial class UeofException : Exception
     {
+        public UeofException() : this("Unexpected end of file") { }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public UeofException(String message)
             : base(message)

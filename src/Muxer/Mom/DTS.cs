@@ -1,4 +1,5 @@
 using System;
+using Muxer.Utils;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;
@@ -886,7 +887,7 @@ namespace Muxer.Mom
             StreamWriter OutFileLog = null;
             if (options.OutputFilesOptions.Mom)
             {
-                OutFile = new FileStream(ouputFileName + (".mom"), FileMode.Create, FileAccess.Write, FileShare.Read);
+                OutFile = new FileStream(ouputFileName + (UseMESManager ? ".MOM" : ".mpm"), FileMode.Create, FileAccess.Write, FileShare.Read);
                 writer = new BinaryWriter(new System.IO.BufferedStream(OutFile, 65536));
                 // Seven one-byte characters form the index file signature ahead of the 24-byte
                 // records.
@@ -917,7 +918,7 @@ namespace Muxer.Mom
 
             if (options.OutputFilesOptions.Mes)
             {
-                using (StreamWriter OutFileMESFile = new StreamWriter(ouputFileName + (".mes")))
+                using (StreamWriter OutFileMESFile = new StreamWriter(ouputFileName + (UseMESManager ? ".MESTR1" : ".mes")))
                 {
                     OutFileMESFile.WriteLine("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
                     OutFileMESFile.WriteLine("<source type=\"AudioDataFlowDescription\">");

@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Runtime.CompilerServices;
+using Muxer.ObjectEditorAttributes;
 
 namespace Muxer.Mom
 {

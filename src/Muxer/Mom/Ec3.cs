@@ -59,7 +59,7 @@ namespace Muxer.Mom
             }
             if (options.OutputFilesOptions.Mom)
             {
-                mom = new FileStream(FNMom + ".mom", FileMode.Create, FileAccess.Write, FileShare.Read);
+                mom = new FileStream(FNMom + (UseMESManager ? ".MOM" : ".mpm"), FileMode.Create, FileAccess.Write, FileShare.Read);
                 momWr = new BinaryWriter(new BufferedStream(mom, 65536));
 
                 // The binary index starts with the 7-byte ASCII tag "mom0200" before any records.
@@ -73,7 +73,7 @@ namespace Muxer.Mom
             }
             if (options.OutputFilesOptions.MomTxt)
             {
-                // The text index name is appended with no dot, unlike ".mom" and ".mes".
+                // The text index name is appended with no dot, unlike the MOM and MES names.
                 momtxt = new FileStream(FNMom + "mom.txt", FileMode.Create, FileAccess.Write, FileShare.Read);
                 momtxtWr = new StreamWriter(new BufferedStream(momtxt, 65536));
 
@@ -96,7 +96,7 @@ namespace Muxer.Mom
 
             if (options.OutputFilesOptions.Mes)
             {
-                using (StreamWriter mes = new StreamWriter(FNMom + ".mes"))
+                using (StreamWriter mes = new StreamWriter(FNMom + (UseMESManager ? ".MESTR1" : ".mes")))
                 {
                     mes.WriteLine("\\NEW    ; CLEAR MEM & SCREEN");
                     mes.WriteLine("\\EM     %AA,\"64_EBUCRC_7UNITS\"");

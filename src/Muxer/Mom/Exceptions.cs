@@ -135,7 +135,7 @@ namespace Muxer.Mom {
         public int GOPNumber { get; set; }
         public object DefaultValue { get; set; }
         public NameValue[] NameValues { get; set; }
-        public IndefiniteValueForFieldLogItem(bool ErrorOrWarning, string fieldName, object defaultValue, int GOPNumber,NameValue[] name_values) : base(ErrorOrWarning) {
+        public IndefiniteValueForFieldLogItem(bool ErrorOrWarning, string fieldName, object defaultValue, int GOPNumber,params NameValue[] name_values) : base(ErrorOrWarning) {
             FieldName = fieldName;
             DefaultValue = defaultValue;
             this.GOPNumber = GOPNumber;
@@ -176,7 +176,7 @@ namespace Muxer.Mom {
         public object FieldValue { get; set; }
         public object MaxValue { get; set; }
         public NameValue[] NameValues { get; set; }
-        public BigValueLogItem(bool ErrorOrWarning, string fieldName, object fieldValue, int GOPNumber, object MaxValue, NameValue[] name_values) : base(ErrorOrWarning) {
+        public BigValueLogItem(bool ErrorOrWarning, string fieldName, object fieldValue, int GOPNumber, object MaxValue, params NameValue[] name_values) : base(ErrorOrWarning) {
             FieldName = fieldName;
             FieldValue = fieldValue;
             this.GOPNumber = GOPNumber;
@@ -213,7 +213,7 @@ namespace Muxer.Mom {
     /// </summary>
     public class CombinationIncorrectLogItem : ErrorWarningLogItem {
         public NameValue[] NameValues { get; set; }
-        public CombinationIncorrectLogItem(bool ErrorOrWarning, NameValue[] name_values) : base(ErrorOrWarning) {
+        public CombinationIncorrectLogItem(bool ErrorOrWarning, params NameValue[] name_values) : base(ErrorOrWarning) {
             NameValues = name_values;
         }
 

@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using Muxer.ObjectEditorAttributes;
 
 namespace Muxer.Mom
 {

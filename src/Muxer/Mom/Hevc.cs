@@ -69,7 +69,7 @@ namespace Muxer.Mom
             // writer.
             if (options.OutputFilesOptions.Mom)
             {
-                momFile = new FileStream(OutputFileName + ".mom", FileMode.Create, FileAccess.Write, FileShare.Read);
+                momFile = new FileStream(OutputFileName + (UseMESManager ? ".MOM" : ".mpm"), FileMode.Create, FileAccess.Write, FileShare.Read);
                 outMom = new BinaryWriter(new BufferedStream(momFile, 1024 * 64));
                 // BinaryWriter.Write(char) uses its default UTF-8 encoding, so each of these ASCII
                 // characters is one byte. Together they form a 7-byte signature at the start of
@@ -122,14 +122,14 @@ namespace Muxer.Mom
             {
                 try
                 {
-                    if (File.Exists(OutputFileName + ".mom"))
-                        File.Delete(OutputFileName + ".mom");
+                    if (File.Exists(OutputFileName + (UseMESManager ? ".MOM" : ".mpm")))
+                        File.Delete(OutputFileName + (UseMESManager ? ".MOM" : ".mpm"));
 
                     if (File.Exists(OutputFileName + ".mom2txt"))
                         File.Delete(OutputFileName + ".mom2txt");
 
-                    if (File.Exists(OutputFileName + ".mes"))
-                        File.Delete(OutputFileName + ".mes");
+                    if (File.Exists(OutputFileName + (UseMESManager ? ".MESTR1" : ".mes")))
+                        File.Delete(OutputFileName + (UseMESManager ? ".MESTR1" : ".mes"));
 
                     if (File.Exists(OutputFileName + ".gop.txt"))
                         File.Delete(OutputFileName + ".gop.txt");
@@ -148,7 +148,7 @@ namespace Muxer.Mom
             if (options.OutputFilesOptions.Mes)
             {
                 // The constructor's default overwrites any existing .mes file.
-                using (StreamWriter outmes = new StreamWriter(OutputFileName + ".mes"))
+                using (StreamWriter outmes = new StreamWriter(OutputFileName + (UseMESManager ? ".MESTR1" : ".mes")))
                 {
                     outmes.WriteLine("MomEsStream");
                     // Keys and values are written as literal text, spelling and tab included.

@@ -11,7 +11,7 @@ using Muxer.Utils;
 namespace Muxer.Mom
 {
   /// <summary>
-  /// Turns one MPEG-2 elementary video stream into a binary picture map (.mom), a text listing of
+  /// Turns one MPEG-2 elementary video stream into a binary picture map (.mpm), a text listing of
   /// it (.mpl) and a summary of sequence parameters (.mes). Which files are written depends on
   /// Options.OutputFilesOptions.
   /// </summary>
@@ -83,7 +83,7 @@ namespace Muxer.Mom
         // The binary map starts with a 7-byte signature. BinaryWriter.Write(char) encodes each of
         // these ASCII characters as one byte, so every picture record after it begins at byte
         // offset 7.
-        momFile = new FileStream(FileName + ".mom", FileMode.Create, FileAccess.Write, FileShare.Read);
+        momFile = new FileStream(FileName + (UseMESManager ? ".MOM" : ".mpm"), FileMode.Create, FileAccess.Write, FileShare.Read);
         momBinaryFile = new BinaryWriter(new BufferedStream(momFile, 65536));
         momBinaryFile.Write('m');
         momBinaryFile.Write('o');
@@ -129,7 +129,7 @@ namespace Muxer.Mom
 
       if (options.OutputFilesOptions.Mes)
       {
-        using (StreamWriter mesfile = new StreamWriter(FileName + ".mes"))
+        using (StreamWriter mesfile = new StreamWriter(FileName + (UseMESManager ? ".MESTR1" : ".mes")))
         {
           mesfile.WriteLine("mesg-1.0");
           mesfile.WriteLine();

@@ -720,4 +720,10 @@ namespace Muxer.Mom
 		}
 
 	}
+
+	/// <summary>Names of the files MLPOnly writes beside its input: the MOM, its text listing and the MES.</summary>
+	static class Statics
+	{
+		public const string mom_ext = ".mpm", momtxt_ext = ".mom.txt", momtes_ext = ".mes";
+	}
 }

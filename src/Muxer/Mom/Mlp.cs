@@ -11,7 +11,7 @@ namespace Muxer.Mom
     /// <summary>
     /// Indexes an MLP file whose sibling .ac3 file must exist. It first maps the AC3 stream, then
     /// maps the MLP access units into a temporary .mlp.mam file, and finally merges both maps by TS
-    /// into .mlp.mom.
+    /// into the MOM (.mpm beside the input).
     /// </summary>
     public class Mlp : MediaFile
     {
@@ -796,7 +796,7 @@ namespace Muxer.Mom
         }
 
         /// <summary>
-        /// Merges the AC3 map (A) and the MLP map (B) by TS into .mlp.mom and/or .mlp.mom.txt.
+        /// Merges the AC3 map (A) and the MLP map (B) by TS into the MOM and/or .mlp.mom.txt.
         /// mamFileName is always deleted afterwards, even on failure.
         /// </summary>
         private void ExtractMlpMom(Options options, String FileName, string mamFileName, ref long Ac3Count, ref long MlpCount, bool useMESManager)
@@ -817,9 +817,9 @@ namespace Muxer.Mom
             int start = (int)((this.Ac3Length + this.MlpLength) >> 20);
             ErrorWarningList warning_list = new ErrorWarningList();
 
-            String srcFileName = FileName + ".mlp";
+            String srcFileName = Path.ChangeExtension(this.FileName, ".ac3") + ".mpm";
             if (useMESManager)
-                srcFileName = MESManager.MESManager.GetMOMFileName(FileName + ".ac3");
+                srcFileName = MESManager.MESManager.GetMOMFileName(Path.ChangeExtension(this.FileName, ".ac3"));
             FileStream inFile = new FileStream(srcFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
             // Skips the 7-byte "mom0200" header. Every record after it is 25 bytes.
             int numEntries = (int)(inFile.Length - 7) / 25; // Read in the header...
@@ -842,7 +842,7 @@ namespace Muxer.Mom
             bool badSync = false;
             if (options.OutputFilesOptions.Mom)
             {
-                outFile = new FileStream(outFileName + ".mlp.mom", FileMode.Create, FileAccess.Write, FileShare.Read);
+                outFile = new FileStream(outFileName + (useMESManager ? ".MOM" : ".mpm"), FileMode.Create, FileAccess.Write, FileShare.Read);
                 binLog = new BinaryWriter(new BufferedStream(outFile, 65536));
                 binLog.Write('m');
                 binLog.Write('o');
@@ -1056,7 +1056,7 @@ namespace Muxer.Mom
             if (options.OutputFilesOptions.Mes)
             {
 
-                using (StreamWriter stat = new StreamWriter(FileName + ".mom.mes"))
+                using (StreamWriter stat = new StreamWriter(FileName + (UseMESManager ? ".MESTR1" : ".mes")))
                 {
                     stat.WriteLine("MediaInfo");
                     stat.WriteLine("\tFile");

@@ -5,6 +5,7 @@ using System.Xml.Serialization;
 using System.IO;
 using System.ComponentModel;
 using System.Windows.Forms;
+using Muxer.ObjectEditorAttributes;
 
 namespace Muxer.Mom
 {
@@ -94,8 +95,8 @@ namespace Muxer.Mom
         /// Serializer
         /// </summary>
         public static XmlSerializer xmlHEVCSerializer =
-            new XmlSerializer(typeof(AVCOptions),
-            new XmlRootAttribute("AVCOptions"));
+            new XmlSerializer(typeof(HEVCOptions),
+            new XmlRootAttribute("HEVCOptions"));
 
         /// <summary>
         /// Serializer
@@ -351,7 +352,7 @@ namespace Muxer.Mom
             // makes Deserialize throw.
             OutputFilesOptions = (OutputFilesOptions)xmlOutputSerializer.Deserialize(reader);
             M2VOptions = (M2VOptions)xmlM2VSerializer.Deserialize(reader);
-            HEVCOptions = (HEVCOptions)xmlM2VSerializer.Deserialize(reader);
+            HEVCOptions = (HEVCOptions)xmlHEVCSerializer.Deserialize(reader);
             AVCOptions = (AVCOptions)xmlAVCSerializer.Deserialize(reader);
             VC1Options = (VC1Options)xmlVC1Serializer.Deserialize(reader);
             AC3Options = (AC3Options)xmlAC3Serializer.Deserialize(reader);

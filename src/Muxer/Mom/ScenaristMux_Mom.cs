@@ -2,8 +2,9 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Linq;
+using Muxer.Mom;
 
-namespace Muxer.Mom
+namespace Muxer.ObjectEditorAttributes
 {
     [AttributeUsage(AttributeTargets.Property, Inherited = true)]
     class DynamicPropertyFilterAttribute : Attribute
@@ -379,12 +380,6 @@ namespace Muxer.Mom
     // ==========================================================
     // 　　Error/Warning判定ユーティリティ
     // ==========================================================
-    enum ErrorOrWarning
-    {
-        warning,
-        mixed,
-        error
-    }
     static class ErrorWarningUtils
     {
         /// <summary>
@@ -594,6 +589,39 @@ namespace Muxer.Mom
 					new System.Drawing.Point (b.Left+2, b.Top+5), new System.Drawing.Point (b.Left+5, b.Top+5),
 					new System.Drawing.Point (b.Left+3, b.Top+7), new System.Drawing.Point (b.Left+2, b.Top+5)});
 			}
+        }
+    }
+    // The labels and the paste tag that the partial classes above name; their other parts are not in
+    // the first commit.
+    public partial class FilterablePropertyBase
+    {
+        protected const string DEF_PASTEID_TAG = "*";
+    }
+
+    public partial class BooleanErrorsWarningsListTypeConverter
+    {
+        internal const string DEF_ERROR_TXT_NAME = "Error";
+        internal const string DEF_WARNING_TXT_NAME = "Warning";
+        internal const string DEF_MIXED_TXT_NAME = "Mixed";
+    }
+
+    partial class BooleanErrorWarningTypeConverter
+    {
+        const string DEF_ERROR_TXT_NAME = BooleanErrorsWarningsListTypeConverter.DEF_ERROR_TXT_NAME;
+        const string DEF_WARNING_TXT_NAME = BooleanErrorsWarningsListTypeConverter.DEF_WARNING_TXT_NAME;
+    }
+
+    // Property-grid editors of a stream file name and of its map (MES) file name.
+    class MSFileEditor : System.Windows.Forms.Design.FileNameEditor
+    {
+    }
+
+    class MesFileEditor : System.Windows.Forms.Design.FileNameEditor
+    {
+        protected override void InitializeDialog(System.Windows.Forms.OpenFileDialog openFileDialog)
+        {
+            base.InitializeDialog(openFileDialog);
+            openFileDialog.Filter = "MES (*.mes)|*.mes";
         }
     }
 }

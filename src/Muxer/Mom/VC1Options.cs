@@ -1,3 +1,4 @@
+using Muxer.ObjectEditorAttributes;
 namespace Muxer.Mom
 {
     using System.Drawing.Design;

@@ -56,9 +56,9 @@ namespace Muxer.Mom
 
 			if (options.OutputFilesOptions.Mom)
 			{
-                // The .mom2 file stays readable by others while it is written, because
+                // The MOM file stays readable by others while it is written, because
                 // FileShare.Read is given.
-                fsmom = new FileStream(FileName + ".mom2", FileMode.Create, FileAccess.Write, FileShare.Read);
+                fsmom = new FileStream(FileName + (UseMESManager ? ".MOM" : ".mpm"), FileMode.Create, FileAccess.Write, FileShare.Read);
 				mom=new BinaryWriter(new BufferedStream(fsmom, 65536));
 				// BinaryWriter writes each of these ASCII chars as a single byte, so the header is
 				// the seven bytes "mom0200".
@@ -107,7 +107,7 @@ namespace Muxer.Mom
 			{
 				// The summary is written only after the maps are closed, so it reflects the full
 				// analysis even if Work stopped early.
-				using(StreamWriter mes=new StreamWriter(FileName + ".mes"))
+				using(StreamWriter mes=new StreamWriter(FileName + (UseMESManager ? ".MESTR1" : ".mes")))
 				{
 					mes.WriteLine("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
 					mes.WriteLine("<mes xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">");

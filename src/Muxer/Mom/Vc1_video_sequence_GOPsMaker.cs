@@ -1,4 +1,5 @@
 using System;
+using Muxer.Utils;
 using System.IO;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

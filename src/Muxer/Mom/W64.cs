@@ -655,7 +655,7 @@ namespace Muxer.Mom
 
         /// <summary>
         /// Writes the selected maps next to the input, or into a cache directory named by a hash of
-        /// the file name. The .mes.txt description uses values that Process fills in, so it has to
+        /// the file name. The .mes description uses values that Process fills in, so it has to
         /// be written after Process.
         /// </summary>
         public override void CreateMaps(Options options, bool UseMESManager, String MESManagerDir)
@@ -688,7 +688,7 @@ namespace Muxer.Mom
 
             if (options.OutputFilesOptions.Mom)
             {
-                mom_file = new FileStream(outputname + ".mom", FileMode.Create, FileAccess.Write, FileShare.Read);
+                mom_file = new FileStream(outputname + (UseMESManager ? ".MOM" : ".mpm"), FileMode.Create, FileAccess.Write, FileShare.Read);
                 mom_writer = new BinaryWriter(new BufferedStream(mom_file, 1 << 16));
                 // The 7-byte signature "mom0200" is written first. BinaryWriter writes each of
                 // these ASCII chars as a single byte.
@@ -730,7 +730,7 @@ namespace Muxer.Mom
 
             if (options.OutputFilesOptions.Mes)
             {
-                using (StreamWriter _out = new StreamWriter(outputname + ".mes.txt"))
+                using (StreamWriter _out = new StreamWriter(outputname + (UseMESManager ? ".MESTR1" : ".mes")))
                 {
                     _out.WriteLine("Format               WAV                   (Microsoft)");
                     _out.WriteLine("Sample type          audio");

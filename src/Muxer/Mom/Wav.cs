@@ -36,15 +36,15 @@ namespace Muxer.Mom
 			{
 				if (MESManagerDir != null)	// Only for console version
 				{
-					Muxer.MESManager.MESManager.TempDir = MESManagerDir;
+					MESManager.MESManager.TempDir = MESManagerDir;
 				}
 
 				// Outputs go under a two-character subfolder named by the first two characters of
 				// the hash.
-				string hash = Muxer.MESManager.MESManager.GetHashFileName(FileName);
+				string hash = MESManager.MESManager.GetHashFileName(FileName);
 				string hashsub = hash.Substring(0, 2);
-				Directory.CreateDirectory(Muxer.MESManager.MESManager.TempDir + "\\" + hashsub);
-				OutputFileName = Muxer.MESManager.MESManager.TempDir + "\\" + hashsub + "\\" + hash;
+				Directory.CreateDirectory(MESManager.MESManager.TempDir + "\\" + hashsub);
+				OutputFileName = MESManager.MESManager.TempDir + "\\" + hashsub + "\\" + hash;
 			}
 
 			audio_sequence AudioSeq = new audio_sequence();
@@ -56,7 +56,7 @@ namespace Muxer.Mom
 			StreamWriter MtxtWriter = null;
 			if (options.OutputFilesOptions.Mom)
 			{
-				MOM = new FileStream(OutputFileName + ".mom", FileMode.Create, FileAccess.Write, FileShare.Read);
+				MOM = new FileStream(OutputFileName + (UseMESManager ? ".MOM" : ".mpm"), FileMode.Create, FileAccess.Write, FileShare.Read);
 				MomWriter = new BinaryWriter(new BufferedStream(MOM, 65536));
 				// Each Write(char) emits one UTF-8 byte here, so the header is the seven ASCII
 				// bytes "mom0200".
@@ -96,7 +96,7 @@ namespace Muxer.Mom
 			if (options.OutputFilesOptions.Mes)
 			{
 				// Generate MES file
-				using (StreamWriter Swmes = new StreamWriter(OutputFileName + ".mes"))
+				using (StreamWriter Swmes = new StreamWriter(OutputFileName + (UseMESManager ? ".MESTR1" : ".mes")))
 				{
 					Swmes.WriteLine("//////////////////////////////////////////////////////////////////");
 					Swmes.WriteLine("mes_ver=200");

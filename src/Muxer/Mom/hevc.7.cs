@@ -1,4 +1,5 @@
 using System.IO;
+using Muxer.Utils;
 using System.Windows.Forms;
 using System;
 using System.Collections.Generic;

@@ -664,7 +664,7 @@ namespace Muxer.Project
 							Muxer.Buffers.AudioBuffer ab_k = (Muxer.Buffers.AudioBuffer)this.m_buffers[k];
 							if (ab_k.B4 != null)
 							{
-								if (Muxer.Utils.StreamID.IsPrimaryAudio(ab_k.PID))
+								if (BDEditor.Constants.StreamID.IsPrimaryAudio(ab_k.PID))
 								{
 									if (ab_k.B4.frames != null)
 									{
@@ -680,7 +680,7 @@ namespace Muxer.Project
 								ab_k = (Muxer.Buffers.AudioBuffer)this.m_buffers[k].BufferExt;
 								if (ab_k.B4 != null)
 								{
-									if (Muxer.Utils.StreamID.IsPrimaryAudio(ab_k.PID))
+									if (BDEditor.Constants.StreamID.IsPrimaryAudio(ab_k.PID))
 									{
 										if (ab_k.B4.frames != null)
 										{

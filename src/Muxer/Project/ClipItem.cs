@@ -97,9 +97,8 @@ namespace Muxer.Project
 						throw new Exception("File <-> item conflict");
 					
 
-					// The block index sits beside the stream file, with the extension replaced by
-					// "mom.mux".
-					_mia = new MomItemsArray(System.IO.Path.ChangeExtension(value, "mom.mux"));
+					// The block index is the MOM beside the MES file, the one MediaStream reads.
+					_mia = new MomItemsArray(System.IO.Path.ChangeExtension(value, ".MOM"));
 
 					// Resetting start first lets the end clamp against the new block count. For
 					// example, with 120 blocks the range becomes 0..119.

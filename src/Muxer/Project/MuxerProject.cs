@@ -15,6 +15,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
+using Muxer.Utils;
 
 namespace Muxer.Project
 {
@@ -398,8 +399,8 @@ namespace Muxer.Project
     private void InterleaveSSIF(Muxer.ClipInfo.Clpi a, Muxer.ClipInfo.Clpi b, string destDir, OnLogOutputEvent onLog)
     {
       Directory.CreateDirectory(destDir + "\\BDMV\\SSIF");
-      string path1 = destDir + "\\BDMV\\STREAM\\" + a.file_index.ToString(Culture.Str) + ".m2ts";
-      string path2 = destDir + "\\BDMV\\STREAM\\" + b.file_index.ToString(Culture.Str) + ".m2ts";
+      string path1 = destDir + "\\BDMV\\STREAM\\" + a.file_index.ToString("D5", Culture.Str) + ".m2ts";
+      string path2 = destDir + "\\BDMV\\STREAM\\" + b.file_index.ToString("D5", Culture.Str) + ".m2ts";
       // The missing-file and missing-start-point checks only skip the work when onLog is non-null.
       // With a null logger, execution falls through to the FileStream calls.
       if (!File.Exists(path1) && onLog != null)
@@ -428,9 +429,9 @@ namespace Muxer.Project
             {
               FileStream fileStream1 = new FileStream(path1, FileMode.Open);
               FileStream fileStream2 = new FileStream(path2, FileMode.Open);
-              FileStream fileStream3 = new FileStream(destDir + "\\BDMV\\SSIF\\" + a.file_index.ToString(Culture.Str) + ".ssif", FileMode.CreateNew);
+              FileStream fileStream3 = new FileStream(destDir + "\\BDMV\\SSIF\\" + a.file_index.ToString("D5", Culture.Str) + ".ssif", FileMode.CreateNew);
               if (onLog != null)
-                onLog(1, "Interleaving " + a.file_index.ToString(Culture.Str) + ".m2ts", 0, 0, 0, false, true);
+                onLog(1, "Interleaving " + a.file_index.ToString("D5", Culture.Str) + ".m2ts", 0, 0, 0, false, true);
               try
               {
                 for (int index = 0; index < a.extensionData.ExtentStartPoint.SPN_extent_start.Length; ++index)
@@ -637,7 +638,7 @@ namespace Muxer.Project
                   // later; only the updated clip info is kept.
                   if (info2 != null && clip1 != null)
                   {
-                    string outputPath = this.outputDir + "\\BDMV\\STREAM\\" + clip1.file_index.ToString(Culture.Str) + ".m2ts";
+                    string outputPath = this.outputDir + "\\BDMV\\STREAM\\" + clip1.file_index.ToString("D5", Culture.Str) + ".m2ts";
                     clip1.Mux(outputPath, this.GetClipInfoByID(clip1.file_index), this.logOutput, this.GetClipM2TSByID(clip1.PrevClipBDID), this.GetClipInfoByID(clip1.PrevClipBDID), 0, this.GetClipM2TSByID(clip1.MainEyePrevClipID), null, null, true);
                     if (File.Exists(outputPath))
                       File.Delete(outputPath);
@@ -645,18 +646,18 @@ namespace Muxer.Project
                   }
                 }
               }
-              this.threadMessages.Add(name + " Issued muxing clip " + clip.file_index.ToString(Culture.Str) + ".m2ts ..");
+              this.threadMessages.Add(name + " Issued muxing clip " + clip.file_index.ToString("D5", Culture.Str) + ".m2ts ..");
               // Worker clips use OnProgress2, which only polls for abort, because only the UI
               // thread may touch the progress bars.
               clip.progress = new Clip.OnProgressDelegate(this.OnProgress2);
-              clip.Mux(this.outputDir + "\\BDMV\\STREAM\\" + clip.file_index.ToString(Culture.Str) + ".m2ts", this.GetClipInfoByID(clip.file_index), this.logOutput, this.GetClipM2TSByID(clip.PrevClipBDID), this.GetClipInfoByID(clip.PrevClipBDID), 0, this.GetClipM2TSByID(clip.MainEyePrevClipID), info1, info2, false);
+              clip.Mux(this.outputDir + "\\BDMV\\STREAM\\" + clip.file_index.ToString("D5", Culture.Str) + ".m2ts", this.GetClipInfoByID(clip.file_index), this.logOutput, this.GetClipM2TSByID(clip.PrevClipBDID), this.GetClipInfoByID(clip.PrevClipBDID), 0, this.GetClipM2TSByID(clip.MainEyePrevClipID), info1, info2, false);
               Application.DoEvents();
               ++this.finishedCount;
-              this.threadMessages.Add(name + " Done clip " + clip.file_index.ToString(Culture.Str) + ".m2ts .. Done");
+              this.threadMessages.Add(name + " Done clip " + clip.file_index.ToString("D5", Culture.Str) + ".m2ts .. Done");
             }
             catch (Exception ex)
             {
-              this.threadMessages.Add("@error@" + name + " Error muxing clip " + clip.file_index.ToString(Culture.Str) + ".m2ts .. Error: " + ex.Message);
+              this.threadMessages.Add("@error@" + name + " Error muxing clip " + clip.file_index.ToString("D5", Culture.Str) + ".m2ts .. Error: " + ex.Message);
             }
           }
         }
@@ -862,9 +863,9 @@ namespace Muxer.Project
                   }
                   if (info2 != null && clip1 != null)
                   {
-                    string outputPath = Path + "\\BDMV\\STREAM\\" + clip1.file_index.ToString(Culture.Str) + ".m2ts";
+                    string outputPath = Path + "\\BDMV\\STREAM\\" + clip1.file_index.ToString("D5", Culture.Str) + ".m2ts";
                     clip1.Mux(outputPath, this.GetClipInfoByID(clip1.file_index), logCompile, this.GetClipM2TSByID(clip1.PrevClipBDID), this.GetClipInfoByID(clip1.PrevClipBDID), 0, this.GetClipM2TSByID(clip1.MainEyePrevClipID), null, null, true);
-                    clip.Mux(Path + "\\BDMV\\STREAM\\" + clip.file_index.ToString(Culture.Str) + ".m2ts", this.GetClipInfoByID(clip.file_index), logCompile, this.GetClipM2TSByID(clip.PrevClipBDID), this.GetClipInfoByID(clip.PrevClipBDID), 0, this.GetClipM2TSByID(clip.MainEyePrevClipID), info1, info2, true);
+                    clip.Mux(Path + "\\BDMV\\STREAM\\" + clip.file_index.ToString("D5", Culture.Str) + ".m2ts", this.GetClipInfoByID(clip.file_index), logCompile, this.GetClipM2TSByID(clip.PrevClipBDID), this.GetClipInfoByID(clip.PrevClipBDID), 0, this.GetClipM2TSByID(clip.MainEyePrevClipID), info1, info2, true);
                     if (File.Exists(outputPath))
                       File.Delete(outputPath);
                     clip1.IsMuxed = false;
@@ -872,21 +873,21 @@ namespace Muxer.Project
                 }
               }
               if (logCompile != null)
-                logCompile(1, "muxing clip " + clip.file_index.ToString(Culture.Str) + ".m2ts ..", 0, 0, 0, false, true);
+                logCompile(1, "muxing clip " + clip.file_index.ToString("D5", Culture.Str) + ".m2ts ..", 0, 0, 0, false, true);
               // The calling thread's clips report through OnProgress, which drives the bars and
               // flushes worker messages.
               clip.progress = new Clip.OnProgressDelegate(this.OnProgress);
-              clip.Mux(Path + "\\BDMV\\STREAM\\" + clip.file_index.ToString(Culture.Str) + ".m2ts", this.GetClipInfoByID(clip.file_index), logCompile, this.GetClipM2TSByID(clip.PrevClipBDID), this.GetClipInfoByID(clip.PrevClipBDID), 0, this.GetClipM2TSByID(clip.MainEyePrevClipID), info1, info2, false);
+              clip.Mux(Path + "\\BDMV\\STREAM\\" + clip.file_index.ToString("D5", Culture.Str) + ".m2ts", this.GetClipInfoByID(clip.file_index), logCompile, this.GetClipM2TSByID(clip.PrevClipBDID), this.GetClipInfoByID(clip.PrevClipBDID), 0, this.GetClipM2TSByID(clip.MainEyePrevClipID), info1, info2, false);
               localProgress.Value = 0;
               Application.DoEvents();
               ++this.finishedCount;
               if (logCompile != null)
-                logCompile(1, "Done clip " + clip.file_index.ToString(Culture.Str) + ".m2ts .. Done", 0, 0, 0, false, true);
+                logCompile(1, "Done clip " + clip.file_index.ToString("D5", Culture.Str) + ".m2ts .. Done", 0, 0, 0, false, true);
             }
             catch (Exception ex)
             {
               if (logCompile != null)
-                logCompile(3, "Error on clip " + clip.file_index.ToString(Culture.Str) + ".m2ts .. Done", 100, 0, 0, false, true);
+                logCompile(3, "Error on clip " + clip.file_index.ToString("D5", Culture.Str) + ".m2ts .. Done", 100, 0, 0, false, true);
               // The clip id is added to the message, and the exception is rethrown. Workers still
               // running at this point are not joined.
               throw new Exception(ex.Message + " clip:" + clip.file_index.ToString(Culture.Str), ex);
@@ -979,26 +980,26 @@ namespace Muxer.Project
         Thread.CurrentThread.Priority = ThreadPriority.Normal;
       if (this.ClipInfos != null && this.ClipInfos.Length != 0)
       {
-        Directory.CreateDirectory(Path + "\\BDMV\\_CLIPINF\\");
+        Directory.CreateDirectory(Path + "\\BDMV\\CLIPINF\\");
         foreach (Muxer.ClipInfo.Clpi clipInfo in this.ClipInfos)
         {
           if (this.aborted)
             break;
-          clipInfo.MuxToFile(Path + "\\BDMV\\_CLIPINF\\" + clipInfo.file_index.ToString(Culture.Str) + ".clpi");
+          clipInfo.MuxToFile(Path + "\\BDMV\\CLIPINF\\" + clipInfo.file_index.ToString("D5", Culture.Str) + ".clpi");
         }
-        // The clip info files are also placed in BDMV\SSIF.
-        Utils.Utils.CopyFolder(Path + "\\BDMV\\_CLIPINF\\", Path + "\\BDMV\\SSIF\\");
+        // The clip info files are also placed in BDMV\BACKUP\CLIPINF.
+        Utils.Utils.CopyFolder(Path + "\\BDMV\\CLIPINF\\", Path + "\\BDMV\\BACKUP\\CLIPINF\\");
       }
       if (this.MoviePlayLists != null && this.MoviePlayLists.Length != 0)
       {
-        Directory.CreateDirectory(Path + "\\BDMV\\Playlist\\");
+        Directory.CreateDirectory(Path + "\\BDMV\\PLAYLIST\\");
         foreach (MoviePlayListFileMPLS moviePlayListFileMPlS in this.MoviePlayLists)
         {
           if (this.aborted)
             break;
-          moviePlayListFileMPlS.MuxToFile(Path + "\\BDMV\\Playlist\\" + moviePlayListFileMPlS.file_index.ToString(Culture.Str) + ".mpls");
+          moviePlayListFileMPlS.MuxToFile(Path + "\\BDMV\\PLAYLIST\\" + moviePlayListFileMPlS.file_index.ToString("D5", Culture.Str) + ".mpls");
         }
-        Utils.Utils.CopyFolder(Path + "\\BDMV\\Playlist\\", Path + "\\BDMV\\Backup\\Playlist\\");
+        Utils.Utils.CopyFolder(Path + "\\BDMV\\PLAYLIST\\", Path + "\\BDMV\\BACKUP\\PLAYLIST\\");
       }
       if (this.Bdjos != null && this.Bdjos.Length != 0)
       {
@@ -1007,11 +1008,11 @@ namespace Muxer.Project
         {
           if (this.aborted)
             break;
-          bdjo.MuxToFile(Path + "\\BDMV\\BDJO\\" + bdjo.file_index.ToString(Culture.Str) + ".bdjo");
+          bdjo.MuxToFile(Path + "\\BDMV\\BDJO\\" + bdjo.file_index.ToString("D5", Culture.Str) + ".bdjo");
         }
         try
         {
-          Utils.Utils.CopyFolder(Path + "\\BDMV\\BDJO\\", Path + "\\BDMV\\Backup\\BDJO\\");
+          Utils.Utils.CopyFolder(Path + "\\BDMV\\BDJO\\", Path + "\\BDMV\\BACKUP\\BDJO\\");
         }
         catch
         {
@@ -1050,7 +1051,7 @@ namespace Muxer.Project
       }
       try
       {
-        Utils.Utils.CopyFolder(Path + "\\BDMV\\BDJO\\", Path + "\\BDMV\\Backup\\BDJO\\");
+        Utils.Utils.CopyFolder(Path + "\\BDMV\\BDJO\\", Path + "\\BDMV\\BACKUP\\BDJO\\");
       }
       catch
       {

@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using Muxer.Buffers;
 using Muxer.Events;
 using Muxer.Utils;
+using StreamID = BDEditor.Constants.StreamID;
 
 namespace Muxer.TransportStream
 {
@@ -172,10 +173,10 @@ namespace Muxer.TransportStream
 			}
 			if (StreamID.IsVideo(GetPID()))
 			{
-				videoStreamType = ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.PresentationTypeCode");
+				videoStreamType = ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.PresentationTypeCode");
 				if (videoStreamType == 27)
 				{
-					int profileLevel = ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.ProfileLevel");
+					int profileLevel = ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.ProfileLevel");
 					// AVC streams above profile level 41 are rejected before any buffer constant
 					// is set.
 					if (profileLevel > 41)
@@ -186,24 +187,24 @@ namespace Muxer.TransportStream
 						}
 						return false;
 					}
-					int resolution = ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.ResolutionCode");
-					int frameRate = ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.FrameRateCode");
+					int resolution = ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.ResolutionCode");
+					int frameRate = ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.FrameRateCode");
 					int aspectRatio = 0;
 					// ARCode is optional. An empty value keeps aspectRatio at 0 instead of handing
 					// an empty string to GetInt.
-					if (ms.nFqhpOsfdL.MesReader.GetValue("AVCCodecInfo.ARCode") != "")
+					if (ms.mediaStreamInfo.MesReader.GetValue("AVCCodecInfo.ARCode") != "")
 					{
-						aspectRatio = ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.ARCode");
+						aspectRatio = ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.ARCode");
 					}
-					int progressive = ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.ProgressiveFlag");
-					ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.Level");
+					int progressive = ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.ProgressiveFlag");
+					ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.Level");
 					CONST_MB_SIZE = GetAvcMbSize();
 					CONST_EB_SIZE = GetAvcEbSize();
 					CONST_RBX = GetAvcRbx(resolution, frameRate, profileLevel, aspectRatio, progressive);
 					CONST_RX = GetAvcRx(resolution, frameRate, profileLevel, aspectRatio, progressive);
 					// BitRateMax is divided by 1e6 to get Mbit/s and clamped to at least 1.
 					// Example: 800000 becomes 0.8 and then 1.0.
-					double maxBitRate = ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.BitRateMax") / 1e+06;
+					double maxBitRate = ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.BitRateMax") / 1e+06;
 					if (maxBitRate < 1.0)
 					{
 						maxBitRate = 1.0;
@@ -238,10 +239,10 @@ namespace Muxer.TransportStream
 				}
 				if (videoStreamType == 234)
 				{
-					int resolution = ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.ResolutionCode");
-					int frameRate = ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.FrameRateCode");
-					int progressive = ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.ProgressiveFlag");
-					int profileLevel = ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.ProfileLevel");
+					int resolution = ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.ResolutionCode");
+					int frameRate = ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.FrameRateCode");
+					int progressive = ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.ProgressiveFlag");
+					int profileLevel = ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.ProfileLevel");
 					CONST_MB_SIZE = GetVc1MbSize();
 					CONST_EB_SIZE = GetVc1EbSize();
 					CONST_RBX = GetVc1Rbx(resolution, frameRate, progressive);
@@ -257,7 +258,7 @@ namespace Muxer.TransportStream
 				}
 				if (videoStreamType == 2)
 				{
-					int profileLevel = ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.ProfileLevel");
+					int profileLevel = ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.ProfileLevel");
 					CONST_MB_SIZE = GetMpeg2MbSize(profileLevel);
 					CONST_EB_SIZE = GetMpeg2EbSize(profileLevel);
 					CONST_RX = GetMpeg2Rx(profileLevel);
@@ -270,15 +271,15 @@ namespace Muxer.TransportStream
 				// the AVC tables.
 				if (GetPID() == 4114 && videoStreamType == 43)
 				{
-					int resolution = ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.ResolutionCode");
-					int frameRate = ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.FrameRateCode");
+					int resolution = ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.ResolutionCode");
+					int frameRate = ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.FrameRateCode");
 					int aspectRatio = 0;
-					if (ms.nFqhpOsfdL.MesReader.GetValue("AVCCodecInfo.ARCode") != "")
+					if (ms.mediaStreamInfo.MesReader.GetValue("AVCCodecInfo.ARCode") != "")
 					{
-						aspectRatio = ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.ARCode");
+						aspectRatio = ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.ARCode");
 					}
-					int profileLevel = ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.ProfileLevel");
-					int progressive = ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.ProgressiveFlag");
+					int profileLevel = ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.ProfileLevel");
+					int progressive = ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.ProgressiveFlag");
 					CONST_MB_SIZE = GetAvcMbSize();
 					CONST_EB_SIZE = GetAvcEbSize();
 					CONST_RBX = GetAvcRbx(resolution, frameRate, profileLevel, aspectRatio, progressive);
@@ -298,15 +299,15 @@ namespace Muxer.TransportStream
 			}
 			if (StreamID.IsPrimaryAudio(GetPID()))
 			{
-				ASSET_TYPE = ms.nFqhpOsfdL.MesReader.GetInt("FormatIdentifier");
-				ASSET_SUBTYPE = ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.PresentationTypeCode");
+				ASSET_TYPE = ms.mediaStreamInfo.MesReader.GetInt("FormatIdentifier");
+				ASSET_SUBTYPE = ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.PresentationTypeCode");
 				int bitRateKbps = 0;
 				// For this subtype, a PMT bit rate of exactly 192 kbit/s selects the larger buffer
 				// and the faster rate. Any other value, including a missing 0, selects the smaller
 				// pair.
 				if (ASSET_TYPE == 2 && ASSET_SUBTYPE == 128)
 				{
-					bitRateKbps = ms.nFqhpOsfdL.MesReader.GetInt("TSInfo.PMT_ES_BitRate") / 1000;
+					bitRateKbps = ms.mediaStreamInfo.MesReader.GetInt("TSInfo.PMT_ES_BitRate") / 1000;
 				}
 				if (ASSET_TYPE == 2 && ASSET_SUBTYPE == 128)
 				{
@@ -356,8 +357,8 @@ namespace Muxer.TransportStream
 			}
 			if (StreamID.IsSecondaryAudio(GetPID()))
 			{
-				ASSET_TYPE = ms.nFqhpOsfdL.MesReader.GetInt("FormatIdentifier");
-				ASSET_SUBTYPE = ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.PresentationTypeCode");
+				ASSET_TYPE = ms.mediaStreamInfo.MesReader.GetInt("FormatIdentifier");
+				ASSET_SUBTYPE = ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.PresentationTypeCode");
 				if (ASSET_TYPE == 2 && ASSET_SUBTYPE == 162)
 				{
 					CONST_EB_SIZE = 7456;
@@ -376,15 +377,15 @@ namespace Muxer.TransportStream
 			// from the IG and PG buffer classes, not from these constants.
 			if (StreamID.IsInteractive(GetPID()))
 			{
-				ASSET_TYPE = ms.nFqhpOsfdL.MesReader.GetInt("FormatIdentifier");
-				ASSET_SUBTYPE = ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.PresentationTypeCode");
+				ASSET_TYPE = ms.mediaStreamInfo.MesReader.GetInt("FormatIdentifier");
+				ASSET_SUBTYPE = ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.PresentationTypeCode");
 				streamRecognized = true;
 				return streamRecognized;
 			}
 			if (StreamID.IsPresentation(GetPID()))
 			{
-				ASSET_TYPE = ms.nFqhpOsfdL.MesReader.GetInt("FormatIdentifier");
-				ASSET_SUBTYPE = ms.nFqhpOsfdL.MesReader.GetInt("AVCCodecInfo.PresentationTypeCode");
+				ASSET_TYPE = ms.mediaStreamInfo.MesReader.GetInt("FormatIdentifier");
+				ASSET_SUBTYPE = ms.mediaStreamInfo.MesReader.GetInt("AVCCodecInfo.PresentationTypeCode");
 				streamRecognized = true;
 				return streamRecognized;
 			}

@@ -7,6 +7,7 @@ using Muxer.ClipInfo;
 using Muxer.Playlist;
 using Muxer.Project;
 using Muxer.Utils;
+using StreamID = BDEditor.Constants.StreamID;
 
 namespace Muxer.TransportStream
 {

@@ -169,5 +169,17 @@ namespace Muxer.TransportStream
 				throw new Utils.Illegal_value(v, name, v);
 			}
 		}
+
+		/// <summary>Keys given by number are hidden strings: they are looked up under the name the
+		/// hidden-string runtime gives that number.</summary>
+		public byte GetByte(int name)
+		{
+			return GetByte(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(name));
+		}
+
+		public int GetInt(int name)
+		{
+			return GetInt(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(name));
+		}
 	}
 }

@@ -31,8 +31,8 @@ namespace Muxer.TransportStream
             byte[] header = new byte[7];
             fs.Read(header, 0, 7);
             string sHeader = new ASCIIEncoding().GetString(header);
-            // Only the three listed 7-byte signatures are accepted.
-            if ((sHeader != "MOM 1.3") &&(sHeader != "MOM 1.5") && (sHeader != "MOM 2.0"))
+            // Only the listed 7-byte signatures are accepted; "mom0200" is what the map-file writers put.
+            if ((sHeader != "MOM 1.3") &&(sHeader != "MOM 1.5") && (sHeader != "MOM 2.0") && (sHeader != "mom0200"))
                 throw new MuxerException(string.Format("Invalid mom file '{0}'", fileName));
 
             if (startUnit > endUnit)

@@ -50,7 +50,7 @@ namespace Muxer.TransportStream
 			// starts at byte 7 + 25 * i.
 			_indxFile.Read( signature, 0, 7 );
 			string sig = new ASCIIEncoding().GetString( signature );
-			if ( sig != "TelveVioIM" && sig != "TelveVioIT" && sig != Mom.SIGNATURE_MOM )				
+			if ( sig != "TelveVioIM" && sig != "TelveVioIT" && sig != "mom0200" )				
 				throw new Utils.Illegal_index_file_format( String.Format("\"{0}\" is not an valid momfile.", fileName) );
 
             // Проверяем корректность файла (индексный файл состоит из 25-байтных структур)

@@ -10,6 +10,7 @@ namespace Muxer.TransportStream
         iFrame = 1,
         pFrame = 2,
         bFrame = 3,
+        NEW_BUFFER = 4,
         /// <summary>
         /// eof uses 255 so it cannot collide with frame types added after bFrame.
         /// </summary>

@@ -69,12 +69,11 @@ namespace ObmeLio.Udf
             uint extendedAttributesLength = reader.ReadUInt32();
             uint allocationDescriptorsLength = reader.ReadUInt32();
             BaseFileEntryDescriptor.Result result = new BaseFileEntryDescriptor.Result();
-            result.RecordingTime = icbTag.RecordingTime;
-            result.FileEntryAllocations = new Collection<FileEntryAllocation>();
-            result.AllocType = icbTag.Flags;
+            result.AllocationList = new Collection<FileEntryAllocation>();
+            result.AllocationType = icbTag.mAllocType;
             // Extended attributes are passed so they can be skipped before the allocation
             // descriptors are read.
-            result.ExtendedFileLength = BaseFileEntryDescriptor.ReadFileEntryAllocations(reader, extendedAttributesLength, allocationDescriptorsLength, icbTag.Flags, result.FileEntryAllocations);
+            result.NextAllocationExtent = BaseFileEntryDescriptor.ReadFileEntryAllocations(reader, extendedAttributesLength, allocationDescriptorsLength, icbTag.mAllocType, result.AllocationList);
             return result;
         }
 
@@ -89,7 +88,7 @@ namespace ObmeLio.Udf
                 throw new ArgumentException(Properties.Resources.TooManyAllocationDescriptorsAccordingToAllocationType);
             }
             // Writing starts at offset 16 to leave room for the descriptor tag added at the end.
-            ILittleWriter writer = va.GetLittleWriter(logicalBlockNumber, 16);
+            ILittleWriter writer = va.GetWriter(logicalBlockNumber, 16);
             new icbtag(priority, ad).Write(writer, va.AllLongAllocationDescriptors);
             writer.WriteUInt32(0xffffffff); // Uid
             writer.WriteUInt32(0xffffffff); // Gid

@@ -51,10 +51,9 @@ namespace ObmeLio.Udf
             uint extendedAttributesLength = reader.ReadUInt32();
             uint allocationDescriptorsLength = reader.ReadUInt32();
             BaseFileEntryDescriptor.Result result = new BaseFileEntryDescriptor.Result();
-            result.RecordingTime = icbTag.RecordingTime;
-            result.FileEntryAllocations = new Collection<FileEntryAllocation>();
-            result.AllocType = icbTag.Flags;
-            result.ExtendedFileLength = BaseFileEntryDescriptor.ReadFileEntryAllocations(reader, extendedAttributesLength, allocationDescriptorsLength, icbTag.Flags, result.FileEntryAllocations);
+            result.AllocationList = new Collection<FileEntryAllocation>();
+            result.AllocationType = icbTag.mAllocType;
+            result.NextAllocationExtent = BaseFileEntryDescriptor.ReadFileEntryAllocations(reader, extendedAttributesLength, allocationDescriptorsLength, icbTag.mAllocType, result.AllocationList);
             return result;
         }
 
@@ -67,7 +66,7 @@ namespace ObmeLio.Udf
             {
                 throw new ArgumentException(Properties.Resources.TooManyAllocationDescriptorsAccordingToAllocationType);
             }
-            ILittleWriter writer = va.GetLittleWriter(logicalBlockNumber, 16);
+            ILittleWriter writer = va.GetWriter(logicalBlockNumber, 16);
             new icbtag(priority, ad).Write(writer, va.AllLongAllocationDescriptors);
             writer.WriteUInt32(0xffffffff); // Uid
             writer.WriteUInt32(0xffffffff); // Gid

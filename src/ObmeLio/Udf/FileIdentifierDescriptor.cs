@@ -73,7 +73,7 @@ namespace ObmeLio.Udf
             {
                 if (lengthFileIdentifier > 0)
                 {
-                    fileName = Utilities.Decode(reader.ReadBytes(lengthFileIdentifier));
+                    fileName = Utilities.ConvertOSTACompressedCStringToString(reader.ReadBytes(lengthFileIdentifier));
                 }
             }
             for (int i = 0; i < readLength; i++)
@@ -85,7 +85,7 @@ namespace ObmeLio.Udf
                 FidType = fidType,
                 Length = DefaultLength + padding,
                 FileName = fileName,
-                Content = icb.ExtentLocation.LogicalBlockNumber,
+                Content = icb.Location.LogicalBlockNumber,
             };
         }
 
@@ -103,7 +103,7 @@ namespace ObmeLio.Udf
             byte lengthFileIdentifier = 0;
             // Position is positionInBlock + 16, so records can be packed inside one block after
             // the tag.
-            ILittleWriter writer = va.GetLittleWriter(logicalBlockNumber, positionInBlock + 16);
+            ILittleWriter writer = va.GetWriter(logicalBlockNumber, positionInBlock + 16);
             CharacteristicMask fileCharacteristics;
             switch (fidType)
             {
@@ -133,18 +133,18 @@ namespace ObmeLio.Udf
             writer.WriteByte(lengthFileIdentifier);
             fila_desc icb;
             icb = new fila_desc();
-            icb.Length = 2048u;
+            icb.ExtentLength = 2048u;
             // The ICB points at a different block and partition depending on whether long
             // descriptors are used.
             if (va.AllLongAllocationDescriptors)
             {
-                icb.ExtentLocation.LogicalBlockNumber = allSize - va.JustReservedBlocks;
-                icb.ExtentLocation.PartitionReferenceNumber = 1;
+                icb.Location.LogicalBlockNumber = allSize - va.JustReservedBlocks;
+                icb.Location.PartitionReferenceNumber = 1;
             }
             else
             {
-                icb.ExtentLocation.LogicalBlockNumber = allSize - va.ReservedBlocks;
-                icb.ExtentLocation.PartitionReferenceNumber = 0;
+                icb.Location.LogicalBlockNumber = allSize - va.ReservedBlocks;
+                icb.Location.PartitionReferenceNumber = 0;
             }
             if (va.AllLongAllocationDescriptors)
             {
@@ -154,7 +154,7 @@ namespace ObmeLio.Udf
             writer.WriteUInt16(0);
             if (lengthFileIdentifier != 0)
             {
-                writer.WriteBytes(Utilities.EncodeIdentifier(fileName, lengthFileIdentifier));
+                writer.WriteBytes(Utilities.WriteVolumeStringToBuffer(fileName, lengthFileIdentifier));
             }
             writer.Flush();
             uint logicalBlockContentPosition1 = logicalBlockNumber - va.JustReservedBlocks;

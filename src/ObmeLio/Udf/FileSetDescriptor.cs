@@ -40,13 +40,13 @@ namespace ObmeLio.Udf
             new domain_entity_id(reader);
             new long_ad(reader);
             new long_ad(reader);
-            return rootDirectoryICB.ExtentLocation.LogicalBlockNumber;
+            return rootDirectoryICB.Location.LogicalBlockNumber;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void Write(VirtualArrangement va, uint logicalBlockNumber, uint positionInBlock)
         {
-            ILittleWriter writer = va.GetLittleWriter(logicalBlockNumber, 16);
+            ILittleWriter writer = va.GetWriter(logicalBlockNumber, 16);
             new Timestamp(va.Now).Write(writer); // RecordingDateAndTime
             writer.WriteUInt16(3); // InterchangeLevel
             writer.WriteUInt16(3); // MaximumInterchangeLevel

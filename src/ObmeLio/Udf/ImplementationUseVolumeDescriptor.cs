@@ -22,7 +22,7 @@ namespace ObmeLio.Udf
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void Write(VirtualArrangement va, uint logicalBlockNumber)
         {
-            ILittleWriter writer = va.GetLittleWriter(logicalBlockNumber, 16);
+            ILittleWriter writer = va.GetWriter(logicalBlockNumber, 16);
             writer.WriteUInt32(0x00000001);
             new udf_entity_id(Properties.Resources.UdfEntityIdentifier).Write(writer, va.AllLongAllocationDescriptors);
             charspec cs;

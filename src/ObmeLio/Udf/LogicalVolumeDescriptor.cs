@@ -24,7 +24,7 @@ namespace ObmeLio.Udf
 
             new charspec(reader);
 
-            Utilities.DecodeString(reader.ReadBytes(128));
+            Utilities.ConvertOSTACompressedDStringToString(reader.ReadBytes(128));
             
             reader.ReadUInt32();
 
@@ -47,7 +47,7 @@ namespace ObmeLio.Udf
 
         internal static void Write(VirtualArrangement arrangement, uint position)
         {
-            ILittleWriter lwriter = arrangement.CreateWriter(position, DescriptorTag.DescriptorSize);
+            ILittleWriter lwriter = arrangement.GetWriter(position, DescriptorTag.DescriptorSize);
 
             // Volume descriptor sequence number.
             lwriter.WriteUInt32(0x3);
@@ -56,7 +56,7 @@ namespace ObmeLio.Udf
                 var charspec = new charspec();
                 charspec.Write(lwriter);
 
-                lwriter.WriteBytes(Utilities.EncodeString(arrangement.GetVolumeName(), 128));
+                lwriter.WriteBytes(Utilities.WriteVolumeStringToBufferStringId(arrangement.GetVolumeName(), 128));
 
                 // Logical block size in bytes.
                 lwriter.WriteUInt32(2048);

@@ -17,7 +17,7 @@ namespace ObmeLio.Udf
             var max_num_part = 2u;
 
             {
-                ILittleWriter lwriter = arrangement.CreateWriter(position, DescriptorTag.DescriptorSize);
+                ILittleWriter lwriter = arrangement.GetWriter(position, DescriptorTag.DescriptorSize);
 
                 new Timestamp(arrangement.GetRecordingTime()).Write(lwriter);
 

@@ -55,7 +55,7 @@ namespace ObmeLio.Udf
 
         internal static void Write(VirtualArrangement arrangement, uint position)
         {
-            ILittleWriter lwriter = arrangement.CreateWriter(position, DescriptorTag.DescriptorSize);
+            ILittleWriter lwriter = arrangement.GetWriter(position, DescriptorTag.DescriptorSize);
 
             // Sequence number 2 follows the primary descriptor's 0.
             var seqNum = 2u;

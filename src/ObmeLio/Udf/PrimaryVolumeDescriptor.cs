@@ -30,7 +30,7 @@ namespace ObmeLio.Udf
             reader.ReadUInt32();
             reader.ReadUInt32();
 
-            r.VolumeIdentifier = Utilities.DecodeString(reader.ReadBytes(32));
+            r.VolumeIdentifier = Utilities.ConvertOSTACompressedDStringToString(reader.ReadBytes(32));
 
             reader.ReadUInt16();
             reader.ReadUInt16();
@@ -39,7 +39,7 @@ namespace ObmeLio.Udf
             reader.ReadUInt32();
             reader.ReadUInt32();
 
-            r.VolumeSetIdentifier = Utilities.DecodeString(reader.ReadBytes(128));
+            r.VolumeSetIdentifier = Utilities.ConvertOSTACompressedDStringToString(reader.ReadBytes(128));
 
             new charspec(reader);
             new charspec(reader);
@@ -63,7 +63,7 @@ namespace ObmeLio.Udf
 
         internal static void Write(VirtualArrangement arrangement, uint position)
         {
-            ILittleWriter lwriter = arrangement.CreateWriter(position, DescriptorTag.DescriptorSize);
+            ILittleWriter lwriter = arrangement.GetWriter(position, DescriptorTag.DescriptorSize);
 
             {
                 // 4 - sequence
@@ -91,7 +91,7 @@ namespace ObmeLio.Udf
                 lwriter.WriteUInt32(vde);
 
                 // Encoded into 32 bytes; longer names are limited to that width.
-                lwriter.WriteBytes(Utilities.EncodeString(arrangement.GetVolumeName(), 32));
+                lwriter.WriteBytes(Utilities.WriteVolumeStringToBufferStringId(arrangement.GetVolumeName(), 32));
 
                 // Volume sequence number 1 of at most 1, then interchange level 2 and maximum
                 // level 2.
@@ -102,7 +102,7 @@ namespace ObmeLio.Udf
                 lwriter.WriteUInt32(1); // character set list
                 lwriter.WriteUInt32(1); // max character set list
 
-                lwriter.WriteBytes(Utilities.EncodeString(arrangement.GetVolumeSetName(), 128)); // volume set id
+                lwriter.WriteBytes(Utilities.WriteVolumeStringToBufferStringId(arrangement.GetVolumeSetName(), 128)); // volume set id
 
                 new charspec().Write(lwriter); // complex character set
                 new charspec().Write(lwriter); // complex character escape

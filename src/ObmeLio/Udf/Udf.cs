@@ -336,6 +336,34 @@ namespace ObmeLio.Udf
             }
         }
 
+        /// <summary>
+        /// The value as an OSTA compressed dstring of the given field length.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static byte[] Encode(string parValue, uint parFieldLength)
+        {
+            return WriteVolumeStringToBufferStringId(parValue, (byte)parFieldLength);
+        }
+
+        /// <summary>
+        /// The byte count of the value as an OSTA compressed identifier; true when the name must be
+        /// shortened to fit.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static uint Encode(string parValue, uint parMaxBytes, out bool oOutTruncateNeeded)
+        {
+            return GetVolumeStringBytesNeededForValue(parValue, (byte)parMaxBytes, out oOutTruncateNeeded);
+        }
+
+        /// <summary>
+        /// Partition reference of the metadata partition: the second map on a volume with one.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static uint GetMetadataPartitionNumber(bool parIsUdf25)
+        {
+            return parIsUdf25 ? 1u : 0u;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static string ReadVolumeString(ILittleReader parReader, uint parLength)
         {

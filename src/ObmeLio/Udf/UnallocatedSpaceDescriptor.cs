@@ -7,7 +7,7 @@ namespace ObmeLio.Udf
         internal static void Write(VirtualArrangement arrangement, uint position)
         {
             // Writes the sequence number 4 and an allocation descriptor count of zero.
-            var lwriter = arrangement.CreateWriter(position, 16);
+            var lwriter = arrangement.GetWriter(position, 16);
             lwriter.WriteUInt32(0x4);
             lwriter.WriteUInt32(0);
             lwriter.Flush();

@@ -29,7 +29,7 @@ namespace ObmeLio.Udf
         public void Write(ILittleWriter writer)
         {
             writer.WriteByte(CS0);
-            Utilities.WriteString("videotools.example - contact@videotools.example", writer, 63);
+            Utilities.WriteVolumeString("videotools.example - contact@videotools.example", writer, 63);
         }
     }
 
@@ -182,7 +182,7 @@ namespace ObmeLio.Udf
         {
             reader.ReadByte();
 
-            Identifier = Utilities.ReadString(reader, 23);
+            Identifier = Utilities.ReadVolumeString(reader, 23);
 
             reader.ReadUInt16();
             reader.ReadByte();
@@ -196,10 +196,10 @@ namespace ObmeLio.Udf
         public void Write(ILittleWriter writer, bool bls_compat)
         {
             writer.WriteByte(0);
-            Utilities.WriteString(Identifier, writer, 23);
+            Utilities.WriteVolumeString(Identifier, writer, 23);
             // The revision depends on compatibility mode, so reader and writer have to agree on
             // that mode.
-            writer.WriteUInt16((ushort)Utilities.GetUdfRevision(bls_compat));
+            writer.WriteUInt16((ushort)Utilities.GetAppropriateUdfRevisionFromIsUdf25(bls_compat));
             // Domain flags of 3.
             writer.WriteByte(3);
             for (int i = 0; i < 5; ++i)
@@ -224,7 +224,7 @@ namespace ObmeLio.Udf
         {
             reader.ReadByte();
 
-            Identifier = Utilities.ReadString(reader, 23);
+            Identifier = Utilities.ReadVolumeString(reader, 23);
 
             reader.ReadUInt16();
             reader.ReadByte();
@@ -241,8 +241,8 @@ namespace ObmeLio.Udf
         public void Write(ILittleWriter writer, bool bls_compat)
         {
             writer.WriteByte(0);
-            Utilities.WriteString(Identifier, writer, 23);
-            writer.WriteUInt16((ushort)Utilities.GetUdfRevision(bls_compat));
+            Utilities.WriteVolumeString(Identifier, writer, 23);
+            writer.WriteUInt16((ushort)Utilities.GetAppropriateUdfRevisionFromIsUdf25(bls_compat));
             writer.WriteByte(0);
             writer.WriteByte(0);
             for (int i = 0; i < 4; ++i)
@@ -268,7 +268,7 @@ namespace ObmeLio.Udf
             reader.ReadByte();
 
             // Only the identifier is kept; the suffix is consumed to stay aligned.
-            Identifier = Utilities.ReadString(reader, 23);
+            Identifier = Utilities.ReadVolumeString(reader, 23);
 
             reader.ReadByte();
             reader.ReadByte();
@@ -282,7 +282,7 @@ namespace ObmeLio.Udf
         public void Write(ILittleWriter writer)
         {
             writer.WriteByte(0);
-            Utilities.WriteString(Identifier, writer, 23);
+            Utilities.WriteVolumeString(Identifier, writer, 23);
             writer.WriteByte(0);
             writer.WriteByte(0);
             for (int i = 0; i < 6; ++i)

@@ -3,9 +3,12 @@ using System.Runtime.CompilerServices;
 using System.IO;
 using Demuxer.BitStream;
 
-namespace PelvoNor.Utils
+namespace BDEditor.Utils
 {
-	public static class FileUtils
+	using Constants = BDEditor.Constants.Constants;
+	using BitStream = Demuxer.BitStream.BitStream;
+
+	public static partial class FileUtils
 	{
 		[MethodImpl( MethodImplOptions.NoInlining )]
 		public static void GetM2VTimeStamp(out byte hours, out byte minutes, out byte seconds, out byte frames, out bool isDropFrame, byte[] buffer)

@@ -214,7 +214,7 @@ namespace STM.ToMuxer
                                     clip.primary_video.file_name = videoAsset.FileName;
                                     // Offsets are divided by 90. For example, an OffsetFromVideo
                                     // of 900000 gives 10000.
-                                    clip.primary_video.offset_ms = videoAsset.OffsetFromVideo / 90;
+                                    clip.primary_video.offset_ms = (long)(videoAsset.OffsetFromVideo / 90);
                                     // Encode types 57 and 58 get PID 0x1012. That PID sends the
                                     // stream into the clip's extension data rather than the main
                                     // program sequence.
@@ -266,7 +266,7 @@ namespace STM.ToMuxer
                                     clip.secondary_video = new global::Muxer.Project.SecondaryVideoClipItem[1];
                                     clip.secondary_video[0] = new global::Muxer.Project.SecondaryVideoClipItem();
                                     clip.secondary_video[0].file_name = secondaryAsset.FileName;
-                                    clip.secondary_video[0].offset_ms = secondaryAsset.OffsetFromVideo / 90;
+                                    clip.secondary_video[0].offset_ms = (long)(secondaryAsset.OffsetFromVideo / 90);
                                     clip.secondary_video[0].PID = 0x1B00;
                                     if (clip.secondary_video[0].PID != 0x1012)
                                     {
@@ -333,7 +333,7 @@ namespace STM.ToMuxer
                                         System.Array.Resize(ref audioItems, audioItems.Length + 1);
                                         audioItems[audioItems.Length - 1] = new global::Muxer.Project.AudioClipItem();
                                         audioItems[audioItems.Length - 1].file_name = audioAsset.FileName;
-                                        audioItems[audioItems.Length - 1].offset_ms = audioAsset.OffsetFromVideo / 90;
+                                        audioItems[audioItems.Length - 1].offset_ms = (long)(audioAsset.OffsetFromVideo / 90);
                                         if (audioAsset.LanguageCode != null)
                                             audioItems[audioItems.Length - 1].language = audioAsset.LanguageCode;
                                         // The audio PID comes from the loop index, including

@@ -15,7 +15,6 @@ using Scenarist.AuthoringDBFile.FileRecords;
 using Scenarist.AuthoringDBFile.FolderBlock;
 using Scenarist.AuthoringDBFile.GPRListBlock;
 using Scenarist.AuthoringDBFile.LayoutBlock;
-using Scenarist.AuthoringDBFile.OtherBlock;
 using Scenarist.AuthoringDBFile.PGIGTextSTBlock;
 using Scenarist.AuthoringDBFile.PLMarkBlock;
 using Scenarist.AuthoringDBFile.PiPMetadataBlock;

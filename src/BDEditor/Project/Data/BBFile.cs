@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using BDEditor.Project.Element;
+using BDEditor.Properties;
 
 namespace BDEditor.Project.Data
 {

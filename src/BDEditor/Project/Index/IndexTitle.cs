@@ -143,7 +143,7 @@ namespace BDEditor.Project.Index
 
             if (ObjectType == ObjectType.MovieObject)
             {
-                MovieObjects.MovieObject obj = project.GetMovieObject(Object);
+                MovieObject obj = project.GetMovieObject(Object);
                 if (obj != null)
                 {
                     // The trailing true is passed only from this overload; the positioned overload
@@ -183,7 +183,7 @@ namespace BDEditor.Project.Index
 
             if (ObjectType == ObjectType.MovieObject)
             {
-                MovieObjects.MovieObject obj = project.GetMovieObject(Object);
+                MovieObject obj = project.GetMovieObject(Object);
                 if (obj != null)
                 {
                     if (!obj.IsAligned())
@@ -220,7 +220,7 @@ namespace BDEditor.Project.Index
             TreeNode ttt = new TreeNode();
             if (ObjectType == ObjectType.MovieObject)
             {
-                MovieObjects.MovieObject mo = project.GetMovieObject(Object);
+                MovieObject mo = project.GetMovieObject(Object);
                 if (mo != null)
                     mo.ToTree(newNode, project);
             }
@@ -249,7 +249,7 @@ namespace BDEditor.Project.Index
             try
             {
                 int[] pcs, mobjs, jobjs;
-                MovieObjects.MovieObject mo = project.GetMovieObject(Object);
+                MovieObject mo = project.GetMovieObject(Object);
                 mo.GetReferences(out pcs, out mobjs, out jobjs, project);
                 for (int i = 0; i < mobjs.Length; i++)
                 {

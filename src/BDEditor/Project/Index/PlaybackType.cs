@@ -14,6 +14,8 @@ namespace BDEditor.Project.Index
         [Description("0 - Movie")]
         Movie,
         [Description("1 - Interactive")]
-        Interactive
+        Interactive,
+        [Description("2 - Simulated non-blocking")]
+        SimulatedNonBlocking
     }
 }

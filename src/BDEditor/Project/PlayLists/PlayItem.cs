@@ -9,6 +9,7 @@ using BDEditor.Project.UOP;
 
 using BDEditor.Project.Clips;
 using BDEditor.Utils;
+using BDEditor.Properties;
 
 namespace BDEditor.Project.PlayLists
 {

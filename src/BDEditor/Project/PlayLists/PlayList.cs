@@ -12,7 +12,6 @@ using BDEditor.Project.UOP;
 using BDEditor.Project.Clips;
 using BDEditor.Events;
 using System.Xml.Serialization;
-using BDEditor.Project.PlayLists.STN;
 using BDEditor.Project040;
 
 namespace BDEditor.Project.PlayLists

@@ -6,6 +6,7 @@ namespace BDEditor.Project.UOP
         /// Permitted is 0, so the default value permits the operation.
         /// </summary>
         Permitted,
-        Prohibited
+        Prohibited,
+        None
     }
 }

@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
 using Scenarist.AuthoringDBFile.FolderBlock;
-using Scenarist.AuthoringDBFile.OtherBlock;
 
 namespace Scenarist.AuthoringDBFile.AACSInfoBlock;
 

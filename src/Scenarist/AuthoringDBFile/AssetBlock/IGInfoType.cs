@@ -52,10 +52,7 @@ namespace Scenarist.AuthoringDBFile.AssetBlock
 			this.BitRateAdjustment = 1;
 		}
 	}
-	/// <summary>
-	/// A struct, so it is copied when assigned; see the PGInfoType note.
-	/// </summary>
-	public struct IGInfoType
+	public class IGInfoType
 	{
 		[XmlElement("IG")]
 		public IGAsset[] IG;

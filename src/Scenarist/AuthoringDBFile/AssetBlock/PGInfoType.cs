@@ -53,11 +53,7 @@ namespace Scenarist.AuthoringDBFile.AssetBlock
 			this.LanguageCode = "ja";
 		}
 	}
-	/// <summary>
-	/// A struct, so calling the setters on a copy returned by a property would change only that
-	/// copy. They still reach the PGAsset objects, because those are held by reference.
-	/// </summary>
-	public struct PGInfoType
+	public class PGInfoType
 	{
 		[XmlElement("PG")]
 		public PGAsset[] PG;

@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using Scenarist.AuthoringDBFile.AACSInfoBlock;
 using Scenarist.AuthoringDBFile.ClipInfoBlock;
-using Scenarist.AuthoringDBFile.OtherBlock;
 using Scenarist.AuthoringDBFile.PGIGTextSTBlock;
 using Scenarist.AuthoringDBFile.ScenarioInfo;
 using Scenarist.AuthoringDBFile.SubPathBlock;
@@ -321,6 +320,8 @@ public class Asset_BlockType
 		VideoInfo = new VideoInfoType();
 		StillImageInfo = new StillImageInfoType();
 		AudioInfo = new AudioInfoType();
+		PGInfo = new PGInfoType();
+		IGInfo = new IGInfoType();
 		SoundInfo = new SoundInfoType();
 		TextSTInfo = new TextSTInfoType();
 		FontInfo = new FontInfoType();
@@ -350,8 +351,7 @@ public class Asset_BlockType
 				return AudioInfo.Audio[num].ID;
 			}
 		}
-		// PGInfo, IGInfo and TextSTInfo are dereferenced without a null check, and the constructor
-		// does not create PGInfo or IGInfo.
+		// PGInfo, IGInfo and TextSTInfo are dereferenced without a null check.
 		if (PGInfo.PG != null)
 		{
 			num = PGInfo.GetAssetIndex(clipID, PID);

@@ -46,4 +46,10 @@ namespace Scenarist.AuthoringDBFile.PiPMetadataBlock
     public int ParentObjectID;
     public LoopPiPMetadataBlockHeaderType LoopPiPMetadataBlockHeader;
   }
+
+  public class PiPMetadata_BlockType
+  {
+    [XmlElement("PiPMetadata")]
+    public PiPMetadataType[] PiPMetadata;
+  }
 }

@@ -42,6 +42,19 @@ namespace Scenarist.AuthoringDBFile.ProjectInfo
     public string LanguageCode;
     public bool IsAutoUpdateIGBufferSize;
     public bool IsAutoUpdatePGBufferSize;
+    [System.Xml.Serialization.XmlIgnore]
+    public LanguageManagerType LanguageManager;
+  }
+
+  /// <summary>
+  /// The program's text table, looked up by number through the hidden-string stand-in.
+  /// </summary>
+  public struct LanguageManagerType
+  {
+    public string GetText(int id)
+    {
+      return ProtectedStrings.Get(id);
+    }
   }
 
   public struct TextGraphParamInfoType

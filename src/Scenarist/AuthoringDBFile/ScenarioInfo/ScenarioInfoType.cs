@@ -146,7 +146,7 @@ namespace Scenarist.AuthoringDBFile.ScenarioInfo
         /// </summary>
         /// <param name="project">プロジェクト</param>
         /// <param name="logOutput">ログ出力処理</param>
-        public void FillScenario(AuthoringDBFile project, Scenarist.STM.Events.OnAddLog logOutput)
+        public void FillScenario(AuthoringDBFile project, STM.Events.OnAddLog logOutput)
         {
             //Index情報
             if (INDEXINFO.INDEX.Length >= 2)

@@ -67,6 +67,21 @@ namespace Scenarist5.AuthoringDBFile.BDCMFInfoBlock
     public int SRMHDCP;
   }
 
+  /// <summary>
+  /// The facility, operation and tool of a process history entry; nothing reads them.
+  /// </summary>
+  public struct FacilityType1
+  {
+  }
+
+  public struct OperationType1
+  {
+  }
+
+  public struct ToolType1
+  {
+  }
+
   public struct ProcessHistoryType1
   {
     public FacilityType1 Facility;

@@ -3,13 +3,8 @@ using System.Xml.Serialization;
 using System.Windows.Forms;
 using System.IO;
 using Scenarist.AuthoringDBFile.IndexBlock;
-using Scenarist.AuthoringDBFile.MovieObjectBlock;
 using Scenarist.AuthoringDBFile.PlayListBlock;
-using Scenarist.AuthoringDBFile.TitleInformationBlock;
-using Scenarist.AuthoringDBFile.GraphicsBlock;
 using Scenarist.AuthoringDBFile.ProjectInfo;
-using Scenarist.AuthoringDBFile.CertificateBlock;
-using Scenarist5.ObraRel.ProjectInformation;
 
 namespace Scenarist5.AuthoringDBFile.ProjectInfo
 {

@@ -1,0 +1,9 @@
+namespace Scenarist.AuthoringDBFile.SKInfo
+{
+    /// <summary>
+    /// A block of the authoring DB that this program reads past: nothing reads its content.
+    /// </summary>
+    public class SK_InfoType
+    {
+    }
+}

@@ -1,0 +1,106 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace ObraRel.Tests
+{
+    public class AuthoringDBTests
+    {
+        private static readonly string Sample = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "db", "sample.xml");
+
+        private static T Field<T>(FormSTMMain form, string name)
+        {
+            return (T)typeof(FormSTMMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        private static void Load(FormSTMMain form, string path)
+        {
+            typeof(FormSTMMain).GetMethod("LoadAuthoringDB", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { path });
+        }
+
+        private static void WithForm(Action<FormSTMMain> body)
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "db-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var form = new FormSTMMain(new[] { Path.Combine(dir, "db.xml") });
+            try
+            {
+                body(form);
+            }
+            finally
+            {
+                form.Dispose();
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void OpenFileReadsTheDatabaseIntoTheModel()
+        {
+            WithForm(form =>
+            {
+                Load(form, Sample);
+
+                Assert.Equal(Sample, Field<TextBox>(form, "textBoxXMLFile").Text);
+                var adb = Field<Scenarist5.AuthoringDBFile.AuthoringDBFile>(form, "_adb");
+                Assert.Equal("200", adb.DiscProjectInfo.ProjectInfo.BDROMVersion);
+                Assert.Equal(2, adb.Disc.BDCMFInfo_Block.BDCMFInfo.DiscInfo.BDInfo.MaxTransferRate);
+
+                var video = adb.Disc.Asset_Block.VideoInfo.GetAsset(10);
+                Assert.Equal("sample.264", video.EsFilePathList.EsFilePath);
+                Assert.Equal(1, video.FrameRate);
+                Assert.Equal("sample.ac3", adb.Disc.Asset_Block.AudioInfo.Audio[0].EsFilePath);
+                Assert.Equal("eng", adb.Disc.Asset_Block.AudioInfo.Audio[0].LanguageCode);
+                // Blocks the DB leaves out still stand, empty, as FillFromScenarist reads them.
+                Assert.Null(adb.Disc.Asset_Block.IGInfo.IG);
+                Assert.Null(adb.Disc.Asset_Block.PGInfo.PG);
+                Assert.Equal(-1, adb.Disc.Asset_Block.GetAssetID(0, 0x1011));
+
+                var clip = adb.Disc.ClipInfo_Block.GetClip(20);
+                Assert.Equal(0, clip.BDID);
+                Assert.Equal(10, clip.Loop_VideoStream.ClipStreamInfo[0].StreamAssetID);
+                Assert.Equal(11, clip.LoopPrimaryAudioStream.ClipStreamInfo[0].StreamAssetID);
+                var item = adb.Disc.PlayItem_Block.GetPlayItem(adb.Disc.PlayList_Block.PlayList[0].PlayItemIDList.PlayItem_id_ref[0]);
+                Assert.Equal(20, item.clip_info_id_ref);
+                Assert.Equal(45000UL, item.OUT_time);
+
+                var index = adb.Disc.Index_Block;
+                Assert.Equal(50, index.FirstPlayback_Block.FirstPlayback.FirstPlayback_obj_id_ref);
+                Assert.Equal(50, index.TopMenu_Block.TopMenu.TopMenu_obj_id_ref);
+                Assert.Equal(50, index.Title_Block.Title[0].Title_obj_id_ref);
+                Assert.Equal(60, index.MovieObject_Block.MovieObject[0].CmdList_id_ref);
+                Assert.Equal("220000000000000000000000", adb.Disc.CmdList_Block.CmdList[0].CmdInfo.Cmd[0].operation_code);
+            });
+        }
+
+        [Fact]
+        public void OtherExtensionOrMissingFileLogsRedLineAndLoadsNothing()
+        {
+            WithForm(form =>
+            {
+                var wrong = Path.Combine(Path.GetTempPath(), "db-" + Guid.NewGuid().ToString("N") + ".txt");
+                File.Copy(Sample, wrong);
+                try
+                {
+                    Load(form, wrong);
+                }
+                finally
+                {
+                    File.Delete(wrong);
+                }
+                Load(form, wrong);
+
+                Assert.Null(Field<Scenarist5.AuthoringDBFile.AuthoringDBFile>(form, "_adb"));
+                var list = Field<ListView>(form, "listView1");
+                Assert.Equal(2, list.Items.Count);
+                Assert.EndsWith(": Wrong file selected " + wrong, list.Items[0].Text);
+                Assert.EndsWith(": No file found - " + wrong, list.Items[1].Text);
+                Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), list.Items[0].ForeColor.ToArgb());
+                Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), list.Items[1].ForeColor.ToArgb());
+            });
+        }
+    }
+}

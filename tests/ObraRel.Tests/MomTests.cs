@@ -1,0 +1,113 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using Muxer.Mom;
+using Xunit;
+
+namespace ObraRel.Tests
+{
+    public class MomTests
+    {
+        // Copies a stream of data/streams into a fresh folder, since the parsers write beside their input.
+        static string Copy(params string[] names)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "mom-" + Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            foreach (string name in names)
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "streams", name), Path.Combine(dir, name));
+            MESManager.MESManager.TempDir = Path.Combine(dir, "cache");
+            return Path.Combine(dir, names[0]);
+        }
+
+        // MOM: "mom0200", then 25-byte records; the record's PTS is 40 bits (high byte, then low 32 bits) at offset 19.
+        static long Pts(byte[] mom, int record)
+        {
+            int at = 7 + 25 * record + 19;
+            return ((long)mom[at] << 32) | BitConverter.ToUInt32(mom, at + 1);
+        }
+
+        // One record per access unit plus the closing record; every stream starts at the muxer's 131070.
+        [Theory]
+        [InlineData("mpeg2.m2v", 16)]
+        [InlineData("avc.264", 16)]
+        [InlineData("ac3.ac3", 17)]
+        [InlineData("eac3.ec3", 17)]
+        [InlineData("dts.dts", 48)]
+        [InlineData("wav.wav", 51)]
+        [InlineData("w64.w64", 52)]
+        [InlineData("truehd.thd", 617)]
+        public void GenerateMOMWritesThePairBesideTheStream(string name, int records)
+        {
+            string file = name == "truehd.thd" ? Copy(name, "truehd.ac3") : Copy(name);
+
+            Assert.True(new MOMGenerator.MOMGenerator().GenerateMOM(file, new ProgressBar()));
+
+            byte[] mom = File.ReadAllBytes(file + ".mpm");
+            Assert.Equal("mom0200", System.Text.Encoding.ASCII.GetString(mom, 0, 7));
+            Assert.Equal(records, (mom.Length - 7) / 25);
+            Assert.Equal(0, (mom.Length - 7) % 25);
+            Assert.Equal(131070L, Pts(mom, 0));
+            Assert.True(File.Exists(file + ".mes"));
+        }
+
+        [Theory]
+        [InlineData(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25, 26, 27, 28, 29, 30 })]
+        [InlineData(new byte[] { 0x0B, 0x77 })]
+        public void AnUnknownOrShortFileIsRefused(byte[] content)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "mom-" + Path.GetRandomFileName() + ".bin");
+            File.WriteAllBytes(file, content);
+            var generator = new MOMGenerator.MOMGenerator();
+            string logged = null;
+            generator.OnLogOutput += (id, text, r, g, b, bold) => logged = text;
+
+            Assert.False(generator.GenerateMOM(file, new ProgressBar()));
+            Assert.Equal("Cannot Recognize the Input File", logged);
+            Assert.False(File.Exists(file + ".mpm"));
+        }
+
+        // The form assigns FILE.mpm/FILE.mes while FILE.mes lies beside the stream, and may delete it after.
+        [Fact]
+        public void TheAssignedPairIsFoundAfterTheMesBesideTheStreamIsGone()
+        {
+            string file = Copy("ac3.ac3");
+            Assert.True(new MOMGenerator.MOMGenerator().GenerateMOM(file, new ProgressBar()));
+            File.Copy(file + ".mes", file + ".MES", true);
+
+            MESManager.MESManager.AssignMOM(file + ".mpm", file + ".mes", file);
+            File.Delete(file + ".mes");
+            File.Delete(file + ".MES");
+
+            Assert.Equal(File.ReadAllBytes(file + ".mpm"), File.ReadAllBytes(MESManager.MESManager.GetMOMFileName(file)));
+            Assert.NotNull(MESManager.MESManager.GetMESFileName(file));
+        }
+
+        // The project build lets the parser write straight into the cache.
+        [Fact]
+        public void MapsMadeForTheCacheAreFoundThere()
+        {
+            string file = Copy("ac3.ac3");
+
+            new Ac3(file).CreateMaps(new Options(), true, MESManager.MESManager.TempDir);
+
+            Assert.NotNull(MESManager.MESManager.GetMOMFileName(file));
+            Assert.NotNull(MESManager.MESManager.GetMESFileName(file));
+            Assert.False(File.Exists(file + ".mpm"));
+        }
+
+        // DeltaPackager.xml holds every format's options; each is read back with its own serializer.
+        [Fact]
+        public void OptionsReadBackWhatTheyWrite()
+        {
+            var options = new Options();
+            options.HEVCOptions = new HEVCOptions();
+            var text = new StringWriter();
+            Options.xmlSerializer.Serialize(text, options);
+
+            var read = (Options)Options.xmlSerializer.Deserialize(new StringReader(text.ToString()));
+
+            Assert.IsType<HEVCOptions>(read.HEVCOptions);
+            Assert.IsType<AVCOptions>(read.AVCOptions);
+        }
+    }
+}

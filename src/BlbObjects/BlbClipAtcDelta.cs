@@ -36,7 +36,7 @@ namespace BlbObjects
             // Leading bytes are skipped before the data start offset.
             c.Fill(14u);
             SetDataStart(c.ReadUInt32());
-            SetClipId(Blb.ParsePrefix(c.ReadUInt16(5u)));
+            SetClipId(Blb.ParsePrefix(c.ReadString(5u)));
             // Remaining fields are read and discarded so the reader ends past this record.
             c.ReadUInt16();
             c.ReadUInt16();

@@ -235,11 +235,11 @@ namespace BlbObjects
             #endregion
 
             // decode all playlist files
-            SourceVolume playlistDirectory = sourceRootDirectory.BdmDirectory_Obtain("PLAYLIST"); // required
+            SourceDirectory playlistDirectory = sourceRootDirectory.BdmDirectory_Obtain("PLAYLIST"); // required
 
             // Every child node must be a numbered '.mpls' file; any other entry stops decoding
             // with an exception.
-            foreach (SourceNode node in playlistDirectory.ChildNodeSourceCollection_Obtain())
+            foreach (SourceNode node in playlistDirectory.UDFChildren)
             {
                 KeyValuePair<int, SourceFile> kvpIdFile = GetBdmvDirectoryIdentifiedFile(node, "MPLS");
                 HashAddSourceFile(kvpIdFile.Value, anyHashSha1);
@@ -252,11 +252,11 @@ namespace BlbObjects
             }
 
             // decode all clip information files
-            SourceVolume clipInfoDirectory = sourceRootDirectory.BdmDirectory_Obtain("CLIPINF"); // required
+            SourceDirectory clipInfoDirectory = sourceRootDirectory.BdmDirectory_Obtain("CLIPINF"); // required
 
             // Each clip information file must be paired with a stream file of the same number in
             // STREAM; a missing stream file throws.
-            foreach (SourceNode node in clipInfoDirectory.ChildNodeSourceCollection_Obtain())
+            foreach (SourceNode node in clipInfoDirectory.UDFChildren)
             {
                 KeyValuePair<int, SourceFile> kvpIdFile = GetBdmvDirectoryIdentifiedFile(node, "CLPI");
                 HashAddSourceFile(kvpIdFile.Value, anyHashSha1);
@@ -418,20 +418,20 @@ namespace BlbObjects
                 "MovieObject.bdmv", "BDMV", sourceRootDirectory, anyHashSha1);
 
             // hash all playlist files
-            SourceVolume playlistDirectory =
+            SourceDirectory playlistDirectory =
                 sourceRootDirectory.BdmDirectory_Obtain("PLAYLIST"); // required
 
-            foreach (SourceNode node in playlistDirectory.ChildNodeSourceCollection_Obtain())
+            foreach (SourceNode node in playlistDirectory.UDFChildren)
             {
                 KeyValuePair<int, SourceFile> kvpIdFile = GetBdmvDirectoryIdentifiedFile(node, "MPLS");
                 HashAddSourceFile(kvpIdFile.Value, anyHashSha1);
             }
 
             // hash all clip information files
-            SourceVolume clipInfoDirectory =
+            SourceDirectory clipInfoDirectory =
                 sourceRootDirectory.BdmDirectory_Obtain("CLIPINF"); // required
 
-            foreach (SourceNode node in clipInfoDirectory.ChildNodeSourceCollection_Obtain())
+            foreach (SourceNode node in clipInfoDirectory.UDFChildren)
             {
                 KeyValuePair<int, SourceFile> kvpIdFile = GetBdmvDirectoryIdentifiedFile(node, "CLPI");
                 HashAddSourceFile(kvpIdFile.Value, anyHashSha1);

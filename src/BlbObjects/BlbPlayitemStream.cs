@@ -103,6 +103,24 @@ namespace BlbObjects {
 			return false;
 		}
 
+		protected internal virtual bool IsUhdOnly() {
+			return false;
+		}
+
+		protected internal virtual bool IsHdOnly() {
+			return false;
+		}
+
+		// A stream that only a UHD player decodes is an error for an HD disc; one that only an HD
+		// player decodes is a warning.
+		internal bool HasError() {
+			return IsUhdOnly();
+		}
+
+		internal bool HasWarning() {
+			return IsHdOnly();
+		}
+
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal BlbPlayitemStream(BlbPlayitemStream.StreamInfo info) {
 			this.SetEntry(info.EntryType);

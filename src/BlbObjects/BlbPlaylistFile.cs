@@ -205,7 +205,7 @@ namespace BlbObjects
             {
                 foreach (BlbPlayitem p in PlayitemsRO)
                 {
-                    if (p.Has_AA)
+                    if (p.HasStreamError)
                     {
                         return true;
                     }
@@ -213,13 +213,23 @@ namespace BlbObjects
                 return false;
             }
         }
+        internal bool LibD1D3MessageFileNotDecoded_Get()
+        {
+            return Has_AA;
+        }
+
+        internal bool UhdMessageFileNotDecoded_Get()
+        {
+            return Has_Col_Auth;
+        }
+
         internal bool Has_Col_Auth
         {
             get
             {
                 foreach (BlbPlayitem p in PlayitemsRO)
                 {
-                    if (p.Has_Col_Auth)
+                    if (p.HasStreamWarning)
                     {
                         return true;
                     }

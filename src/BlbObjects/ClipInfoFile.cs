@@ -226,7 +226,7 @@ namespace BlbObjects
                 var streamInfo = BlbClipStream.ReadStreamInfo(binStreams, clipFileId, elementIndex);
                 BlbClipStream stream;
 
-                switch (streamInfo.codingType)
+                switch (streamInfo.Coding)
                 {
                 case Blb.StreamCoding.Mpeg2:
                 case Blb.StreamCoding.Mpeg4:
@@ -263,7 +263,7 @@ namespace BlbObjects
                 }
                 // Streams are keyed by StreamInfoId, so a later stream with the same id replaces
                 // the earlier one and only the last one is kept.
-                this.streamInfos[stream.StreamInfoId()] = stream;
+                this.streamInfos[stream.GetPid()] = stream;
             }
 
             //// Program info.
@@ -354,6 +354,36 @@ namespace BlbObjects
             foreach (var stream in this.StreamInfos())
             {
                 if (stream.Value.IsVideoStream())
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// True when a stream needs a UHD player, which the HD library cannot decode.
+        /// </summary>
+        internal bool LibD1D3MessageFileNotDecoded_Get()
+        {
+            foreach (var stream in this.StreamInfos())
+            {
+                if (stream.Value.RequiresUhd())
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// True when a stream is not allowed on a UHD disc.
+        /// </summary>
+        internal bool UhdMessageFileNotDecoded_Get()
+        {
+            foreach (var stream in this.StreamInfos())
+            {
+                if (stream.Value.NotAllowedInUhd())
                 {
                     return true;
                 }

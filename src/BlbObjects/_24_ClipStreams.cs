@@ -141,6 +141,10 @@ namespace BlbObjects
 
     protected internal virtual bool NotAllowedInUhd() { return false; }
 
+    internal bool IsVideoStream() { return this is BlbClipVideoStream; }
+
+    internal bool IsAudioStream() { return this is BlbClipAudioStream; }
+
     /// <summary>
     /// Pid and coding come from the common header read by ReadStreamInfo, before the type-specific
     /// body is parsed.
@@ -156,7 +160,7 @@ namespace BlbObjects
       StreamInfo info;
 
       reader.Fill(4); // 4 bytes
-      info.Pid = reader.ReadUInt32();
+      info.Pid = reader.ReadUInt16();
 
       // The length byte is only checked for zero. The coding byte must still be read after it to
       // keep the reader aligned.

@@ -61,7 +61,7 @@ namespace BriveVel
 
             int shownWarningCount = 0;
 
-            foreach (var e in vm.Errors)
+            foreach (var e in vm.ModelErrors)
             {
                 // The counter is raised before the test, so the 100th item is never added. That is
                 // why the cap is 99, not 100.
@@ -69,7 +69,7 @@ namespace BriveVel
                     break;
                 ErrorsDisplayList.Add(e);
             }
-            foreach (var e in vm.Warnings)
+            foreach (var e in vm.DiscErrors)
             {
                 // Once errors alone reach the cap, the counter is already at 100 and this loop
                 // returns on its first item.
@@ -257,7 +257,7 @@ namespace BriveVel
 
                 // Building the volume can add issues, so the list is refreshed and checked for
                 // errors before anything is written.
-                if (vm.HasIssueFound(ReportableError.Severity.Error))
+                if (vm.ErrorFound(ReportableError.Severity.Error))
                 {
                     throw new ReportableException(Resources.GenerationOperationFailedDueToErrors);
                 }
@@ -338,7 +338,7 @@ namespace BriveVel
 
                 RefreshReportableErrorsList();
 
-                if (vm.HasIssueFound(ReportableError.Severity.Error))
+                if (vm.ErrorFound(ReportableError.Severity.Error))
                 {
                     throw new ReportableException(Resources.GenerationOperationFailedDueToErrors);
                 }
@@ -365,7 +365,7 @@ namespace BriveVel
                 // First pass: requires every descendant to be a promise file backed by a
                 // BdcmfPromiser, and sums their declared lengths as the progress maximum. The
                 // second pass depends on this and casts without checking.
-                foreach (var f in volumeInstance.RootNode.EnumerateDescendants())
+                foreach (var f in volumeInstance.RootDirectory.EnumerateDescendants())
                 {
                     //conformity check to prototype
                     if (!(f is VirtualPromiseFile))
@@ -389,7 +389,7 @@ namespace BriveVel
                 // before it.
                 string ud_discriminator = null;
                 string shaCalculationLimit = null;
-                foreach (var f in volumeInstance.RootNode.EnumerateDescendants())
+                foreach (var f in volumeInstance.RootDirectory.EnumerateDescendants())
                 {
                     VirtualPromiseFile fileVPP = f as VirtualPromiseFile;
                     Model.BdcmfPromiser bdcPromiser = fileVPP.target as Model.BdcmfPromiser;

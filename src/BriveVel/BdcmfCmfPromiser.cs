@@ -11,6 +11,19 @@ namespace BriveVel
     {
         internal partial class BdcmfCmfPromiser : BdcmfPromiser
         {
+            // Hash of the package XML once the disc image's hash is in it; the hash file carries it.
+            private string shaCalculationLimit;
+
+            internal string GetShaCalculationLimit()
+            {
+                return shaCalculationLimit;
+            }
+
+            protected void SetShaCalculationLimit(string hash)
+            {
+                shaCalculationLimit = hash;
+            }
+
             [MethodImpl(MethodImplOptions.NoInlining)]
             protected static void SetDataFilesToXml(Collection<VirtualFile> virtualFileCollection, XElement xElement)
             {

@@ -18,14 +18,14 @@ namespace BriveVel
 		internal partial class BdcmfBdcmfPromiser : Model.BdcmfCmfPromiser
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal void SetCapCode(string code)
+			internal void SetUdDiscriminator(string code)
 			{
 				bool length = code.Length != 40;
 				if (length)
 				{
 					throw new ArgumentException("バウチキャップのコードは40文字です");
 				}
-				byte[] array = this.y3tNYxoI8Xx();
+				byte[] array = this.GetData();
 				int num = 0;
 				for (int i = 0; i < array.Length; i++)
 				{
@@ -49,7 +49,7 @@ namespace BriveVel
 								// so only the low byte is kept.
 								array[i + 1 - 40 + j] = (byte)code[j];
 							}
-							this.rs6N3BMFhho((Model.x0TNnxAvnxw(this.y3tNYxoI8Xx())));
+							this.SetShaCalculationLimit((Model.Hash1String(this.GetData())));
 							return;
 						}
 					}

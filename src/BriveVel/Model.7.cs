@@ -19,7 +19,7 @@ namespace BriveVel
             /// or no such run exists.
             /// </summary>
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal void ReplaceHashPlaceholder(string hash)
+            internal void SetUdDiscriminator(string hash)
             {
                 // A null hash fails here with NullReferenceException rather than
                 // ArgumentException.
@@ -54,7 +54,7 @@ namespace BriveVel
                             }
                             // Runs only after the data has been patched, and only once, because
                             // the method returns right after.
-                            LHXN3bP5nMH(x0TNnxAvnxw(GetData()));
+                            SetShaCalculationLimit(Hash1String(GetData()));
                             return;
                         }
                     }

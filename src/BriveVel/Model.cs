@@ -358,7 +358,7 @@ namespace BriveVel
          // DiscErrors.
          foreach (ReportableError Error in ModelErrors)
          {
-            if (Error.Sev() == MinSev)
+            if (Error.Level == MinSev)
             {
                return true;
             }
@@ -366,7 +366,7 @@ namespace BriveVel
 
          foreach (ReportableError Error in DiscErrors)
          {
-            if (Error.Sev() == MinSev)
+            if (Error.Level == MinSev)
             {
                return true;
             }

@@ -57,6 +57,11 @@ namespace ObmeLio
         }
 
         /// <summary>
+        /// Path from the volume root, set when the volume registers the directory.
+        /// </summary>
+        internal string DirectoryPath { get; set; }
+
+        /// <summary>
         /// Stored as set; nothing in this class reads it.
         /// </summary>
         internal string IsoFileIdentifier

@@ -30,11 +30,11 @@ namespace ObmeLio
                 // Builds the path relative to the volume root by walking parents up to the root,
                 // which adds no name.
                 for (SourceDirectory sd = this.Parent; sd != this.Volume.GetRoot(); sd = sd.Parent)
-                    s = sd.Name + Shared.ParentDirectoryName + s;
+                    s = sd.Name + Shared.DirectorySeparator + s;
                 //vratim subor a v nom proud dat
-                return StorageFile.FromPath(this.Volume.GetRoot() + Shared.ParentDirectoryName + s)
+                return StorageFile.FromPath(this.Volume.GetPath() + Shared.DirectorySeparator + s)
                     .Open(FileAccessMode.Read)
-                    .GetSubStream(cOffset, cLength, false);
+                    .CreateSubStream(cOffset, cLength, false);
             }
             catch (Exception ex) { throw new ReportableException("Neočakávaný systémový problém.", ex, this.Name); }
         }

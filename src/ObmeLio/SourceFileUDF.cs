@@ -86,7 +86,7 @@ namespace ObmeLio
         public override IByteStream GetByteStream(ulong Offset = 0, ulong? Length = null)
         {
             // Needs a SourceVolumeUDF volume; any other kind gives a null reference.
-            return (this.Volume as SourceVolumeUDF).GetFileStream(this).GetSubStream(Offset, Length, false);
+            return (this.Volume as SourceVolumeUDF).OpenReadStreamForUdfFile(this).CreateSubStream(Offset, Length, false);
         }
 
     }

@@ -92,7 +92,7 @@ namespace ObmeLio
 			SetRoot(rootDirectory);
 			// The root is bound to this volume before registration so it carries its owner like
 			// every node registered beneath it.
-			rootDirectory.UypN9LX0K16(this);
+			rootDirectory.Volume = this;
 			RegisterDirectory(rootDirectory);
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -100,21 +100,21 @@ namespace ObmeLio
 		{
 			// The root, having no parent, is keyed by the empty path.
 			string directoryPath = "";
-			if (directory.Pb1N9XIG3sG() != null)
+			if (directory.Parent != null)
 			{
 				// A child's path is built from its parent's path, which is already set because
 				// parents are registered before their children.
-				directoryPath = directory.Pb1N9XIG3sG().UI6N1waVkNJ() + kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(103634) + directory.dUON95nlmKY();
+				directoryPath = directory.Parent.DirectoryPath + kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(103634) + directory.Name;
 			}
-			directory.xO0N1vHuSQH(directoryPath);
+			directory.DirectoryPath = directoryPath;
 			// Keys are upper-cased so lookups ignore case; a second directory with the same path
 			// in another case replaces the first entry.
 			GetDirectoriesByPath()[directoryPath.ToUpper()] = directory;
 			// Every child node is bound to this volume, but only subdirectories recurse, so files
 			// are not indexed by path.
-			foreach (SourceNode i in directory.aTjN1ieTPI5())
+			foreach (SourceNode i in directory.UDFChildren)
 			{
-				i.UypN9LX0K16(this);
+				i.Volume = this;
 				if (i is SourceDirectory)
 				{
 					RegisterDirectory(i as SourceDirectory);
@@ -156,13 +156,13 @@ namespace ObmeLio
 			{
 				return null;
 			}
-			IEnumerator<SourceNode> enumerator = sourceDirectory.aTjN1ieTPI5().GetEnumerator();
+			IEnumerator<SourceNode> enumerator = sourceDirectory.UDFChildren.GetEnumerator();
 			try
 			{
 				while (enumerator.MoveNext())
 				{
 					SourceNode current = enumerator.Current;
-					if (string.Equals(current.dUON95nlmKY(), nodeName, StringComparison.OrdinalIgnoreCase))
+					if (string.Equals(current.Name, nodeName, StringComparison.OrdinalIgnoreCase))
 					{
 						return current;
 					}
@@ -177,6 +177,69 @@ namespace ObmeLio
 			}
 			return null;
 		}
+		/// <summary>
+		/// The named folder under the root's BDMV folder, which must be there.
+		/// </summary>
+		internal SourceDirectory BdmDirectory_Obtain(string directoryName)
+		{
+			SourceDirectory bdmv = FindChildDirectory(GetRoot(), "BDMV");
+			SourceDirectory directory = (bdmv == null) ? null : FindChildDirectory(bdmv, directoryName);
+			if (directory == null)
+			{
+				throw new ReportableException("A required BDMV folder is missing.", directoryName);
+			}
+			return directory;
+		}
+
+		/// <summary>
+		/// The named node in the first folder of the given name, searched from the root down, or
+		/// null.
+		/// </summary>
+		internal SourceNode QuerySubDirectoryFirstSingleNodeByName(string directoryName, string nodeName)
+		{
+			SourceDirectory directory = FindDirectoryByName(GetRoot(), directoryName);
+			return (directory == null) ? null : FindChild(directory, nodeName);
+		}
+
+		private static SourceDirectory FindDirectoryByName(SourceDirectory directory, string directoryName)
+		{
+			foreach (SourceNode child in directory.UDFChildren)
+			{
+				SourceDirectory childDirectory = child as SourceDirectory;
+				if (childDirectory == null)
+				{
+					continue;
+				}
+				if (string.Equals(childDirectory.Name, directoryName, StringComparison.OrdinalIgnoreCase))
+				{
+					return childDirectory;
+				}
+				SourceDirectory found = FindDirectoryByName(childDirectory, directoryName);
+				if (found != null)
+				{
+					return found;
+				}
+			}
+			return null;
+		}
+
+		private static SourceDirectory FindChildDirectory(SourceDirectory directory, string name)
+		{
+			return FindChild(directory, name) as SourceDirectory;
+		}
+
+		private static SourceNode FindChild(SourceDirectory directory, string name)
+		{
+			foreach (SourceNode child in directory.UDFChildren)
+			{
+				if (string.Equals(child.Name, name, StringComparison.OrdinalIgnoreCase))
+				{
+					return child;
+				}
+			}
+			return null;
+		}
+
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal SourceFile FindFile(string fileName, string directoryPath)
 		{

@@ -17,7 +17,7 @@ namespace ObmeLio
 		{
 			// Scans the whole tree first; the volume is only constructed afterwards, so all nodes
 			// exist when the constructor registers them.
-			SourceDirectory rootDirectory = SourceDirectory.yXeN1G5TSgM();
+			SourceDirectory rootDirectory = SourceDirectory.Create();
 			try
 			{
 				ScanFolder(folderPath, rootDirectory);
@@ -36,21 +36,21 @@ namespace ObmeLio
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private static void ScanFolder(string folderPath, SourceDirectory directory)
 		{
-			StorageFolder storageFolder = StorageFolder.t9FNpDhYlLW(folderPath);
-			foreach (StorageFolder current in storageFolder.Gc1NpwAr4KV().oHVNp0EFQTW())
+			StorageFolder storageFolder = StorageFolder.FromPath(folderPath);
+			foreach (StorageFolder current in storageFolder.CreateFolderQuery().GetFolders())
 			{
 				string text = current.Name;
-				SourceDirectory subDirectory = SourceDirectory.JQFN10WiPw0(text, directory);
+				SourceDirectory subDirectory = SourceDirectory.Create(text, directory);
 				// Subfolders are scanned depth-first before this folder's files are added.
-				ScanFolder(folderPath + Shared.f2xNpXWme64 + text, subDirectory);
+				ScanFolder(folderPath + Shared.DirectorySeparator + text, subDirectory);
 			}
-			foreach (StorageFile current2 in storageFolder.tOKNpbJVm3W().c7hNpqfpwsV())
+			foreach (StorageFile current2 in storageFolder.CreateFileQuery().GetFiles())
 			{
 				string name = current2.Name;
-				ulong num = current2.IHtNpRCvxjm().Size;
+				ulong num = current2.GetBasicProperties().Size;
 				// Same round-up as BytesToSectors: 5000 bytes gives 3 sectors.
 				uint sectorCount = (uint)((num + 2048 - 1) / 2048);
-				SourceFileFS.uk7N9Or7OMe(name, sectorCount, num, directory);
+				SourceFileFS.Create(name, sectorCount, num, directory);
 			}
 		}
 	}

@@ -113,7 +113,7 @@ namespace ObmeLio
             }
             // New extents go into the file's own list and the volume-wide list, so the volume sees
             // every distinct extent once.
-            SourceExtentUDF extent = SourceExtentUDF.CreateSeparated(partitionOffset, sectorLength, streamLength);
+            SourceExtentUDF extent = SourceExtentUDF.Create(partitionOffset, sectorLength, streamLength);
             fileExtents.Add(extent);
             allExtents.Add(extent);
             return extent;
@@ -152,7 +152,7 @@ namespace ObmeLio
             UInt32 nextLocation = partitionStart;
             for (UInt32 position = 0; position < directoryLength; )
             {
-                UInt64 fidOffset = UdfAddressToOffset(directoryLocation, position);
+                UInt64 fidOffset = Utilities.BlocksToBytes(directoryLocation, position);
                 TagIdentifier tag = DescriptorTag.Peek(stream, fidOffset);
                 if (tag != TagIdentifier.FileIdentifierDescriptor)
                 {
@@ -172,7 +172,7 @@ namespace ObmeLio
                     {
                         throw new ReportableException("directory or file has slash in name");
                     }
-                    UInt64 entryOffset = UdfAddressToOffset(locationBase + fid.Content, 0);
+                    UInt64 entryOffset = Utilities.BlocksToBytes(locationBase + fid.Content, 0);
                     tag = DescriptorTag.Peek(stream, entryOffset);
 
                     BaseFileEntryDescriptor.Result entry;
@@ -202,7 +202,7 @@ namespace ObmeLio
                         {
                             extentLocation += locationBase;
                         }
-                        UInt64 extentOffset = UdfAddressToOffset(extentLocation, 0);
+                        UInt64 extentOffset = Utilities.BlocksToBytes(extentLocation, 0);
                         // The result of this peek is not used. Decoding goes ahead with the
                         // allocation type recorded from the original entry.
                         tag = DescriptorTag.Peek(TagIdentifier.AllocationExtentDescriptor, stream, extentOffset);
@@ -333,8 +333,8 @@ namespace ObmeLio
                 throw new ReportableException("could not open source volume", e, path, null);
             }
             // The anchor volume descriptor is read from sector 256.
-            tag = DescriptorTag.Peek(TagIdentifier.AnchorVolumeDescriptor, stream, UdfAddressToOffset(256, 0));
-            AnchorVolumeDescriptor.Result anchor = AnchorVolumeDescriptor.Decode(stream, UdfAddressToOffset(256, 0));
+            tag = DescriptorTag.Peek(TagIdentifier.AnchorVolumeDescriptor, stream, Utilities.BlocksToBytes(256, 0));
+            AnchorVolumeDescriptor.Result anchor = AnchorVolumeDescriptor.Decode(stream, Utilities.BlocksToBytes(256, 0));
             mainVdsLocation = anchor.MainVdsLocation;
             // The VDS length is in bytes and is truncated to whole sectors.
             mainVdsSectors = anchor.MainVdsLength / 2048;
@@ -348,24 +348,24 @@ namespace ObmeLio
             fileSetLocation = 0;
             for (UInt32 sector = mainVdsLocation; sector < mainVdsLocation + mainVdsSectors; sector++)
             {
-                UInt64 sectorOffset = UdfAddressToOffset(sector, 0);
+                UInt64 sectorOffset = Utilities.BlocksToBytes(sector, 0);
                 tag = DescriptorTag.Peek(stream, sectorOffset);
                 switch (tag)
                 {
                     case TagIdentifier.PrimaryVolumeDescriptor:
-                        PrimaryVolumeDescriptor.Result primary = PrimaryVolumeDescriptor.Decode(stream, sectorOffset);
-                        volumeIdLatin1 = primary.VolumeIdLatin1;
-                        volumeIdUdf = primary.VolumeIdUdf;
+                        PrimaryVolumeDescriptor.Result primary = PrimaryVolumeDescriptor.Read(stream, sectorOffset);
+                        volumeIdLatin1 = primary.VolumeIdentifier;
+                        volumeIdUdf = primary.VolumeIdentifier;
                         break;
                     case TagIdentifier.PartitionVolumeDescriptor:
                         PartitionVolumeDescriptor.Result partition =
-                            PartitionVolumeDescriptor.Decode(stream, sectorOffset);
-                        residesInFreeSpace = partition.ResidesInFreeSpace;
-                        partitionStart = partition.Start;
-                        partitionSize = partition.Size;
+                            PartitionVolumeDescriptor.GetNextMetadataBlock(stream, sectorOffset);
+                        residesInFreeSpace = partition.IsBlsPartition;
+                        partitionStart = partition.StartingLocation;
+                        partitionSize = partition.Length;
                         break;
                     case TagIdentifier.LogicalVolumeDescriptor:
-                        partitionNumber = LogicalVolumeDescriptor.GetPartitionNumber(stream, sectorOffset);
+                        partitionNumber = LogicalVolumeDescriptor.GetNextMetadataBlock(stream, sectorOffset);
                         break;
                     case TagIdentifier.TerminatingDescriptor:
                         // A terminating descriptor is turned into the sentinel that ends the scan.
@@ -392,7 +392,7 @@ namespace ObmeLio
             // 500 give 1501; in free-space mode, a reserve VDS at 2000 gives 2256.
             recordLength = residesInFreeSpace ? reserveVdsLocation + 256 : partitionSize + partitionStart + 1;
             fileSetLocation = partitionStart;
-            descriptorOffset = UdfAddressToOffset(partitionStart + partitionNumber, 0);
+            descriptorOffset = Utilities.BlocksToBytes(partitionStart + partitionNumber, 0);
             tag = DescriptorTag.Peek(stream, descriptorOffset);
             // A file set reached through an extended file entry must be a directory-type entry
             // (file type 250). Its first allocation then gives the real file set location.
@@ -404,15 +404,15 @@ namespace ObmeLio
                     throw new ReportableException("udf main ae fsd in non-directory icb");
                 }
                 fileSetLocation += partitionNumber + fileSetEntry.AllocationList[0].Location;
-                descriptorOffset = UdfAddressToOffset(fileSetLocation, 0);
+                descriptorOffset = Utilities.BlocksToBytes(fileSetLocation, 0);
                 tag = DescriptorTag.Peek(stream, descriptorOffset);
             }
             if (tag != TagIdentifier.FileSetDescriptor)
             {
                 throw new ReportableException("udf main ae fsd in non-directory icb");
             }
-            rootLocation = FileSetDescriptor.RootLocation(stream, descriptorOffset);
-            descriptorOffset = UdfAddressToOffset(fileSetLocation + rootLocation, 0);
+            rootLocation = FileSetDescriptor.ReadBlock(stream, descriptorOffset);
+            descriptorOffset = Utilities.BlocksToBytes(fileSetLocation + rootLocation, 0);
             tag = DescriptorTag.Peek(stream, descriptorOffset);
             if (tag == TagIdentifier.FileEntryDescriptor)
             {
@@ -427,7 +427,7 @@ namespace ObmeLio
                 throw new ReportableException("udf main ae root fsd is not pointing to a FileEntryDescriptor");
             }
             extentList = new Collection<SourceExtentUDF>();
-            root = SourceDirectory.CreateRoot();
+            root = SourceDirectory.Create();
             // The record length is passed as the partition end that every extent is bounded by.
             AddExtentsUDF(root, recordLength, fileSetLocation, partitionStart, rootEntry.AllocationList, extentList, stream);
             if (String.IsNullOrEmpty(volumeIdLatin1))
@@ -443,7 +443,7 @@ namespace ObmeLio
         {
             // Each read maps file bytes to disc bytes through this file's extents and its volume's
             // partition start.
-            return new VirtualByteStream(SourceStream, file.Extents, ((file.SourceVolume as SourceVolumeUDF).PartitionStart));
+            return new VirtualByteStream(SourceStream, file.UdfChildren, ((file.Volume as SourceVolumeUDF).PartitionStart));
         }
     }
 }

@@ -608,7 +608,7 @@ namespace ObmeLio
             FileSetDescriptor.Write(this, location++, root.GetDisplayStart() - VolumeSequenceInformationSize);
             // Unlike the terminators written above, this one is placed with in-partition
             // addressing.
-            TerminatingDescriptor.WriteInPartition(this, location++);
+            TerminatingDescriptor.WriteRelative(this, location++);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -618,12 +618,12 @@ namespace ObmeLio
             overlongIdentifiers = null;
 
             // Implicit parent identifier
-            uint directoryFileIdentifierLength = FileIdentifierDescriptor.GetParentIdentifierMinimumLength();
+            uint directoryFileIdentifierLength = FileIdentifierDescriptor.LengthOfAll();
             foreach (VirtualChild child in directory.Children)
             {
                 bool requiresSparseEncoding;
 
-                directoryFileIdentifierLength += FileIdentifierDescriptor.GetSize(child.Name, out requiresSparseEncoding);
+                directoryFileIdentifierLength += FileIdentifierDescriptor.LengthOf(child.Name, out requiresSparseEncoding);
 
                 if (requiresSparseEncoding)
                 {
@@ -643,7 +643,7 @@ namespace ObmeLio
         internal static uint ComputeLogicalVolumeDirectoryAllocation(VirtualDirectory directory)
         {
             // Implicit parent identifier
-            uint directoryFileIdentifierLength = FileIdentifierDescriptor.GetParentIdentifierMinimumLength();
+            uint directoryFileIdentifierLength = FileIdentifierDescriptor.LengthOfAll();
 
             bool requiresSparseEncoding;
             foreach (VirtualChild child in directory.Children)
@@ -653,7 +653,7 @@ namespace ObmeLio
                     continue;
                 }
 
-                directoryFileIdentifierLength += FileIdentifierDescriptor.GetSize(child.Name, out requiresSparseEncoding);
+                directoryFileIdentifierLength += FileIdentifierDescriptor.LengthOf(child.Name, out requiresSparseEncoding);
             }
 
             return directoryFileIdentifierLength;
@@ -764,13 +764,13 @@ namespace ObmeLio
             uint totalSegmentLength = 0;
             foreach (VirtualSegment vSegment in file.vsegs)
             {
-                totalSegmentLength += FileEntryAllocation.ComputeBytesForBlock(vSegment.sizeInBytes);
+                totalSegmentLength += FileEntryAllocation.NumberOfBlocks(vSegment.sizeInBytes);
             }
 
             AllocType allocationType = utfSixteenCharSet ? AllocType.Long : AllocType.Short;
             uint normalSingleExtentLength = utfSixteenCharSet ?
-                ExtendedFileEntryDescriptor.GetSingleExtentLengthMinimumLength(allocationType)
-                : FileEntryDescriptor.GetSingleExtentLengthMinimumLength(allocationType);
+                ExtendedFileEntryDescriptor.MaxFileEntryAllocations(allocationType)
+                : FileEntryDescriptor.MaxFileEntryAllocations(allocationType);
             if (normalSingleExtentLength == 0)
             {
                 throw new ArgumentException("UDF 2.60 Computed zero expected maximum length fore a short allocation descriptor based - this is just a computer check");
@@ -817,9 +817,9 @@ namespace ObmeLio
             VirtualFile inspectedContentFile = file;
             {
                 VirtualOverlayFile overlayFile = file as VirtualOverlayFile;
-                if (overlayFile != null && overlayFile.DivergedFile != null)
+                if (overlayFile != null && overlayFile.target != null)
                 {
-                    inspectedContentFile = overlayFile.DivergedFile;
+                    inspectedContentFile = overlayFile.target;
                 }
             }
 
@@ -835,18 +835,18 @@ namespace ObmeLio
             if (UtfSixteenCharSet)
             {
                 allocationType = AllocType.Long;
-                firstEntryAllocationLimit = ExtendedFileEntryDescriptor.GetSingleExtentLengthMinimumLength(AllocType.Long);
+                firstEntryAllocationLimit = ExtendedFileEntryDescriptor.MaxFileEntryAllocations(AllocType.Long);
             }
             else
             {
                 allocationType = AllocType.Short;
-                firstEntryAllocationLimit = FileEntryDescriptor.GetSingleExtentLengthMinimumLength(AllocType.Short);
+                firstEntryAllocationLimit = FileEntryDescriptor.MaxFileEntryAllocations(AllocType.Short);
             }
 
             Collection<FileEntryAllocation> allocations = new Collection<FileEntryAllocation>();
             foreach (VirtualSegment verbatim in file.vsegs)
             {
-                FileEntryAllocation.AppendSegment(allocations,
+                FileEntryAllocation.GenerateFileEntryAllocationForMultipleBlocks(allocations,
                     verbatim.sizeInBytes, verbatim.GetDisplayStart() - this.VolumeDescriptorSequenceSize, 0);
             }
             int allocationsLength = allocations.Count;
@@ -863,17 +863,17 @@ namespace ObmeLio
             if (count < allocationsLength)
             {
                 fileEntryAllocationSubCollection.Add(
-                    FileEntryAllocation.MakeAllocationExtentExtended(
+                    FileEntryAllocation.CreateForNotRecorded(
                         writeOffset + 1 - this.VolumeSequenceInformationSize,
                         1));
             }
             allocationsLength -= count;
 
             ulong informationLength = file.sizeInBytes;
-            uint fileAttributes = file.Attributes;
+            uint fileAttributes = file.sizeInLbas;
             if (UtfSixteenCharSet)
             {
-                ExtendedFileEntryDescriptor.Write(this,
+                ExtendedFileEntryDescriptor.WriteFile(this,
                     writeOffset++,
                     embeddedFileDataType,
                     informationLength,
@@ -884,7 +884,7 @@ namespace ObmeLio
             }
             else
             {
-                FileEntryDescriptor.Write(this,
+                FileEntryDescriptor.WriteFile(this,
                     writeOffset++,
                     embeddedFileDataType,
                     informationLength,
@@ -906,7 +906,7 @@ namespace ObmeLio
                 {
                     // Continue the chain with one more allocation extent descriptor
                     fileEntryAllocationSubCollection.Add(
-                        FileEntryAllocation.MakeAllocationExtentExtended(
+                        FileEntryAllocation.CreateForNotRecorded(
                             writeOffset + 1 - this.VolumeSequenceInformationSize,
                             1));
                 }

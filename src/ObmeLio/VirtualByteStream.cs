@@ -9,6 +9,11 @@ namespace ObmeLio
         private TelleRia.IByteStream sourceStream;
         private UInt32 partitionStart;
 
+        internal VirtualByteStream(TelleRia.IByteStream stream, ReadOnlyCollection<SourceExtentUDF> extentList, UInt32 partitionBegin)
+            : this(stream, extentList, partitionBegin, 0, null, false)
+        {
+        }
+
         private VirtualByteStream(TelleRia.IByteStream stream, ReadOnlyCollection<SourceExtentUDF> extentList,
                                   UInt32 partitionBegin, UInt64 start, UInt64? length, Boolean flag): 
             base(start, length, flag, Int64.MaxValue)

@@ -3,7 +3,7 @@ using ObmeLio;
 
 namespace ObmeLio
 {
-  internal class VirtualChild : VirtualNode
+  internal abstract class VirtualChild : VirtualNode
   {
     // Constructors
 

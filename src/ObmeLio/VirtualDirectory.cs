@@ -72,6 +72,26 @@ namespace ObmeLio
         /// Case-insensitive ordinal match; returns the first child with that name, or null when
         /// none matches.
         /// </summary>
+        /// <summary>
+        /// Every file below this directory, depth first; directories themselves are not listed.
+        /// </summary>
+        internal System.Collections.Generic.IEnumerable<VirtualChild> EnumerateDescendants()
+        {
+            foreach (VirtualChild child in Children)
+            {
+                VirtualDirectory directory = child as VirtualDirectory;
+                if (directory == null)
+                {
+                    yield return child;
+                    continue;
+                }
+                foreach (VirtualChild descendant in directory.EnumerateDescendants())
+                {
+                    yield return descendant;
+                }
+            }
+        }
+
         internal VirtualChild FindChild(string name)
         {
             foreach (VirtualChild child in Children)

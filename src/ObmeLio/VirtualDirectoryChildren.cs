@@ -70,7 +70,7 @@ namespace ObmeLio
 
             if (item is VirtualDirectory)
             {
-                (item as VirtualDirectory).Path = Owner.Volume.FormatVVDirectory(item as VirtualDirectory);
+                (item as VirtualDirectory).Path = Owner.Volume.AddToDirectoryDictionary(item as VirtualDirectory);
             }
         }
 
@@ -88,7 +88,7 @@ namespace ObmeLio
 
             if (item is VirtualDirectory)
             {
-                Owner.Volume.UnregisterVVDirectory(item as VirtualDirectory);
+                Owner.Volume.RemoveFromDirectoryDictionary(item as VirtualDirectory);
 
                 (item as VirtualDirectory).Path = null;
             }

@@ -64,7 +64,7 @@ namespace ObmeLio
 
             if (item is VirtualGroup)
             {
-                ((item as VirtualGroup)).GroupPath = Owner.Volume.FormatVTGroup(item as VirtualGroup);
+                ((item as VirtualGroup)).GroupPath = Owner.Volume.AddToGroupDictionary(item as VirtualGroup);
             }
         }
 
@@ -81,7 +81,7 @@ namespace ObmeLio
 
             if (item is VirtualGroup)
             {
-                Owner.Volume.UnregisterVTGroup(item as VirtualGroup);
+                Owner.Volume.RemoveFromGroupDictionary(item as VirtualGroup);
 
                 (item as VirtualGroup).GroupPath = null;
             }

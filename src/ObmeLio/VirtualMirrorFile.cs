@@ -7,6 +7,12 @@ namespace ObmeLio
   {
     // Constructors
 
+    private VirtualMirrorFile(VirtualFile target, string name, ulong sizeInBytes)
+      : base(target.Volume, name, sizeInBytes)
+    {
+      target_ = target;
+    }
+
     internal VirtualMirrorFile(VirtualMirrorFile original, VirtualSubstitutions substs)
       : base(original, substs)
     {

@@ -9,6 +9,12 @@ namespace ObmeLio
   {
     // Constructors
 
+    protected VirtualPromiseFile(string name, VirtualVolume vvol, ISourcePromiser target)
+      : base(vvol, name, target.Size)
+    {
+      target_ = target;
+    }
+
     internal VirtualPromiseFile(VirtualPromiseFile original, VirtualSubstitutions substs)
       : base(original, substs)
     {

@@ -6,6 +6,13 @@ namespace ObmeLio
   {
     // Constructors
 
+    protected VirtualSourceFile(SourceFile source, VirtualVolume vvol)
+      : base(source.Name, vvol, source)
+    {
+      sourcePath = source.Volume.GetPath();
+      sourceName = source.Name;
+    }
+
     internal static VirtualSourceFile Create(SourceFile source, VirtualVolume vvol)
     {
       // Only creates the node; CreateIn also adds it to a directory's children.

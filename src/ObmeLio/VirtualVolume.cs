@@ -468,7 +468,7 @@ namespace ObmeLio
         {
             string path = this.AddToGroupDictionary(nodes);
 
-            nodes.SetVirtualPath(path);
+            nodes.GroupPath = path;
 
             foreach (VirtualNode node in nodes.Children)
             {
@@ -530,7 +530,7 @@ namespace ObmeLio
         {
             string path = this.AddToDirectoryDictionary(nodes);
 
-            nodes.SetVirtualPath(path);
+            nodes.Path = path;
 
             foreach (VirtualChild? node in nodes.Children)
             {
@@ -556,12 +556,12 @@ namespace ObmeLio
             }
             else
             {
-                childVirtualDirectory = VirtualDirectory.Create(sourceDirectory.Name, virtualDirectory);
+                childVirtualDirectory = VirtualDirectory.CreateChild(sourceDirectory.Name, virtualDirectory);
             }
 
-            foreach (SourceNode node in sourceDirectory.GetChildren())
+            foreach (SourceNode node in sourceDirectory.UDFChildren)
             {
-                string nodePath = sourceDirectory.GetRelativePath() + VirtualNodeDisplayMode.SlashCharacterStr + node.Name;
+                string nodePath = sourceDirectory.DirectoryPath + VirtualNodeDisplayMode.SlashCharacterStr + node.Name;
                 foreach (string path in VirtualArrangementPaths)
                 {
                     // Source entries whose relative path matches a listed arrangement path,
@@ -577,7 +577,7 @@ namespace ObmeLio
                 {
                     if (node is SourceFile)
                     {
-                        VirtualSourceFile.Create((node as SourceFile)!, childVirtualDirectory);
+                        VirtualSourceFile.CreateIn((node as SourceFile)!, childVirtualDirectory);
                     }
                     else if (node is SourceDirectory)
                     {
@@ -617,7 +617,7 @@ namespace ObmeLio
             {
                 if (childNode is VirtualDisplayGroup)
                 {
-                    VirtualSegment? virtualSegment = (childNode as VirtualDisplayGroup)!.GetVirtualChild() as VirtualSegment;
+                    VirtualSegment? virtualSegment = (childNode as VirtualDisplayGroup)!.Image as VirtualSegment;
 
                     if (virtualSegment != null)
                     {
@@ -770,7 +770,7 @@ namespace ObmeLio
                         return false;
                     }
 
-                    if (virtualFile is VirtualStreamFile && (virtualFile as VirtualStreamFile)!.GetStreamFileType() == VirtualStreamFile.StreamFileType.Stereo)
+                    if (virtualFile is VirtualStreamFile && (virtualFile as VirtualStreamFile)!.streamFileType == VirtualStreamFile.StreamFileType.Stereo)
                     {
                         return false;
                     }
@@ -811,7 +811,7 @@ namespace ObmeLio
                     // After the split, only the first piece is placed here. Returning false below
                     // stops this pass so that the layer break is inserted before the remainder is
                     // placed.
-                    virtualFile.SplitSegment(datalayerSize);
+                    virtualFile.SplitAt(datalayerSize);
                     virtualSegment = virtualFile.vsegs[0];
                     node = virtualSegment;
                 }
@@ -827,7 +827,7 @@ namespace ObmeLio
                 // WriteImage later writes the image.
                 this._OrderedNodes.Add(virtualSegment);
 
-                if ((virtualFile is VirtualStreamFile) && (virtualFile as VirtualStreamFile)!.GetStreamFileType() == VirtualStreamFile.StreamFileType.Stereo)
+                if ((virtualFile is VirtualStreamFile) && (virtualFile as VirtualStreamFile)!.streamFileType == VirtualStreamFile.StreamFileType.Stereo)
                 {
                     VirtualDisplayGroup virtualStreamDisplayGroup = VirtualDisplayGroup.Create(virtualSegment);
                     displayGroup.Children.Add(virtualStreamDisplayGroup);
@@ -1043,7 +1043,7 @@ namespace ObmeLio
                         continue;
                     }
 
-                    if (overlayFile.DivergedFile == null)
+                    if (overlayFile.target == null)
                     {
                         continue;
                     }
@@ -1055,7 +1055,7 @@ namespace ObmeLio
 
                         VirtualSegment? targetSegment = null;
                         int targetSegmentNumber = 0;
-                        foreach (VirtualSegment targetCandidate in overlayFile.DivergedFile!.GetSegments())
+                        foreach (VirtualSegment targetCandidate in overlayFile.target!.vsegs)
                         {
                             int targetCandidateNumber = ++targetSegmentNumber;
 
@@ -1077,7 +1077,7 @@ namespace ObmeLio
 
                         if (targetSegment == null)
                         {
-                            this._ReportableErrors.Add(new ReportableError(ReportableError.Severity.Error, IxterenSR.OverlaySegmentOutsideTarget, overlaySegmentNumber.ToString(), overlayFile.DivergedFile!.GetNodeName(), null));
+                            this._ReportableErrors.Add(new ReportableError(ReportableError.Severity.Error, IxterenSR.OverlaySegmentOutsideTarget, overlaySegmentNumber.ToString(), overlayFile.target!.Name, null));
                         }
                         else
                         {
@@ -1099,7 +1099,7 @@ namespace ObmeLio
 
             foreach (KeyValuePair<long, VirtualDisplayGroup> element in this._StreamSegmentDisplayGroups)
             {
-                element.Value.TightenGroupingIntersection();
+                element.Value.SortChildren();
             }
 
             uint dataSize = this.VolumeBreak.GetDisplayStart() - VirtualArrangement.GetDataStart(metadataSize, this.IsIso);
@@ -1191,7 +1191,7 @@ namespace ObmeLio
 
                             // Every non-stereo stream segment except the last must be a multiple
                             // of 96 sectors.
-                            if ((file is VirtualStreamFile) && (file as VirtualStreamFile)!.GetStreamFileType() != VirtualStreamFile.StreamFileType.Stereo && segmentNumber != numberOfSegments)
+                            if ((file is VirtualStreamFile) && (file as VirtualStreamFile)!.streamFileType != VirtualStreamFile.StreamFileType.Stereo && segmentNumber != numberOfSegments)
                             {
                                 if ((segment.GetDisplaySize() % StreamAlignmentSectors) != 0)
                                 {
@@ -1408,13 +1408,13 @@ namespace ObmeLio
                     if (node is VirtualVolumePreamble)
                     {
                         arrangement.FromPreamble(this.RootDirectory);
-                        size = arrangement.ToStream().GetLength();
+                        size = arrangement.ToStream().Size();
                         this.StreamCopy(arrangement.ToStream(), target, nodePosition, size, hash, Progress);
                     }
                     else if (node is VirtualVolumePostamble)
                     {
                         arrangement.Postamble();
-                        size = arrangement.ToStream().GetLength();
+                        size = arrangement.ToStream().Size();
                         this.StreamCopy(arrangement.ToStream(), target, nodePosition, size, hash, Progress);
                     }
                     else if (node is ISourcePromiser)

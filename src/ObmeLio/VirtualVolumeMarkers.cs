@@ -96,4 +96,19 @@ namespace ObmeLio
             return new VirtualLayerBreak(this, substitutions);
         }
     }
+
+    /// <summary>
+    /// How node paths are shown: parts joined by a slash.
+    /// </summary>
+    internal static class VirtualNodeDisplayMode
+    {
+        internal const string SlashCharacterStr = "/";
+    }
+
+    [System.Flags]
+    internal enum VirtualNodeFlags
+    {
+        None = 0,
+        IsWritable = 1,
+    }
 }

@@ -110,6 +110,7 @@ namespace ObmeLio {
             Name = vobj.Name;
             RecordIndex = vobj.RecordIndex;
             RecordCount = vobj.RecordCount;
+            Flags = vobj.Flags;
             // Registering here, inside the constructor, lets Lookup find the copy as soon as
             // Duplicate constructs it. A second copy of the same node throws, so each node can be
             // duplicated only once per substitution map.
@@ -119,6 +120,11 @@ namespace ObmeLio {
         /// <summary>Duplicate this entity for the new volume reference.</summary>
         /// <param name="substitutions">The mapping from old to new volume entities.</param>
         internal abstract VirtualNode Duplicate(VirtualSubstitutions substitutions);
+
+        internal VirtualNodeFlags Flags { get; set; }
+
+        // Display groups order their children by where they are placed.
+        internal uint SortOrder { get { return displayStart; } }
 
         // Place of the node in the volume's layout, in sectors.
         private uint displayStart;

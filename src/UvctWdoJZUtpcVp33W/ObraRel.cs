@@ -94,7 +94,7 @@ document.IDqNXOmNwyo(writer);
 jhWuqa56irHX3WgVSb encoder = new jhWuqa56irHX3WgVSb();
 return encoder.YMDNMS6eNe6(stream, true);
 }
-public static byte[] EncodeDocument(jhWuqa56irHX3WgVSb.b3o82sI3xO4N4RHOHn document) {
+public static byte[] eFANStW2Tu3(jhWuqa56irHX3WgVSb.b3o82sI3xO4N4RHOHn document) {
 MemoryStream stream = new MemoryStream();
 StreamWriter writer = new StreamWriter(stream);
 document.IDqNXOmNwyo(writer);
@@ -145,7 +145,7 @@ return filePath;
 return filePath;
 }
 }
-public string ToAbsolutePath(string projectPath, string filePath) {
+public string dOONSo7N0D4(string projectPath, string filePath) {
 try {
 // A path starting with '<' is returned untouched rather than joined to the project folder.
 if (filePath != null && filePath.Length > 0 && filePath[0] == '<') {

@@ -119,11 +119,11 @@ namespace UvctWdoJZUtpcVp33W
 			/// Falls back to the data alone if building the key text throws.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public string ToExportString()
+			public string yIYNXNbEGpP()
 			{
 				try
 				{
-					return Convert.ToBase64String(jhSNX9IsWRa) + btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(127012) + GetKey().ToXmlString(false);
+					return Convert.ToBase64String(jhSNX9IsWRa) + btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(127012) + tNKpSNevYR().ToXmlString(false);
 				}
 				catch
 				{
@@ -133,7 +133,7 @@ namespace UvctWdoJZUtpcVp33W
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			[SpecialName]
-			public byte[] GetData()
+			public byte[] tmapPgbym2()
 			{
 				return jhSNX9IsWRa;
 			}
@@ -194,7 +194,7 @@ namespace UvctWdoJZUtpcVp33W
 				jhSNX9IsWRa = new byte[0];
 				mKdNXrEAuRn = "";
 				// A null key throws here, and the empty catch swallows it. The object then keeps a
-				// null key until GetKey creates a new one.
+				// null key until tNKpSNevYR creates a new one.
 				try
 				{
 					if (c == null)
@@ -214,7 +214,7 @@ namespace UvctWdoJZUtpcVp33W
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			[SpecialName]
-			public sWfUyKWV2hJyWT8Url GetKey()
+			public sWfUyKWV2hJyWT8Url tNKpSNevYR()
 			{
 				try
 				{
@@ -240,7 +240,7 @@ namespace UvctWdoJZUtpcVp33W
 			/// Any exception during the check is reported as false.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			internal static bool VerifyData(sWfUyKWV2hJyWT8Url c, byte[] e, byte[] h)
+			internal static bool CQdNXugGiUJ(sWfUyKWV2hJyWT8Url c, byte[] e, byte[] h)
 			{
 				try
 				{
@@ -504,21 +504,21 @@ namespace UvctWdoJZUtpcVp33W
 		/// Holds a settings file in memory as an ordered set of sections and the comment lines that
 		/// come before the first section.
 		/// </summary>
-		internal sealed class IniDocument
+		internal sealed class b3o82sI3xO4N4RHOHn
 		{
 			private ovyTO1r16eq6cEA8DA sections;
 
 			private ArrayList initialComment;
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public IniDocument(TextReader c)
+			public b3o82sI3xO4N4RHOHn(TextReader c)
 				: this(c, aZGtjWvBysqdxjFmnj.Standard)
 			{
 				cJxwT5Abi5ieaPFhYb.VGBw0HDkD6ecRxNgrT.gY39O2qzTSjjY();
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public IniDocument(TextReader c, aZGtjWvBysqdxjFmnj e)
+			public b3o82sI3xO4N4RHOHn(TextReader c, aZGtjWvBysqdxjFmnj e)
 			{
 				cJxwT5Abi5ieaPFhYb.VGBw0HDkD6ecRxNgrT.gY39O2qzTSjjY();
 				sections = new ovyTO1r16eq6cEA8DA();
@@ -527,7 +527,7 @@ namespace UvctWdoJZUtpcVp33W
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public IniDocument(VD2J7KK1VlAXorFVHv c)
+			public b3o82sI3xO4N4RHOHn(VD2J7KK1VlAXorFVHv c)
 			{
 				cJxwT5Abi5ieaPFhYb.VGBw0HDkD6ecRxNgrT.gY39O2qzTSjjY();
 				sections = new ovyTO1r16eq6cEA8DA();
@@ -536,7 +536,7 @@ namespace UvctWdoJZUtpcVp33W
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public IniDocument()
+			public b3o82sI3xO4N4RHOHn()
 			{
 				cJxwT5Abi5ieaPFhYb.VGBw0HDkD6ecRxNgrT.gY39O2qzTSjjY();
 				sections = new ovyTO1r16eq6cEA8DA();
@@ -545,7 +545,7 @@ namespace UvctWdoJZUtpcVp33W
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			[SpecialName]
-			public ovyTO1r16eq6cEA8DA GetSections()
+			public ovyTO1r16eq6cEA8DA FZVBOdAhQa()
 			{
 				return sections;
 			}
@@ -554,7 +554,7 @@ namespace UvctWdoJZUtpcVp33W
 			/// Writes the leading comments first, then each section with its items in stored order.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void Save(TextWriter c)
+			public void IDqNXOmNwyo(TextWriter c)
 			{
 				uO6feqUnFuaCeX56JC writer = new uO6feqUnFuaCeX56JC(c);
 				IniItem item = null;
@@ -587,11 +587,11 @@ namespace UvctWdoJZUtpcVp33W
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public void Save(string c)
+			public void DAONX68uaBQ(string c)
 			{
 				// StreamWriter overwrites an existing file.
 				StreamWriter streamWriter = new StreamWriter(c);
-				Save(streamWriter);
+				IDqNXOmNwyo(streamWriter);
 				streamWriter.Close();
 			}
 

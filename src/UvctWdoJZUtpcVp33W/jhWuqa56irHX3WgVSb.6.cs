@@ -4,12 +4,10 @@ using UvctWdoJZUtpcVp33W;
 using System.Drawing.Design;
 using System.Management;
 using System.IO;
-using IesMomBuilder.License;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using IesMomBuilder.UserAccess;
 using System.Security.Cryptography;
 using System.Runtime.CompilerServices;
 

@@ -1,8 +1,8 @@
 // Plain stand-in for the hidden-string and protection runtime that the first commit calls but does not
 // hold. The first commit holds none of the hidden strings' data: nothing here decodes anything or holds
 // their plain text. Every lookup answers a token, "<s" + id + ">" (for a string key "<s" + key + ">", for a
-// named member "<s" + member name + ">"), so that a writer and a reader of the same id still agree; the
-// start-up call does nothing.
+// named member "<s" + member name + ">"), so that a writer and a reader of the same id still agree. The
+// start-up calls do nothing, and LrmNF8l3adp hands out a standard cipher that its callers key themselves.
 using System.Security.Cryptography;
 
 internal static class HiddenString
@@ -40,6 +40,12 @@ internal static class StringObfuscator
     public static string SFL(string key) { return HiddenString.Token(key); }
 }
 
+internal static class RuntimeInitializer
+{
+    /// <summary>Start-up call of the protection runtime: does nothing here.</summary>
+    public static void Initialize() { }
+}
+
 namespace btFy13pd5uf4WC4h18
 {
     internal static class kgbOBx7BanbFa22Hp9
@@ -65,6 +71,16 @@ namespace MuxerResources
     internal static class Resources
     {
         public static string GetString(string key) { return HiddenString.Token(key); }
+    }
+}
+
+namespace NtspScenarist.Properties
+{
+    internal static class Resources
+    {
+        public static string STR_789 => HiddenString.Token(nameof(STR_789));
+        public static string STR_12021 => HiddenString.Token(nameof(STR_12021));
+        public static string STR_12022 => HiddenString.Token(nameof(STR_12022));
     }
 }
 

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -55,12 +56,14 @@ namespace ObraRel.Tests
             Directory.CreateDirectory(dir);
             var hid = new Random().Next(1000000, 9999999);
             var form = new FormSTMMain(new[] { Path.Combine(dir, "db.xml"), Path.Combine(dir, "out"), "0", hid.ToString() });
-            var guard = new Timer { Interval = 20000 };
-            guard.Tick += (s, e) => form.Close();
             try
             {
-                guard.Start();
-                Application.Run(form);
+                // Pumps the events itself: under Mono, Application.Run misses the quit that Abort
+                // posts between its DoEvents loops.
+                form.Show();
+                var watch = Stopwatch.StartNew();
+                while (!form.IsDisposed && watch.ElapsedMilliseconds < 20000)
+                    Application.DoEvents();
                 Assert.True(form.IsDisposed);
                 using (var key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\FormSTM\STM\mFormModel", true))
                 {
@@ -71,7 +74,7 @@ namespace ObraRel.Tests
             }
             finally
             {
-                guard.Dispose();
+                form.Dispose();
                 Directory.Delete(dir, true);
             }
         }

@@ -189,7 +189,6 @@ namespace BDEditor.Project
             {
                 SaveTreePositions(tree);
             }
-            fileName = fileName.Replace(@"/", @"\");
             string temp = fileName + ".temp";
             if (File.Exists(temp))
                 File.Delete(temp);                
@@ -201,7 +200,6 @@ namespace BDEditor.Project
                 ns.Add("", "");
                 XmlSerializer serializer = new XmlSerializer(typeof(BBProject));
 
-                temp = temp.Replace(@"/", @"\");
 
                 byte[] s = { 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0x08 };
                 byte[] b = { 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0x08, 0x09, 0x0a, 0x0b, 0x0c };

@@ -485,7 +485,7 @@ namespace Muxer.Mom
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public bool CanRead(byte count)
+        public bool CanRead(int count)
         {
             if ((_bufferPos << 3) + _bufferPosAdditional + count >= (buffer.Length << 3))
             {

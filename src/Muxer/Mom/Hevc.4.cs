@@ -126,7 +126,7 @@ namespace Muxer.Mom
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 public override void Parse(Hevc.video_sequence.nal_unit nal)
                 {
-                    this.pic_type = (byte)nal.bitReader.GetBits(3);
+                    this.pic_type = (byte)nal.rbsp_byte.GetBits(3);
                 }
             }
 
@@ -222,6 +222,13 @@ namespace Muxer.Mom
 
                 public int slice_type;
 
+                public byte field_pic_flag;
+
+                public bool FirstSliceSegmentInPic()
+                {
+                    return this.first_slice_segment_in_pic_flag != 0;
+                }
+
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 public slice_header(
                     Hevc.video_sequence.nal_unit nal,
@@ -283,10 +290,10 @@ namespace Muxer.Mom
                     uint numLongTermSps = 0u;
                     if (this.sps.num_long_term_ref_pics_sps > 0uL)
                     {
-                        numLongTermSps = (uint)nal.bitReader.GetUe();
+                        numLongTermSps = (uint)nal.rbsp_byte.GetUe();
                     }
 
-                    uint numLongTermPics = (uint)nal.bitReader.GetUe();
+                    uint numLongTermPics = (uint)nal.rbsp_byte.GetUe();
                     if (numLongTermSps > longTermRefPicSet.poc_lt.Length
                         || numLongTermPics > longTermRefPicSet.poc_lt.Length - numLongTermSps)
                     {
@@ -302,7 +309,7 @@ namespace Muxer.Mom
                             uint ltIdxSps = 0u;
                             if (this.sps.num_long_term_ref_pics_sps > 1uL)
                             {
-                                ltIdxSps = (uint)nal.bitReader.GetBits((byte)this.CeilLog2((int)this.sps.num_long_term_ref_pics_sps));
+                                ltIdxSps = (uint)nal.rbsp_byte.GetBits((byte)this.CeilLog2((int)this.sps.num_long_term_ref_pics_sps));
                             }
 
                             longTermRefPicSet.poc_lt[i] = (int)this.sps.lt_ref_pic_poc_lsb_sps[(int)ltIdxSps];
@@ -310,13 +317,13 @@ namespace Muxer.Mom
                         }
                         else
                         {
-                            longTermRefPicSet.poc_lt[i] = (int)nal.bitReader.GetBits((byte)(this.sps.log2_max_pic_order_cnt_lsb_minus4 + 4uL));
-                            longTermRefPicSet.used_by_curr_pic_lt_flag[i] = (byte)nal.bitReader.GetBits(1);
+                            longTermRefPicSet.poc_lt[i] = (int)nal.rbsp_byte.GetBits((byte)(this.sps.log2_max_pic_order_cnt_lsb_minus4 + 4uL));
+                            longTermRefPicSet.used_by_curr_pic_lt_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
                         }
 
-                        if ((uint)nal.bitReader.GetBits(1) != 0u)
+                        if ((uint)nal.rbsp_byte.GetBits(1) != 0u)
                         {
-                            int deltaPocMsbCycle = (int)nal.bitReader.GetUe();
+                            int deltaPocMsbCycle = (int)nal.rbsp_byte.GetUe();
                             if (i != 0 && i != (long)numLongTermSps)
                             {
                                 deltaPocMsbCycle += prevDeltaPocMsbCycle;
@@ -340,48 +347,48 @@ namespace Muxer.Mom
                     this.sps = sps;
                     this.pps = pps;
                     this.sequence = parent;
-                    this.first_slice_segment_in_pic_flag = (byte)nal.bitReader.GetBits(1);
+                    this.first_slice_segment_in_pic_flag = (byte)nal.rbsp_byte.GetBits(1);
                     this.no_output_of_prior_pics_flag = 0;
                     if (nal.nal_unit_type >= 16 && nal.nal_unit_type <= 23)
                     {
-                        this.no_output_of_prior_pics_flag = (byte)nal.bitReader.GetBits(1);
+                        this.no_output_of_prior_pics_flag = (byte)nal.rbsp_byte.GetBits(1);
                     }
 
-                    this.slice_pic_parameter_set_id = (uint)nal.bitReader.GetUe();
+                    this.slice_pic_parameter_set_id = (uint)nal.rbsp_byte.GetUe();
 
                     if (this.first_slice_segment_in_pic_flag == 0)
                     {
                         if (pps.dependent_slice_segments_enabled_flag != 0)
                         {
-                            this.dependent_slice_segment_flag = (byte)nal.bitReader.GetBits(1);
+                            this.dependent_slice_segment_flag = (byte)nal.rbsp_byte.GetBits(1);
                         }
 
-                        int addressBits = this.CeilLog2(sps.pic_size_in_ctbs_y);
-                        this.slice_segment_address = (uint)nal.bitReader.GetBits((byte)addressBits);
+                        int addressBits = this.CeilLog2(sps.PicSizeInCtbsY);
+                        this.slice_segment_address = (uint)nal.rbsp_byte.GetBits((byte)addressBits);
                     }
 
                     if (this.dependent_slice_segment_flag == 0)
                     {
                         for (int i = 0; i < pps.num_extra_slice_header_bits; i++)
                         {
-                            nal.bitReader.GetBits(1);
+                            nal.rbsp_byte.GetBits(1);
                         }
 
-                        this.slice_type = (int)nal.bitReader.GetUe();
+                        this.slice_type = (int)nal.rbsp_byte.GetUe();
                         this.pic_output_flag = 1;
                         if (pps.output_flag_present_flag != 0)
                         {
-                            this.pic_output_flag = (byte)nal.bitReader.GetBits(1);
+                            this.pic_output_flag = (byte)nal.rbsp_byte.GetBits(1);
                         }
 
                         if (sps.separate_colour_plane_flag == 1)
                         {
-                            this.colour_plane_id = (byte)nal.bitReader.GetBits(2);
+                            this.colour_plane_id = (byte)nal.rbsp_byte.GetBits(2);
                         }
 
                         if (nal.nal_unit_type != 20 && nal.nal_unit_type != 19)
                         {
-                            this.slice_pic_order_cnt_lsb = (uint)nal.bitReader.GetBits((byte)(sps.log2_max_pic_order_cnt_lsb_minus4 + 4uL));
+                            this.slice_pic_order_cnt_lsb = (uint)nal.rbsp_byte.GetBits((byte)(sps.log2_max_pic_order_cnt_lsb_minus4 + 4uL));
                             int poc = this.DecodePicOrderCnt(nal, (int)this.slice_pic_order_cnt_lsb);
                             if (this.first_slice_segment_in_pic_flag == 0 && poc != this.sequence.pic_order_cnt_val)
                             {
@@ -390,19 +397,19 @@ namespace Muxer.Mom
 
                             this.sequence.pic_order_cnt_val = poc;
 
-                            this.short_term_ref_pic_set_sps_flag = (byte)nal.bitReader.GetBits(1);
+                            this.short_term_ref_pic_set_sps_flag = (byte)nal.rbsp_byte.GetBits(1);
                             if (this.short_term_ref_pic_set_sps_flag == 0)
                             {
                                 this.short_term_ref_pic_set = new Hevc.video_sequence.st_ref_pic_set(
                                     nal,
-                                    sps.st_ref_pic_sets.Length,
+                                    sps.short_term_ref_pic_sets.Length,
                                     sps);
                             }
                             else if (sps.num_short_term_ref_pic_sets > 0uL)
                             {
                                 int idxBits = this.CeilLog2((int)sps.num_short_term_ref_pic_sets);
-                                int idx = (idxBits > 0) ? ((int)nal.bitReader.GetBits((byte)idxBits)) : 0;
-                                this.short_term_ref_pic_set = sps.st_ref_pic_sets[idx];
+                                int idx = (idxBits > 0) ? ((int)nal.rbsp_byte.GetBits((byte)idxBits)) : 0;
+                                this.short_term_ref_pic_set = sps.short_term_ref_pic_sets[idx];
                             }
 
                             if (sps.long_term_ref_pics_present_flag != 0)
@@ -413,7 +420,7 @@ namespace Muxer.Mom
 
                             if (sps.sps_temporal_mvp_enabled_flag != 0)
                             {
-                                this.slice_temporal_mvp_enabled_flag = (byte)nal.bitReader.GetBits(1);
+                                this.slice_temporal_mvp_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
                             }
                             else
                             {
@@ -554,84 +561,84 @@ namespace Muxer.Mom
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 public override void Parse(Hevc.video_sequence.nal_unit nal)
                 {
-                    this.pps_pic_parameter_set_id = nal.bitReader.GetUe();
-                    this.pps_seq_parameter_set_id = nal.bitReader.GetUe();
-                    this.dependent_slice_segments_enabled_flag = (byte)nal.bitReader.GetBits(1);
-                    this.output_flag_present_flag = (byte)nal.bitReader.GetBits(1);
-                    this.num_extra_slice_header_bits = (byte)nal.bitReader.GetBits(3);
-                    this.sign_data_hiding_enabled_flag = (byte)nal.bitReader.GetBits(1);
-                    this.cabac_init_present_flag = (byte)nal.bitReader.GetBits(1);
-                    this.num_ref_idx_l0_default_active_minus1 = nal.bitReader.GetUe();
-                    this.num_ref_idx_l1_default_active_minus1 = nal.bitReader.GetUe();
-                    this.init_qp_minus26 = nal.bitReader.GetSe();
-                    this.constrained_intra_pred_flag = (byte)nal.bitReader.GetBits(1);
-                    this.transform_skip_enabled_flag = (byte)nal.bitReader.GetBits(1);
-                    this.cu_qp_delta_enabled_flag = (byte)nal.bitReader.GetBits(1);
+                    this.pps_pic_parameter_set_id = nal.rbsp_byte.GetUe();
+                    this.pps_seq_parameter_set_id = nal.rbsp_byte.GetUe();
+                    this.dependent_slice_segments_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
+                    this.output_flag_present_flag = (byte)nal.rbsp_byte.GetBits(1);
+                    this.num_extra_slice_header_bits = (byte)nal.rbsp_byte.GetBits(3);
+                    this.sign_data_hiding_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
+                    this.cabac_init_present_flag = (byte)nal.rbsp_byte.GetBits(1);
+                    this.num_ref_idx_l0_default_active_minus1 = nal.rbsp_byte.GetUe();
+                    this.num_ref_idx_l1_default_active_minus1 = nal.rbsp_byte.GetUe();
+                    this.init_qp_minus26 = nal.rbsp_byte.GetSe();
+                    this.constrained_intra_pred_flag = (byte)nal.rbsp_byte.GetBits(1);
+                    this.transform_skip_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
+                    this.cu_qp_delta_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
                     if (this.cu_qp_delta_enabled_flag != 0)
                     {
-                        this.diff_cu_qp_delta_depth = nal.bitReader.GetUe();
+                        this.diff_cu_qp_delta_depth = nal.rbsp_byte.GetUe();
                     }
 
-                    this.pps_cb_qp_offset = nal.bitReader.GetSe();
-                    this.pps_cr_qp_offset = nal.bitReader.GetSe();
-                    this.pps_slice_chroma_qp_offsets_present_flag = (byte)nal.bitReader.GetBits(1);
-                    this.weighted_pred_flag = (byte)nal.bitReader.GetBits(1);
-                    this.weighted_bipred_flag = (byte)nal.bitReader.GetBits(1);
-                    this.transquant_bypass_enabled_flag = (byte)nal.bitReader.GetBits(1);
-                    this.tiles_enabled_flag = (byte)nal.bitReader.GetBits(1);
-                    this.entropy_coding_sync_enabled_flag = (byte)nal.bitReader.GetBits(1);
+                    this.pps_cb_qp_offset = nal.rbsp_byte.GetSe();
+                    this.pps_cr_qp_offset = nal.rbsp_byte.GetSe();
+                    this.pps_slice_chroma_qp_offsets_present_flag = (byte)nal.rbsp_byte.GetBits(1);
+                    this.weighted_pred_flag = (byte)nal.rbsp_byte.GetBits(1);
+                    this.weighted_bipred_flag = (byte)nal.rbsp_byte.GetBits(1);
+                    this.transquant_bypass_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
+                    this.tiles_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
+                    this.entropy_coding_sync_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
                     if (this.tiles_enabled_flag != 0)
                     {
-                        this.num_tile_columns_minus1 = nal.bitReader.GetUe();
-                        this.num_tile_rows_minus1 = nal.bitReader.GetUe();
-                        this.uniform_spacing_flag = (byte)nal.bitReader.GetBits(1);
+                        this.num_tile_columns_minus1 = nal.rbsp_byte.GetUe();
+                        this.num_tile_rows_minus1 = nal.rbsp_byte.GetUe();
+                        this.uniform_spacing_flag = (byte)nal.rbsp_byte.GetBits(1);
                         if (this.uniform_spacing_flag == 0)
                         {
                             this.column_width_minus1 = new ulong[this.num_tile_columns_minus1];
                             for (int i = 0; i < (int)this.num_tile_columns_minus1; i++)
                             {
-                                this.column_width_minus1[i] = nal.bitReader.GetUe();
+                                this.column_width_minus1[i] = nal.rbsp_byte.GetUe();
                             }
 
                             this.row_height_minus1 = new ulong[this.num_tile_rows_minus1];
                             for (int j = 0; j < (int)this.num_tile_rows_minus1; j++)
                             {
-                                this.row_height_minus1[j] = nal.bitReader.GetUe();
+                                this.row_height_minus1[j] = nal.rbsp_byte.GetUe();
                             }
                         }
 
-                        this.loop_filter_across_tiles_enabled_flag = (byte)nal.bitReader.GetBits(1);
+                        this.loop_filter_across_tiles_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
                     }
 
-                    this.pps_loop_filter_across_slices_enabled_flag = (byte)nal.bitReader.GetBits(1);
-                    this.deblocking_filter_control_present_flag = (byte)nal.bitReader.GetBits(1);
+                    this.pps_loop_filter_across_slices_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
+                    this.deblocking_filter_control_present_flag = (byte)nal.rbsp_byte.GetBits(1);
                     if (this.deblocking_filter_control_present_flag != 0)
                     {
-                        this.deblocking_filter_override_enabled_flag = (byte)nal.bitReader.GetBits(1);
-                        this.pps_deblocking_filter_disabled_flag = (byte)nal.bitReader.GetBits(1);
+                        this.deblocking_filter_override_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
+                        this.pps_deblocking_filter_disabled_flag = (byte)nal.rbsp_byte.GetBits(1);
                         if (this.pps_deblocking_filter_disabled_flag == 0)
                         {
-                            this.pps_beta_offset_div2 = nal.bitReader.GetSe();
-                            this.pps_tc_offset_div2 = nal.bitReader.GetSe();
+                            this.pps_beta_offset_div2 = nal.rbsp_byte.GetSe();
+                            this.pps_tc_offset_div2 = nal.rbsp_byte.GetSe();
                         }
                     }
 
-                    this.pps_scaling_list_data_present_flag = (byte)nal.bitReader.GetBits(1);
+                    this.pps_scaling_list_data_present_flag = (byte)nal.rbsp_byte.GetBits(1);
                     if (this.pps_scaling_list_data_present_flag != 0)
                     {
                         this.scaling_list_data = new Hevc.video_sequence.scaling_list_data(nal);
                     }
 
-                    this.lists_modification_present_flag = (byte)nal.bitReader.GetBits(1);
-                    this.log2_parallel_merge_level_minus2 = nal.bitReader.GetUe();
-                    this.slice_segment_header_extension_present_flag = (byte)nal.bitReader.GetBits(1);
-                    this.pps_extension_present_flag = (byte)nal.bitReader.GetBits(1);
+                    this.lists_modification_present_flag = (byte)nal.rbsp_byte.GetBits(1);
+                    this.log2_parallel_merge_level_minus2 = nal.rbsp_byte.GetUe();
+                    this.slice_segment_header_extension_present_flag = (byte)nal.rbsp_byte.GetBits(1);
+                    this.pps_extension_present_flag = (byte)nal.rbsp_byte.GetBits(1);
                     if (this.pps_extension_present_flag != 0)
                     {
-                        this.pps_range_extension_flag = (byte)nal.bitReader.GetBits(1);
-                        this.pps_multilayer_extension_flag = (byte)nal.bitReader.GetBits(1);
-                        this.pps_3d_extension_flag = (byte)nal.bitReader.GetBits(1);
-                        this.pps_extension_5bits = (byte)nal.bitReader.GetBits(5);
+                        this.pps_range_extension_flag = (byte)nal.rbsp_byte.GetBits(1);
+                        this.pps_multilayer_extension_flag = (byte)nal.rbsp_byte.GetBits(1);
+                        this.pps_3d_extension_flag = (byte)nal.rbsp_byte.GetBits(1);
+                        this.pps_extension_5bits = (byte)nal.rbsp_byte.GetBits(5);
                     }
                 }
             }
@@ -731,7 +738,7 @@ namespace Muxer.Mom
                 {
                     this.general_profile_compatibility_flag = new byte[32];
 
-                    this.ParseProfileTierLevel(nal, profilePresentFlag, maxNumSubLayersMinus1);
+                    this.ReadProfileTierLevel(nal, profilePresentFlag, maxNumSubLayersMinus1);
                 }
 
                 [MethodImpl(MethodImplOptions.NoInlining)]

@@ -8,104 +8,104 @@ namespace Muxer.Mom {
 				[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 				public void ReadProfileTierLevel(video_sequence.nal_unit nal, byte profilePresentFlag, byte maxNumSubLayersMinus1) {
 					if (profilePresentFlag != 0) {
-						this.cImGRiOjsG = (byte)nal.AOqv1Zuev4.GetBits(2);
-						this.WQsGskOvvw = (byte)nal.AOqv1Zuev4.GetBits(1);
-						this.VmoGgpCp4T = (byte)nal.AOqv1Zuev4.GetBits(5);
+						this.general_profile_space = (byte)nal.rbsp_byte.GetBits(2);
+						this.general_tier_flag = (byte)nal.rbsp_byte.GetBits(1);
+						this.general_profile_idc = (byte)nal.rbsp_byte.GetBits(5);
 						for (int i = 0; i < 32; i++) {
-							this.RJaGBOddeA[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
+							this.general_profile_compatibility_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
 						}
-						this.OrkGq7TLik = (byte)nal.AOqv1Zuev4.GetBits(1);
-						this.IgvGGu6KK3 = (byte)nal.AOqv1Zuev4.GetBits(1);
-						this.dFRG0ZYxiW = (byte)nal.AOqv1Zuev4.GetBits(1);
-						this.wHeGigvdts = (byte)nal.AOqv1Zuev4.GetBits(1);
-						if (this.VmoGgpCp4T == 4 || (this.RJaGBOddeA[4] != 0) || this.VmoGgpCp4T == 5 || (this.RJaGBOddeA[5] != 0) || this.VmoGgpCp4T == 6 || (this.RJaGBOddeA[6] != 0) || this.VmoGgpCp4T == 7 || (this.RJaGBOddeA[7] != 0)) {
-							this.YQXGDVmdgv = (byte)nal.AOqv1Zuev4.GetBits(1);
-							this.OkYGbb5ghQ = (byte)nal.AOqv1Zuev4.GetBits(1);
-							this.f0xGwrC81N = (byte)nal.AOqv1Zuev4.GetBits(1);
-							this.lFpGvcLTvF = (byte)nal.AOqv1Zuev4.GetBits(1);
-							this.xNUG7Yy1UM = (byte)nal.AOqv1Zuev4.GetBits(1);
-							this.VaVG4fZN4F = (byte)nal.AOqv1Zuev4.GetBits(1);
-							this.gYtGcxvHr1 = (byte)nal.AOqv1Zuev4.GetBits(1);
-							this.StxGjivSgQ = (byte)nal.AOqv1Zuev4.GetBits(1);
-							this.uHdGzp4KGO = (byte)nal.AOqv1Zuev4.GetBits(1);
-							this.XVo0JxN2TW = nal.AOqv1Zuev4.GetBits(34);
+						this.general_progressive_source_flag = (byte)nal.rbsp_byte.GetBits(1);
+						this.general_interlaced_source_flag = (byte)nal.rbsp_byte.GetBits(1);
+						this.general_non_packed_constraint_flag = (byte)nal.rbsp_byte.GetBits(1);
+						this.general_frame_only_constraint_flag = (byte)nal.rbsp_byte.GetBits(1);
+						if (this.general_profile_idc == 4 || (this.general_profile_compatibility_flag[4] != 0) || this.general_profile_idc == 5 || (this.general_profile_compatibility_flag[5] != 0) || this.general_profile_idc == 6 || (this.general_profile_compatibility_flag[6] != 0) || this.general_profile_idc == 7 || (this.general_profile_compatibility_flag[7] != 0)) {
+							this.general_max_12bit_constraint_flag = (byte)nal.rbsp_byte.GetBits(1);
+							this.general_max_10bit_constraint_flag = (byte)nal.rbsp_byte.GetBits(1);
+							this.general_max_8bit_constraint_flag = (byte)nal.rbsp_byte.GetBits(1);
+							this.general_max_422chroma_constraint_flag = (byte)nal.rbsp_byte.GetBits(1);
+							this.general_max_420chroma_constraint_flag = (byte)nal.rbsp_byte.GetBits(1);
+							this.general_max_monochrome_constraint_flag = (byte)nal.rbsp_byte.GetBits(1);
+							this.general_intra_constraint_flag = (byte)nal.rbsp_byte.GetBits(1);
+							this.general_one_picture_only_constraint_flag = (byte)nal.rbsp_byte.GetBits(1);
+							this.general_lower_bit_rate_constraint_flag = (byte)nal.rbsp_byte.GetBits(1);
+							this.general_reserved_zero_34bits = nal.rbsp_byte.GetBits(34);
 						} else {
-							this.E6r0NGwyN9 = nal.AOqv1Zuev4.GetBits(43);
+							this.general_reserved_zero_43bits = nal.rbsp_byte.GetBits(43);
 						}
-						if ((this.VmoGgpCp4T >= 1 && this.VmoGgpCp4T <= 5) || (this.RJaGBOddeA[1] != 0) || (this.RJaGBOddeA[2] != 0) || (this.RJaGBOddeA[3] != 0) || (this.RJaGBOddeA[4] != 0) || (this.RJaGBOddeA[5] != 0)) {
-							this.f5l0ZQEQ57 = (byte)nal.AOqv1Zuev4.GetBits(1);
+						if ((this.general_profile_idc >= 1 && this.general_profile_idc <= 5) || (this.general_profile_compatibility_flag[1] != 0) || (this.general_profile_compatibility_flag[2] != 0) || (this.general_profile_compatibility_flag[3] != 0) || (this.general_profile_compatibility_flag[4] != 0) || (this.general_profile_compatibility_flag[5] != 0)) {
+							this.general_inbld_flag = (byte)nal.rbsp_byte.GetBits(1);
 						} else {
-							this.reZ0u59Ybe = (byte)nal.AOqv1Zuev4.GetBits(1);
+							this.general_reserved_zero_bit = (byte)nal.rbsp_byte.GetBits(1);
 						}
 					}
-					this.RDy01X3oqR = (byte)nal.AOqv1Zuev4.GetBits(8);
-					this.bWk09AFsX8 = new byte[(int)maxNumSubLayersMinus1];
-					this.cTC0r8QcED = new byte[(int)maxNumSubLayersMinus1];
+					this.general_level_idc = (byte)nal.rbsp_byte.GetBits(8);
+					this.sub_layer_profile_present_flag = new byte[(int)maxNumSubLayersMinus1];
+					this.sub_layer_level_present_flag = new byte[(int)maxNumSubLayersMinus1];
 					for (int i = 0; i < maxNumSubLayersMinus1; i++) {
-						this.bWk09AFsX8[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-						this.cTC0r8QcED[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
+						this.sub_layer_profile_present_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+						this.sub_layer_level_present_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
 					}
 					if (maxNumSubLayersMinus1 > 0) {
 						for (int i = maxNumSubLayersMinus1; i < 8; i++) {
-							nal.AOqv1Zuev4.GetBits(2);
+							nal.rbsp_byte.GetBits(2);
 						}
 					}
 					if (maxNumSubLayersMinus1 > 0) {
-						this.hDF0KsgjM8 = new byte[(int)maxNumSubLayersMinus1];
-						this.mRC0VtFc7S = new byte[(int)maxNumSubLayersMinus1];
-						this.flg0tlMyvM = new byte[(int)maxNumSubLayersMinus1];
-						this.Aa70xCJAhS = new byte[(int)maxNumSubLayersMinus1, 32];
-						this.jjw0mFU5eu = new byte[(int)maxNumSubLayersMinus1];
-						this.kR708HOIss = new byte[(int)maxNumSubLayersMinus1];
-						this.PD202nDmMP = new byte[(int)maxNumSubLayersMinus1];
-						this.Gp10orSpEM = new byte[(int)maxNumSubLayersMinus1];
-						this.gYo0pYNnjb = new byte[(int)maxNumSubLayersMinus1];
-						this.pWW0nMR9t9 = new byte[(int)maxNumSubLayersMinus1];
-						this.uWI0aFcpvW = new byte[(int)maxNumSubLayersMinus1];
-						this.EbQ0ASHwoS = new byte[(int)maxNumSubLayersMinus1];
-						this.pBS0PYL0ly = new byte[(int)maxNumSubLayersMinus1];
-						this.qZw0kA3ACK = new byte[(int)maxNumSubLayersMinus1];
-						this.rZf0HgU8l5 = new byte[(int)maxNumSubLayersMinus1];
-						this.XjT0Ox87me = new byte[(int)maxNumSubLayersMinus1];
-						this.txK06eEEs7 = new byte[(int)maxNumSubLayersMinus1];
-						this.ClH0TFySKd = new byte[(int)maxNumSubLayersMinus1];
-						this.R5k0EYSuEx = new byte[(int)maxNumSubLayersMinus1];
-						this.T1l0h2rfJS = new byte[(int)maxNumSubLayersMinus1];
+						this.sub_layer_profile_space = new byte[(int)maxNumSubLayersMinus1];
+						this.sub_layer_tier_flag = new byte[(int)maxNumSubLayersMinus1];
+						this.sub_layer_profile_idc = new byte[(int)maxNumSubLayersMinus1];
+						this.sub_layer_profile_compatibility_flag = new byte[(int)maxNumSubLayersMinus1, 32];
+						this.sub_layer_progressive_source_flag = new byte[(int)maxNumSubLayersMinus1];
+						this.sub_layer_interlaced_source_flag = new byte[(int)maxNumSubLayersMinus1];
+						this.sub_layer_non_packed_constraint_flag = new byte[(int)maxNumSubLayersMinus1];
+						this.sub_layer_frame_only_constraint_flag = new byte[(int)maxNumSubLayersMinus1];
+						this.sub_layer_max_12bit_constraint_flag = new byte[(int)maxNumSubLayersMinus1];
+						this.sub_layer_max_10bit_constraint_flag = new byte[(int)maxNumSubLayersMinus1];
+						this.sub_layer_max_8bit_constraint_flag = new byte[(int)maxNumSubLayersMinus1];
+						this.sub_layer_max_422chroma_constraint_flag = new byte[(int)maxNumSubLayersMinus1];
+						this.sub_layer_max_420chroma_constraint_flag = new byte[(int)maxNumSubLayersMinus1];
+						this.sub_layer_max_monochrome_constraint_flag = new byte[(int)maxNumSubLayersMinus1];
+						this.sub_layer_intra_constraint_flag = new byte[(int)maxNumSubLayersMinus1];
+						this.sub_layer_one_picture_only_constraint_flag = new byte[(int)maxNumSubLayersMinus1];
+						this.sub_layer_lower_bit_rate_constraint_flag = new byte[(int)maxNumSubLayersMinus1];
+						this.sub_layer_inbld_flag = new byte[(int)maxNumSubLayersMinus1];
+						this.sub_layer_reserved_zero_bit = new byte[(int)maxNumSubLayersMinus1];
+						this.sub_layer_level_idc = new byte[(int)maxNumSubLayersMinus1];
 					}
 					for (int i = 0; i < maxNumSubLayersMinus1; i++) {
-						if (this.bWk09AFsX8[i] != 0) {
-							this.hDF0KsgjM8[i] = (byte)nal.AOqv1Zuev4.GetBits(2);
-							this.mRC0VtFc7S[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-							this.flg0tlMyvM[i] = (byte)nal.AOqv1Zuev4.GetBits(5);
+						if (this.sub_layer_profile_present_flag[i] != 0) {
+							this.sub_layer_profile_space[i] = (byte)nal.rbsp_byte.GetBits(2);
+							this.sub_layer_tier_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+							this.sub_layer_profile_idc[i] = (byte)nal.rbsp_byte.GetBits(5);
 							for (int j = 0; j < 32; j++) {
-								this.Aa70xCJAhS[i, j] = (byte)nal.AOqv1Zuev4.GetBits(1);
+								this.sub_layer_profile_compatibility_flag[i, j] = (byte)nal.rbsp_byte.GetBits(1);
 							}
-							this.jjw0mFU5eu[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-							this.kR708HOIss[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-							this.PD202nDmMP[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-							this.Gp10orSpEM[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-							if (this.flg0tlMyvM[i] == 4 || (this.Aa70xCJAhS[i, 4] != 0) || this.flg0tlMyvM[i] == 5 || (this.Aa70xCJAhS[i, 5] != 0) || this.flg0tlMyvM[i] == 6 || (this.Aa70xCJAhS[i, 6] != 0) || this.flg0tlMyvM[i] == 7 || (this.Aa70xCJAhS[i, 7] != 0)) {
-								this.gYo0pYNnjb[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-								this.pWW0nMR9t9[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-								this.uWI0aFcpvW[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-								this.EbQ0ASHwoS[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-								this.pBS0PYL0ly[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-								this.qZw0kA3ACK[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-								this.rZf0HgU8l5[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-								this.XjT0Ox87me[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-								this.txK06eEEs7[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-								nal.AOqv1Zuev4.GetBits(34);
+							this.sub_layer_progressive_source_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+							this.sub_layer_interlaced_source_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+							this.sub_layer_non_packed_constraint_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+							this.sub_layer_frame_only_constraint_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+							if (this.sub_layer_profile_idc[i] == 4 || (this.sub_layer_profile_compatibility_flag[i, 4] != 0) || this.sub_layer_profile_idc[i] == 5 || (this.sub_layer_profile_compatibility_flag[i, 5] != 0) || this.sub_layer_profile_idc[i] == 6 || (this.sub_layer_profile_compatibility_flag[i, 6] != 0) || this.sub_layer_profile_idc[i] == 7 || (this.sub_layer_profile_compatibility_flag[i, 7] != 0)) {
+								this.sub_layer_max_12bit_constraint_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+								this.sub_layer_max_10bit_constraint_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+								this.sub_layer_max_8bit_constraint_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+								this.sub_layer_max_422chroma_constraint_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+								this.sub_layer_max_420chroma_constraint_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+								this.sub_layer_max_monochrome_constraint_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+								this.sub_layer_intra_constraint_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+								this.sub_layer_one_picture_only_constraint_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+								this.sub_layer_lower_bit_rate_constraint_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+								nal.rbsp_byte.GetBits(34);
 							} else {
-								nal.AOqv1Zuev4.GetBits(43);
+								nal.rbsp_byte.GetBits(43);
 							}
-							if ((this.flg0tlMyvM[i] >= 1 && this.flg0tlMyvM[i] <= 5) || (this.Aa70xCJAhS[i, 1] != 0) || (this.Aa70xCJAhS[i, 2] != 0) || (this.Aa70xCJAhS[i, 3] != 0) || (this.Aa70xCJAhS[i, 4] != 0) || (this.Aa70xCJAhS[i, 5] != 0)) {
-								this.ClH0TFySKd[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
+							if ((this.sub_layer_profile_idc[i] >= 1 && this.sub_layer_profile_idc[i] <= 5) || (this.sub_layer_profile_compatibility_flag[i, 1] != 0) || (this.sub_layer_profile_compatibility_flag[i, 2] != 0) || (this.sub_layer_profile_compatibility_flag[i, 3] != 0) || (this.sub_layer_profile_compatibility_flag[i, 4] != 0) || (this.sub_layer_profile_compatibility_flag[i, 5] != 0)) {
+								this.sub_layer_inbld_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
 							} else {
-								this.R5k0EYSuEx[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
+								this.sub_layer_reserved_zero_bit[i] = (byte)nal.rbsp_byte.GetBits(1);
 							}
 						}
-						if (this.cTC0r8QcED[i] != 0) {
-							this.T1l0h2rfJS[i] = (byte)nal.AOqv1Zuev4.GetBits(8);
+						if (this.sub_layer_level_present_flag[i] != 0) {
+							this.sub_layer_level_idc[i] = (byte)nal.rbsp_byte.GetBits(8);
 						}
 					}
 				}
@@ -130,22 +130,22 @@ namespace Muxer.Mom {
 				}
 
 				[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-				public override void wvnZ3vLsIVm(video_sequence.nal_unit nal) {
+				public override void Parse(video_sequence.nal_unit nal) {
 					for (int sizeId = 0; sizeId < 4; sizeId++) {
 						int matrixId = 0;
 						while (matrixId < 6) {
-							this.scaling_list_pred_mode_flag[sizeId, matrixId] = (byte)nal.AOqv1Zuev4.GetBits(1);
+							this.scaling_list_pred_mode_flag[sizeId, matrixId] = (byte)nal.rbsp_byte.GetBits(1);
 							if (this.scaling_list_pred_mode_flag[sizeId, matrixId] == 0) {
-								this.scaling_list_pred_matrix_id_delta[sizeId, matrixId] = nal.AOqv1Zuev4.GetUe();
+								this.scaling_list_pred_matrix_id_delta[sizeId, matrixId] = nal.rbsp_byte.GetUe();
 							} else {
 								long nextCoef = 8L;
 								long coefNum = System.Math.Min(64, 1 << 4 + (sizeId << 1));
 								if (sizeId > 1) {
-									this.scaling_list_dc_coef_minus8[sizeId - 2, matrixId] = nal.AOqv1Zuev4.GetSe();
+									this.scaling_list_dc_coef_minus8[sizeId - 2, matrixId] = nal.rbsp_byte.GetSe();
 									nextCoef = this.scaling_list_dc_coef_minus8[sizeId - 2, matrixId] + 8L;
 								}
 								for (int i = 0; i < coefNum; i++) {
-									this.scaling_list_delta_coef = nal.AOqv1Zuev4.GetSe();
+									this.scaling_list_delta_coef = nal.rbsp_byte.GetSe();
 									nextCoef = (nextCoef + this.scaling_list_delta_coef + 256L) % 256L;
 									this.scaling_list[sizeId, matrixId, i] = (int)nextCoef;
 								}
@@ -172,7 +172,7 @@ namespace Muxer.Mom {
 				}
 
 				[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-				public override void wvnZ3vLsIVm(video_sequence.nal_unit nal) {
+				public override void Parse(video_sequence.nal_unit nal) {
 				}
 
 				[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -183,13 +183,13 @@ namespace Muxer.Mom {
 					this.bit_rate_du_value_minus1 = new ulong[cpbCntMinus1 + 1];
 					this.cbr_flag = new byte[cpbCntMinus1 + 1];
 					for (int i = 0; i <= cpbCntMinus1; i++) {
-						this.bit_rate_value_minus1[i] = nal.AOqv1Zuev4.GetUe();
-						this.cpb_size_value_minus1[i] = nal.AOqv1Zuev4.GetUe();
+						this.bit_rate_value_minus1[i] = nal.rbsp_byte.GetUe();
+						this.cpb_size_value_minus1[i] = nal.rbsp_byte.GetUe();
 						if (subPicHrdParamsPresent) {
-							this.cpb_size_du_value_minus1[i] = nal.AOqv1Zuev4.GetUe();
-							this.bit_rate_du_value_minus1[i] = nal.AOqv1Zuev4.GetUe();
+							this.cpb_size_du_value_minus1[i] = nal.rbsp_byte.GetUe();
+							this.bit_rate_du_value_minus1[i] = nal.rbsp_byte.GetUe();
 						}
-						this.cbr_flag[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
+						this.cbr_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
 					}
 				}
 			}
@@ -210,38 +210,38 @@ namespace Muxer.Mom {
 				}
 
 				[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-				public override void wvnZ3vLsIVm(video_sequence.nal_unit nal) {
+				public override void Parse(video_sequence.nal_unit nal) {
 				}
 
 				[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 				public void ReadShortTermRefPicSet(video_sequence.nal_unit nal, int stRpsIdx, video_sequence.seq_parameter_set_rbsp sps) {
 					int i;
 					int deltaPoc;
-					video_sequence.st_ref_pic_set[] sets = sps.Kq4DRvSjYo;
+					video_sequence.st_ref_pic_set[] sets = sps.short_term_ref_pic_sets;
 					int count = 0;
 					int negativeCount = 0;
 					byte useDeltaFlag = 0;
 					byte interRefPicSetPredictionFlag = 0;
 					if (stRpsIdx != 0) {
-						interRefPicSetPredictionFlag = (byte)nal.AOqv1Zuev4.GetBits(1);
+						interRefPicSetPredictionFlag = (byte)nal.rbsp_byte.GetBits(1);
 					}
 					if (interRefPicSetPredictionFlag != 0) {
 						video_sequence.st_ref_pic_set refSet;
 						if (stRpsIdx == sets.Length) {
-							uint deltaIdx = (uint)nal.AOqv1Zuev4.GetUe() + 1u;
+							uint deltaIdx = (uint)nal.rbsp_byte.GetUe() + 1u;
 							refSet = sets[(int)(sets.Length - deltaIdx)];
 						} else {
 							refSet = sets[stRpsIdx - 1];
 						}
-						uint deltaRpsSign = (uint)nal.AOqv1Zuev4.GetBits(1);
-						uint absDeltaRps = (uint)nal.AOqv1Zuev4.GetUe() + 1u;
+						uint deltaRpsSign = (uint)nal.rbsp_byte.GetBits(1);
+						uint absDeltaRps = (uint)nal.rbsp_byte.GetUe() + 1u;
 						int deltaRps = (1 - ((int)deltaRpsSign << 1)) * (int)absDeltaRps;
 						i = 0;
 						while (i <= (long)refSet.num_delta_pocs) {
-							byte usedFlag = (byte)nal.AOqv1Zuev4.GetBits(1);
+							byte usedFlag = (byte)nal.rbsp_byte.GetBits(1);
 							this.used_by_curr_pic_flag[count] = usedFlag;
 							if (usedFlag == 0) {
-								useDeltaFlag = (byte)nal.AOqv1Zuev4.GetBits(1);
+								useDeltaFlag = (byte)nal.rbsp_byte.GetBits(1);
 							}
 							if (usedFlag != 0 || useDeltaFlag != 0) {
 								if (i < (long)refSet.num_delta_pocs) {
@@ -293,8 +293,8 @@ namespace Muxer.Mom {
 							}
 						}
 					} else {
-						this.num_negative_pics = (uint)nal.AOqv1Zuev4.GetUe();
-						uint numPositivePics = (uint)nal.AOqv1Zuev4.GetUe();
+						this.num_negative_pics = (uint)nal.rbsp_byte.GetUe();
+						uint numPositivePics = (uint)nal.rbsp_byte.GetUe();
 						if (this.num_negative_pics >= 16u || numPositivePics >= 16u) {
 							return;
 						}
@@ -303,19 +303,19 @@ namespace Muxer.Mom {
 							int poc = 0;
 							i = 0;
 							while (i < (long)this.num_negative_pics) {
-								deltaPoc = (int)nal.AOqv1Zuev4.GetUe() + 1;
+								deltaPoc = (int)nal.rbsp_byte.GetUe() + 1;
 								poc -= deltaPoc;
 								this.delta_poc[i] = poc;
-								this.used_by_curr_pic_flag[i] = (uint)nal.AOqv1Zuev4.GetBits(1);
+								this.used_by_curr_pic_flag[i] = (uint)nal.rbsp_byte.GetBits(1);
 								i++;
 							}
 							poc = 0;
 							i = 0;
 							while (i < (long)numPositivePics) {
-								deltaPoc = (int)nal.AOqv1Zuev4.GetUe() + 1;
+								deltaPoc = (int)nal.rbsp_byte.GetUe() + 1;
 								poc += deltaPoc;
 								this.delta_poc[(int)(this.num_negative_pics + i)] = poc;
-								this.used_by_curr_pic_flag[(int)(this.num_negative_pics + i)] = (uint)nal.AOqv1Zuev4.GetBits(1);
+								this.used_by_curr_pic_flag[(int)(this.num_negative_pics + i)] = (uint)nal.rbsp_byte.GetBits(1);
 								i++;
 							}
 						}
@@ -369,30 +369,30 @@ namespace Muxer.Mom {
 				}
 
 				[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-				public override void wvnZ3vLsIVm(video_sequence.nal_unit nal) {
+				public override void Parse(video_sequence.nal_unit nal) {
 				}
 
 				[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 				public void ReadHrdParameters(video_sequence.nal_unit nal, int commonInfPresentFlag, int maxNumSubLayersMinus1) {
 					if (commonInfPresentFlag != 0) {
-						this.nal_hrd_parameters_present_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-						this.vcl_hrd_parameters_present_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+						this.nal_hrd_parameters_present_flag = (byte)nal.rbsp_byte.GetBits(1);
+						this.vcl_hrd_parameters_present_flag = (byte)nal.rbsp_byte.GetBits(1);
 						if (this.nal_hrd_parameters_present_flag != 0 || this.vcl_hrd_parameters_present_flag != 0) {
-							this.sub_pic_hrd_params_present_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+							this.sub_pic_hrd_params_present_flag = (byte)nal.rbsp_byte.GetBits(1);
 							if (this.sub_pic_hrd_params_present_flag != 0) {
-								this.tick_divisor_minus2 = (byte)nal.AOqv1Zuev4.GetBits(8);
-								this.du_cpb_removal_delay_increment_length_minus1 = (byte)nal.AOqv1Zuev4.GetBits(5);
-								this.sub_pic_cpb_params_in_pic_timing_sei_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-								this.dpb_output_delay_du_length_minus1 = (byte)nal.AOqv1Zuev4.GetBits(5);
+								this.tick_divisor_minus2 = (byte)nal.rbsp_byte.GetBits(8);
+								this.du_cpb_removal_delay_increment_length_minus1 = (byte)nal.rbsp_byte.GetBits(5);
+								this.sub_pic_cpb_params_in_pic_timing_sei_flag = (byte)nal.rbsp_byte.GetBits(1);
+								this.dpb_output_delay_du_length_minus1 = (byte)nal.rbsp_byte.GetBits(5);
 							}
-							this.bit_rate_scale = (byte)nal.AOqv1Zuev4.GetBits(4);
-							this.cpb_size_scale = (byte)nal.AOqv1Zuev4.GetBits(4);
+							this.bit_rate_scale = (byte)nal.rbsp_byte.GetBits(4);
+							this.cpb_size_scale = (byte)nal.rbsp_byte.GetBits(4);
 							if (this.sub_pic_hrd_params_present_flag != 0) {
-								this.cpb_size_du_scale = (byte)nal.AOqv1Zuev4.GetBits(4);
+								this.cpb_size_du_scale = (byte)nal.rbsp_byte.GetBits(4);
 							}
-							this.initial_cpb_removal_delay_length_minus1 = (byte)nal.AOqv1Zuev4.GetBits(5);
-							this.au_cpb_removal_delay_length_minus1 = (byte)nal.AOqv1Zuev4.GetBits(5);
-							this.dpb_output_delay_length_minus1 = (byte)nal.AOqv1Zuev4.GetBits(5);
+							this.initial_cpb_removal_delay_length_minus1 = (byte)nal.rbsp_byte.GetBits(5);
+							this.au_cpb_removal_delay_length_minus1 = (byte)nal.rbsp_byte.GetBits(5);
+							this.dpb_output_delay_length_minus1 = (byte)nal.rbsp_byte.GetBits(5);
 						}
 					}
 					this.fixed_pic_rate_general_flag = new byte[maxNumSubLayersMinus1 + 1];
@@ -401,17 +401,17 @@ namespace Muxer.Mom {
 					this.low_delay_hrd_flag = new byte[maxNumSubLayersMinus1 + 1];
 					this.cpb_cnt_minus1 = new ulong[maxNumSubLayersMinus1 + 1];
 					for (int i = 0; i <= maxNumSubLayersMinus1; i++) {
-						this.fixed_pic_rate_general_flag[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
+						this.fixed_pic_rate_general_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
 						if (this.fixed_pic_rate_general_flag[i] == 0) {
-							this.fixed_pic_rate_within_cvs_flag[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
+							this.fixed_pic_rate_within_cvs_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
 						}
 						if (this.fixed_pic_rate_general_flag[i] != 0 || this.fixed_pic_rate_within_cvs_flag[i] != 0) {
-							this.elemental_duration_in_tc_minus1[i] = nal.AOqv1Zuev4.GetUe();
+							this.elemental_duration_in_tc_minus1[i] = nal.rbsp_byte.GetUe();
 						} else {
-							this.low_delay_hrd_flag[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
+							this.low_delay_hrd_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
 						}
 						if (this.low_delay_hrd_flag[i] == 0) {
-							this.cpb_cnt_minus1[i] = nal.AOqv1Zuev4.GetUe();
+							this.cpb_cnt_minus1[i] = nal.rbsp_byte.GetUe();
 							if (this.cpb_cnt_minus1[i] > 31uL) {
 								return;
 							}
@@ -515,72 +515,72 @@ namespace Muxer.Mom {
 				}
 
 				[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-				public override void wvnZ3vLsIVm(video_sequence.nal_unit nal) {
+				public override void Parse(video_sequence.nal_unit nal) {
 				}
 
 				[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 				public void ReadVuiParameters(video_sequence.nal_unit nal, byte maxSubLayersMinus1) {
-					this.aspect_ratio_info_present_flag = (nal.AOqv1Zuev4.GetBits(1) == 1uL);
+					this.aspect_ratio_info_present_flag = (nal.rbsp_byte.GetBits(1) == 1uL);
 					if (this.aspect_ratio_info_present_flag) {
-						this.aspect_ratio_idc = (byte)nal.AOqv1Zuev4.GetBits(8);
+						this.aspect_ratio_idc = (byte)nal.rbsp_byte.GetBits(8);
 						if (this.aspect_ratio_idc == 255) {
-							this.sar_width = (ushort)nal.AOqv1Zuev4.GetBits(16);
-							this.sar_height = (ushort)nal.AOqv1Zuev4.GetBits(16);
+							this.sar_width = (ushort)nal.rbsp_byte.GetBits(16);
+							this.sar_height = (ushort)nal.rbsp_byte.GetBits(16);
 						}
 					}
-					this.overscan_info_present_flag = (nal.AOqv1Zuev4.GetBits(1) == 1uL);
+					this.overscan_info_present_flag = (nal.rbsp_byte.GetBits(1) == 1uL);
 					if (this.overscan_info_present_flag) {
-						this.overscan_appropriate_flag = (nal.AOqv1Zuev4.GetBits(1) == 1uL);
+						this.overscan_appropriate_flag = (nal.rbsp_byte.GetBits(1) == 1uL);
 					}
-					this.video_signal_type_present_flag = (nal.AOqv1Zuev4.GetBits(1) == 1uL);
+					this.video_signal_type_present_flag = (nal.rbsp_byte.GetBits(1) == 1uL);
 					if (this.video_signal_type_present_flag) {
-						this.video_format = (byte)nal.AOqv1Zuev4.GetBits(3);
-						this.video_full_range_flag = (nal.AOqv1Zuev4.GetBits(1) == 1uL);
-						this.colour_description_present_flag = (nal.AOqv1Zuev4.GetBits(1) == 1uL);
+						this.video_format = (byte)nal.rbsp_byte.GetBits(3);
+						this.video_full_range_flag = (nal.rbsp_byte.GetBits(1) == 1uL);
+						this.colour_description_present_flag = (nal.rbsp_byte.GetBits(1) == 1uL);
 						if (this.colour_description_present_flag) {
-							this.colour_primaries = (byte)nal.AOqv1Zuev4.GetBits(8);
-							this.transfer_characteristics = (byte)nal.AOqv1Zuev4.GetBits(8);
-							this.matrix_coeffs = (byte)nal.AOqv1Zuev4.GetBits(8);
+							this.colour_primaries = (byte)nal.rbsp_byte.GetBits(8);
+							this.transfer_characteristics = (byte)nal.rbsp_byte.GetBits(8);
+							this.matrix_coeffs = (byte)nal.rbsp_byte.GetBits(8);
 						}
 					}
-					this.chroma_loc_info_present_flag = (nal.AOqv1Zuev4.GetBits(1) == 1uL);
+					this.chroma_loc_info_present_flag = (nal.rbsp_byte.GetBits(1) == 1uL);
 					if (this.chroma_loc_info_present_flag) {
-						this.chroma_sample_loc_type_top_field = (long)nal.AOqv1Zuev4.GetUe();
-						this.chroma_sample_loc_type_bottom_field = (long)nal.AOqv1Zuev4.GetUe();
+						this.chroma_sample_loc_type_top_field = (long)nal.rbsp_byte.GetUe();
+						this.chroma_sample_loc_type_bottom_field = (long)nal.rbsp_byte.GetUe();
 					}
-					this.neutral_chroma_indication_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-					this.field_seq_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-					this.frame_field_info_present_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-					this.default_display_window_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+					this.neutral_chroma_indication_flag = (byte)nal.rbsp_byte.GetBits(1);
+					this.field_seq_flag = (byte)nal.rbsp_byte.GetBits(1);
+					this.frame_field_info_present_flag = (byte)nal.rbsp_byte.GetBits(1);
+					this.default_display_window_flag = (byte)nal.rbsp_byte.GetBits(1);
 					if (this.default_display_window_flag != 0) {
-						this.def_disp_win_left_offset = nal.AOqv1Zuev4.GetUe();
-						this.def_disp_win_right_offset = nal.AOqv1Zuev4.GetUe();
-						this.def_disp_win_top_offset = nal.AOqv1Zuev4.GetUe();
-						this.def_disp_win_bottom_offset = nal.AOqv1Zuev4.GetUe();
+						this.def_disp_win_left_offset = nal.rbsp_byte.GetUe();
+						this.def_disp_win_right_offset = nal.rbsp_byte.GetUe();
+						this.def_disp_win_top_offset = nal.rbsp_byte.GetUe();
+						this.def_disp_win_bottom_offset = nal.rbsp_byte.GetUe();
 					}
-					this.vui_timing_info_present_flag = (nal.AOqv1Zuev4.GetBits(1) == 1uL);
+					this.vui_timing_info_present_flag = (nal.rbsp_byte.GetBits(1) == 1uL);
 					if (this.vui_timing_info_present_flag) {
-						this.vui_num_units_in_tick = (uint)nal.AOqv1Zuev4.GetBits(32);
-						this.vui_time_scale = (uint)nal.AOqv1Zuev4.GetBits(32);
-						this.vui_poc_proportional_to_timing_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+						this.vui_num_units_in_tick = (uint)nal.rbsp_byte.GetBits(32);
+						this.vui_time_scale = (uint)nal.rbsp_byte.GetBits(32);
+						this.vui_poc_proportional_to_timing_flag = (byte)nal.rbsp_byte.GetBits(1);
 						if (this.vui_poc_proportional_to_timing_flag > 0) {
-							this.vui_num_ticks_poc_diff_one_minus1 = nal.AOqv1Zuev4.GetUe();
+							this.vui_num_ticks_poc_diff_one_minus1 = nal.rbsp_byte.GetUe();
 						}
-						this.vui_hrd_parameters_present_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+						this.vui_hrd_parameters_present_flag = (byte)nal.rbsp_byte.GetBits(1);
 						if (this.vui_hrd_parameters_present_flag > 0) {
 							this.vui_hrd_parameters = new video_sequence.hrd_parameters(nal, 1, (int)maxSubLayersMinus1);
 						}
 					}
-					this.bitstream_restriction_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+					this.bitstream_restriction_flag = (byte)nal.rbsp_byte.GetBits(1);
 					if (this.bitstream_restriction_flag != 0) {
-						this.tiles_fixed_structure_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-						this.motion_vectors_over_pic_boundaries_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-						this.restricted_ref_pic_lists_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-						this.min_spatial_segmentation_idc = nal.AOqv1Zuev4.GetUe();
-						this.max_bytes_per_pic_denom = nal.AOqv1Zuev4.GetUe();
-						this.max_bits_per_min_cu_denom = nal.AOqv1Zuev4.GetUe();
-						this.log2_max_mv_length_horizontal = nal.AOqv1Zuev4.GetUe();
-						this.log2_max_mv_length_vertical = nal.AOqv1Zuev4.GetUe();
+						this.tiles_fixed_structure_flag = (byte)nal.rbsp_byte.GetBits(1);
+						this.motion_vectors_over_pic_boundaries_flag = (byte)nal.rbsp_byte.GetBits(1);
+						this.restricted_ref_pic_lists_flag = (byte)nal.rbsp_byte.GetBits(1);
+						this.min_spatial_segmentation_idc = nal.rbsp_byte.GetUe();
+						this.max_bytes_per_pic_denom = nal.rbsp_byte.GetUe();
+						this.max_bits_per_min_cu_denom = nal.rbsp_byte.GetUe();
+						this.log2_max_mv_length_horizontal = nal.rbsp_byte.GetUe();
+						this.log2_max_mv_length_vertical = nal.rbsp_byte.GetUe();
 					}
 				}
 			}
@@ -608,16 +608,16 @@ namespace Muxer.Mom {
 				}
 
 				[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-				public override void wvnZ3vLsIVm(video_sequence.nal_unit nal) {
-					this.transform_skip_rotation_enabled_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-					this.transform_skip_context_enabled_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-					this.implicit_rdpcm_enabled_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-					this.explicit_rdpcm_enabled_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-					this.extended_precision_processing_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-					this.intra_smoothing_disabled_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-					this.high_precision_offsets_enabled_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-					this.persistent_rice_adaptation_enabled_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-					this.cabac_bypass_alignment_enabled_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+				public override void Parse(video_sequence.nal_unit nal) {
+					this.transform_skip_rotation_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
+					this.transform_skip_context_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
+					this.implicit_rdpcm_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
+					this.explicit_rdpcm_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
+					this.extended_precision_processing_flag = (byte)nal.rbsp_byte.GetBits(1);
+					this.intra_smoothing_disabled_flag = (byte)nal.rbsp_byte.GetBits(1);
+					this.high_precision_offsets_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
+					this.persistent_rice_adaptation_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
+					this.cabac_bypass_alignment_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
 				}
 			}
 			public class sps_multilayer_extension : video_sequence.rbsp {
@@ -628,8 +628,8 @@ namespace Muxer.Mom {
 				}
 
 				[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-				public override void wvnZ3vLsIVm(video_sequence.nal_unit nal) {
-					this.inter_view_mv_vert_constraint_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+				public override void Parse(video_sequence.nal_unit nal) {
+					this.inter_view_mv_vert_constraint_flag = (byte)nal.rbsp_byte.GetBits(1);
 				}
 			}
 		}

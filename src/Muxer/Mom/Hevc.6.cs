@@ -45,29 +45,29 @@ namespace Muxer.Mom
 				}
 
 				[MethodImpl(MethodImplOptions.NoInlining)]
-				public override void wvnZ3vLsIVm(nal_unit nal)
+				public override void Parse(nal_unit nal)
 				{
 					for (int i = 0; i <= 1; i++)
 					{
-						iv_di_mc_enabled_flag[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-						iv_mv_scal_enabled_flag[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
+						iv_di_mc_enabled_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+						iv_mv_scal_enabled_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
 						if (i == 0)
 						{
-							log2_ivmc_sub_pb_size_minus3[i] = nal.AOqv1Zuev4.GetUe();
-							iv_res_pred_enabled_flag[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-							depth_ref_enabled_flag[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-							vsp_mc_enabled_flag[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-							dbbp_enabled_flag[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
+							log2_ivmc_sub_pb_size_minus3[i] = nal.rbsp_byte.GetUe();
+							iv_res_pred_enabled_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+							depth_ref_enabled_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+							vsp_mc_enabled_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+							dbbp_enabled_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
 						}
 						else
 						{
-							tex_mc_enabled_flag[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-							log2_texmc_sub_pb_size_minus3[i] = nal.AOqv1Zuev4.GetUe();
-							intra_contour_enabled_flag[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-							intra_dc_only_wedge_enabled_flag[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-							cqt_cu_part_pred_enabled_flag[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-							inter_dc_only_enabled_flag[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
-							skip_intra_enabled_flag[i] = (byte)nal.AOqv1Zuev4.GetBits(1);
+							tex_mc_enabled_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+							log2_texmc_sub_pb_size_minus3[i] = nal.rbsp_byte.GetUe();
+							intra_contour_enabled_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+							intra_dc_only_wedge_enabled_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+							cqt_cu_part_pred_enabled_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+							inter_dc_only_enabled_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
+							skip_intra_enabled_flag[i] = (byte)nal.rbsp_byte.GetBits(1);
 						}
 					}
 				}
@@ -208,12 +208,12 @@ namespace Muxer.Mom
 					ulong cpbSizeValueMinus1 = 0uL;
 					bitRateScale = 0;
 					cpbSizeScale = 0;
-					if (vui != null && vui.L0diWL6Z63 != null)
+					if (vui != null && vui.vui_hrd_parameters != null)
 					{
-						bitRateScale = vui.L0diWL6Z63.uKZ009tOYK;
-						bitRateValueMinus1 = vui.L0diWL6Z63.iYkiJPgLLh.ENQ0WTPvLJ[0];
-						cpbSizeScale = vui.L0diWL6Z63.V2Y0iTDn7X;
-						cpbSizeValueMinus1 = vui.L0diWL6Z63.iYkiJPgLLh.EC40FeDJ6L[0];
+						bitRateScale = vui.vui_hrd_parameters.bit_rate_scale;
+						bitRateValueMinus1 = vui.vui_hrd_parameters.nal_sub_layer_hrd_parameters.bit_rate_value_minus1[0];
+						cpbSizeScale = vui.vui_hrd_parameters.cpb_size_scale;
+						cpbSizeValueMinus1 = vui.vui_hrd_parameters.nal_sub_layer_hrd_parameters.cpb_size_value_minus1[0];
 					}
 					bitRate = 1 + bitRateValueMinus1 << 6 + bitRateScale;
 					cpbSize = 1 + cpbSizeValueMinus1 << 4 + cpbSizeScale;
@@ -226,32 +226,32 @@ namespace Muxer.Mom
 				}
 
 				[MethodImpl(MethodImplOptions.NoInlining)]
-				public override void wvnZ3vLsIVm(nal_unit nal)
+				public override void Parse(nal_unit nal)
 				{
-					sps_video_parameter_set_id = (byte)nal.AOqv1Zuev4.GetBits(4);
-					sps_max_sub_layers_minus1 = (byte)nal.AOqv1Zuev4.GetBits(3);
-					sps_temporal_id_nesting_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+					sps_video_parameter_set_id = (byte)nal.rbsp_byte.GetBits(4);
+					sps_max_sub_layers_minus1 = (byte)nal.rbsp_byte.GetBits(3);
+					sps_temporal_id_nesting_flag = (byte)nal.rbsp_byte.GetBits(1);
 					profile_tier_level_data = new profile_tier_level(nal, 1, sps_max_sub_layers_minus1);
-					sps_seq_parameter_set_id = nal.AOqv1Zuev4.GetUe();
-					chroma_format_idc = nal.AOqv1Zuev4.GetUe();
+					sps_seq_parameter_set_id = nal.rbsp_byte.GetUe();
+					chroma_format_idc = nal.rbsp_byte.GetUe();
 					if (chroma_format_idc == 3)
 					{
-						separate_colour_plane_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+						separate_colour_plane_flag = (byte)nal.rbsp_byte.GetBits(1);
 					}
-					pic_width_in_luma_samples = nal.AOqv1Zuev4.GetUe();
-					pic_height_in_luma_samples = nal.AOqv1Zuev4.GetUe();
-					conformance_window_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+					pic_width_in_luma_samples = nal.rbsp_byte.GetUe();
+					pic_height_in_luma_samples = nal.rbsp_byte.GetUe();
+					conformance_window_flag = (byte)nal.rbsp_byte.GetBits(1);
 					if (conformance_window_flag != 0)
 					{
-						conf_win_left_offset = nal.AOqv1Zuev4.GetUe();
-						conf_win_right_offset = nal.AOqv1Zuev4.GetUe();
-						conf_win_top_offset = nal.AOqv1Zuev4.GetUe();
-						conf_win_bottom_offset = nal.AOqv1Zuev4.GetUe();
+						conf_win_left_offset = nal.rbsp_byte.GetUe();
+						conf_win_right_offset = nal.rbsp_byte.GetUe();
+						conf_win_top_offset = nal.rbsp_byte.GetUe();
+						conf_win_bottom_offset = nal.rbsp_byte.GetUe();
 					}
-					bit_depth_luma_minus8 = nal.AOqv1Zuev4.GetUe();
-					bit_depth_chroma_minus8 = nal.AOqv1Zuev4.GetUe();
-					log2_max_pic_order_cnt_lsb_minus4 = nal.AOqv1Zuev4.GetUe();
-					sps_sub_layer_ordering_info_present_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+					bit_depth_luma_minus8 = nal.rbsp_byte.GetUe();
+					bit_depth_chroma_minus8 = nal.rbsp_byte.GetUe();
+					log2_max_pic_order_cnt_lsb_minus4 = nal.rbsp_byte.GetUe();
+					sps_sub_layer_ordering_info_present_flag = (byte)nal.rbsp_byte.GetBits(1);
 					sps_max_dec_pic_buffering_minus1 = new ulong[sps_max_sub_layers_minus1 + 1];
 					sps_max_num_reorder_pics = new ulong[sps_max_sub_layers_minus1 + 1];
 					sps_max_latency_increase_plus1 = new ulong[sps_max_sub_layers_minus1 + 1];
@@ -266,37 +266,37 @@ namespace Muxer.Mom
 					}
 					for (int i = num; i <= sps_max_sub_layers_minus1; i++)
 					{
-						sps_max_dec_pic_buffering_minus1[i] = nal.AOqv1Zuev4.GetUe();
-						sps_max_num_reorder_pics[i] = nal.AOqv1Zuev4.GetUe();
-						sps_max_latency_increase_plus1[i] = nal.AOqv1Zuev4.GetUe();
+						sps_max_dec_pic_buffering_minus1[i] = nal.rbsp_byte.GetUe();
+						sps_max_num_reorder_pics[i] = nal.rbsp_byte.GetUe();
+						sps_max_latency_increase_plus1[i] = nal.rbsp_byte.GetUe();
 					}
-					log2_min_luma_coding_block_size_minus3 = nal.AOqv1Zuev4.GetUe();
-					log2_diff_max_min_luma_coding_block_size = nal.AOqv1Zuev4.GetUe();
-					log2_min_luma_transform_block_size_minus2 = nal.AOqv1Zuev4.GetUe();
-					log2_diff_max_min_luma_transform_block_size = nal.AOqv1Zuev4.GetUe();
-					max_transform_hierarchy_depth_inter = nal.AOqv1Zuev4.GetUe();
-					max_transform_hierarchy_depth_intra = nal.AOqv1Zuev4.GetUe();
-					scaling_list_enabled_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+					log2_min_luma_coding_block_size_minus3 = nal.rbsp_byte.GetUe();
+					log2_diff_max_min_luma_coding_block_size = nal.rbsp_byte.GetUe();
+					log2_min_luma_transform_block_size_minus2 = nal.rbsp_byte.GetUe();
+					log2_diff_max_min_luma_transform_block_size = nal.rbsp_byte.GetUe();
+					max_transform_hierarchy_depth_inter = nal.rbsp_byte.GetUe();
+					max_transform_hierarchy_depth_intra = nal.rbsp_byte.GetUe();
+					scaling_list_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
 					if (scaling_list_enabled_flag != 0)
 					{
-						sps_scaling_list_data_present_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+						sps_scaling_list_data_present_flag = (byte)nal.rbsp_byte.GetBits(1);
 						if (sps_scaling_list_data_present_flag != 0)
 						{
 							scaling_list = new scaling_list_data(nal);
 						}
 					}
-					amp_enabled_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-					sample_adaptive_offset_enabled_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-					pcm_enabled_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+					amp_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
+					sample_adaptive_offset_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
+					pcm_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
 					if (pcm_enabled_flag != 0)
 					{
-						pcm_sample_bit_depth_luma_minus1 = (byte)nal.AOqv1Zuev4.GetBits(4);
-						pcm_sample_bit_depth_chroma_minus1 = (byte)nal.AOqv1Zuev4.GetBits(4);
-						log2_min_pcm_luma_coding_block_size_minus3 = nal.AOqv1Zuev4.GetUe();
-						log2_diff_max_min_pcm_luma_coding_block_size = nal.AOqv1Zuev4.GetUe();
-						pcm_loop_filter_disabled_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+						pcm_sample_bit_depth_luma_minus1 = (byte)nal.rbsp_byte.GetBits(4);
+						pcm_sample_bit_depth_chroma_minus1 = (byte)nal.rbsp_byte.GetBits(4);
+						log2_min_pcm_luma_coding_block_size_minus3 = nal.rbsp_byte.GetUe();
+						log2_diff_max_min_pcm_luma_coding_block_size = nal.rbsp_byte.GetUe();
+						pcm_loop_filter_disabled_flag = (byte)nal.rbsp_byte.GetBits(1);
 					}
-					num_short_term_ref_pic_sets = nal.AOqv1Zuev4.GetUe();
+					num_short_term_ref_pic_sets = nal.rbsp_byte.GetUe();
 					if (num_short_term_ref_pic_sets > 64)
 					{
 						throw new InvalidDataException("num_short_term_ref_pic_sets out of range");
@@ -306,10 +306,10 @@ namespace Muxer.Mom
 					{
 						short_term_ref_pic_sets[j] = new st_ref_pic_set(nal, j, this);
 					}
-					long_term_ref_pics_present_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+					long_term_ref_pics_present_flag = (byte)nal.rbsp_byte.GetBits(1);
 					if (long_term_ref_pics_present_flag != 0)
 					{
-						num_long_term_ref_pics_sps = nal.AOqv1Zuev4.GetUe();
+						num_long_term_ref_pics_sps = nal.rbsp_byte.GetUe();
 						if (num_long_term_ref_pics_sps > 32)
 						{
 							throw new InvalidDataException("num_long_term_ref_pics_sps out of range");
@@ -318,24 +318,24 @@ namespace Muxer.Mom
 						used_by_curr_pic_lt_sps_flag = new byte[num_long_term_ref_pics_sps];
 						for (int k = 0; k < (int)num_long_term_ref_pics_sps; k++)
 						{
-							lt_ref_pic_poc_lsb_sps[k] = (byte)nal.AOqv1Zuev4.GetBits((byte)(log2_max_pic_order_cnt_lsb_minus4 + 4));
-							used_by_curr_pic_lt_sps_flag[k] = (byte)nal.AOqv1Zuev4.GetBits(1);
+							lt_ref_pic_poc_lsb_sps[k] = (byte)nal.rbsp_byte.GetBits((byte)(log2_max_pic_order_cnt_lsb_minus4 + 4));
+							used_by_curr_pic_lt_sps_flag[k] = (byte)nal.rbsp_byte.GetBits(1);
 						}
 					}
-					sps_temporal_mvp_enabled_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-					strong_intra_smoothing_enabled_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-					vui_parameters_present_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+					sps_temporal_mvp_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
+					strong_intra_smoothing_enabled_flag = (byte)nal.rbsp_byte.GetBits(1);
+					vui_parameters_present_flag = (byte)nal.rbsp_byte.GetBits(1);
 					if (vui_parameters_present_flag != 0)
 					{
 						vui = new vui_parameters(nal, sps_max_sub_layers_minus1);
 					}
-					sps_extension_present_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+					sps_extension_present_flag = (byte)nal.rbsp_byte.GetBits(1);
 					if (sps_extension_present_flag != 0)
 					{
-						sps_range_extension_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-						sps_multilayer_extension_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-						sps_3d_extension_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-						sps_extension_5bits = (byte)nal.AOqv1Zuev4.GetBits(5);
+						sps_range_extension_flag = (byte)nal.rbsp_byte.GetBits(1);
+						sps_multilayer_extension_flag = (byte)nal.rbsp_byte.GetBits(1);
+						sps_3d_extension_flag = (byte)nal.rbsp_byte.GetBits(1);
+						sps_extension_5bits = (byte)nal.rbsp_byte.GetBits(5);
 					}
 					CtbLog2SizeY = (int)(log2_min_luma_coding_block_size_minus3 + 3 + log2_diff_max_min_luma_coding_block_size);
 					PicWidthInCtbsY = (int)((int)pic_width_in_luma_samples + (1 << (CtbLog2SizeY & 0x1F)) - 1) >> CtbLog2SizeY;
@@ -415,17 +415,17 @@ namespace Muxer.Mom
 				}
 
 				[MethodImpl(MethodImplOptions.NoInlining)]
-				public override void wvnZ3vLsIVm(nal_unit nal)
+				public override void Parse(nal_unit nal)
 				{
-					vps_video_parameter_set_id = (byte)nal.AOqv1Zuev4.GetBits(4);
-					vps_base_layer_internal_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-					vps_base_layer_available_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-					vps_max_layers_minus1 = (byte)nal.AOqv1Zuev4.GetBits(6);
-					vps_max_sub_layers_minus1 = (byte)nal.AOqv1Zuev4.GetBits(3);
-					vps_temporal_id_nesting_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
-					vps_reserved_0xffff_16bits = (int)nal.AOqv1Zuev4.GetBits(16);
+					vps_video_parameter_set_id = (byte)nal.rbsp_byte.GetBits(4);
+					vps_base_layer_internal_flag = (byte)nal.rbsp_byte.GetBits(1);
+					vps_base_layer_available_flag = (byte)nal.rbsp_byte.GetBits(1);
+					vps_max_layers_minus1 = (byte)nal.rbsp_byte.GetBits(6);
+					vps_max_sub_layers_minus1 = (byte)nal.rbsp_byte.GetBits(3);
+					vps_temporal_id_nesting_flag = (byte)nal.rbsp_byte.GetBits(1);
+					vps_reserved_0xffff_16bits = (int)nal.rbsp_byte.GetBits(16);
 					profile_tier_level_data = new profile_tier_level(nal, 1, vps_max_sub_layers_minus1);
-					vps_sub_layer_ordering_info_present_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+					vps_sub_layer_ordering_info_present_flag = (byte)nal.rbsp_byte.GetBits(1);
 					vps_max_dec_pic_buffering_minus1 = new ulong[vps_max_sub_layers_minus1 + 1];
 					vps_max_num_reorder_pics = new ulong[vps_max_sub_layers_minus1 + 1];
 					vps_max_latency_increase_plus1 = new ulong[vps_max_sub_layers_minus1 + 1];
@@ -440,12 +440,12 @@ namespace Muxer.Mom
 					}
 					for (int i = num; i <= vps_max_sub_layers_minus1; i++)
 					{
-						vps_max_dec_pic_buffering_minus1[i] = nal.AOqv1Zuev4.GetUe();
-						vps_max_num_reorder_pics[i] = nal.AOqv1Zuev4.GetUe();
-						vps_max_latency_increase_plus1[i] = nal.AOqv1Zuev4.GetUe();
+						vps_max_dec_pic_buffering_minus1[i] = nal.rbsp_byte.GetUe();
+						vps_max_num_reorder_pics[i] = nal.rbsp_byte.GetUe();
+						vps_max_latency_increase_plus1[i] = nal.rbsp_byte.GetUe();
 					}
-					vps_max_layer_id = (byte)nal.AOqv1Zuev4.GetBits(6);
-					vps_num_layer_sets_minus1 = nal.AOqv1Zuev4.GetUe();
+					vps_max_layer_id = (byte)nal.rbsp_byte.GetBits(6);
+					vps_num_layer_sets_minus1 = nal.rbsp_byte.GetUe();
 					if (vps_num_layer_sets_minus1 > 1023)
 					{
 						throw new InvalidDataException("vps_num_layer_sets_minus1 out of range");
@@ -455,20 +455,20 @@ namespace Muxer.Mom
 					{
 						for (int k = 0; k <= vps_max_layer_id; k++)
 						{
-							layer_id_included_flag[j, k] = (byte)nal.AOqv1Zuev4.GetBits(1);
+							layer_id_included_flag[j, k] = (byte)nal.rbsp_byte.GetBits(1);
 						}
 					}
-					vps_timing_info_present_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+					vps_timing_info_present_flag = (byte)nal.rbsp_byte.GetBits(1);
 					if (vps_timing_info_present_flag != 0)
 					{
-						vps_num_units_in_tick = (uint)nal.AOqv1Zuev4.GetBits(32);
-						vps_time_scale = (uint)nal.AOqv1Zuev4.GetBits(32);
-						vps_poc_proportional_to_timing_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+						vps_num_units_in_tick = (uint)nal.rbsp_byte.GetBits(32);
+						vps_time_scale = (uint)nal.rbsp_byte.GetBits(32);
+						vps_poc_proportional_to_timing_flag = (byte)nal.rbsp_byte.GetBits(1);
 						if (vps_poc_proportional_to_timing_flag != 0)
 						{
-							vps_num_ticks_poc_diff_one_minus1 = nal.AOqv1Zuev4.GetUe();
+							vps_num_ticks_poc_diff_one_minus1 = nal.rbsp_byte.GetUe();
 						}
-						vps_num_hrd_parameters = nal.AOqv1Zuev4.GetUe();
+						vps_num_hrd_parameters = nal.rbsp_byte.GetUe();
 						if (vps_num_hrd_parameters > vps_num_layer_sets_minus1 + 1)
 						{
 							throw new InvalidDataException("vps_num_hrd_parameters out of range");
@@ -478,15 +478,15 @@ namespace Muxer.Mom
 						hrd_params = new hrd_parameters[vps_num_hrd_parameters];
 						for (int l = 0; l < (int)vps_num_hrd_parameters; l++)
 						{
-							hrd_layer_set_idx[l] = nal.AOqv1Zuev4.GetUe();
+							hrd_layer_set_idx[l] = nal.rbsp_byte.GetUe();
 							if (l > 0)
 							{
-								cprms_present_flag[l] = (byte)nal.AOqv1Zuev4.GetBits(1);
+								cprms_present_flag[l] = (byte)nal.rbsp_byte.GetBits(1);
 							}
 							hrd_params[l] = new hrd_parameters(nal, cprms_present_flag[l], vps_max_sub_layers_minus1);
 						}
 					}
-					vps_extension_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+					vps_extension_flag = (byte)nal.rbsp_byte.GetBits(1);
 				}
 			}
 
@@ -498,10 +498,10 @@ namespace Muxer.Mom
 				public rbsp_with_vui(nal_unit nal, vui_parameters vuiParameters)
 				{
 					vui = vuiParameters;
-					wvnZ3vLsIVm(nal);
+					Parse(nal);
 				}
 
-				public abstract void wvnZ3vLsIVm(nal_unit nal);
+				public abstract void Parse(nal_unit nal);
 			}
 
 			public class mastering_display_colour_volume : rbsp
@@ -525,17 +525,17 @@ namespace Muxer.Mom
 					display_primaries_y = new uint[3];
 					for (int i = 0; i < 3; i++)
 					{
-						display_primaries_x[i] = (uint)nal.AOqv1Zuev4.GetBits(16);
-						display_primaries_y[i] = (uint)nal.AOqv1Zuev4.GetBits(16);
+						display_primaries_x[i] = (uint)nal.rbsp_byte.GetBits(16);
+						display_primaries_y[i] = (uint)nal.rbsp_byte.GetBits(16);
 					}
-					white_point_x = (uint)nal.AOqv1Zuev4.GetBits(16);
-					white_point_y = (uint)nal.AOqv1Zuev4.GetBits(16);
-					max_display_mastering_luminance = (uint)nal.AOqv1Zuev4.GetBits(32);
-					min_display_mastering_luminance = (uint)nal.AOqv1Zuev4.GetBits(32);
+					white_point_x = (uint)nal.rbsp_byte.GetBits(16);
+					white_point_y = (uint)nal.rbsp_byte.GetBits(16);
+					max_display_mastering_luminance = (uint)nal.rbsp_byte.GetBits(32);
+					min_display_mastering_luminance = (uint)nal.rbsp_byte.GetBits(32);
 				}
 
 				[MethodImpl(MethodImplOptions.NoInlining)]
-				public override void wvnZ3vLsIVm(nal_unit nal)
+				public override void Parse(nal_unit nal)
 				{
 				}
 			}
@@ -577,33 +577,33 @@ namespace Muxer.Mom
 					int bitsRead = 0;
 					if (ext_block_level == 1)
 					{
-						min_PQ = (int)nal.AOqv1Zuev4.GetBits(12);
-						max_PQ = (int)nal.AOqv1Zuev4.GetBits(12);
-						avg_PQ = (int)nal.AOqv1Zuev4.GetBits(12);
+						min_PQ = (int)nal.rbsp_byte.GetBits(12);
+						max_PQ = (int)nal.rbsp_byte.GetBits(12);
+						avg_PQ = (int)nal.rbsp_byte.GetBits(12);
 						bitsRead += 36;
 					}
 					if (ext_block_level == 2)
 					{
-						target_max_PQ = (int)nal.AOqv1Zuev4.GetBits(12);
-						trim_slope = (int)nal.AOqv1Zuev4.GetBits(12);
-						trim_offset = (int)nal.AOqv1Zuev4.GetBits(12);
-						trim_power = (int)nal.AOqv1Zuev4.GetBits(12);
-						trim_chroma_weight = (int)nal.AOqv1Zuev4.GetBits(12);
-						trim_saturation_gain = (int)nal.AOqv1Zuev4.GetBits(12);
-						ms_weight = (int)nal.AOqv1Zuev4.GetBits(13);
+						target_max_PQ = (int)nal.rbsp_byte.GetBits(12);
+						trim_slope = (int)nal.rbsp_byte.GetBits(12);
+						trim_offset = (int)nal.rbsp_byte.GetBits(12);
+						trim_power = (int)nal.rbsp_byte.GetBits(12);
+						trim_chroma_weight = (int)nal.rbsp_byte.GetBits(12);
+						trim_saturation_gain = (int)nal.rbsp_byte.GetBits(12);
+						ms_weight = (int)nal.rbsp_byte.GetBits(13);
 						bitsRead += 85;
 					}
 					if (ext_block_level == 5)
 					{
-						active_area_left_offset = (int)nal.AOqv1Zuev4.GetBits(13);
-						active_area_right_offset = (int)nal.AOqv1Zuev4.GetBits(13);
-						active_area_top_offset = (int)nal.AOqv1Zuev4.GetBits(13);
-						active_area_bottom_offset = (int)nal.AOqv1Zuev4.GetBits(13);
+						active_area_left_offset = (int)nal.rbsp_byte.GetBits(13);
+						active_area_right_offset = (int)nal.rbsp_byte.GetBits(13);
+						active_area_top_offset = (int)nal.rbsp_byte.GetBits(13);
+						active_area_bottom_offset = (int)nal.rbsp_byte.GetBits(13);
 						bitsRead += 52;
 					}
 					while (bitsRead++ < blockBits)
 					{
-						nal.AOqv1Zuev4.GetBits(1);
+						nal.rbsp_byte.GetBits(1);
 					}
 				}
 			}
@@ -619,8 +619,8 @@ namespace Muxer.Mom
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				public ext_dm_metadata_block(nal_unit nal)
 				{
-					ext_block_length = nal.AOqv1Zuev4.GetUe();
-					ext_block_level = (byte)nal.AOqv1Zuev4.GetBits(8);
+					ext_block_length = nal.rbsp_byte.GetUe();
+					ext_block_level = (byte)nal.rbsp_byte.GetBits(8);
 					data = new ext_dm_data_block(nal, ext_block_length, ext_block_level);
 				}
 			}
@@ -642,17 +642,17 @@ namespace Muxer.Mom
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				public ST2094_10_data(nal_unit nal)
 				{
-					app_identifier = nal.AOqv1Zuev4.GetUe();
-					app_version = nal.AOqv1Zuev4.GetUe();
-					metadata_refresh_flag = (byte)nal.AOqv1Zuev4.GetBits(1);
+					app_identifier = nal.rbsp_byte.GetUe();
+					app_version = nal.rbsp_byte.GetUe();
+					metadata_refresh_flag = (byte)nal.rbsp_byte.GetBits(1);
 					if (metadata_refresh_flag != 0)
 					{
-						num_ext_blocks = nal.AOqv1Zuev4.GetUe();
+						num_ext_blocks = nal.rbsp_byte.GetUe();
 						if (num_ext_blocks != 0)
 						{
-							while (nal.AOqv1Zuev4.GetBufferPosAdditional() != 0)
+							while (nal.rbsp_byte.GetBufferPosAdditional() != 0)
 							{
-								nal.AOqv1Zuev4.GetBits(1);
+								nal.rbsp_byte.GetBits(1);
 							}
 							ext_blocks = new ext_dm_metadata_block[num_ext_blocks];
 							for (int i = 0; i < (int)num_ext_blocks; i++)
@@ -661,9 +661,9 @@ namespace Muxer.Mom
 							}
 						}
 					}
-					while (nal.AOqv1Zuev4.GetBufferPosAdditional() != 0)
+					while (nal.rbsp_byte.GetBufferPosAdditional() != 0)
 					{
-						nal.AOqv1Zuev4.GetBits(1);
+						nal.rbsp_byte.GetBits(1);
 					}
 				}
 			}
@@ -695,17 +695,17 @@ namespace Muxer.Mom
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				public HDR10PlusWindow(nal_unit nal)
 				{
-					window_upper_left_corner_x = (int)nal.AOqv1Zuev4.GetBits(16);
-					window_upper_left_corner_y = (int)nal.AOqv1Zuev4.GetBits(16);
-					window_lower_right_corner_x = (int)nal.AOqv1Zuev4.GetBits(16);
-					window_lower_right_corner_y = (int)nal.AOqv1Zuev4.GetBits(16);
-					center_of_ellipse_x = (int)nal.AOqv1Zuev4.GetBits(16);
-					center_of_ellipse_y = (int)nal.AOqv1Zuev4.GetBits(16);
-					rotation_angle = (int)nal.AOqv1Zuev4.GetBits(8);
-					semimajor_axis_internal_ellipse = (int)nal.AOqv1Zuev4.GetBits(16);
-					semimajor_axis_external_ellipse = (int)nal.AOqv1Zuev4.GetBits(16);
-					semiminor_axis_external_ellipse = (int)nal.AOqv1Zuev4.GetBits(16);
-					overlap_process_option = (int)nal.AOqv1Zuev4.GetBits(1);
+					window_upper_left_corner_x = (int)nal.rbsp_byte.GetBits(16);
+					window_upper_left_corner_y = (int)nal.rbsp_byte.GetBits(16);
+					window_lower_right_corner_x = (int)nal.rbsp_byte.GetBits(16);
+					window_lower_right_corner_y = (int)nal.rbsp_byte.GetBits(16);
+					center_of_ellipse_x = (int)nal.rbsp_byte.GetBits(16);
+					center_of_ellipse_y = (int)nal.rbsp_byte.GetBits(16);
+					rotation_angle = (int)nal.rbsp_byte.GetBits(8);
+					semimajor_axis_internal_ellipse = (int)nal.rbsp_byte.GetBits(16);
+					semimajor_axis_external_ellipse = (int)nal.rbsp_byte.GetBits(16);
+					semiminor_axis_external_ellipse = (int)nal.rbsp_byte.GetBits(16);
+					overlap_process_option = (int)nal.rbsp_byte.GetBits(1);
 				}
 			}
 

@@ -65,7 +65,7 @@ namespace Muxer.Mom
             StreamWriter outInfo = null;
             SpiReader spi = null;
 
-            // When this option is off, outMom and momFile stay null, and MakeMom receives a null
+            // When this option is off, outMom and momFile stay null, and Parse receives a null
             // writer.
             if (options.OutputFilesOptions.Mom)
             {
@@ -96,7 +96,7 @@ namespace Muxer.Mom
             vs.FileRoot = OutputFileName;
             // This runs to the end even on an invalid stream. vs.Invalid is only checked after all
             // writers are closed.
-            vs.MakeMom(InFile, outMom, outInfo, options, FileName, spi);
+            vs.Parse(InFile, outMom, outInfo, options, FileName, spi);
 
             // The input is closed here, after use, so a second CreateMaps call on this object
             // would fail.
@@ -242,16 +242,16 @@ namespace Muxer.Mom
                     // must check the flag before looking for them.
                     if (vs.MasteringDisplayPresent)
                     {
-                        outmes.WriteLine("MasteringDisplayPrimariesX0=" + vs.MasteringDisplayColourVolume.UwgbWtlmaJ[0].ToString());
-                        outmes.WriteLine("MasteringDisplayPrimariesY0=" + vs.MasteringDisplayColourVolume.XsPbFSRbwl[0].ToString());
-                        outmes.WriteLine("MasteringDisplayPrimariesX1=" + vs.MasteringDisplayColourVolume.UwgbWtlmaJ[1].ToString());
-                        outmes.WriteLine("MasteringDisplayPrimariesY1=" + vs.MasteringDisplayColourVolume.XsPbFSRbwl[1].ToString());
-                        outmes.WriteLine("MasteringDisplayPrimariesX2=" + vs.MasteringDisplayColourVolume.UwgbWtlmaJ[2].ToString());
-                        outmes.WriteLine("MasteringDisplayPrimariesY2=" + vs.MasteringDisplayColourVolume.XsPbFSRbwl[2].ToString());
-                        outmes.WriteLine("MasteringDisplayWhitePointX=" + vs.MasteringDisplayColourVolume.tyYbMs6XPD.ToString());
-                        outmes.WriteLine("MasteringDisplayWhitePointY=" + vs.MasteringDisplayColourVolume.StMbUxBCmU.ToString());
-                        outmes.WriteLine("MasteringDisplayMaxLuminance=" + vs.MasteringDisplayColourVolume.HQObLL55x1.ToString());
-                        outmes.WriteLine("MasteringDisplayMinLuminance=" + vs.MasteringDisplayColourVolume.YsUbdcPQsR.ToString());
+                        outmes.WriteLine("MasteringDisplayPrimariesX0=" + vs.MasteringDisplayColourVolume.display_primaries_x[0].ToString());
+                        outmes.WriteLine("MasteringDisplayPrimariesY0=" + vs.MasteringDisplayColourVolume.display_primaries_y[0].ToString());
+                        outmes.WriteLine("MasteringDisplayPrimariesX1=" + vs.MasteringDisplayColourVolume.display_primaries_x[1].ToString());
+                        outmes.WriteLine("MasteringDisplayPrimariesY1=" + vs.MasteringDisplayColourVolume.display_primaries_y[1].ToString());
+                        outmes.WriteLine("MasteringDisplayPrimariesX2=" + vs.MasteringDisplayColourVolume.display_primaries_x[2].ToString());
+                        outmes.WriteLine("MasteringDisplayPrimariesY2=" + vs.MasteringDisplayColourVolume.display_primaries_y[2].ToString());
+                        outmes.WriteLine("MasteringDisplayWhitePointX=" + vs.MasteringDisplayColourVolume.white_point_x.ToString());
+                        outmes.WriteLine("MasteringDisplayWhitePointY=" + vs.MasteringDisplayColourVolume.white_point_y.ToString());
+                        outmes.WriteLine("MasteringDisplayMaxLuminance=" + vs.MasteringDisplayColourVolume.max_display_mastering_luminance.ToString());
+                        outmes.WriteLine("MasteringDisplayMinLuminance=" + vs.MasteringDisplayColourVolume.min_display_mastering_luminance.ToString());
                     }
 
                     outmes.WriteLine("AdditionalSeiAlreadyAnalized=" + (vs.AdditionalSeiAnalyzed ? "1" : "0"));
@@ -266,9 +266,9 @@ namespace Muxer.Mom
 
                     // The size line is written only when data exists as well as the flag, so the
                     // flag can be 1 with no size line.
-                    if (vs.HDR10PlusDetected && vs.HDR10PlusData.B5BwohEQ3S != null)
+                    if (vs.HDR10PlusDetected && vs.HDR10PlusData.windows != null)
                     {
-                        outmes.WriteLine("HDR10PlusDataSize=" + vs.HDR10PlusData.B5BwohEQ3S.Length.ToString());
+                        outmes.WriteLine("HDR10PlusDataSize=" + vs.HDR10PlusData.windows.Length.ToString());
                     }
 
                     outmes.Close();
@@ -465,20 +465,20 @@ namespace Muxer.Mom
                 int newpoc = 1 << bits;
 
                 // Check if wrap on cycle lentgh
-                if (fi.cWxvIUfwqa.MlIq7QQgbk < previousPocLsb && previousPocLsb - fi.cWxvIUfwqa.MlIq7QQgbk >= newpoc / 2)
+                if (fi.lastVclUnit.slice_pic_order_cnt_lsb < previousPocLsb && previousPocLsb - fi.lastVclUnit.slice_pic_order_cnt_lsb >= newpoc / 2)
                 {
                     pocWrapOffset += newpoc;
                 }
-                else if (fi.cWxvIUfwqa.MlIq7QQgbk > previousPocLsb && fi.cWxvIUfwqa.MlIq7QQgbk - previousPocLsb >= newpoc / 2)
+                else if (fi.lastVclUnit.slice_pic_order_cnt_lsb > previousPocLsb && fi.lastVclUnit.slice_pic_order_cnt_lsb - previousPocLsb >= newpoc / 2)
                 {
                     pocWrapOffset -= newpoc;
                 }
 
                 // This must be stored after the wrap test. The next frame's comparison depends on
                 // this frame's raw value, not on the adjusted result.
-                previousPocLsb = fi.cWxvIUfwqa.MlIq7QQgbk;
+                previousPocLsb = fi.lastVclUnit.slice_pic_order_cnt_lsb;
 
-                return fi.cWxvIUfwqa.MlIq7QQgbk + pocWrapOffset + pocBase;
+                return fi.lastVclUnit.slice_pic_order_cnt_lsb + pocWrapOffset + pocBase;
             }
             #endregion
         }

@@ -7,6 +7,13 @@ namespace Muxer.Mom
     {
         private partial class video_sequence
         {
+            /// <summary>The HEVC NAL unit types that the parser tells apart (ITU-T H.265, table 7-1).</summary>
+            public enum NalUnitType : byte
+            {
+                TRAIL_N = 0, TRAIL_R = 1, TSA_N = 2, TSA_R = 3, STSA_N = 4, STSA_R = 5, RADL_N = 6, RADL_R = 7, RASL_N = 8, RASL_R = 9,
+                BLA_W_LP = 16, BLA_W_RADL = 17, BLA_N_LP = 18, IDR_W_RADL = 19, IDR_N_LP = 20, CRA_NUT = 21, RSV_IRAP_VCL23 = 23
+            }
+
             public class nal_unit
             {
                 public byte nal_unit_type;
@@ -347,101 +354,101 @@ namespace Muxer.Mom
             {
                 public ST2094_40_data(nal_unit c)
                 {
-                    LoYwmZ7Rv6 = (byte)c.rbsp_byte.GetBits(8);
-                    WWvw8qwQhk = (byte)c.rbsp_byte.GetBits(8);
-                    XK3w2HZEB1 = (byte)c.rbsp_byte.GetBits(2);
+                    application_identifier = (byte)c.rbsp_byte.GetBits(8);
+                    application_version = (byte)c.rbsp_byte.GetBits(8);
+                    num_windows = (byte)c.rbsp_byte.GetBits(2);
                     // The count is a two-bit field, so at most three window entries are read in
                     // sequence from the reader.
-                    B5BwohEQ3S = new HDR10PlusWindow[XK3w2HZEB1];
-                    for (int w = 0; w < XK3w2HZEB1; w++)
+                    windows = new HDR10PlusWindow[num_windows];
+                    for (int w = 0; w < num_windows; w++)
                     {
-                        B5BwohEQ3S[w] = new HDR10PlusWindow(c);
+                        windows[w] = new HDR10PlusWindow(c);
                     }
                     // The field widths here must match the payload layout exactly. One wrong width
                     // shifts every later field in the message.
-                    okuwpTkrUO = (int)c.rbsp_byte.GetBits(27);
-                    T1swn6dDnq = (int)c.rbsp_byte.GetBits(1);
-                    if (T1swn6dDnq != 0)
+                    targeted_system_display_maximum_luminance = (int)c.rbsp_byte.GetBits(27);
+                    targeted_system_display_actual_peak_luminance_flag = (int)c.rbsp_byte.GetBits(1);
+                    if (targeted_system_display_actual_peak_luminance_flag != 0)
                     {
-                        PsFwaCK251 = (int)c.rbsp_byte.GetBits(5);
-                        SdtwAIhoAn = (int)c.rbsp_byte.GetBits(5);
+                        num_rows_targeted_system_display_actual_peak_luminance = (int)c.rbsp_byte.GetBits(5);
+                        num_cols_targeted_system_display_actual_peak_luminance = (int)c.rbsp_byte.GetBits(5);
                         // The dimensions come from two five-bit fields, so each is at most 31, and
                         // each cell is read as four bits.
-                        iEvwPHfSHB = new int[PsFwaCK251, SdtwAIhoAn];
-                        for (int i = 0; i < PsFwaCK251; i++)
+                        targeted_system_display_actual_peak_luminance = new int[num_rows_targeted_system_display_actual_peak_luminance, num_cols_targeted_system_display_actual_peak_luminance];
+                        for (int i = 0; i < num_rows_targeted_system_display_actual_peak_luminance; i++)
                         {
-                            for (int j = 0; j < SdtwAIhoAn; j++)
+                            for (int j = 0; j < num_cols_targeted_system_display_actual_peak_luminance; j++)
                             {
-                                iEvwPHfSHB[i, j] = (int)c.rbsp_byte.GetBits(4);
+                                targeted_system_display_actual_peak_luminance[i, j] = (int)c.rbsp_byte.GetBits(4);
                             }
                         }
                         // These per-window arrays are allocated only when the preceding flag is
                         // set. Otherwise they stay null.
-                        qDFwkw4f9V = new int[XK3w2HZEB1, 3];
-                        qgBwHNtbis = new int[XK3w2HZEB1];
-                        QhiwO3Sdul = new int[XK3w2HZEB1];
-                        Ud0w67jXqC = new int[XK3w2HZEB1, 16];
-                        iudwTpmZVX = new int[XK3w2HZEB1, 16];
-                        fNGwERfnUR = new int[XK3w2HZEB1];
-                        for (int w = 0; w < XK3w2HZEB1; w++)
+                        maxscl = new int[num_windows, 3];
+                        average_maxrgb = new int[num_windows];
+                        num_distribution_maxrgb_percentiles = new int[num_windows];
+                        distribution_maxrgb_percentages = new int[num_windows, 16];
+                        distribution_maxrgb_percentiles = new int[num_windows, 16];
+                        fraction_bright_pixels = new int[num_windows];
+                        for (int w = 0; w < num_windows; w++)
                         {
                             for (int i = 0; i < 3; i++)
                             {
-                                qDFwkw4f9V[w, i] = (int)c.rbsp_byte.GetBits(17);
+                                maxscl[w, i] = (int)c.rbsp_byte.GetBits(17);
                             }
-                            qgBwHNtbis[w] = (int)c.rbsp_byte.GetBits(17);
-                            QhiwO3Sdul[w] = (int)c.rbsp_byte.GetBits(4);
+                            average_maxrgb[w] = (int)c.rbsp_byte.GetBits(17);
+                            num_distribution_maxrgb_percentiles[w] = (int)c.rbsp_byte.GetBits(4);
                             // The loop count is a four-bit value, so at most 15 of the 16 reserved
                             // slots per window are filled.
-                            for (int i = 0; i < QhiwO3Sdul[w]; i++)
+                            for (int i = 0; i < num_distribution_maxrgb_percentiles[w]; i++)
                             {
-                                Ud0w67jXqC[w, i] = (int)c.rbsp_byte.GetBits(7);
-                                iudwTpmZVX[w, i] = (int)c.rbsp_byte.GetBits(17);
+                                distribution_maxrgb_percentages[w, i] = (int)c.rbsp_byte.GetBits(7);
+                                distribution_maxrgb_percentiles[w, i] = (int)c.rbsp_byte.GetBits(17);
                             }
-                            fNGwERfnUR[w] = (int)c.rbsp_byte.GetBits(10);
+                            fraction_bright_pixels[w] = (int)c.rbsp_byte.GetBits(10);
                         }
                     }
-                    XapwhyWKPZ = (byte)c.rbsp_byte.GetBits(1);
-                    if (XapwhyWKPZ != 0)
+                    mastering_display_actual_peak_luminance_flag = (byte)c.rbsp_byte.GetBits(1);
+                    if (mastering_display_actual_peak_luminance_flag != 0)
                     {
-                        PD3wIEyX5D = (byte)c.rbsp_byte.GetBits(5);
-                        CO9wChK2NP = (byte)c.rbsp_byte.GetBits(5);
-                        QtlwexQQYI = new byte[PD3wIEyX5D, CO9wChK2NP];
-                        for (int i = 0; i < PD3wIEyX5D; i++)
+                        num_rows_mastering_display_actual_peak_luminance = (byte)c.rbsp_byte.GetBits(5);
+                        num_cols_mastering_display_actual_peak_luminance = (byte)c.rbsp_byte.GetBits(5);
+                        mastering_display_actual_peak_luminance = new byte[num_rows_mastering_display_actual_peak_luminance, num_cols_mastering_display_actual_peak_luminance];
+                        for (int i = 0; i < num_rows_mastering_display_actual_peak_luminance; i++)
                         {
-                            for (int j = 0; j < CO9wChK2NP; j++)
+                            for (int j = 0; j < num_cols_mastering_display_actual_peak_luminance; j++)
                             {
-                                QtlwexQQYI[i, j] = (byte)c.rbsp_byte.GetBits(4);
+                                mastering_display_actual_peak_luminance[i, j] = (byte)c.rbsp_byte.GetBits(4);
                             }
                         }
                         // These arrays are likewise null when the flag is clear. Inner entries
                         // stay zero for windows whose own flag bit is clear.
-                        BF6wfIMMUc = new byte[XK3w2HZEB1];
-                        XCOw3iOKWC = new int[XK3w2HZEB1];
-                        wmMwY8VThR = new int[XK3w2HZEB1];
-                        WGewWuxh7a = new int[XK3w2HZEB1];
-                        q42wF3VpAP = new int[XK3w2HZEB1, 16];
-                        UsswMxBV6k = new byte[XK3w2HZEB1];
-                        mSNwUr4xE2 = new byte[XK3w2HZEB1];
-                        for (int w = 0; w < XK3w2HZEB1; w++)
+                        tone_mapping_flag = new byte[num_windows];
+                        knee_point_x = new int[num_windows];
+                        knee_point_y = new int[num_windows];
+                        num_bezier_curve_anchors = new int[num_windows];
+                        bezier_curve_anchors = new int[num_windows, 16];
+                        color_saturation_mapping_flag = new byte[num_windows];
+                        color_saturation_weight = new byte[num_windows];
+                        for (int w = 0; w < num_windows; w++)
                         {
-                            BF6wfIMMUc[w] = (byte)c.rbsp_byte.GetBits(1);
-                            if (BF6wfIMMUc[w] != 0)
+                            tone_mapping_flag[w] = (byte)c.rbsp_byte.GetBits(1);
+                            if (tone_mapping_flag[w] != 0)
                             {
-                                XCOw3iOKWC[w] = (int)c.rbsp_byte.GetBits(12);
-                                wmMwY8VThR[w] = (int)c.rbsp_byte.GetBits(12);
-                                WGewWuxh7a[w] = (int)c.rbsp_byte.GetBits(4);
+                                knee_point_x[w] = (int)c.rbsp_byte.GetBits(12);
+                                knee_point_y[w] = (int)c.rbsp_byte.GetBits(12);
+                                num_bezier_curve_anchors[w] = (int)c.rbsp_byte.GetBits(4);
                                 // The count is four bits, so it is at most 15, which fits the 16
                                 // columns allocated for each window.
-                                for (int i = 0; i < WGewWuxh7a[w]; i++)
+                                for (int i = 0; i < num_bezier_curve_anchors[w]; i++)
                                 {
-                                    q42wF3VpAP[w, i] = (int)c.rbsp_byte.GetBits(10);
+                                    bezier_curve_anchors[w, i] = (int)c.rbsp_byte.GetBits(10);
                                 }
                             }
-                            UsswMxBV6k[w] = (byte)c.rbsp_byte.GetBits(1);
-                            if (UsswMxBV6k[w] != 0)
+                            color_saturation_mapping_flag[w] = (byte)c.rbsp_byte.GetBits(1);
+                            if (color_saturation_mapping_flag[w] != 0)
                             {
-                                mSNwUr4xE2[w] = (byte)c.rbsp_byte.GetBits(6);
+                                color_saturation_weight[w] = (byte)c.rbsp_byte.GetBits(6);
                             }
                         }
                     }
@@ -465,7 +472,7 @@ namespace Muxer.Mom
                 /// All fields are read in the constructor, so this override does nothing.
                 /// </summary>
                 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-                public override void Read(nal_unit c)
+                public override void Parse(nal_unit c)
                 {
 
                 }
@@ -498,7 +505,7 @@ namespace Muxer.Mom
                 }
 
                 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-                public override void Read(nal_unit c)
+                public override void Parse(nal_unit c)
                 {
                     // An empty payload leaves messages null rather than an empty list.
                     if (!c.rbsp_byte.CanRead()) return;
@@ -511,7 +518,7 @@ namespace Muxer.Mom
                             // Each message is read from the shared reader in sequence, so a
                             // message that under-reads or over-reads shifts every following
                             // message.
-                            var s = new sei_message(c, m_vui);
+                            var s = new sei_message(c, vui);
                             // Only the first pic timing message in the unit sets the timing
                             // fields. Later ones are kept in messages but do not overwrite those
                             // fields.
@@ -567,7 +574,7 @@ namespace Muxer.Mom
 
                     }
 
-                    public override void Read(nal_unit c)
+                    public override void Parse(nal_unit c)
                     {
                         byte ff_byte;
                         int payloadType = 0;
@@ -598,7 +605,7 @@ namespace Muxer.Mom
                                 c.rbsp_byte.SkipBits(payloadSize * 8);
                                 break;
                             case 1:
-                                m_pt = new pic_timing(c, m_vui);
+                                m_pt = new pic_timing(c, vui);
                                 break;
                             case 4:
                                 m_udata = new user_data_registered_itu_t_t35(c);
@@ -639,43 +646,43 @@ namespace Muxer.Mom
 
                         }
 
-                        public override void Read(nal_unit c)
+                        public override void Parse(nal_unit c)
                         {
                             byte length_size = 0;
                             byte offset_size = 0;
                             bp_seq_parameter_set_id = c.rbsp_byte.GetUe();
                             // The IRAP flag is read only when sub-picture parameters are absent,
                             // and otherwise stays zero.
-                            if (m_vui.vclHrd.sub_pic_cpb_params_present_flag == 0)
+                            if (vui.vui_hrd_parameters.sub_pic_hrd_params_present_flag == 0)
                             {
                                 irap_cpb_params_present_flag = (byte)c.rbsp_byte.GetBits(1);
                             }
                             if (irap_cpb_params_present_flag != 0)
                             {
-                                if (m_vui.vclHrd != null)
+                                if (vui.vui_hrd_parameters != null)
                                 {
-                                    length_size = (byte)(m_vui.vclHrd.au_cpb_removal_delay_length_minus1 + 1);
+                                    length_size = (byte)(vui.vui_hrd_parameters.au_cpb_removal_delay_length_minus1 + 1);
                                 }
                                 // With no VCL HRD present the width is zero, so the read is
                                 // expected to consume nothing.
                                 cpb_delay_offset = c.rbsp_byte.GetBits(length_size);
-                                if (m_vui.vclHrd != null)
+                                if (vui.vui_hrd_parameters != null)
                                 {
-                                    offset_size = (byte)(m_vui.vclHrd.dpb_output_delay_length_minus1 + 1);
+                                    offset_size = (byte)(vui.vui_hrd_parameters.dpb_output_delay_length_minus1 + 1);
                                 }
                                 dpb_delay_offset = c.rbsp_byte.GetBits(offset_size);
                             }
                             concatenation_flag = (byte)c.rbsp_byte.GetBits(1);
                             au_cpb_removal_delay_delta_minus1 = c.rbsp_byte.GetBits(length_size);
                             byte size = 0;
-                            if (m_vui.vclHrd != null)
+                            if (vui.vui_hrd_parameters != null)
                             {
-                                size = (byte)(m_vui.vclHrd.initial_cpb_removal_delay_length_minus1 + 1);
+                                size = (byte)(vui.vui_hrd_parameters.initial_cpb_removal_delay_length_minus1 + 1);
                             }
                             // Arrays hold cpb_cnt_minus1 plus one entries, taken from the first
                             // sub-layer.
-                            int cpbCnt = (int)m_vui.vclHrd.cpb_cnt_minus1[0];
-                            if (m_vui.vclHrd.nal_hrd_parameters_present_flag != 0)
+                            int cpbCnt = (int)vui.vui_hrd_parameters.cpb_cnt_minus1[0];
+                            if (vui.vui_hrd_parameters.nal_hrd_parameters_present_flag != 0)
                             {
                                 nal_initial_cpb_removal_delay = new ulong[cpbCnt + 1];
                                 nal_initial_cpb_removal_offset = new ulong[cpbCnt + 1];
@@ -688,14 +695,14 @@ namespace Muxer.Mom
                                     // The alternate delay and offset pair is read only when
                                     // sub-picture parameters or the IRAP flag are set. Otherwise
                                     // those entries stay zero.
-                                    if (m_vui.vclHrd.sub_pic_cpb_params_present_flag != 0 || irap_cpb_params_present_flag != 0)
+                                    if (vui.vui_hrd_parameters.sub_pic_hrd_params_present_flag != 0 || irap_cpb_params_present_flag != 0)
                                     {
                                         nal_initial_alt_cpb_removal_delay[i] = c.rbsp_byte.GetBits(size);
                                         nal_initial_alt_cpb_removal_offset[i] = c.rbsp_byte.GetBits(size);
                                     }
                                 }
                             }
-                            if (m_vui.vclHrd.vcl_hrd_parameters_present_flag != 0)
+                            if (vui.vui_hrd_parameters.vcl_hrd_parameters_present_flag != 0)
                             {
                                 vcl_initial_cpb_removal_delay = new ulong[cpbCnt + 1];
                                 vcl_initial_cpb_removal_offset = new ulong[cpbCnt + 1];
@@ -705,7 +712,7 @@ namespace Muxer.Mom
                                 {
                                     vcl_initial_cpb_removal_delay[i] = c.rbsp_byte.GetBits(size);
                                     vcl_initial_cpb_removal_offset[i] = c.rbsp_byte.GetBits(size);
-                                    if (m_vui.vclHrd.sub_pic_cpb_params_present_flag != 0 || irap_cpb_params_present_flag != 0)
+                                    if (vui.vui_hrd_parameters.sub_pic_hrd_params_present_flag != 0 || irap_cpb_params_present_flag != 0)
                                     {
                                         vcl_initial_alt_cpb_removal_delay[i] = c.rbsp_byte.GetBits(size);
                                         vcl_initial_alt_cpb_removal_offset[i] = c.rbsp_byte.GetBits(size);
@@ -756,14 +763,14 @@ namespace Muxer.Mom
                         public pic_timing(nal_unit c, vui_parameters v)
                             : base(c, v)
                         {
-                            m_vui = v;
+                            vui = v;
                         }
 
-                        public override void Read(nal_unit c)
+                        public override void Parse(nal_unit c)
                         {
                             // pic_struct stays zero when the VUI frame and field info flag is
                             // clear.
-                            if (m_vui.frame_field_info_present_flag != 0)
+                            if (vui.frame_field_info_present_flag != 0)
                             {
                                 pic_struct = (byte)c.rbsp_byte.GetBits(4);
                                 source_scan_type = (byte)c.rbsp_byte.GetBits(2);
@@ -772,9 +779,9 @@ namespace Muxer.Mom
                             bool cpbDpbDelaysFlag = false;
                             // Delay fields are present only when the VUI carries HRD parameters
                             // and either the NAL or the VCL HRD flag is set.
-                            if (m_vui.vui_hrd_parameters_present_flag != 0)
+                            if (vui.vui_hrd_parameters_present_flag != 0)
                             {
-                                cpbDpbDelaysFlag = m_vui.vclHrd.nal_hrd_parameters_present_flag != 0 || m_vui.vclHrd.vcl_hrd_parameters_present_flag != 0;
+                                cpbDpbDelaysFlag = vui.vui_hrd_parameters.nal_hrd_parameters_present_flag != 0 || vui.vui_hrd_parameters.vcl_hrd_parameters_present_flag != 0;
                             }
                             if (cpbDpbDelaysFlag)
                             {
@@ -782,19 +789,19 @@ namespace Muxer.Mom
                                 // Field widths come from the VUI HRD lengths plus one, so pic
                                 // timing must be parsed with the same VUI that the sequence
                                 // parameter set supplied.
-                                au_cpb_removal_delay_minus1 = c.rbsp_byte.GetBits((byte)(m_vui.vclHrd.au_cpb_removal_delay_length_minus1 + 1));
-                                pic_dpb_output_delay = c.rbsp_byte.GetBits((byte)(m_vui.vclHrd.dpb_output_delay_length_minus1 + 1));
-                                if (m_vui.vclHrd.sub_pic_cpb_params_present_flag != 0)
+                                au_cpb_removal_delay_minus1 = c.rbsp_byte.GetBits((byte)(vui.vui_hrd_parameters.au_cpb_removal_delay_length_minus1 + 1));
+                                pic_dpb_output_delay = c.rbsp_byte.GetBits((byte)(vui.vui_hrd_parameters.dpb_output_delay_length_minus1 + 1));
+                                if (vui.vui_hrd_parameters.sub_pic_hrd_params_present_flag != 0)
                                 {
-                                    pic_dpb_output_du_delay = c.rbsp_byte.GetBits((byte)(m_vui.vclHrd.dpb_output_delay_du_length_minus1 + 1));
+                                    pic_dpb_output_du_delay = c.rbsp_byte.GetBits((byte)(vui.vui_hrd_parameters.dpb_output_delay_du_length_minus1 + 1));
                                 }
-                                if (m_vui.vclHrd.sub_pic_cpb_params_present_flag != 0 && m_vui.vclHrd.sub_pic_cpb_params_in_pic_timing_sei_flag != 0)
+                                if (vui.vui_hrd_parameters.sub_pic_hrd_params_present_flag != 0 && vui.vui_hrd_parameters.sub_pic_cpb_params_in_pic_timing_sei_flag != 0)
                                 {
                                     num_decoding_units_minus1 = c.rbsp_byte.GetUe();
                                     du_common_cpb_removal_delay_flag = (byte)c.rbsp_byte.GetBits(1);
                                     if (du_common_cpb_removal_delay_flag != 0)
                                     {
-                                        du_common_cpb_removal_delay_increment_minus1 = c.rbsp_byte.GetBits((byte)(m_vui.vclHrd.du_cpb_removal_delay_increment_length_minus1 + 1));
+                                        du_common_cpb_removal_delay_increment_minus1 = c.rbsp_byte.GetBits((byte)(vui.vui_hrd_parameters.du_cpb_removal_delay_increment_length_minus1 + 1));
                                     }
                                     // 各デコーディングユニットは少なくとも1ビットを読むため、残りのビット数を超えることはない
                                     if (num_decoding_units_minus1 >= int.MaxValue || !c.rbsp_byte.CanRead((int)num_decoding_units_minus1 + 1))
@@ -811,7 +818,7 @@ namespace Muxer.Mom
                                         // clear. The last entry stays zero.
                                         if (du_common_cpb_removal_delay_flag == 0 && i < (int)num_decoding_units_minus1)
                                         {
-                                            du_cpb_removal_delay_increment_minus1[i] = c.rbsp_byte.GetBits((byte)(m_vui.vclHrd.du_cpb_removal_delay_increment_length_minus1 + 1));
+                                            du_cpb_removal_delay_increment_minus1[i] = c.rbsp_byte.GetBits((byte)(vui.vui_hrd_parameters.du_cpb_removal_delay_increment_length_minus1 + 1));
                                         }
                                     }
                                 }
@@ -840,14 +847,14 @@ namespace Muxer.Mom
                             public pic_timing_loop(nal_unit c, vui_parameters v)
                                 : base(c, v)
                             {
-                                m_vui = v;
+                                vui = v;
                             }
 
                             /// <summary>
                             /// The body is empty, so the timestamp fields keep their defaults of
                             /// zero.
                             /// </summary>
-                            public override void Read(nal_unit c)
+                            public override void Parse(nal_unit c)
                             {
                             }
                         }

@@ -596,6 +596,11 @@ namespace Muxer.ObjectEditorAttributes
     public partial class FilterablePropertyBase
     {
         protected const string DEF_PASTEID_TAG = "*";
+
+        protected string Name
+        {
+            get { return GetType().Name; }
+        }
     }
 
     public partial class BooleanErrorsWarningsListTypeConverter

@@ -50,8 +50,8 @@ namespace Muxer.Mom
 				[System.Runtime.CompilerServices.SpecialName]
 				public byte GetPictureCode()
 				{
-					if (pic_struct == 1 || pic_struct == 2) return (byte)(O3tv67Pa3D.aeNq6xdquL * 2 + pic_struct + 3);
-					else return (byte)(O3tv67Pa3D.aeNq6xdquL + 1);
+					if (pic_struct == 1 || pic_struct == 2) return (byte)(aud.pic_type * 2 + pic_struct + 3);
+					else return (byte)(aud.pic_type + 1);
 				}
 
 				[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -178,7 +178,7 @@ namespace Muxer.Mom
 							return true;
 						}
 						// Only for units over 100000 bytes with no delimiter: a NAL whose slice
-						// check passes and whose value from vEqw4pGSts is 0 ends the unit, so huge
+						// check passes and whose value from TimingLocation is 0 ends the unit, so huge
 						// streams without delimiters still split.
 						if (bufferLength > 100000 && buffer[bufferLength - 5] == 0
 								&& buffer[bufferLength - 4] == 0
@@ -188,7 +188,7 @@ namespace Muxer.Mom
 							byte[] nalHeader = new byte[6];
 							Array.Copy(buffer, bufferLength - 5, nalHeader, 0, 6);
 							nal_unit nal = new nal_unit(nalHeader);
-							if (nal.JyiwwQVuxA() && nal.RH9wjXvlw4() && nal.vEqw4pGSts(nal.VXxw7ox7Db()) == 0)
+							if (nal.VcL() && nal.FirstVcLNalUnitOfPicture && nal.TimingLocation(nal.SkipHeader()) == 0)
 							{
 								size = source.Position - origin - 6;
 								length = size;
@@ -264,7 +264,7 @@ namespace Muxer.Mom
 							nals.Add(new nal_unit(nalData));
 							// Stream offset of the NAL: read position at entry plus its buffer
 							// index, minus the seeded bytes, never below 0.
-							nals[nals.Count - 1].AVlvrNDXj7 = Math.Max(0, startPosition + nalStart - startCodeOffset);
+							nals[nals.Count - 1].n0 = Math.Max(0, startPosition + nalStart - startCodeOffset);
 							nalStart = nalEnd;
 						}
 					}
@@ -276,7 +276,7 @@ namespace Muxer.Mom
 						nalData = new byte[nalLength];
 						Array.Copy(buffer, nalStart, nalData, 0, nalLength);
 						nals.Add(new nal_unit(nalData));
-						nals[nals.Count - 1].AVlvrNDXj7 = Math.Max(0, startPosition + nalStart - 2);
+						nals[nals.Count - 1].n0 = Math.Max(0, startPosition + nalStart - 2);
 					}
 					// Keeps the five bytes of the next unit's start code and header already read,
 					// matching the start - 5 in ReadNextAccessUnit.
@@ -289,37 +289,37 @@ namespace Muxer.Mom
 				private frame_info ParseFrame(List<nal_unit> nals, vui_parameters vuiParameters, seq_parameter_set_rbsp sps, pic_parameter_set_rbsp pps, ref int counter, bool resetCounter)
 				{
 					frame_info frame = new frame_info();
-					if (sps != null) frame.DE9vTEjvHx = sps;
-					if (pps != null) frame.gp3vhhPQAo = pps;
+					if (sps != null) frame.sps = sps;
+					if (pps != null) frame.pps = pps;
 					using (List<nal_unit>.Enumerator enumerator = nals.GetEnumerator())
 					{
 						while (enumerator.MoveNext())
 						{
 							nal_unit nal = enumerator.Current;
-							byte nalType = nal.LWJvJfx4oN;
+							byte nalType = nal.nal_unit_type;
 							switch (nalType)
 							{
 								case 39:
-									if (frame.jLevCwVqM8 == null) frame.jLevCwVqM8 = new List<sei_rbsp>();
+									if (frame.seis == null) frame.seis = new List<sei_rbsp>();
 									// Without given VUI, the one from the frame's own SPS is used;
 									// this needs an SPS to be set before the SEI.
-									frame.jLevCwVqM8.Add(new sei_rbsp(nal, vuiParameters == null ? frame.DE9vTEjvHx.c9aDDpVWKB : vuiParameters));
+									frame.seis.Add(new sei_rbsp(nal, vuiParameters == null ? frame.sps.vui : vuiParameters));
 									if (resetCounter)
 										if (counter != 0) counter = 0;
 									break;
 								case 32:
-									if (frame.WTMvEZNvHa == null) frame.WTMvEZNvHa = new video_parameter_set_rbsp(nal);
-									frame.FW8vdMh8rP = true;
+									if (frame.vps == null) frame.vps = new video_parameter_set_rbsp(nal);
+									frame.hasVps = true;
 									break;
 								case 33:
-									if (frame.DE9vTEjvHx == null) frame.DE9vTEjvHx = new seq_parameter_set_rbsp(nal);
-									frame.okavLHvpXZ = true;
+									if (frame.sps == null) frame.sps = new seq_parameter_set_rbsp(nal);
+									frame.hasSps = true;
 									break;
 								case 34:
-									if (frame.gp3vhhPQAo == null) frame.gp3vhhPQAo = new pic_parameter_set_rbsp(nal);
+									if (frame.pps == null) frame.pps = new pic_parameter_set_rbsp(nal);
 									break;
 								case 35:
-									if (frame.O3tv67Pa3D == null) frame.O3tv67Pa3D = new access_unit_delimiter_rbsp(nal);
+									if (frame.aud == null) frame.aud = new access_unit_delimiter_rbsp(nal);
 									break;
 								default:
 									{
@@ -347,19 +347,19 @@ namespace Muxer.Mom
 													// Only the first slice is parsed; its header
 													// supplies the delimiter when none was present, and
 													// a mismatch replaces it and sets a flag.
-													if (frame.O3tv67Pa3D == null || frame.cWxvIUfwqa == null)
+													if (frame.aud == null || frame.lastVclUnit == null)
 													{
-														if (frame.DE9vTEjvHx == null) frame.DE9vTEjvHx = sequence.BlJdhOknNH;
-														if (frame.gp3vhhPQAo == null) frame.gp3vhhPQAo = sequence.sSEdI2kKh2;
-														slice_header header = new slice_header(nal, frame.DE9vTEjvHx, frame.gp3vhhPQAo, sequence);
-														if (frame.cWxvIUfwqa == null) frame.cWxvIUfwqa = header;
-														if (frame.O3tv67Pa3D == null) frame.O3tv67Pa3D = header.xoXql0THuD();
+														if (frame.sps == null) frame.sps = sequence.activeSps;
+														if (frame.pps == null) frame.pps = sequence.activePps;
+														slice_header header = new slice_header(nal, frame.sps, frame.pps, sequence);
+														if (frame.lastVclUnit == null) frame.lastVclUnit = header;
+														if (frame.aud == null) frame.aud = header.CreateAccessUnitDelimiter();
 														nal.CM9v903XHo = true;
-														access_unit_delimiter_rbsp delimiter = header.xoXql0THuD();
-														if (frame.O3tv67Pa3D.aeNq6xdquL != delimiter.aeNq6xdquL)
+														access_unit_delimiter_rbsp delimiter = header.CreateAccessUnitDelimiter();
+														if (frame.aud.pic_type != delimiter.pic_type)
 														{
-															frame.O3tv67Pa3D = delimiter;
-															frame.uQDvXq2Rja = true;
+															frame.aud = delimiter;
+															frame.pic_type_not_same = true;
 														}
 													}
 													break;
@@ -388,7 +388,7 @@ namespace Muxer.Mom
 				{
 					foreach (nal_unit nal in unit.Nals)
 					{
-						if (nal.LWJvJfx4oN == 33)
+						if (nal.nal_unit_type == 33)
 							return true;
 					}
 					return false;
@@ -407,7 +407,7 @@ namespace Muxer.Mom
 					{
 						long size = 0;
 						for (int index = 0; index < count; index++)
-							size = size + Nals[index].AOqv1Zuev4.buffer.Length;
+							size = size + Nals[index].rbsp_byte.buffer.Length;
 						return size;
 					}
 
@@ -417,9 +417,9 @@ namespace Muxer.Mom
 						int sliceType = -1;
 						for (int index = 0; index < Math.Min(Nals.Count, 7); index++)
 						{
-							if (Nals[index].JyiwwQVuxA() && Nals[index].RH9wjXvlw4())
+							if (Nals[index].VcL() && Nals[index].FirstVcLNalUnitOfPicture)
 							{
-								sliceType = Nals[index].vEqw4pGSts(Nals[index].VXxw7ox7Db());
+								sliceType = Nals[index].TimingLocation(Nals[index].SkipHeader());
 								break;
 							}
 						}
@@ -448,8 +448,8 @@ namespace Muxer.Mom
 							FrameNals unit = new FrameNals();
 
 							more = ReadNalUnits(input, out unit.Nals, out unit.Offset, out unit.Length);
-							if (unit.Nals[0].LWJvJfx4oN == 35 && unit.Nals[0].AOqv1Zuev4.buffer.Length > 0)
-								unit.PictureType = (byte)(unit.Nals[0].AOqv1Zuev4.buffer[0] >> 5);
+							if (unit.Nals[0].nal_unit_type == 35 && unit.Nals[0].rbsp_byte.buffer.Length > 0)
+								unit.PictureType = (byte)(unit.Nals[0].rbsp_byte.buffer[0] >> 5);
 
 							unit.HasSps = ContainsSps(unit);
 
@@ -457,7 +457,7 @@ namespace Muxer.Mom
 								spsCount++;
 							if (unit.PictureType == 0)
 								intraCount++;
-							unit.IsStreamEnd = (unit.Nals[unit.Nals.Count - 1].LWJvJfx4oN == 36 || unit.Nals[unit.Nals.Count - 1].LWJvJfx4oN == 37);
+							unit.IsStreamEnd = (unit.Nals[unit.Nals.Count - 1].nal_unit_type == 36 || unit.Nals[unit.Nals.Count - 1].nal_unit_type == 37);
 							// A pending SPS unit starts a new group, so it is not added; a last
 							// unit that is an intra SPS stream end is set aside as one more
 							// trailing group.
@@ -470,17 +470,17 @@ namespace Muxer.Mom
 							// own unit, and the previous unit's length is cut at the split offset.
 							for (int index = 0; index < unit.Nals.Count; index++)
 							{
-								if (unit.Nals[index].JyiwwQVuxA() && !unit.Nals[index].CM9v903XHo && !firstSlice && unit.Nals[index].RH9wjXvlw4())
+								if (unit.Nals[index].VcL() && !unit.Nals[index].CM9v903XHo && !firstSlice && unit.Nals[index].FirstVcLNalUnitOfPicture)
 								{
 									FrameNals splitUnit = new FrameNals();
 									splitUnit.Nals = unit.Nals.GetRange(index, unit.Nals.Count - index);
-									splitUnit.PictureType = (byte)unit.Nals[index].vEqw4pGSts(unit.Nals[index].VXxw7ox7Db());
-									splitUnit.Offset = unit.Nals[index].AVlvrNDXj7;
+									splitUnit.PictureType = (byte)unit.Nals[index].TimingLocation(unit.Nals[index].SkipHeader());
+									splitUnit.Offset = unit.Nals[index].n0;
 									units[units.Count - 1].Length = splitUnit.Offset - Math.Max(0, units[units.Count - 1].Offset);
 									units.Add(splitUnit);
 									splitFound = true;
 								}
-								if (unit.Nals[index].JyiwwQVuxA() && !unit.Nals[index].CM9v903XHo && unit.Nals[index].RH9wjXvlw4())
+								if (unit.Nals[index].VcL() && !unit.Nals[index].CM9v903XHo && unit.Nals[index].FirstVcLNalUnitOfPicture)
 									firstSlice = false;
 								if (index == unit.Nals.Count - 1 && units[units.Count - 1].Length == 0 && index > 1)
 									units[units.Count - 1].Length = input.Position - units[units.Count - 1].Offset;
@@ -488,13 +488,13 @@ namespace Muxer.Mom
 							// Progress is reported every 200 units in MiB read; abort returns null
 							// and DoEvents keeps the form responsive.
 							if (units.Count / 200 > progressStep)
-								if (sequence.HWOLnNiika != null)
+								if (sequence.OnProgress != null)
 								{
 									progressStep = units.Count / 200;
 									{
 										bool abort;
 										ErrorWarningList warnings = new ErrorWarningList();
-										sequence.HWOLnNiika((int)(input.Position >> 20), out abort, warnings);
+										sequence.OnProgress((int)(input.Position >> 20), out abort, warnings);
 										if (abort)
 											return null;
 										Application.DoEvents();
@@ -553,14 +553,14 @@ namespace Muxer.Mom
 							pic_parameter_set_rbsp pps = null;
 							if (frames.Count > 0)
 							{
-								if (frames[0].DE9vTEjvHx != null)
+								if (frames[0].sps != null)
 								{
-									sps = frames[0].DE9vTEjvHx;
-									if (frames[0].DE9vTEjvHx.c9aDDpVWKB != null)
-										vui = frames[0].DE9vTEjvHx.c9aDDpVWKB;
+									sps = frames[0].sps;
+									if (frames[0].sps.vui != null)
+										vui = frames[0].sps.vui;
 								}
-								if (frames[0].gp3vhhPQAo != null)
-									pps = frames[0].gp3vhhPQAo;
+								if (frames[0].pps != null)
+									pps = frames[0].pps;
 							}
 							// The display time is the field count before this frame plus
 							// timeOffset; with counter resets, the first frame's start is folded
@@ -582,7 +582,7 @@ namespace Muxer.Mom
 							if (index == 0)
 								timeOffset = timeOffset + counterBefore;
 							frames.Add(frame);
-							if (frame.O3tv67Pa3D.aeNq6xdquL < 2)
+							if (frame.aud.pic_type < 2)
 							{
 								frames[anchor].FK5vWXgag6 = duration;
 								anchor = index;
@@ -621,7 +621,7 @@ namespace Muxer.Mom
 						// frame's flag records the reorder.
 						for (int index = 0; index < result.Length; index++)
 						{
-							if (result[index].O3tv67Pa3D.aeNq6xdquL != 0 && result[index].O3tv67Pa3D.aeNq6xdquL != 1)
+							if (result[index].aud.pic_type != 0 && result[index].aud.pic_type != 1)
 							{
 								if (pending)
 								{

@@ -147,6 +147,7 @@ namespace ObmeLio.Udf
         {
             internal Collection<FileEntryAllocation> AllocationList;
             internal AllocType AllocationType;
+            internal byte FileType;
             // Where the allocation descriptors continue; a length of zero ends the chain.
             internal FileEntryAllocation NextAllocationExtent;
         }

@@ -71,6 +71,7 @@ namespace ObmeLio.Udf
             BaseFileEntryDescriptor.Result result = new BaseFileEntryDescriptor.Result();
             result.AllocationList = new Collection<FileEntryAllocation>();
             result.AllocationType = icbTag.mAllocType;
+            result.FileType = icbTag.mFileType;
             // Extended attributes are passed so they can be skipped before the allocation
             // descriptors are read.
             result.NextAllocationExtent = BaseFileEntryDescriptor.ReadFileEntryAllocations(reader, extendedAttributesLength, allocationDescriptorsLength, icbTag.mAllocType, result.AllocationList);
@@ -150,7 +151,7 @@ namespace ObmeLio.Udf
         internal static void Write(VirtualArrangement va, uint logicalBlockNumber, uint linkCount, uint informationLength, uint logicalBlocksRecorded, uint uniqueID)
         {
             // Read and execute for owner, group and other, with no write access.
-            Permission permission = Permission.OwnerRead | Permission.OwnerExecute | Permission.GroupRead | Permission.GroupExecute | Permission.OtherRead | Permission.OtherExecute;
+            Permission permission = Permission.owner_read | Permission.owner_exe | Permission.group_read | Permission.group_exe | Permission.other_read | Permission.other_exe;
             uint tagLocation = logicalBlockNumber - va.JustReservedBlocks;
             Collection<FileEntryAllocation> fes = new Collection<FileEntryAllocation>();
             // CreateForRecorded keeps only the low 30 bits of informationLength.

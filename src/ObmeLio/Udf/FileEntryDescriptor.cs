@@ -53,6 +53,7 @@ namespace ObmeLio.Udf
             BaseFileEntryDescriptor.Result result = new BaseFileEntryDescriptor.Result();
             result.AllocationList = new Collection<FileEntryAllocation>();
             result.AllocationType = icbTag.mAllocType;
+            result.FileType = icbTag.mFileType;
             result.NextAllocationExtent = BaseFileEntryDescriptor.ReadFileEntryAllocations(reader, extendedAttributesLength, allocationDescriptorsLength, icbTag.mAllocType, result.AllocationList);
             return result;
         }

@@ -128,7 +128,7 @@ namespace ObmeLio.Udf
             // Parent entries never carry a name, and a null or empty name gives length 0.
             if (fidType != FidType.Parent && !string.IsNullOrEmpty(fileName))
             {
-                lengthFileIdentifier = Utilities.Encode(fileName, 255, out isUnicode);
+                lengthFileIdentifier = (byte)Utilities.Encode(fileName, 255, out isUnicode);
             }
             writer.WriteByte(lengthFileIdentifier);
             fila_desc icb;
@@ -148,7 +148,7 @@ namespace ObmeLio.Udf
             }
             if (va.AllLongAllocationDescriptors)
             {
-                icb.Checkpoint = content;
+                icb.UniqueId = content;
             }
             icb.Write(writer);
             writer.WriteUInt16(0);

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using STM.Utils;
+using BDEditor.Utils;
 using STM.Events;
 using Muxer.Mom;
 using System.IO;

@@ -1,0 +1,243 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Muxer.Buffers;
+using Muxer.ClipInfo;
+using Muxer.Playlist;
+using Muxer.Project;
+using Xunit;
+
+namespace ObraRel.Tests
+{
+    public class MuxTests
+    {
+        static readonly Assembly Program = typeof(Clip).Assembly;
+
+        static string NewDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "mux-" + Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            MESManager.MESManager.TempDir = Path.Combine(dir, "cache");
+            return dir;
+        }
+
+        // The map files of a stream, made by the program and put into the MES cache as the form does.
+        static string Mapped(string dir, string name)
+        {
+            string file = Path.Combine(dir, name);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "db", name), file);
+            Assert.True(new MOMGenerator.MOMGenerator().GenerateMOM(file, new ProgressBar()));
+            MESManager.MESManager.AssignMOM(file + ".mpm", file + ".mes", file);
+            return file;
+        }
+
+        // One AVC and one AC-3 stream muxed as clip 00001 into dir/BDMV/STREAM, its clip info filled.
+        static Clpi MuxSample(string dir, out string m2ts)
+        {
+            var clip = new Clip { file_index = 1 };
+            clip.primary_video = new VideoClipItem { file_name = Mapped(dir, "sample.264") };
+            clip.primary_video.PID = 0x1011;
+            var audio = new AudioClipItem { file_name = Mapped(dir, "sample.ac3") };
+            audio.PID = 0x1100;
+            clip.primary_audio = new[] { audio };
+            var clpi = new Clpi { file_index = 1 };
+            clpi.clip_info.TS_recording_rate = 6000000;
+            Directory.CreateDirectory(Path.Combine(dir, "BDMV", "STREAM"));
+            m2ts = Path.Combine(dir, "BDMV", "STREAM", "00001.m2ts");
+            string logged = "";
+            clip.Mux(m2ts, clpi, (level, text, r, g, b, bold, italic) => logged += text, null, null, 0, null, null, null, false);
+            Assert.Equal("", logged);
+            return clpi;
+        }
+
+        [Fact]
+        public void MuxedClipIsSourcePacketsInArrivalOrderWithTablesPcrAndCounters()
+        {
+            string dir = NewDir();
+            try
+            {
+                string m2ts;
+                Clpi clpi = MuxSample(dir, out m2ts);
+                byte[] ts = File.ReadAllBytes(m2ts);
+
+                // Whole aligned units of 32 source packets, each a 4-byte header and a 188-byte packet.
+                Assert.Equal(0, ts.Length % 6144);
+                int count = ts.Length / 192;
+                Assert.Equal((uint)count, clpi.clip_info.number_of_source_packets);
+                var counters = new Dictionary<int, int>();
+                var pids = new HashSet<int>();
+                long lastArrival = -1, lastPcr = -1, lastPcrArrival = -1;
+                int pcrCount = 0;
+                for (int i = 0; i < count; i++)
+                {
+                    int at = i * 192;
+                    Assert.Equal(0x47, ts[at + 4]);
+                    long arrival = ((long)ts[at] << 24 | (long)ts[at + 1] << 16 | (long)ts[at + 2] << 8 | ts[at + 3]) & 0x3FFFFFFF;
+                    Assert.True(arrival > lastArrival, "arrival times rise at packet " + i);
+                    lastArrival = arrival;
+                    int pid = (ts[at + 5] & 0x1F) << 8 | ts[at + 6];
+                    int control = ts[at + 7] >> 4 & 3;
+                    pids.Add(pid);
+                    if ((control & 1) != 0 && pid != 0x1FFF)
+                    {
+                        int cc = ts[at + 7] & 15;
+                        if (counters.ContainsKey(pid))
+                            Assert.Equal((counters[pid] + 1) % 16, cc);
+                        counters[pid] = cc;
+                    }
+                    if (pid == 0x1001)
+                    {
+                        // Adaptation only, PCR flag set; the PCR advances with the arrival clock.
+                        Assert.Equal(2, control);
+                        Assert.Equal(0x10, ts[at + 9] & 0x10);
+                        long pcr = ((long)ts[at + 10] << 25 | (long)ts[at + 11] << 17 | (long)ts[at + 12] << 9 | (long)ts[at + 13] << 1 | (long)ts[at + 14] >> 7) * 300 + ((ts[at + 14] & 1) << 8 | ts[at + 15]);
+                        if (lastPcr >= 0)
+                            Assert.Equal(arrival - lastPcrArrival, pcr - lastPcr);
+                        lastPcr = pcr;
+                        lastPcrArrival = arrival;
+                        pcrCount++;
+                    }
+                }
+                // PAT first, then PMT and SIT; both streams, PCR packets.
+                Assert.Equal(0, (ts[5] & 0x1F) << 8 | ts[6]);
+                Assert.Superset(new HashSet<int> { 0x0000, 0x0100, 0x001F, 0x1001, 0x1011, 0x1100 }, pids);
+                Assert.True(pcrCount > 1);
+
+                // One EP map for the video, its first entry at the packet that starts the first picture.
+                EP_map_entries entry = Assert.Single(clpi.cpi.ep_map.ep_map_entries);
+                Assert.Equal((ushort)0x1011, entry.stream_PID_entries.stream_PID);
+                long spn = entry.ep_map_for_one_stream_PIDs.ep_fine[0].SPN_real;
+                Assert.Equal(0x1011, (ts[spn * 192 + 5] & 0x1F) << 8 | ts[spn * 192 + 6]);
+                Assert.Equal(0x40, ts[spn * 192 + 5] & 0x40);
+                // 24 pictures at 24000/1001: the presentation lasts 1.001 s, counted in 45 kHz.
+                STC_sequence stc = clpi.sequence_info.ATC_sequences[0].STC_sequences[0];
+                Assert.Equal(45045u, stc.presentation_end_time - stc.presentation_start_time);
+                Assert.Equal(2, clpi.program_info.program_sequences[0].streams.Length);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        // BlbObjects.BlbContent.Decode(ObmeLio.SourceVolumeFS.FromFolder(folder), new TelleRia.HashSHA1())
+        static object Decode(string folder)
+        {
+            object volume = Program.GetType("ObmeLio.SourceVolumeFS", true).GetMethod("FromFolder", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, new object[] { folder });
+            object hash = Activator.CreateInstance(Program.GetType("TelleRia.HashSHA1", true), true);
+            return Program.GetType("BlbObjects.BlbContent", true).GetMethod("Decode", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new[] { volume, hash });
+        }
+
+        static object Get(object o, string property)
+        {
+            return o.GetType().GetProperty(property, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+        }
+
+        [Fact]
+        public void ClipInfoAndPlaylistWrittenByTheMuxerAreReadBackByTheDiscReader()
+        {
+            string dir = NewDir();
+            try
+            {
+                string m2ts;
+                Clpi clpi = MuxSample(dir, out m2ts);
+                string bdmv = Path.Combine(dir, "BDMV");
+                Directory.CreateDirectory(Path.Combine(bdmv, "CLIPINF"));
+                Directory.CreateDirectory(Path.Combine(bdmv, "PLAYLIST"));
+                clpi.MuxToFile(Path.Combine(bdmv, "CLIPINF", "00001.clpi"));
+                STC_sequence stc = clpi.sequence_info.ATC_sequences[0].STC_sequences[0];
+                var item = new MoviePlayListFileMPLSPlayListPlayItem { Clip_Information_file_name = "00001", Clip_codec_identifier = "M2TS", IN_time = stc.presentation_start_time, OUT_time = stc.presentation_end_time };
+                var mpls = new MoviePlayListFileMPLS { file_index = 0 };
+                mpls.PlayList.Loop_PlayItem = new[] { item };
+                mpls.MuxToFile(Path.Combine(bdmv, "PLAYLIST", "00000.mpls"));
+                new Muxer.IndexTable.IndexTableFile().MuxToFile(Path.Combine(bdmv, "index.bdmv"));
+                new Muxer.MovieObject.MovieObjectFile().MuxToFile(Path.Combine(bdmv, "MovieObject.bdmv"));
+
+                object content = Decode(dir);
+                IDictionary clips = (IDictionary)Get(content, "ClipInfoFiles");
+                object info = clips[1];
+                Assert.NotNull(info);
+                IDictionary streams = (IDictionary)info.GetType().GetMethod("StreamInfos", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(info, null);
+                Assert.Equal(new uint[] { 0x1011, 0x1100 }, streams.Keys.Cast<uint>().OrderBy(k => k).ToArray());
+                IDictionary playlists = (IDictionary)Get(content, "PlaylistFiles");
+                IList items = (IList)Get(playlists[0], "PlayitemsRO");
+                Assert.Equal(1, items.Count);
+                Assert.NotNull(Get(content, "IndexFile"));
+                Assert.NotNull(Get(content, "MovieObjectFile"));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        // A picture is decoded at its time stamp; if part of it still waits in MB1 then, the buffer
+        // model reports an underflow, which a fast enough leak from MB1 to EB1 avoids.
+        [Theory]
+        [InlineData(40000000.0, false)]
+        [InlineData(1000000.0, true)]
+        public void PictureStillInTheMultiplexBufferAtItsDecodingTimeIsAnUnderflow(double rbx, bool underflow)
+        {
+            var reported = new List<long>();
+            var buffer = new VideoBuffer(0x1011) { Rbx1 = rbx };
+            buffer.bufferUnderflow = (pid, pts, time) => reported.Add(pts);
+            // Two packets of the picture decoded at 1000 (90 kHz) enter TB1 at once.
+            buffer.Add(true, 167, 351, 1000, 0);
+            buffer.Add(false, 184, 0, 1000, 0);
+            // The arrival clock counts 27 MHz ticks; 53868930 on the 90 kHz clock is the muxer's time 0.
+            buffer.Tick(27000, 53868930, 1);
+            buffer.Tick(54000, 53868930, 1);
+            buffer.Tick(81000, 53868930 + 1000, 1);
+            Assert.Equal(underflow, reported.Contains(1000));
+        }
+
+        [Fact]
+        public void DiscLineMuxesTheSampleDatabaseIntoAPlayableFolder()
+        {
+            string dir = NewDir();
+            try
+            {
+                foreach (string name in new[] { "sample.xml", "sample.264", "sample.ac3" })
+                    File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "db", name), Path.Combine(dir, name));
+                string output = Path.Combine(dir, "out");
+                string code = (DateTime.Today.Month * DateTime.Today.Day * 769).ToString();
+                var form = new FormSTMMain(new[] { Path.Combine(dir, "sample.xml"), output, code, "4242" });
+                try
+                {
+                    form.Show();
+                    var watch = Stopwatch.StartNew();
+                    while (!form.IsDisposed && watch.ElapsedMilliseconds < 300000)
+                        Application.DoEvents();
+                }
+                finally
+                {
+                    form.Dispose();
+                }
+                string bdmv = Path.Combine(output, "BDMV");
+                foreach (string file in new[] { "index.bdmv", "MovieObject.bdmv", "PLAYLIST/00000.mpls", "CLIPINF/00001.clpi", "STREAM/00001.m2ts",
+                    "BACKUP/index.bdmv", "BACKUP/MovieObject.bdmv", "BACKUP/PLAYLIST/00000.mpls", "BACKUP/CLIPINF/00001.clpi" })
+                    Assert.True(File.Exists(Path.Combine(bdmv, file)), file);
+
+                var probe = Process.Start(new ProcessStartInfo("ffprobe", "-v error -show_entries stream=codec_name:format=duration -of csv=p=0 \"" + Path.Combine(bdmv, "STREAM", "00001.m2ts") + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
+                string[] lines = probe.StandardOutput.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                probe.WaitForExit();
+                Assert.Contains("h264", lines);
+                Assert.Contains("ac3", lines);
+                Assert.InRange(double.Parse(lines.Last(), System.Globalization.CultureInfo.InvariantCulture), 1.0, 1.1);
+
+                object content = Decode(output);
+                Assert.NotNull(((IDictionary)Get(content, "ClipInfoFiles"))[1]);
+                Assert.NotNull(((IDictionary)Get(content, "PlaylistFiles"))[0]);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+    }
+}

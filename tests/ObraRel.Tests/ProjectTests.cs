@@ -1,0 +1,149 @@
+using System;
+using System.IO;
+using System.Reflection;
+using BDEditor.Project;
+using BDEditor.Project.Clips;
+using BDEditor.Project.Index;
+using Xunit;
+
+namespace ObraRel.Tests
+{
+    /// <summary>
+    /// Job 5: the disc project built from the sample authoring DB (data/db), through the form's
+    /// own steps, and the project model's fill, save/load and layout.
+    /// </summary>
+    public class ProjectTests : IDisposable
+    {
+        private readonly string dir;
+        private readonly string cwd;
+        private readonly FormSTMMain form;
+
+        public ProjectTests()
+        {
+            dir = Path.Combine(Path.GetTempPath(), "project-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "db");
+            foreach (var file in Directory.GetFiles(data))
+                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+            // The DB names its streams relative to the folder it is used from.
+            cwd = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = dir;
+            MESManager.MESManager.TempDir = Path.Combine(dir, "cache");
+            form = new FormSTMMain(new[] { Path.Combine(dir, "sample.xml") });
+        }
+
+        public void Dispose()
+        {
+            form.Dispose();
+            MESManager.MESManager.TempDir = null;
+            Environment.CurrentDirectory = cwd;
+            Directory.Delete(dir, true);
+        }
+
+        private object Call(string method, params object[] args)
+        {
+            return typeof(FormSTMMain).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
+        }
+
+        private BBProject Fill()
+        {
+            var db = Scenarist5.AuthoringDBFile.AuthoringDBFile.ReadFromXML(Path.Combine(dir, "sample.xml"));
+            var project = new BBProject();
+            Assert.True(project.FillFromScenarist(db, form));
+            return project;
+        }
+
+        [Fact]
+        public void MuxButtonBuildsSavesAndReloadsTheProject()
+        {
+            Call("LoadAuthoringDB", Path.Combine(dir, "sample.xml"));
+            Call("MuxProjectClick", null, EventArgs.Empty);
+
+            var project = (BBProject)typeof(FormSTMMain).GetField("_project", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            Assert.NotNull(project);
+            Assert.Equal("Generated with Scenarist To M-Mux 5.0.1.0", project.ProjectInfo.Info);
+            Assert.Single(project.Assets.Video);
+            Assert.Single(project.Assets.Audio);
+            Assert.Single(project.Clips.clips);
+            Assert.Single(project.PlayLists.PList);
+            Assert.Single(project.IndexFile.Titles);
+            // The maps of both streams were made and cached under the names the project uses.
+            Assert.NotNull(MESManager.MESManager.GetMESFileName(project.Assets.Video[0].FileName));
+            Assert.NotNull(MESManager.MESManager.GetMESFileName(project.Assets.Audio[0].FileName));
+        }
+
+        [Fact]
+        public void FillTakesAssetsClipsPlayListsTitlesAndMovieObjectsFromTheDB()
+        {
+            var project = Fill();
+
+            Assert.Equal("200", project.ProjectInfo.BDVersion);
+            Assert.Equal(UHDFlag.NONE, project.ProjectInfo.UHDType);
+
+            Assert.Equal(10, project.Assets.Video[0].ID);
+            Assert.Equal("sample.264", project.Assets.Video[0].FileName);
+            Assert.Equal(11, project.Assets.Audio[0].ID);
+            Assert.Equal("eng", project.Assets.Audio[0].Language);
+
+            var clip = project.Clips.clips[0];
+            Assert.Equal(ClipApplicationType.Type1, clip.ApplicationType);
+            Assert.Equal("00000.m2ts", clip.FileName);
+            Assert.Equal(10, clip.Video.LinkDataID);
+            Assert.Equal(0x1011, clip.Video.PID);
+            Assert.Single(clip.Audio);
+            Assert.Equal(0x1100, clip.Audio[0].PID);
+
+            var playList = project.PlayLists.PList[0];
+            Assert.Single(playList.PlayItems);
+            Assert.Equal(clip.ClipID, int.Parse(playList.PlayItems[0].ClipID));
+
+            Assert.Single(project.IndexFile.Titles);
+            Assert.Equal(ObjectType.MovieObject, project.IndexFile.Titles[0].ObjectType);
+            Assert.Single(project.MovieObjects);
+            Assert.Equal(project.MovieObjects[0].BDID, project.IndexFile.Titles[0].Object);
+            Assert.Equal(project.MovieObjects[0].BDID, project.IndexFile.FirstPlay.Object);
+            // Every imported ID is above the project's counter, so new IDs do not clash.
+            Assert.True(project.ProjectInfo.MaxID >= 81);
+        }
+
+        [Fact]
+        public void SavedProjectLoadsBackWithTheSameContent()
+        {
+            var project = Fill();
+            var file = Path.Combine(dir, "sample.mfl");
+
+            BBProjectSaver.Save(project, file, null, null);
+            var loaded = BBProjectSaver.Load(file, null, true, true);
+
+            Assert.Equal(project.ProjectInfo.BDVersion, loaded.ProjectInfo.BDVersion);
+            Assert.Equal(project.ProjectInfo.MaxID, loaded.ProjectInfo.MaxID);
+            Assert.Equal(project.Assets.Video[0].FileName, loaded.Assets.Video[0].FileName);
+            Assert.Equal(project.Assets.Audio[0].Language, loaded.Assets.Audio[0].Language);
+            Assert.Equal(project.Clips.clips[0].ClipID, loaded.Clips.clips[0].ClipID);
+            Assert.Equal(project.Clips.clips[0].Audio[0].LinkDataID, loaded.Clips.clips[0].Audio[0].LinkDataID);
+            Assert.Equal(project.PlayLists.PList[0].PlayItems[0].ClipID, loaded.PlayLists.PList[0].PlayItems[0].ClipID);
+            Assert.Equal(project.IndexFile.Titles[0].Object, loaded.IndexFile.Titles[0].Object);
+            Assert.Equal(project.MovieObjects.Length, loaded.MovieObjects.Length);
+        }
+
+        [Fact]
+        public void AlignBDSchemaPlacesTitlesInARowAndTheSharedObjectOnceBelowTheFirst()
+        {
+            var project = Fill();
+
+            project.AlignBDSchema();
+
+            var index = project.IndexFile;
+            Assert.Equal(index.FirstPlay.Top, index.TopMenu.Top);
+            Assert.Equal(index.FirstPlay.Top, index.Titles[0].Top);
+            Assert.True(index.FirstPlay.Left < index.TopMenu.Left);
+            Assert.True(index.TopMenu.Left < index.Titles[0].Left);
+            // First play, top menu and the title share one movie object: it sits below first play
+            // and every title connects to it.
+            var movieObject = project.MovieObjects[0];
+            Assert.Equal(index.FirstPlay.Left, movieObject.Left);
+            Assert.True(movieObject.Top > index.FirstPlay.Top + index.FirstPlay.Height);
+            Assert.Equal(movieObject.ID, index.Titles[0].Connections[0].ID);
+        }
+    }
+}

@@ -29,7 +29,7 @@ namespace BriveVel
         /// <summary>
         /// Represents a callback that checks the progress.
         /// </summary>
-        /// <returns>Returns true if the operation should be canceled.</returns>
+        /// <returns>Returns false if the operation should be canceled.</returns>
         public delegate bool ExportProgress(double currentProgress);
 
         /// <summary>

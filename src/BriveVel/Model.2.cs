@@ -158,69 +158,69 @@ namespace BriveVel
         private void ValidateDiscInfo()
         {
             // The trimmed label is written back to the volume even when it failed validation.
-            string label = VolumeLabel.Trim();
+            string label = LabelText.Trim();
             if (string.IsNullOrEmpty(label))
             {
-                Errors.Add(new ReportableError(ReportableError.Severity.Error, StringTable.Get(113132), null, null, null));
+                ModelErrors.Add(new ReportableError(ReportableError.Severity.Error, StringTable.Get(113132), null, null, null));
             }
             else if (label.Trim(StringTable.Get(113166).ToCharArray()) != "")
             {
-                Errors.Add(new ReportableError(ReportableError.Severity.Error, StringTable.Get(113298), null, null, null));
+                ModelErrors.Add(new ReportableError(ReportableError.Severity.Error, StringTable.Get(113298), null, null, null));
             }
-            if (label != Volume.GetName())
+            if (label != Vv.Name)
             {
-                Volume.SetName(label);
+                Vv.Name = label;
             }
 
-            string title = Title.Trim();
-            string provider = Provider.Trim();
-            if (provider != Provider)
+            string title = DiscMasterNumber.Trim();
+            string provider = DiscSerialNumber.Trim();
+            if (provider != DiscSerialNumber)
             {
-                Provider = provider;
+                DiscSerialNumber = provider;
             }
-            if (title != Title)
+            if (title != DiscMasterNumber)
             {
-                Title = title;
+                DiscMasterNumber = title;
             }
 
-            string isan = Isan.Trim();
+            string isan = FocusVideoSourceSha1.Trim();
             switch (CheckIsan(isan))
             {
                 case ISANResult.InvalidCharacter:
-                    Errors.Add(new ReportableError(ReportableError.Severity.Error, StringTable.Get(113332), null, null, null));
+                    ModelErrors.Add(new ReportableError(ReportableError.Severity.Error, StringTable.Get(113332), null, null, null));
                     break;
                 case ISANResult.InvalidCheckDigit:
-                    Errors.Add(new ReportableError(ReportableError.Severity.Error, StringTable.Get(113366), null, null, null));
+                    ModelErrors.Add(new ReportableError(ReportableError.Severity.Error, StringTable.Get(113366), null, null, null));
                     break;
             }
-            if (isan != Isan)
+            if (isan != FocusVideoSourceSha1)
             {
-                Isan = isan;
+                FocusVideoSourceSha1 = isan;
             }
 
-            string url = ContentUrl.Trim();
+            string url = VideoSourceDescriptionText.Trim();
             if (url != "")
             {
                 Uri uri;
                 if (!Uri.TryCreate(url, UriKind.Absolute, out uri))
                 {
-                    Errors.Add(new ReportableError(ReportableError.Severity.Error, StringTable.Get(113400), null, null, null));
+                    ModelErrors.Add(new ReportableError(ReportableError.Severity.Error, StringTable.Get(113400), null, null, null));
                 }
                 // A content URL requires a disc identifier code.
                 if (isan == "")
                 {
-                    Errors.Add(new ReportableError(ReportableError.Severity.Error, StringTable.Get(113434), null, null, null));
+                    ModelErrors.Add(new ReportableError(ReportableError.Severity.Error, StringTable.Get(113434), null, null, null));
                 }
             }
-            if (url != ContentUrl)
+            if (url != VideoSourceDescriptionText)
             {
-                ContentUrl = url;
+                VideoSourceDescriptionText = url;
             }
 
             // Restricted regions are only a warning and do not block building.
-            if (Regions != BDRegions.All)
+            if (AllowedRegions != BDRegions.All)
             {
-                Errors.Add(new ReportableError(ReportableError.Severity.Warning, StringTable.Get(113468), null, null, null));
+                ModelErrors.Add(new ReportableError(ReportableError.Severity.Warning, StringTable.Get(113468), null, null, null));
             }
         }
 
@@ -238,10 +238,10 @@ namespace BriveVel
 
         private void AddFiles(VirtualDirectory directory, Collection<VirtualNode> nodes)
         {
-            IEnumerable<VirtualChild> children = directory.GetChildren();
+            IEnumerable<VirtualChild> children = directory.Children;
             // Sorted by name so the node order does not depend on the directory's own child order;
             // subdirectories are skipped, not descended into.
-            foreach (VirtualChild child in children.OrderBy(item => item.GetName()))
+            foreach (VirtualChild child in children.OrderBy(item => item.Name))
             {
                 if (child is VirtualFile)
                 {
@@ -259,10 +259,10 @@ namespace BriveVel
             // single-layer pass reports only this layout.
             LayoutMessages.Clear();
             ResetLayout();
-            PrepareLayout(Volume.GetRootDirectory());
+            PrepareLayout(Vv.RootDirectory);
             ApplyStrategy(Strategy.Exact);
-            Volume.Layout();
-            ReportLayout(Volume.LayoutResult);
+            Vv.Prepare();
+            ReportLayout(Vv.ReportableErrors);
         }
 
         /**
@@ -272,17 +272,17 @@ namespace BriveVel
         {
             LayoutMessages.Clear();
             ResetLayout();
-            PrepareLayout(Volume.GetRootDirectory());
+            PrepareLayout(Vv.RootDirectory);
             // The minimal and then maximal passes each lay the volume out before the exact
             // strategy is applied for the final placement; LayoutFinal replaces Layout for that
             // last pass.
             ApplyStrategy(Strategy.Minimal);
-            Volume.Layout();
+            Vv.Prepare();
             ApplyStrategy(Strategy.Maximal);
-            Volume.Layout();
+            Vv.Prepare();
             ApplyStrategy(Strategy.Exact);
-            Volume.LayoutFinal();
-            ReportLayout(Volume.LayoutResult);
+            Vv.Prepare();
+            ReportLayout(Vv.ReportableErrors);
         }
 
         /**
@@ -291,28 +291,28 @@ namespace BriveVel
         private void LayoutVolume()
         {
             // A fixed layer count of 2 or more is always laid out as exactly two layers.
-            if (LayerCount > 1u)
+            if (BdmvBitrate > 1u)
             {
-                Volume.SetLayerCount(2u);
+                Vv.LayerCount = 2u;
                 LayoutDualLayer();
                 return;
             }
-            if (LayerCount == 1u)
+            if (BdmvBitrate == 1u)
             {
-                Volume.SetLayerCount(1u);
+                Vv.LayerCount = 1u;
                 LayoutSingleLayer();
                 return;
             }
             // With no fixed count, layer count is set to 1 and promoted to 2 only when the
             // overflow node ends up on the last layer; the chosen count is written back so
             // BuildCmfVolume adds the second-layer file.
-            LayerCount = 1u;
-            Volume.SetLayerCount(1u);
+            BdmvBitrate = 1u;
+            Vv.LayerCount = 1u;
             LayoutSingleLayer();
-            if (Volume.GetLastLayer().GetNodes().Contains((VirtualNode)Volume.GetOverflowNode()))
+            if (Vv.GetLastLayer().GetNodes().Contains((VirtualNode)Vv.GetOverflowNode()))
             {
-                LayerCount = 2u;
-                Volume.SetLayerCount(2u);
+                BdmvBitrate = 2u;
+                Vv.LayerCount = 2u;
                 LayoutDualLayer();
             }
         }
@@ -326,19 +326,19 @@ namespace BriveVel
             }
             // The clone is changed, not Volume, so hiding the copy-protection directories does not
             // affect the project's own tree.
-            VirtualVolume volume = Volume.Clone();
+            VirtualVolume volume = Vv.Clone();
             if (!NoAacs)
             {
-                VirtualDirectory aacs = volume.FindDirectory(AacsDirectory.GetPath());
-                VirtualDirectory aacsDuplicate = volume.FindDirectory(AacsDuplicateDirectory.GetPath());
+                VirtualDirectory aacs = volume.GetDirectoryByPath(AacsDirectory.Path);
+                VirtualDirectory aacsDuplicate = volume.GetDirectoryByPath(AacsDuplicateDirectory.Path);
                 // Both directories must exist in the clone when copy protection is on; a missing
                 // one is raised as an exception rather than added to Errors.
                 if (aacs == null || aacsDuplicate == null)
                 {
                     throw new Exception(StringTable.Get(113502));
                 }
-                aacs.SetHidden(true);
-                aacsDuplicate.SetHidden(true);
+                aacs.Opaque = true;
+                aacsDuplicate.Opaque = true;
             }
             return volume;
         }
@@ -350,18 +350,18 @@ namespace BriveVel
             {
                 return null;
             }
-            VirtualVolume discVolume = Volume.Clone();
+            VirtualVolume discVolume = Vv.Clone();
             VirtualVolume cmfVolume = VirtualVolume.FromIso(true);
             // The folder name, and so the package file names, differ for UHD packages.
             string folderName = IsUhd ? StringTable.Get(113596) : StringTable.Get(2994);
-            cmfVolume.SetName(discVolume.GetName() + StringTable.Get(3008) + folderName);
-            VirtualDirectory folder = VirtualDirectory.Create(folderName, cmfVolume.GetRootDirectory());
-            VirtualGroupChildren files = cmfVolume.GetRootGroup().GetChildren();
+            cmfVolume.Name = (discVolume.Name + StringTable.Get(3008) + folderName);
+            VirtualDirectory folder = VirtualDirectory.Create(folderName, cmfVolume.RootDirectory);
+            VirtualGroupChildren files = cmfVolume.RootGroup.GetChildren();
             files.Add((VirtualNode)BdcmfPicPromiser.Create(this, folder));
             files.Add((VirtualNode)BdcmfPacL0Promiser.Create(this, folder));
             // The second-layer file is added only for a dual-layer layout, so LayoutVolume must
             // have run before this to settle LayerCount.
-            if (LayerCount > 1u)
+            if (BdmvBitrate > 1u)
             {
                 files.Add((VirtualNode)BdcmfPacL1Promiser.Create(this, folder));
             }
@@ -545,8 +545,8 @@ namespace BriveVel
         {
             VirtualDirectory aacsDirectory = AacsDirectory;
             VirtualDirectory duplicateDirectory = AacsDuplicateDirectory;
-            VirtualGroup promiseFiles = AacsPromiser.GetGroup(promiseGroup, Volume);
-            VirtualGroup mirrorFiles = AacsPromiser.GetGroup(mirrorGroup, Volume);
+            VirtualGroup promiseFiles = AacsPromiser.GetGroup(promiseGroup, Vv);
+            VirtualGroup mirrorFiles = AacsPromiser.GetGroup(mirrorGroup, Vv);
 
             // An existing promise file is reused with the new promiser, so calling this twice for
             // one name keeps a single entry; any other kind of child with that name is an error.
@@ -579,7 +579,7 @@ namespace BriveVel
                 mirrorFile.SetSource(promiseFile);
                 return;
             }
-            mirrorFile = VirtualMirrorFile.Create(promiseFile, promiseFile.GetFileName(), duplicateDirectory);
+            mirrorFile = VirtualMirrorFile.Create(promiseFile, promiseFile.Name, duplicateDirectory);
             mirrorFiles.Children.Add((VirtualNode)mirrorFile);
         }
 

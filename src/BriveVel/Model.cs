@@ -246,7 +246,7 @@ namespace BriveVel
                                    Source,
                                    Exceptions);
 
-         Vv.SetDiscTitle(LabelText);
+         Vv.Name = LabelText;
 
          if (!IsEBook)
          {
@@ -294,7 +294,7 @@ namespace BriveVel
       {
          // The "as" cast yields null when the path names a non-directory entry. Such an entry is
          // therefore reported the same way as a missing one.
-         VirtualDirectory RetVal = Vv.FindOneFile(DirPath) as VirtualDirectory;
+         VirtualDirectory RetVal = Vv.GetDirectoryByPath(DirPath) as VirtualDirectory;
 
          if (RetVal == null)
          {
@@ -311,7 +311,7 @@ namespace BriveVel
          // path counts as a duplicate.
          string Temp = Parent.Path + "/" + DirName;
 
-         if (Vv.FindOneFile(Temp) != null)
+         if (Vv.GetDirectoryByPath(Temp) != null)
          {
             throw new ReportableException("A duplicate directory was added.",
                                           Temp);
@@ -326,7 +326,7 @@ namespace BriveVel
          string Temp = Parent.Path + "/" + DirName;
 
          // Unlike AddNewSubdirectory, an existing directory here is reused rather than rejected.
-         VirtualDirectory RetVal = Vv.FindOneFile(Temp) as VirtualDirectory;
+         VirtualDirectory RetVal = Vv.GetDirectoryByPath(Temp) as VirtualDirectory;
 
          if (RetVal == null)
          {

@@ -30,13 +30,14 @@ namespace BriveVel
         internal static string SourceExtentKeyOffset { get { return "TargetLocation"; } }
 
         /// <summary>
-        /// Names of the model's XML values; each answers its own key.
+        /// The model's XML values, kept under coded names: they go through the hidden-string
+        /// stand-in.
         /// </summary>
         internal static class ModelStringResourceManager
         {
             internal static string GetString(string name)
             {
-                return name;
+                return StringDecrypt.GetString(name);
             }
         }
     }

@@ -30,7 +30,8 @@ namespace ObmeLio
 
     internal VirtualFile vfile { get; set; }
     internal uint firstLba { get; private set; }
-    internal uint extent { get; set; }
+    // The segment's length in sectors is its size in the volume's layout.
+    internal uint extent { get { return GetDisplaySize(); } set { SetDisplaySize(value); } }
 
     // Methods
 

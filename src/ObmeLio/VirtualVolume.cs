@@ -98,6 +98,9 @@ namespace ObmeLio
             }
         }
 
+        // The volume's name, which the image records as its volume identifier.
+        internal string Name { get; set; }
+
         internal uint LayerCount
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -333,6 +336,7 @@ namespace ObmeLio
 
             this.IsIso = Copy.IsIso;
             this.ApplicationUseForPrimary = Copy.ApplicationUseForPrimary;
+            this.Name = Copy.Name;
             this.LayerCount = Copy.LayerCount;
             this.MinimumLayer0Size = Copy.MinimumLayer0Size;
             this.LayerSize = Copy.LayerSize;
@@ -1374,6 +1378,7 @@ namespace ObmeLio
             uint dataSize = this.Postamble.GetDisplayStart() - VirtualArrangement.GetDataStart(metadataSize, this.IsIso);
 
             VirtualArrangement arrangement = new VirtualArrangement(this.IsIso, this.ApplicationUseForPrimary, metadataSize, dataSize);
+            arrangement.VolumeIdentifier = this.Name ?? "";
 
             ulong position = 0;
             using (HashSHA1 hash = new HashSHA1())

@@ -543,6 +543,16 @@ namespace UvctWdoJZUtpcVp33W
 				initialComment = new ArrayList();
 			}
 
+			public b3o82sI3xO4N4RHOHn(Stream c)
+				: this(new StreamReader(c))
+			{
+			}
+
+			public b3o82sI3xO4N4RHOHn(string c)
+				: this(new StreamReader(c))
+			{
+			}
+
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			[SpecialName]
 			public ovyTO1r16eq6cEA8DA FZVBOdAhQa()

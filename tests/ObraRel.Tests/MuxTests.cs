@@ -151,7 +151,7 @@ namespace ObraRel.Tests
                 Directory.CreateDirectory(Path.Combine(bdmv, "PLAYLIST"));
                 clpi.MuxToFile(Path.Combine(bdmv, "CLIPINF", "00001.clpi"));
                 STC_sequence stc = clpi.sequence_info.ATC_sequences[0].STC_sequences[0];
-                var item = new MoviePlayListFileMPLSPlayListPlayItem { Clip_Information_file_name = "00001", Clip_codec_identifier = "M2TS", IN_time = stc.presentation_start_time, OUT_time = stc.presentation_end_time };
+                var item = new MoviePlayListFileMPLSPlayListPlayItem { Clip_Information_file_name = "00001", IN_time = stc.presentation_start_time, OUT_time = stc.presentation_end_time };
                 var mpls = new MoviePlayListFileMPLS { file_index = 0 };
                 mpls.PlayList.Loop_PlayItem = new[] { item };
                 mpls.MuxToFile(Path.Combine(bdmv, "PLAYLIST", "00000.mpls"));

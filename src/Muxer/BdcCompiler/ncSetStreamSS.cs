@@ -116,39 +116,39 @@ namespace Muxer.BdcCompiler
 		/// </summary>
 		public override string ToString()
 		{
-			string str = Strings.Get(9618) + (this.IsEnabled ? Strings.Get(9680) : Strings.Get(9670));
+			string str = StringTable.Get(9618) + (this.IsEnabled ? StringTable.Get(9680) : StringTable.Get(9670));
 			if(this.HasPG)
 			{
-				str += Strings.Get(9688);
+				str += StringTable.Get(9688);
 			    if (GetHeader().IsImmediate1())
 			        str = str + this.PrimaryAudio;
 			    else
-			        str = str + Strings.Get(8208) + this.PrimaryAudioPID + Strings.Get(8220);
+			        str = str + StringTable.Get(8208) + this.PrimaryAudioPID + StringTable.Get(8220);
 			}
 			if(this.HasTextST)
 			{
-				str += Strings.Get(10870) + (object)this.PG_textST_Alignment;
-				str += Strings.Get(9706);
+				str += StringTable.Get(10870) + (object)this.PG_textST_Alignment;
+				str += StringTable.Get(9706);
 			    if (GetHeader().IsImmediate1())
 			        str = str + this.StyleID;
 			    else
-			        str = str + Strings.Get(8208) + this.TextST_PID + Strings.Get(8220);
+			        str = str + StringTable.Get(8208) + this.TextST_PID + StringTable.Get(8220);
 			}
 			if(this.HasIG)
 			{
-				str += Strings.Get(9732);
+				str += StringTable.Get(9732);
 			    if (GetHeader().IsImmediate2())
 			        str = str + this.IG;
 			    else
-			        str = str + Strings.Get(8208) + this.IG_Pid + Strings.Get(8220);
+			        str = str + StringTable.Get(8208) + this.IG_Pid + StringTable.Get(8220);
 			}
 			if(this.HasAngle)
 			{
-				str += Strings.Get(9744);
+				str += StringTable.Get(9744);
 			    if (GetHeader().IsImmediate2())
 			        str = str + this.Angle;
 			    else
-			        str = str + Strings.Get(8208) + this.AngleNum + Strings.Get(8220);
+			        str = str + StringTable.Get(8208) + this.AngleNum + StringTable.Get(8220);
 			}
 			return str;
 		}
@@ -156,64 +156,64 @@ namespace Muxer.BdcCompiler
 		{
 			Dictionary<string, MultyParamsParser.Value> res = null;
 		    // Accepted keys are matched here; the on/off key is the only required one.
-		    MultyParamsParser.ParseParams(parameters, errors, out res, new string[] { Strings.Get(9762), Strings.Get(9794), Strings.Get(10916), Strings.Get(9810), Strings.Get(9834), Strings.Get(9844) });
-			if(!res.ContainsKey(Strings.Get(9762)))
+		    MultyParamsParser.ParseParams(parameters, errors, out res, new string[] { StringTable.Get(9762), StringTable.Get(9794), StringTable.Get(10916), StringTable.Get(9810), StringTable.Get(9834), StringTable.Get(9844) });
+			if(!res.ContainsKey(StringTable.Get(9762)))
 			{
-				errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceNotContainParameter, (object)Strings.Get(9860)), token));
+				errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceNotContainParameter, (object)StringTable.Get(9860)), token));
 				return false;
 			}
 			bool enable;
 			// Compared after ToUpper, so the on/off keyword is case-insensitive.
-			string ss = res[Strings.Get(9762)].Text.ToUpper();
-			if(ss == Strings.Get(9890))
+			string ss = res[StringTable.Get(9762)].Text.ToUpper();
+			if(ss == StringTable.Get(9890))
 			{
 				enable = true;
 			}
-			else if (ss == Strings.Get(9898))
+			else if (ss == StringTable.Get(9898))
 			{
 				enable = false;
 			}
 			else
 			{
-				errors.Add(new HDMVCompiler.CompileError(HDMVCompiler.CompileError.ceOnlyOnOff, res[Strings.Get(9762)].Position));
+				errors.Add(new HDMVCompiler.CompileError(HDMVCompiler.CompileError.ceOnlyOnOff, res[StringTable.Get(9762)].Position));
 			    return false;
 			}
-			var existsPID = res.ContainsKey(Strings.Get(9794));
+			var existsPID = res.ContainsKey(StringTable.Get(9794));
 			var pidRef = false;
 			uint pid = 0u;
-			if(existsPID && !MultyParamsParser.ParseRegisterOrValue(Strings.Get(9794), Strings.Get(9908), out pidRef, out pid, res, errors))
+			if(existsPID && !MultyParamsParser.ParseRegisterOrValue(StringTable.Get(9794), StringTable.Get(9908), out pidRef, out pid, res, errors))
 			    return false;
-			var existsStyle = res.ContainsKey(Strings.Get(10916));
+			var existsStyle = res.ContainsKey(StringTable.Get(10916));
 			var styleRef = false;
 			uint style = 0u;
-			if(existsStyle && !MultyParamsParser.ParseRegisterOrValue(Strings.Get(10916), Strings.Get(10960), out styleRef, out style, res, errors))
+			if(existsStyle && !MultyParamsParser.ParseRegisterOrValue(StringTable.Get(10916), StringTable.Get(10960), out styleRef, out style, res, errors))
 			    return false;
-			var existsIGPid = res.ContainsKey(Strings.Get(9810));
+			var existsIGPid = res.ContainsKey(StringTable.Get(9810));
 			var igpidRef = false;
 			uint igpid = 0u;
-			if(existsIGPid && !MultyParamsParser.ParseRegisterOrValue(Strings.Get(9810), Strings.Get(9922), out igpidRef, out igpid, res, errors))
+			if(existsIGPid && !MultyParamsParser.ParseRegisterOrValue(StringTable.Get(9810), StringTable.Get(9922), out igpidRef, out igpid, res, errors))
 			    return false;
-			var existsAngle = res.ContainsKey(Strings.Get(9834));
+			var existsAngle = res.ContainsKey(StringTable.Get(9834));
 			var angleRef = false;
 			uint angle = 0u;
-			if(existsAngle && !MultyParamsParser.ParseRegisterOrValue(Strings.Get(9834), Strings.Get(9944), out angleRef, out angle, res, errors))
+			if(existsAngle && !MultyParamsParser.ParseRegisterOrValue(StringTable.Get(9834), StringTable.Get(9944), out angleRef, out angle, res, errors))
 			    return false;
-			var existsEnablePG = res.ContainsKey(Strings.Get(9844));
+			var existsEnablePG = res.ContainsKey(StringTable.Get(9844));
 			var enablePGRef = false;
 			uint enablePG = 0u;
-			if(existsEnablePG && !MultyParamsParser.ParseRegisterOrValue(Strings.Get(9844), Strings.Get(5830), out enablePGRef, out enablePG, res, errors))
+			if(existsEnablePG && !MultyParamsParser.ParseRegisterOrValue(StringTable.Get(9844), StringTable.Get(5830), out enablePGRef, out enablePG, res, errors))
 			    return false;
 			// Style has no register form; it is always packed as an immediate 2-bit field.
 			if(styleRef)
 			{
-				errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceMustBeImmediateValue, (object)Strings.Get(10960), (object)this.Command), res[Strings.Get(10916)].Position));
+				errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceMustBeImmediateValue, (object)StringTable.Get(10960), (object)this.Command), res[StringTable.Get(10916)].Position));
 			    return false;
 			}
 			// PID and IG share the single immediate flag of operand 1, so mixing a register
 			// reference with an immediate value cannot be encoded.
 			if(existsPID && existsIGPid && pidRef != igpidRef)
 			{
-				errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceArgumentsMustBeOneType, (object)Strings.Get(9908), (object)Strings.Get(9922)), System.Math.Max(res[Strings.Get(9794)].Position, res[Strings.Get(9810)].Position)));
+				errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceArgumentsMustBeOneType, (object)StringTable.Get(9908), (object)StringTable.Get(9922)), System.Math.Max(res[StringTable.Get(9794)].Position, res[StringTable.Get(9810)].Position)));
 			    return false;
 			}
 			// Angle and the last parameter share the immediate flag of operand 2, so they must be
@@ -221,7 +221,7 @@ namespace Muxer.BdcCompiler
 			var angleEnable = existsAngle && existsEnablePG;
 			if(angleEnable && angleRef != enablePGRef)
 			{
-				errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceArgumentsMustBeOneType, (object)Strings.Get(9944), (object)Strings.Get(5830)), System.Math.Max(res[Strings.Get(9834)].Position, res[Strings.Get(9844)].Position)));
+				errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceArgumentsMustBeOneType, (object)StringTable.Get(9944), (object)StringTable.Get(5830)), System.Math.Max(res[StringTable.Get(9834)].Position, res[StringTable.Get(9844)].Position)));
 			    return false;
 			}
 			// Reserved starts from the opcode so the operand-type flags OR into the same word.
@@ -241,7 +241,7 @@ namespace Muxer.BdcCompiler
 					// A register reference is a 12-bit register number, so values up to 4095 fit;
 					// an immediate value is limited to one byte.
 					if (pid > 4095) {
-						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[Strings.Get(9794)].Position));
+						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[StringTable.Get(9794)].Position));
 					    return false;
 					}
 					// The value lands in bits 16 and up of Extra, below the presence flag at bit
@@ -251,7 +251,7 @@ namespace Muxer.BdcCompiler
 				else
 				{
 					if (pid > 255) {
-						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), res[Strings.Get(9794)].Position));
+						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), res[StringTable.Get(9794)].Position));
 					    return false;
 					}
 					this._Extra |= pid << 16;
@@ -265,7 +265,7 @@ namespace Muxer.BdcCompiler
 				// The IG value is checked against 4095 even when it is immediate, unlike the other
 				// operands that allow only 255 then.
 				if (igpid > 4095) {
-					errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[Strings.Get(9810)].Position));
+					errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[StringTable.Get(9810)].Position));
 				    return false;
 				}
 				this._Extra |= igpid;
@@ -274,7 +274,7 @@ namespace Muxer.BdcCompiler
 			{
 				// Style occupies bits 12-13, so only 0-3 fit; for example 2 gives 0x2000.
 				if (style > 3) {
-					errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 3), res[Strings.Get(10916)].Position));
+					errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 3), res[StringTable.Get(10916)].Position));
 				    return false;
 				}
 				this._Extra |= style << 12;
@@ -287,7 +287,7 @@ namespace Muxer.BdcCompiler
 				if(angleRef)
 				{
 					if (angle > 4095) {
-						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[Strings.Get(9834)].Position));
+						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[StringTable.Get(9834)].Position));
 					    return false;
 					}
 					this._Extra2 |= angle << 16;
@@ -295,7 +295,7 @@ namespace Muxer.BdcCompiler
 				else
 				{
 					if (angle > 255) {
-						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), res[Strings.Get(9834)].Position));
+						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), res[StringTable.Get(9834)].Position));
 					    return false;
 					}
 					this._Extra2 |= angle << 16;
@@ -309,7 +309,7 @@ namespace Muxer.BdcCompiler
 				if(enablePGRef)
 				{
 					if (enablePG > 4095) {
-						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[Strings.Get(9844)].Position));
+						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[StringTable.Get(9844)].Position));
 					    return false;
 					}
 					this._Extra2 |= enablePG;
@@ -317,7 +317,7 @@ namespace Muxer.BdcCompiler
 				else
 				{
 					if (enablePG > 255) {
-						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), res[Strings.Get(9844)].Position));
+						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), res[StringTable.Get(9844)].Position));
 					    return false;
 					}
 					this._Extra2 |= enablePG;

@@ -107,14 +107,14 @@ namespace Muxer.Mom
             {
                 using (StreamWriter bw = new StreamWriter(ouputfilename + (UseMESManager ? ".MESTR1" : ".mes")))
                 {
-                    bw.WriteLine("MesFile002");
+                    bw.WriteLine("MesFile=002");
                     bw.WriteLine("TrackType=Audio");
                     if (sequence.firstEC3Header != null)
-                        bw.WriteLine("AudioType=Enhanced AC-3");
+                        bw.WriteLine("AudioType=Enhanced_AC-3");
                     else
                         bw.WriteLine("AudioType=AC-3");
                     bw.WriteLine("AC3Extension=True");
-                    bw.WriteLine("Container=Elementary stream");
+                    bw.WriteLine("Container=Elementary_stream");
                     bw.WriteLine("BlocksCount=" + sequence.blocks_count);
                     bw.WriteLine("UnitsCount=" + sequence.units_count);
                     bw.WriteLine("LastUnitCompleteness=Complete");
@@ -156,6 +156,8 @@ namespace Muxer.Mom
                     bw.WriteLine("Duration=" + TimeSpanConverter.ToString(sequence.duration));
                     bw.WriteLine("FilenameSuffix=elementary_stream");
                     bw.WriteLine("LittleEndian=" + sequence.firstAC3Header.LittleEndian.ToString());
+                    WriteAudioMes(bw, sequence.firstEC3Header != null ? 0x84 : 0x81, Ac3PresentationType(sequence.firstAC3Header.AcMode), sequence.firstAC3Header.FsCode == 0 ? 1 : 0, sequence.blocks_count, sequence.duration, (long)(new FileInfo(FileName).Length * 8 / sequence.duration.TotalSeconds));
+                    WriteAc3Mes(bw, sequence.firstAC3Header.FrameSizeCode, sequence.firstAC3Header.AcMode, sequence.firstAC3Header.BsId, sequence.firstAC3Header.BsMode, sequence.firstAC3Header.langCodePresent, sequence.firstAC3Header.langCode);
                     bw.Close();
                     if (ErrorOccure)
                     {

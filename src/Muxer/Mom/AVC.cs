@@ -128,25 +128,22 @@ namespace Muxer.Mom
             {
                 using (StreamWriter MES = new StreamWriter(FileName + (UseMESManager ? ".MESTR1" : ".mes")))
                 {
-                    MES.WriteLine("MUXER ELEMENTARY STREAM INFORMATION FILE VERSION 1");
+                    MES.WriteLine("MUXER_ELEMENTARY_STREAM_INFORMATION_FILE_VERSION=1");
 
-                    MES.WriteLine("----------------------------------------------------");
-                    MES.WriteLine("MES");
-
-                    MES.WriteLine("muxer_type_for_input : " + (Spi == null ? "0" : ((int)Spi.Type).ToString()));
-                    MES.WriteLine("chunk_size_is_set : " + (AVCParser.ChunkSizeIsSet ? "1" : "0"));
-                    MES.WriteLine("chunk_size : " + (AVCParser.ChunkSize ? "1" : "0"));
-                    MES.WriteLine("prebuffer : " + AVCParser.Prebuffer);
-                    MES.WriteLine("postbuffer : " + AVCParser.Postbuffer);
-                    MES.WriteLine("profile : " + AVCParser.Profile);
-                    MES.WriteLine("frame_rate : " + AVCParser.FrameRate);
-                    MES.WriteLine("profile_level : " + AVCParser.ProfileLevel);
-                    MES.WriteLine("is_hierarchical_pframes : " + (AVCParser.IsHierarchicalPFrames ? "1" : "0"));
-                    MES.WriteLine("is_data_incompleted : " + (AVCParser.IsDataIncompleted ? "1" : "0"));
-                    MES.WriteLine("is_stream_interlaced : " + (AVCParser.IsStreamInterlaced ? "1" : "0"));
-                    MES.WriteLine("aspect_ratio_idc : " + AVCParser.AspectRatioIdc);
-                    MES.WriteLine("colour_primaries : " + AVCParser.ColourPrimaries);
-                    MES.WriteLine("is_stream_stereo : " + (AVCParser.IsStreamStereo ? "1" : "0"));
+                    MES.WriteLine("muxer_type_for_input=" + (Spi == null ? "0" : ((int)Spi.Type).ToString()));
+                    MES.WriteLine("chunk_size_is_set=" + (AVCParser.ChunkSizeIsSet ? "1" : "0"));
+                    MES.WriteLine("chunk_size=" + (AVCParser.ChunkSize ? "1" : "0"));
+                    MES.WriteLine("prebuffer=" + AVCParser.Prebuffer);
+                    MES.WriteLine("postbuffer=" + AVCParser.Postbuffer);
+                    MES.WriteLine("profile=" + AVCParser.Profile);
+                    MES.WriteLine("frame_rate=" + AVCParser.FrameRate);
+                    MES.WriteLine("profile_level=" + AVCParser.ProfileLevel);
+                    MES.WriteLine("is_hierarchical_pframes=" + (AVCParser.IsHierarchicalPFrames ? "1" : "0"));
+                    MES.WriteLine("is_data_incompleted=" + (AVCParser.IsDataIncompleted ? "1" : "0"));
+                    MES.WriteLine("is_stream_interlaced=" + (AVCParser.IsStreamInterlaced ? "1" : "0"));
+                    MES.WriteLine("aspect_ratio_idc=" + AVCParser.AspectRatioIdc);
+                    MES.WriteLine("colour_primaries=" + AVCParser.ColourPrimaries);
+                    MES.WriteLine("is_stream_stereo=" + (AVCParser.IsStreamStereo ? "1" : "0"));
 
                     // The fallback estimate is only made when the parser reported no length. A
                     // length it did measure is never overwritten.
@@ -171,72 +168,74 @@ namespace Muxer.Mom
                         catch { }
                     }
 
-                    MES.WriteLine("length : " + TimeSpanConverter.ToString(AVCParser.Length));
-                    MES.WriteLine("frames_number : " + AVCParser.FramesNumber);
-                    MES.WriteLine("first_pts : " + AVCParser.FirstPts.ToString("X2"));
-                    MES.WriteLine("first_dts : " + AVCParser.FirstDts.ToString("X2"));
+                    MES.WriteLine("length=" + TimeSpanConverter.ToString(AVCParser.Length));
+                    MES.WriteLine("frames_number=" + AVCParser.FramesNumber);
+                    MES.WriteLine("first_pts=" + AVCParser.FirstPts.ToString("X2"));
+                    MES.WriteLine("first_dts=" + AVCParser.FirstDts.ToString("X2"));
 
-                    MES.WriteLine("analyse_info_flags1_reserved1 : " + (AVCParser.AnalyseInfoFlags1Reserved1 ? "1" : "0"));
-                    MES.WriteLine("analyse_info_flags1_reserved2 : " + AVCParser.AnalyseInfoFlags1Reserved2);
-                    MES.WriteLine("analyse_info_I_slices_PPS_Image_Size : " + AVCParser.ISlicesPpsImageSize);
+                    MES.WriteLine("analyse_info_flags1_reserved1=" + (AVCParser.AnalyseInfoFlags1Reserved1 ? "1" : "0"));
+                    MES.WriteLine("analyse_info_flags1_reserved2=" + AVCParser.AnalyseInfoFlags1Reserved2);
+                    MES.WriteLine("analyse_info_I_slices_PPS_Image_Size=" + AVCParser.ISlicesPpsImageSize);
 
-                    MES.WriteLine("analyse_info_flags2_reserved1 : " + (AVCParser.AnalyseInfoFlags2Reserved1 ? "1" : "0"));
-                    MES.WriteLine("analyse_info_flags2_reserved2 : " + AVCParser.AnalyseInfoFlags2Reserved2);
-                    MES.WriteLine("analyse_info_P_slices_PPS_Image_Size : " + AVCParser.PSlicesPpsImageSize);
+                    MES.WriteLine("analyse_info_flags2_reserved1=" + (AVCParser.AnalyseInfoFlags2Reserved1 ? "1" : "0"));
+                    MES.WriteLine("analyse_info_flags2_reserved2=" + AVCParser.AnalyseInfoFlags2Reserved2);
+                    MES.WriteLine("analyse_info_P_slices_PPS_Image_Size=" + AVCParser.PSlicesPpsImageSize);
 
-                    MES.WriteLine("analyse_info_flags3_reserved1 : " + (AVCParser.AnalyseInfoFlags3Reserved1 ? "1" : "0"));
-                    MES.WriteLine("matrix_coefficients : " + AVCParser.MatrixCoefficients);
-                    MES.WriteLine("is_planar : " + (AVCParser.IsPlanar ? "1" : "0"));
-                    MES.WriteLine("dot_tim_diff : " + AVCParser.DotTimDiff);
-                    MES.WriteLine("reserved : " + (AVCParser.Reserved ? "1" : "0"));
-                    MES.WriteLine("is_using_b_pyramide : " + (AVCParser.IsUsingBPyramide ? "1" : "0"));
+                    MES.WriteLine("analyse_info_flags3_reserved1=" + (AVCParser.AnalyseInfoFlags3Reserved1 ? "1" : "0"));
+                    MES.WriteLine("matrix_coefficients=" + AVCParser.MatrixCoefficients);
+                    MES.WriteLine("is_planar=" + (AVCParser.IsPlanar ? "1" : "0"));
+                    MES.WriteLine("dot_tim_diff=" + AVCParser.DotTimDiff);
+                    MES.WriteLine("reserved=" + (AVCParser.Reserved ? "1" : "0"));
+                    MES.WriteLine("is_using_b_pyramide=" + (AVCParser.IsUsingBPyramide ? "1" : "0"));
                     MES.WriteLine("");
 
 
-                    MES.WriteLine("analyse_info_B_slices_PPS_Image_Size : " + AVCParser.BSlicesPpsImageSize);
-                    MES.WriteLine("analyse_info_B_slices_Bitrate : " + AVCParser.BSlicesBitrate);
+                    MES.WriteLine("analyse_info_B_slices_PPS_Image_Size=" + AVCParser.BSlicesPpsImageSize);
+                    MES.WriteLine("analyse_info_B_slices_Bitrate=" + AVCParser.BSlicesBitrate);
 
-                    MES.WriteLine("analyse_info_B_pyr_slices_PPS_Image_Size : " + AVCParser.BPyrSlicesPpsImageSize);
+                    MES.WriteLine("analyse_info_B_pyr_slices_PPS_Image_Size=" + AVCParser.BPyrSlicesPpsImageSize);
 
-                    MES.WriteLine("analyse_bitrate_info_flags1_reserved1 : " + (AVCParser.BitrateInfoFlags1Reserved1 ? "1" : "0"));
-                    MES.WriteLine("analyse_bitrate_info_max_bitrate : " + AVCParser.MaxBitrate);
-                    MES.WriteLine("analyse_bitrate_info_average_bitrate : " + AVCParser.AverageBitrate);
-                    MES.WriteLine("analyse_bitrate_info_max_bitrate_window : " + AVCParser.MaxBitrateWindow);
-                    MES.WriteLine("analyse_bitrate_info_max_average_bitrate : " + AVCParser.MaxAverageBitrate);
-
-                    MES.WriteLine("");
-
-                    MES.WriteLine("analyse_info_flags5_reserved1 : " + (AVCParser.AnalyseInfoFlags5Reserved1 ? "1" : "0"));
-                    MES.WriteLine("analyse_info_flags5_reserved2 : " + (AVCParser.AnalyseInfoFlags5Reserved2 ? "1" : "0"));
-                    MES.WriteLine("analyse_info_not_VBR : " + AVCParser.AnalyseInfoNotVbr);
-
-
-                    MES.WriteLine("analyse_info_I_slices_Min_Frame_Bits : " + AVCParser.ISlicesMinFrameBits);
-                    MES.WriteLine("analyse_info_P_slices_Min_Frame_Bits : " + AVCParser.PSlicesMinFrameBits);
-                    MES.WriteLine("analyse_info_B_slices_Min_Frame_Bits : " + AVCParser.BSlicesMinFrameBits);
+                    MES.WriteLine("analyse_bitrate_info_flags1_reserved1=" + (AVCParser.BitrateInfoFlags1Reserved1 ? "1" : "0"));
+                    MES.WriteLine("analyse_bitrate_info_max_bitrate=" + AVCParser.MaxBitrate);
+                    MES.WriteLine("analyse_bitrate_info_average_bitrate=" + AVCParser.AverageBitrate);
+                    MES.WriteLine("analyse_bitrate_info_max_bitrate_window=" + AVCParser.MaxBitrateWindow);
+                    MES.WriteLine("analyse_bitrate_info_max_average_bitrate=" + AVCParser.MaxAverageBitrate);
 
                     MES.WriteLine("");
 
-                    MES.WriteLine("is_broken_link_valid : " + (AVCParser.IsBrokenLinkValid ? "1" : "0"));
-                    MES.WriteLine("is_there_closed_gop : " + (AVCParser.IsThereClosedGop ? "1" : "0"));
-                    MES.WriteLine("stream_flag1 : " + (AVCParser.StreamFlag1 ? "1" : "0"));
-                    MES.WriteLine("stream_flag2 : " + (AVCParser.StreamFlag2 ? "1" : "0"));
-                    MES.WriteLine("stream_flag3 : " + (AVCParser.StreamFlag3 ? "1" : "0"));
-                    MES.WriteLine("stream_flag4 : " + (AVCParser.StreamFlag4 ? "1" : "0"));
+                    MES.WriteLine("analyse_info_flags5_reserved1=" + (AVCParser.AnalyseInfoFlags5Reserved1 ? "1" : "0"));
+                    MES.WriteLine("analyse_info_flags5_reserved2=" + (AVCParser.AnalyseInfoFlags5Reserved2 ? "1" : "0"));
+                    MES.WriteLine("analyse_info_not_VBR=" + AVCParser.AnalyseInfoNotVbr);
 
-                    MES.WriteLine("before_cutted1 : " + AVCParser.BeforeCutted1);
 
-                    MES.WriteLine("before_cutted2 : " + AVCParser.BeforeCutted2);
+                    MES.WriteLine("analyse_info_I_slices_Min_Frame_Bits=" + AVCParser.ISlicesMinFrameBits);
+                    MES.WriteLine("analyse_info_P_slices_Min_Frame_Bits=" + AVCParser.PSlicesMinFrameBits);
+                    MES.WriteLine("analyse_info_B_slices_Min_Frame_Bits=" + AVCParser.BSlicesMinFrameBits);
 
-                    // Both of these lines write the same key name, one for each of the two fields,
-                    // so a reader that matches by key will see a duplicate.
-                    MES.WriteLine("is_cutted_finish_avc_seq : " + (AVCParser.IsCuttedFinishAvcSeq1 ? "1" : "0"));
+                    MES.WriteLine("");
 
-                    MES.WriteLine("is_cutted_finish_avc_seq : " + (AVCParser.IsCuttedFinishAvcSeq2 ? "1" : "0"));
+                    MES.WriteLine("is_broken_link_valid=" + (AVCParser.IsBrokenLinkValid ? "1" : "0"));
+                    MES.WriteLine("is_there_closed_gop=" + (AVCParser.IsThereClosedGop ? "1" : "0"));
+                    MES.WriteLine("stream_flag1=" + (AVCParser.StreamFlag1 ? "1" : "0"));
+                    MES.WriteLine("stream_flag2=" + (AVCParser.StreamFlag2 ? "1" : "0"));
+                    MES.WriteLine("stream_flag3=" + (AVCParser.StreamFlag3 ? "1" : "0"));
+                    MES.WriteLine("stream_flag4=" + (AVCParser.StreamFlag4 ? "1" : "0"));
 
-                    MES.WriteLine("frame_crop_left_offset : " + AVCParser.FrameCropLeftOffset);
-                    MES.WriteLine("frame_crop_right_offset : " + AVCParser.FrameCropRightOffset);
-                    MES.WriteLine("frame_crop_top_offset : " + AVCParser.FrameCropTopOffset);
+                    MES.WriteLine("before_cutted1=" + AVCParser.BeforeCutted1);
+
+                    MES.WriteLine("before_cutted2=" + AVCParser.BeforeCutted2);
+
+                    MES.WriteLine("is_cutted_finish_avc_seq1=" + (AVCParser.IsCuttedFinishAvcSeq1 ? "1" : "0"));
+
+                    MES.WriteLine("is_cutted_finish_avc_seq2=" + (AVCParser.IsCuttedFinishAvcSeq2 ? "1" : "0"));
+
+                    MES.WriteLine("frame_crop_left_offset=" + AVCParser.FrameCropLeftOffset);
+                    MES.WriteLine("frame_crop_right_offset=" + AVCParser.FrameCropRightOffset);
+                    MES.WriteLine("frame_crop_top_offset=" + AVCParser.FrameCropTopOffset);
+
+                    MES.WriteLine("video_format=" + AVCParser.Va0UJIeq3u);
+                    MES.WriteLine("stream_type=1");
+                    WriteVideoMes(MES, 0x1B, AVCParser.Va0UJIeq3u, AVCParser.FrameRate, AVCParser.orHU1rS43J, AVCParser.t7hUHtXBvI, AVCParser.yANMzNPB41, AVCParser.zXDMjxgYtY, AVCParser.Nv3UOws6Ao * 2, AVCParser.Profile, AVCParser.ProfileLevel, (AVCParser.eq0UKFQOkF ? 8 : 0) | (AVCParser.tyFUVBvjdg ? 4 : 0) | (AVCParser.S7RUtfTnnV ? 2 : 0) | (AVCParser.wQCUxnm2H3 ? 1 : 0), (long)AVCParser.R4jUWCMvUE);
 
                     MES.Close();
 

@@ -9,18 +9,17 @@ namespace Muxer.Mom
         private partial class video_sequence
         {
             // Stream facts the main loop keeps between groups.
-            private long yANMzNPB41, zXDMjxgYtY;
-            private int Nv3UOws6Ao, Va0UJIeq3u, orHU1rS43J, XO7UPGtRCd, ziEUkxh00p;
-            private bool bpxUcceO4R, gCxUSjy6kv, fw7U5n2mk8, VcqUgKmy3Z, t7hUHtXBvI, M3BUNPYb4S = true, atuM4F698I = true, FqLUumvtjc = true, M3iUrSVocc;
-            private bool eq0UKFQOkF, tyFUVBvjdg, S7RUtfTnnV, wQCUxnm2H3, BqvUm6jmZO, hv0UohoCYH, vhiUpHdilX, MFNUfig6iw;
-            private bool BXBUFFAryO = true, YUEULfqQJ2 = true, PleU9pPCUf = true, c0GU6WTYV4 = true, lxPUEaBiUO = true, IKbUhwlExw;
-            private ulong YXFUdfBv92, bE9UXOLWGe, GYWUyVvdcM, zggUB5mW9R, x05Uqdn6d0, soRUGl7aMu, AFLU0nAaQh, R4jUWCMvUE, RaRUUnYM0P, HtaUeK8F3R;
-            private ulong[] PwZUIMSLEL = new ulong[0];
-            private uint tojU8OwE1y, uMrU2j97wa;
-            private byte mX9UQj4hTE, K03Ua6A3wE, ATDUYtse5E, TJ1UMRk1Wy;
-            private ushort VeYURgWmUm, JvUUsIAXc9;
-            private double pkrUTuGvVc;
-            private TimeWithFrames EDxU7SKUuT;
+            public long yANMzNPB41, zXDMjxgYtY;
+            public int Nv3UOws6Ao, Va0UJIeq3u, orHU1rS43J, XO7UPGtRCd, ziEUkxh00p;
+            public bool bpxUcceO4R, gCxUSjy6kv, fw7U5n2mk8, VcqUgKmy3Z, t7hUHtXBvI, M3BUNPYb4S = true, atuM4F698I = true, FqLUumvtjc = true, M3iUrSVocc;
+            public bool eq0UKFQOkF, tyFUVBvjdg, S7RUtfTnnV, wQCUxnm2H3, BqvUm6jmZO, hv0UohoCYH, vhiUpHdilX, MFNUfig6iw;
+            public bool BXBUFFAryO = true, YUEULfqQJ2 = true, PleU9pPCUf = true, c0GU6WTYV4 = true, lxPUEaBiUO = true, IKbUhwlExw;
+            public ulong YXFUdfBv92, bE9UXOLWGe, GYWUyVvdcM, zggUB5mW9R, x05Uqdn6d0, soRUGl7aMu, AFLU0nAaQh, R4jUWCMvUE, RaRUUnYM0P, HtaUeK8F3R;
+            public ulong[] PwZUIMSLEL = new ulong[0];
+            public uint tojU8OwE1y, uMrU2j97wa;
+            public byte mX9UQj4hTE, K03Ua6A3wE, ATDUYtse5E, TJ1UMRk1Wy;
+            public ushort VeYURgWmUm, JvUUsIAXc9;
+            public double pkrUTuGvVc;
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public void Run(BufferedStream stream, BinaryWriter momWriter, StreamWriter logWriter, Options options, string name, SpiReader spiReader)
@@ -128,7 +127,7 @@ namespace Muxer.Mom
                             TimeScaleNumerator = (long)frames[0].Sps.vui.num_units_in_tick * 90000L;
                             TimeScaleDenominator = frames[0].Sps.vui.time_scale;
                             FirstTimestamp = frames[0].Pts;
-                            EDxU7SKUuT = frames[0].GetTimeCode();
+                            FramesNumber = frames[0].GetTimeCode();
                             t7hUHtXBvI = frames[0].Sps.frame_mbs_only_flag;
                             // Width in macroblocks minus 1, then height in map units minus 1, then
                             // the frame-only flag, choose the video format code. Interlacing that

@@ -920,55 +920,54 @@ namespace Muxer.Mom
             {
                 using (StreamWriter OutFileMESFile = new StreamWriter(ouputFileName + (UseMESManager ? ".MESTR1" : ".mes")))
                 {
-                    OutFileMESFile.WriteLine("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
-                    OutFileMESFile.WriteLine("<source type=\"AudioDataFlowDescription\">");
+                    OutFileMESFile.WriteLine("source=AudioDataFlowDescription");
                     // With no extension frame the stream is described as core only. Otherwise the
                     // sync word of the first extension asset decides between the two extension
                     // kinds.
                     if (audio_sequence.ExtensionHeader == null)
-                        OutFileMESFile.WriteLine("  <audioData stream_origin=\"dts_substream_only\">");
+                        OutFileMESFile.WriteLine("stream_origin=dts_substream_only");
                     else if (audio_sequence.ExtensionHeader.AssetSyncWord == 0x41A29547)
-                        OutFileMESFile.WriteLine("  <audioData stream_origin=\"dts_hd_lossless\">");
+                        OutFileMESFile.WriteLine("stream_origin=dts_hd_lossless");
                     else
-                        OutFileMESFile.WriteLine("  <audioData stream_origin=\"dts_hd\">");
-                    OutFileMESFile.WriteLine("    <stream_type>DTS</stream_type>");
-                    OutFileMESFile.WriteLine("    <mux_rate>3840000</mux_rate>");
-                    OutFileMESFile.WriteLine("    <number_of_frames value=\"" + audio_sequence.CoreFrameCount);
+                        OutFileMESFile.WriteLine("stream_origin=dts_hd");
+                    OutFileMESFile.WriteLine("stream_type=DTS");
+                    OutFileMESFile.WriteLine("mux_rate=3840000");
+                    OutFileMESFile.WriteLine("number_of_frames=" + audio_sequence.CoreFrameCount);
                     // With extensions the sample count is the total of core and extension frames;
                     // without them it is the core count.
-                    OutFileMESFile.WriteLine("    <number_of_samples value=\"" + (audio_sequence.ExtensionHeader != null ? audio_sequence.TotalFrameCount : audio_sequence.CoreFrameCount));
+                    OutFileMESFile.WriteLine("number_of_samples=" + (audio_sequence.ExtensionHeader != null ? audio_sequence.TotalFrameCount : audio_sequence.CoreFrameCount));
                     if ((audio_sequence.FirstHeader.ExtAudioId == 2) || (audio_sequence.FirstHeader.ExtAudioId == 3))
-                        OutFileMESFile.WriteLine("    <dsurmod used=\"1\">0</dsurmod>");
+                        OutFileMESFile.WriteLine("dsurmod_used=1");
                     else
-                        OutFileMESFile.WriteLine("    <dsurmod used=\"0\">0</dsurmod>");
+                        OutFileMESFile.WriteLine("dsurmod_used=0");
                     if (audio_sequence.FirstHeader.ChannelArrangement == 0)
-                        OutFileMESFile.WriteLine("    <AnalogScaleFactor used=\"0\">0</AnalogScaleFactor>");
+                        OutFileMESFile.WriteLine("AnalogScaleFactor_used=0");
                     else if (audio_sequence.FirstHeader.ChannelArrangement <= 4)
-                        OutFileMESFile.WriteLine("    <AnalogScaleFactor used=\"1\"><No2chDown value=\"3\"/></AnalogScaleFactor>");
+                        OutFileMESFile.WriteLine("AnalogScaleFactor_No2chDown=3");
                     else
-                        OutFileMESFile.WriteLine("    <AnalogScaleFactor used=\"0\">0</AnalogScaleFactor>");
+                        OutFileMESFile.WriteLine("AnalogScaleFactor_used=0");
 
-                    OutFileMESFile.WriteLine("    <encoder_id value=\"" + audio_sequence.FirstHeader.BlockCount);
-                    OutFileMESFile.WriteLine("    <encoder_revision value=\"" + (audio_sequence.FirstHeader.FrameSize + 1).ToString());
-                    OutFileMESFile.WriteLine("    <bitrate value=\"" + audio_sequence.FirstHeader.BitRate);
-                    OutFileMESFile.WriteLine("    <sampling_frequency value=\"" + audio_sequence.FirstHeader.SampleFrequency);
-                    OutFileMESFile.WriteLine("    <surround_mode value=\"" + audio_sequence.FirstHeader.ChannelArrangement);
-                    OutFileMESFile.WriteLine("    <lfef value=\"" + audio_sequence.FirstHeader.Lfe);
-                    OutFileMESFile.WriteLine("    <source_width value=\"" + audio_sequence.FirstHeader.ExtAudioId);
-                    OutFileMESFile.WriteLine("    <has_substream value=\"" + (audio_sequence.FirstHeader.ExtAudio ? "1" : "0"));
-                    OutFileMESFile.WriteLine("    <subid value=\"" + audio_sequence.FirstHeader.XchChannelArrangement);
-                    OutFileMESFile.WriteLine("    <extension_sampling_frequency value=\"" + audio_sequence.FirstHeader.SourcePcmResolution);
+                    OutFileMESFile.WriteLine("encoder_id=" + audio_sequence.FirstHeader.BlockCount);
+                    OutFileMESFile.WriteLine("encoder_revision=" + (audio_sequence.FirstHeader.FrameSize + 1).ToString());
+                    OutFileMESFile.WriteLine("bitrate=" + audio_sequence.FirstHeader.BitRate);
+                    OutFileMESFile.WriteLine("core_sampling_frequency=" + audio_sequence.FirstHeader.SampleFrequency);
+                    OutFileMESFile.WriteLine("surround_mode=" + audio_sequence.FirstHeader.ChannelArrangement);
+                    OutFileMESFile.WriteLine("lfef=" + audio_sequence.FirstHeader.Lfe);
+                    OutFileMESFile.WriteLine("source_width=" + audio_sequence.FirstHeader.ExtAudioId);
+                    OutFileMESFile.WriteLine("has_substream=" + (audio_sequence.FirstHeader.ExtAudio ? "1" : "0"));
+                    OutFileMESFile.WriteLine("subid=" + audio_sequence.FirstHeader.XchChannelArrangement);
+                    OutFileMESFile.WriteLine("extension_sampling_frequency=" + audio_sequence.FirstHeader.SourcePcmResolution);
                     if (audio_sequence.ExtensionHeader != null)
                     {
-                        OutFileMESFile.WriteLine("    <extension_substream_index value=\"" + audio_sequence.ExtensionHeader.ReferenceClockCode);
-                        OutFileMESFile.WriteLine("    <extension_substream_size value=\"" + audio_sequence.ExtensionHeader.FrameDuration);
-                        OutFileMESFile.WriteLine("    <dts_hd_spk_msk value=\"" + audio_sequence.ExtensionHeader.CoreExtensionMask);
-                        OutFileMESFile.WriteLine("    <dca_asset_n_channels value=\"" + audio_sequence.ExtensionHeader.ChannelCount);
-                        OutFileMESFile.WriteLine("    <dca_asset_n_freq_bands value=\"" + audio_sequence.ExtensionHeader.SpeakerMask);
-                        OutFileMESFile.WriteLine("    <dca_asset_n_sample_rate value=\"" + audio_sequence.ExtensionHeader.SampleRateCode);
+                        OutFileMESFile.WriteLine("extension_substream_index=" + audio_sequence.ExtensionHeader.ReferenceClockCode);
+                        OutFileMESFile.WriteLine("extension_substream_size=" + audio_sequence.ExtensionHeader.FrameDuration);
+                        OutFileMESFile.WriteLine("dts_hd_spk_msk=" + audio_sequence.ExtensionHeader.CoreExtensionMask);
+                        OutFileMESFile.WriteLine("dca_asset_n_channels=" + audio_sequence.ExtensionHeader.ChannelCount);
+                        OutFileMESFile.WriteLine("dca_asset_n_freq_bands=" + audio_sequence.ExtensionHeader.SpeakerMask);
+                        OutFileMESFile.WriteLine("dca_asset_n_sample_rate=" + audio_sequence.ExtensionHeader.SampleRateCode);
                     }
-                    OutFileMESFile.WriteLine("    <parameters_minimum time=\"" + Muxer.Utils.TimeSpanConverter.ToString(audio_sequence.Duration));
-                    OutFileMESFile.WriteLine("    </parameters_minimum>");
+                    OutFileMESFile.WriteLine("parameters_minimum_time=" + Muxer.Utils.TimeSpanConverter.ToString(audio_sequence.Duration));
+                    WriteAudioMes(OutFileMESFile, audio_sequence.ExtensionHeader == null ? 0x82 : audio_sequence.ExtensionHeader.AssetSyncWord == 0x41A29547 ? 0x86 : 0x85, audio_sequence.FirstHeader.ChannelArrangement == 0 ? 1 : audio_sequence.FirstHeader.ChannelArrangement <= 4 ? 3 : 6, audio_sequence.FirstHeader.SampleFrequency == 14 ? 4 : 1, audio_sequence.CoreFrameCount, audio_sequence.Duration, (long)(new FileInfo(this.FileName).Length * 8 / audio_sequence.Duration.TotalSeconds));
                     OutFileMESFile.Close();
                 }
             }

@@ -98,25 +98,18 @@ namespace Muxer.Mom
             {
                 using (StreamWriter mes = new StreamWriter(FNMom + (UseMESManager ? ".MESTR1" : ".mes")))
                 {
-                    mes.WriteLine("\\NEW    ; CLEAR MEM & SCREEN");
-                    mes.WriteLine("\\EM     %AA,\"64_EBUCRC_7UNITS\"");
-                    mes.WriteLine("\\UNITS  ; COUNT");
-                    mes.WriteLine("\\EM     %AA, \"64_EBUCRC_8UNITS\"");
-                    mes.WriteLine("\\UNITS  ; POINT");
                     // Both counts are the number of frames parsed, so they are always equal.
                     mes.WriteLine("HEADER_UNITS = "+audio_data.units_count);
                     mes.WriteLine("REAL_UNITS   = " + audio_data.units_count);
-                    mes.WriteLine("\\UNITS  ; PRUEBA");
-                    mes.WriteLine("---- First Frame ----");
                     mes.WriteLine("fscod          = " + audio_data.firstEC3Header.fscod);
                     mes.WriteLine("frmsiz         = " + audio_data.firstEC3Header.frmsiz);
                     mes.WriteLine("FrameSize      = " + audio_data.firstEC3Header.FrameSize);
-                    mes.WriteLine("bsid           = " + audio_data.firstEC3Header.bsid);
                     mes.WriteLine("acmod          = " + audio_data.firstEC3Header.acmod);
                     mes.WriteLine("DURATION       = "+TimeSpanConverter.ToString(audio_data.duration));
-                    mes.WriteLine(";DISCARD_MARGIN = ");
                     // This prints the raw fscod code, not a rate in hertz.
                     mes.WriteLine("SAMPLING_RATE  = " + audio_data.firstEC3Header.fscod);
+                    WriteAudioMes(mes, 0xA1, Ac3PresentationType(audio_data.firstEC3Header.acmod), audio_data.firstEC3Header.fscod == 0 ? 1 : 0, audio_data.units_count, audio_data.duration, (long)(new FileInfo(FileName).Length * 8 / audio_data.duration.TotalSeconds));
+                    WriteAc3Mes(mes, audio_data.firstEC3Header.frmsiz, audio_data.firstEC3Header.acmod, audio_data.firstEC3Header.bsid, 0, 0, 0);
 
                     mes.Close();
                 }

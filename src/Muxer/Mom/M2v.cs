@@ -131,7 +131,7 @@ namespace Muxer.Mom
       {
         using (StreamWriter mesfile = new StreamWriter(FileName + (UseMESManager ? ".MESTR1" : ".mes")))
         {
-          mesfile.WriteLine("mesg-1.0");
+          mesfile.WriteLine("mesg=1.0");
           mesfile.WriteLine();
           mesfile.WriteLine("checksum_present         = 0;");
           mesfile.WriteLine("spi_present              = " + (spireader == null ? "0" : ((int)spireader.Type).ToString()));
@@ -174,6 +174,8 @@ namespace Muxer.Mom
           mesfile.WriteLine("max_vbvdelay             = " + vs.max_b_frames.ToString());
           mesfile.WriteLine("b_frames_valid           = " + (vs.b_frames_valid ? "1" : "0"));
           mesfile.WriteLine("last_gop_defective       = " + (vs.last_gop_defective ? "1" : "0"));
+          mesfile.WriteLine("frame_rate               = " + vs.frame_rate_code.ToString());
+          WriteVideoMes(mesfile, 0x02, vs.video_format, vs.frame_rate_code, vs.aspect_ratio_information, vs.progressive_sequence, vs.gop_count, vs.frame_count, vs.max_gop_size * 2, vs.profile, vs.level, 0, (long)vs.bit_rate_value);
           mesfile.WriteLine();
           mesfile.Close();
         }

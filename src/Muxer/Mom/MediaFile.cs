@@ -28,6 +28,72 @@ namespace Muxer.Mom
 
                 public abstract void CreateMaps(Options options, bool UseMESManager, string MESManagerDir);
 
+                /// <summary>
+                /// Writes, as name=value lines, what the muxer and the project read from a video MES
+                /// (MediaStreamInfo, MediaStreamToSourcePacketsConverter, Times). The codes are the
+                /// disc's: coding type 0x02, 0x1B, 0x20, 0x24 or 0xEA, video_format 1..8, frame_rate
+                /// 1..8, aspect ratio 2 (4:3) or 3 (16:9); H.REAL_MUX_SIZE counts the GOPs of the MOM.
+                /// </summary>
+                protected static void WriteVideoMes(System.IO.TextWriter mes, int codingType, int videoFormat, int frameRate, int aspectRatio, bool progressive, long gops, long frames, int maxFieldsInGop, int profile, int level, int constraintFlags, long maxBitRate)
+                {
+                        mes.WriteLine("H.STREAM_TYPE=" + codingType);
+                        mes.WriteLine("stream_coding_type=" + codingType);
+                        mes.WriteLine("H.VIDEO_FORMAT=" + videoFormat);
+                        mes.WriteLine("H.FRAME_RATE=" + frameRate);
+                        mes.WriteLine("14HCD0006=" + frameRate);
+                        mes.WriteLine("H.ASPECT_RATIO=" + aspectRatio);
+                        mes.WriteLine("H.REAL_MUX_SIZE=" + gops);
+                        mes.WriteLine("12VPN0050=" + frames);
+                        mes.WriteLine("MAX.PROFILE=" + profile);
+                        mes.WriteLine("MAX.LEVEL=" + level);
+                        for (int i = 0; i < 4; i++)
+                                mes.WriteLine("MAX.constraint_set" + i + "_flag=" + ((constraintFlags >> (3 - i)) & 1));
+                        mes.WriteLine("MAX.NumOfFieldsInGop=" + maxFieldsInGop);
+                        mes.WriteLine("AVCCodecInfo.PresentationTypeCode=" + codingType);
+                        mes.WriteLine("AVCCodecInfo.ProfileLevel=" + level);
+                        mes.WriteLine("AVCCodecInfo.Level=" + level);
+                        mes.WriteLine("AVCCodecInfo.ResolutionCode=" + videoFormat);
+                        mes.WriteLine("AVCCodecInfo.FrameRateCode=" + frameRate);
+                        mes.WriteLine("AVCCodecInfo.ARCode=" + aspectRatio);
+                        mes.WriteLine("AVCCodecInfo.ProgressiveFlag=" + (progressive ? 1 : 0));
+                        mes.WriteLine("AVCCodecInfo.BitRateMax=" + maxBitRate);
+                }
+
+                /// <summary>
+                /// The audio counterpart of WriteVideoMes: coding type 0x80..0x86, 0xA1 or 0xA2,
+                /// audio_presentation_type 1, 3 or 6, sampling_frequency 1 (48 kHz), 4 (96 kHz) or 5
+                /// (192 kHz); H.REAL_MUX_SIZE counts the frames of the MOM, 13HIM0010 is the duration.
+                /// </summary>
+                protected static void WriteAudioMes(System.IO.TextWriter mes, int codingType, int presentationType, int samplingFrequency, long frames, System.TimeSpan duration, long bitRate)
+                {
+                        mes.WriteLine("H.STREAM_TYPE=" + codingType);
+                        mes.WriteLine("stream_coding_type=" + codingType);
+                        mes.WriteLine("audio_presentation_type=" + presentationType);
+                        mes.WriteLine("sampling_frequency=" + samplingFrequency);
+                        mes.WriteLine("H.REAL_MUX_SIZE=" + frames);
+                        mes.WriteLine("13HIM0010=" + Muxer.Utils.TimeSpanConverter.ToString(duration));
+                        mes.WriteLine("FormatIdentifier=2");
+                        mes.WriteLine("AVCCodecInfo.PresentationTypeCode=" + codingType);
+                        mes.WriteLine("TSInfo.PMT_ES_BitRate=" + bitRate);
+                }
+
+                /// <summary>The AC-3 fields of the audio descriptor (Ac3StreamInfo, Ec3*StreamInfo, MlpStreamInfo).</summary>
+                protected static void WriteAc3Mes(System.IO.TextWriter mes, int frameSizeCode, int audioCodingMode, int bsid, int bsmod, int langCodePresent, int langcod)
+                {
+                        mes.WriteLine("frame_size_code=" + frameSizeCode);
+                        mes.WriteLine("audio_coding_mode=" + audioCodingMode);
+                        mes.WriteLine("bsid=" + bsid);
+                        mes.WriteLine("bsmod=" + bsmod);
+                        if (langCodePresent != 0)
+                                mes.WriteLine("langcod=" + langcod);
+                }
+
+                /// <summary>Disc presentation type of an AC-3 audio coding mode: 1 mono, 3 stereo (or dual mono), 6 multi-channel.</summary>
+                protected static int Ac3PresentationType(int acmod)
+                {
+                        return acmod == 1 ? 1 : (acmod == 0 || acmod == 2) ? 3 : 6;
+                }
+
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 public static string VideoFormatText(int value)
                 {

@@ -1058,50 +1058,49 @@ namespace Muxer.Mom
 
                 using (StreamWriter stat = new StreamWriter(FileName + (UseMESManager ? ".MESTR1" : ".mes")))
                 {
-                    stat.WriteLine("MediaInfo");
-                    stat.WriteLine("\tFile");
-                    stat.WriteLine("\t\tMlp");
-                    stat.WriteLine("\t\tMLP audio");
-                    stat.WriteLine("\tCodec");
-                    stat.WriteLine("\t\tMLP, " + seq.MlpCount.ToString());
-                    stat.WriteLine("\t\tAC3, " + seq.Ac3Count.ToString());
-                    stat.WriteLine("\tStream");
-                    stat.WriteLine("\t\tAC3");
-                    stat.WriteLine("\t\tSampling frequency: " + ac3.sequence.firstAC3Header.FsCode);
-                    stat.WriteLine("\t\tFrame size code: " + ac3.sequence.firstAC3Header.FrameSizeCode);
-                    stat.WriteLine("\t\tFrame size code (bytes): " + (ac3.sequence.firstAC3Header.FrameSizeCode >> 1));
-                    stat.WriteLine("\t\tBitstream ID code: " + ac3.sequence.firstAC3Header.BsId);
-                    stat.WriteLine("\t\tBit stream mode: " + ac3.sequence.firstAC3Header.BsMode);
-                    stat.WriteLine("\t\tAudio coding mode: " + ac3.sequence.firstAC3Header.AcMode);
+                    stat.WriteLine("File=Mlp");
+                    stat.WriteLine("File_type=MLP_audio");
+                    stat.WriteLine("Codec_MLP=" + seq.MlpCount.ToString());
+                    stat.WriteLine("Codec_AC3=" + seq.Ac3Count.ToString());
+                    stat.WriteLine("Stream=AC3");
+                    stat.WriteLine("AC3_Sampling_frequency=" + ac3.sequence.firstAC3Header.FsCode);
+                    stat.WriteLine("AC3_Frame_size_code=" + ac3.sequence.firstAC3Header.FrameSizeCode);
+                    stat.WriteLine("AC3_Frame_size_code_bytes=" + (ac3.sequence.firstAC3Header.FrameSizeCode >> 1));
+                    stat.WriteLine("AC3_Bitstream_ID_code=" + ac3.sequence.firstAC3Header.BsId);
+                    stat.WriteLine("AC3_Bit_stream_mode=" + ac3.sequence.firstAC3Header.BsMode);
+                    stat.WriteLine("AC3_Audio_coding_mode=" + ac3.sequence.firstAC3Header.AcMode);
                     // m_sync_current is set only from the first frame, so the summary describes
                     // the stream's first major sync.
-                    stat.WriteLine("\tMLP form: " + (seq.m_sync_current.maj_sync.MlpForm == audio_sequence.MlpForm.FormA ? "Form A" : "Dolby TrueHD"));
+                    stat.WriteLine("MLP_form=" + (seq.m_sync_current.maj_sync.MlpForm == audio_sequence.MlpForm.FormA ? "Form_A" : "Dolby_TrueHD"));
                     if (seq.m_sync_current.maj_sync.MlpForm == audio_sequence.MlpForm.FormA)
                     {
-                        stat.WriteLine("\t\tSampling frequency: " + seq.m_sync_current.maj_sync.form_a_format_info.audio_sampling_frequency);
-                        stat.WriteLine("\t\tSix channel multichannel type: " + (seq.m_sync_current.maj_sync.form_a_format_info.six_ch_multichannel_type ? "Yes" : "No"));
-                        stat.WriteLine("\t\tEight channel multichannel type: " + (seq.m_sync_current.maj_sync.form_a_format_info._8_ch_multichannel_type ? "Yes" : "No"));
-                        stat.WriteLine("\t\tLsb bit depth: " + seq.m_sync_current.maj_sync.form_a_format_info.lsb_bit_depth);
-                        stat.WriteLine("\t\tSource format: " + seq.m_sync_current.maj_sync.form_a_format_info.source_format);
-                        stat.WriteLine("\t\tSource sample frequency: " + seq.m_sync_current.maj_sync.form_a_format_info.source_sample_frequency);
-                        stat.WriteLine("\t\tGroup 1 channel assign: " + seq.m_sync_current.maj_sync.form_a_format_info.group1_ch_assign);
-                        stat.WriteLine("\t\tMatrix coefs 2: " + seq.m_sync_current.maj_sync.form_a_format_info.matrix_coefs2);
+                        stat.WriteLine("MLP_Sampling_frequency=" + seq.m_sync_current.maj_sync.form_a_format_info.audio_sampling_frequency);
+                        stat.WriteLine("MLP_Six_channel_multichannel_type=" + (seq.m_sync_current.maj_sync.form_a_format_info.six_ch_multichannel_type ? "Yes" : "No"));
+                        stat.WriteLine("MLP_Eight_channel_multichannel_type=" + (seq.m_sync_current.maj_sync.form_a_format_info._8_ch_multichannel_type ? "Yes" : "No"));
+                        stat.WriteLine("MLP_Lsb_bit_depth=" + seq.m_sync_current.maj_sync.form_a_format_info.lsb_bit_depth);
+                        stat.WriteLine("MLP_Source_format=" + seq.m_sync_current.maj_sync.form_a_format_info.source_format);
+                        stat.WriteLine("MLP_Source_sample_frequency=" + seq.m_sync_current.maj_sync.form_a_format_info.source_sample_frequency);
+                        stat.WriteLine("MLP_Group_1_channel_assign=" + seq.m_sync_current.maj_sync.form_a_format_info.group1_ch_assign);
+                        stat.WriteLine("MLP_Matrix_coefs_2=" + seq.m_sync_current.maj_sync.form_a_format_info.matrix_coefs2);
                     }
                     else
                     {
-                        stat.WriteLine("\t\tSampling frequency: " + seq.m_sync_current.maj_sync.form_b_format_info.audio_sampling_frequency);
-                        stat.WriteLine("\t\tOptional frequency 2: " + seq.m_sync_current.maj_sync.form_b_format_info.optional_frequency_2);
-                        stat.WriteLine("\t\tSample rate code: " + seq.m_sync_current.maj_sync.form_b_format_info.sample_rate_code);
-                        stat.WriteLine("\t\tChannel layout code: " + seq.m_sync_current.maj_sync.form_b_format_info.channel_layout_code);
-                        stat.WriteLine("\t\tNumber of channels: " + seq.m_sync_current.maj_sync.form_b_format_info.number_of_channels);
-                        stat.WriteLine("\t\tQuantization bits: " + seq.m_sync_current.maj_sync.form_b_format_info.q_bit_audio);
+                        stat.WriteLine("MLP_Sampling_frequency=" + seq.m_sync_current.maj_sync.form_b_format_info.audio_sampling_frequency);
+                        stat.WriteLine("MLP_Optional_frequency_2=" + seq.m_sync_current.maj_sync.form_b_format_info.optional_frequency_2);
+                        stat.WriteLine("MLP_Sample_rate_code=" + seq.m_sync_current.maj_sync.form_b_format_info.sample_rate_code);
+                        stat.WriteLine("MLP_Channel_layout_code=" + seq.m_sync_current.maj_sync.form_b_format_info.channel_layout_code);
+                        stat.WriteLine("MLP_Number_of_channels=" + seq.m_sync_current.maj_sync.form_b_format_info.number_of_channels);
+                        stat.WriteLine("MLP_Quantization_bits=" + seq.m_sync_current.maj_sync.form_b_format_info.q_bit_audio);
                     }
                     // The longer of the MLP and AC3 durations is reported.
-                    stat.WriteLine("\tDuration: " + TimeSpanConverter.ToString(seq.Duration < ac3.sequence.duration ? ac3.sequence.duration : seq.Duration));
-                    stat.WriteLine("\tWorkspace");
+                    stat.WriteLine("Duration=" + TimeSpanConverter.ToString(seq.Duration < ac3.sequence.duration ? ac3.sequence.duration : seq.Duration));
                     String origin = Path.GetFileName(this.FileName);
-                    origin = Path.ChangeExtension(origin, "") + ".ac3";
-                    stat.WriteLine("\t\tOrigin: " + origin);
+                    origin = Path.ChangeExtension(origin, ".ac3");
+                    stat.WriteLine("Workspace_Origin=" + origin);
+                    int fs = seq.m_sync_current.maj_sync.MlpForm == audio_sequence.MlpForm.FormA ? seq.m_sync_current.maj_sync.form_a_format_info.audio_sampling_frequency : seq.m_sync_current.maj_sync.form_b_format_info.audio_sampling_frequency;
+                    WriteAudioMes(stat, 0x83, Ac3PresentationType(ac3.sequence.firstAC3Header.AcMode), fs == 1 ? 14 : fs == 2 ? 12 : 1, ac3.sequence.blocks_count, seq.Duration < ac3.sequence.duration ? ac3.sequence.duration : seq.Duration, (long)((new FileInfo(this.FileName).Length + new FileInfo(Path.ChangeExtension(this.FileName, ".ac3")).Length) * 8 / ac3.sequence.duration.TotalSeconds));
+                    stat.WriteLine("thd_format_info=" + (Ac3PresentationType(ac3.sequence.firstAC3Header.AcMode) == 1 ? 1 : Ac3PresentationType(ac3.sequence.firstAC3Header.AcMode) == 3 ? 2 : 3));
+                    WriteAc3Mes(stat, ac3.sequence.firstAC3Header.FrameSizeCode, ac3.sequence.firstAC3Header.AcMode, ac3.sequence.firstAC3Header.BsId, ac3.sequence.firstAC3Header.BsMode, ac3.sequence.firstAC3Header.langCodePresent, ac3.sequence.firstAC3Header.langCode);
                     stat.Close();
                 }
             }

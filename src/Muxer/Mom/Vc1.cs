@@ -109,40 +109,38 @@ namespace Muxer.Mom
 				// analysis even if Work stopped early.
 				using(StreamWriter mes=new StreamWriter(FileName + (UseMESManager ? ".MESTR1" : ".mes")))
 				{
-					mes.WriteLine("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
-					mes.WriteLine("<mes xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">");
-					mes.WriteLine("	<video_file");
-		    		mes.WriteLine("              file_name=\""+(spir==null ? "no":((int)spir.Type).ToString()));
-					mes.WriteLine("              closed_GOP=\""+((vs.ClosedGop)?"yes":"no"));
-					mes.WriteLine("              broken_link=\""+((vs.BrokenLink)?"yes":"no"));
-					mes.WriteLine("              GOP_count=\""+vs.GopCount);
-					mes.WriteLine("              frame_count=\""+vs.FrameCount);
-					mes.WriteLine("              video_format=\""+vs.VideoFormat.ToString());
-					mes.WriteLine("              frame_rate=\""+vs.FrameRate.ToString());
-					mes.WriteLine("              level=\""+vs.AspectRatio.ToString());
-					mes.WriteLine("              format_correct=\""+((vs.VideoFormatCorrect)?"yes":"no"));
-					mes.WriteLine("              level_correct=\""+((vs.FrameRateCorrect)?"yes":"no"));
-					mes.WriteLine("              profile_correct=\""+((vs.AspectRatioCorrect)?"yes":"no"));
-					mes.WriteLine("              sar_x=\""+vs.Width.ToString());
-					mes.WriteLine("              sar_y=\""+vs.Height.ToString());
-					mes.WriteLine("              all_fields_ok=\""+((vs.Progressive)?"yes":"no"));
-					mes.WriteLine("              duration=\""+Muxer.Utils.TimeSpanConverter.ToString(vs.Duration));
-					mes.WriteLine("              bit_rate_avg=\""+vs.Profile.ToString("f3"));
-					mes.WriteLine("              bit_rate_max=\""+vs.Level.ToString("f3"));
-					mes.WriteLine("              bit_rate_ok=\""+((vs.LastFrameHasEntryPoint)?"yes":"no"));
-					mes.WriteLine("              big_GOP_count=\""+vs.BitRate.ToString());
-					mes.WriteLine("              big_GOP_correct=\""+((vs.BitRateCorrect)?"yes":"no"));
-					mes.WriteLine("              big_GOP_size=\""+vs.BufferSize.ToString());
-					mes.WriteLine("              big_GOP_size_correct=\""+((vs.BufferSizeCorrect)?"yes":"no"));
-					mes.WriteLine("              big_GOP_length=\""+vs.MaxGopLength.ToString());
-					mes.WriteLine("              big_GOP_length_correct=\""+((vs.GopLengthCorrect)?"yes":"no"));
-					mes.WriteLine("              max_number_of_b_frames=\""+vs.MaxBFrames.ToString());
-					mes.WriteLine("              max_number_of_b_frames_correct=\""+((vs.BFramesCorrect)?"yes":"no"));
-					mes.WriteLine("              />");
+							    		mes.WriteLine("file_name="+(spir==null ? "no":((int)spir.Type).ToString()));
+					mes.WriteLine("closed_GOP="+((vs.ClosedGop)?"yes":"no"));
+					mes.WriteLine("broken_link="+((vs.BrokenLink)?"yes":"no"));
+					mes.WriteLine("GOP_count="+vs.GopCount);
+					mes.WriteLine("frame_count="+vs.FrameCount);
+					mes.WriteLine("video_format="+vs.VideoFormat.ToString());
+					mes.WriteLine("frame_rate="+vs.FrameRate.ToString());
+					mes.WriteLine("level="+vs.AspectRatio.ToString());
+					mes.WriteLine("format_correct="+((vs.VideoFormatCorrect)?"yes":"no"));
+					mes.WriteLine("level_correct="+((vs.FrameRateCorrect)?"yes":"no"));
+					mes.WriteLine("profile_correct="+((vs.AspectRatioCorrect)?"yes":"no"));
+					mes.WriteLine("sar_x="+vs.Width.ToString());
+					mes.WriteLine("sar_y="+vs.Height.ToString());
+					mes.WriteLine("all_fields_ok="+((vs.Progressive)?"yes":"no"));
+					mes.WriteLine("duration="+Muxer.Utils.TimeSpanConverter.ToString(vs.Duration));
+					mes.WriteLine("bit_rate_avg="+vs.Profile.ToString("f3"));
+					mes.WriteLine("bit_rate_max="+vs.Level.ToString("f3"));
+					mes.WriteLine("bit_rate_ok="+((vs.LastFrameHasEntryPoint)?"yes":"no"));
+					mes.WriteLine("big_GOP_count="+vs.BitRate.ToString());
+					mes.WriteLine("big_GOP_correct="+((vs.BitRateCorrect)?"yes":"no"));
+					mes.WriteLine("big_GOP_size="+vs.BufferSize.ToString());
+					mes.WriteLine("big_GOP_size_correct="+((vs.BufferSizeCorrect)?"yes":"no"));
+					mes.WriteLine("big_GOP_length="+vs.MaxGopLength.ToString());
+					mes.WriteLine("big_GOP_length_correct="+((vs.GopLengthCorrect)?"yes":"no"));
+					mes.WriteLine("max_number_of_b_frames="+vs.MaxBFrames.ToString());
+					mes.WriteLine("max_number_of_b_frames_correct="+((vs.BFramesCorrect)?"yes":"no"));
 					mes.WriteLine("");
-					mes.WriteLine("	<format example=\"720x480 29.97\" sar_correct=\""+vs.AspectRatioCode.ToString());
-					mes.WriteLine("	        dr_correct=\""+vs.FrameRateNr.ToString());
-					mes.WriteLine("	        fi_correct=\""+vs.FrameRateDr.ToString());
+					mes.WriteLine("format_sar_correct="+vs.AspectRatioCode.ToString());
+					mes.WriteLine("format_dr_correct="+vs.FrameRateNr.ToString());
+					mes.WriteLine("format_fi_correct="+vs.FrameRateDr.ToString());
+
+					WriteVideoMes(mes, 0xEA, vs.VideoFormat, vs.FrameRate, vs.AspectRatio, vs.Progressive, vs.GopCount, vs.FrameCount, vs.MaxGopLength * 2, vs.Profile, vs.Level, 0, (long)vs.BitRate);
 
 					mes.Close();
 				}

@@ -732,24 +732,24 @@ namespace Muxer.Mom
             {
                 using (StreamWriter _out = new StreamWriter(outputname + (UseMESManager ? ".MESTR1" : ".mes")))
                 {
-                    _out.WriteLine("Format               WAV                   (Microsoft)");
-                    _out.WriteLine("Sample type          audio");
-                    _out.WriteLine("Sample rate          1 / 23.219955x10^-6");
-                    _out.WriteLine("CdxaStamps           CdxaStamps");
-                    _out.WriteLine("CdxaStamps -> Length UMCA");
-                    _out.WriteLine("Stream filename      " + wm.StampCount);
-                    _out.WriteLine("Content filename     " + wm.StampCount);
+                    _out.WriteLine("Format=WAV(Microsoft)");
+                    _out.WriteLine("Sample_type=audio");
+                    _out.WriteLine("Sample_period=1/23.219955x10^-6");
+                    _out.WriteLine("CdxaStamps=CdxaStamps");
+                    _out.WriteLine("CdxaStamps_Length=UMCA");
+                    _out.WriteLine("Stream_filename=" + wm.StampCount);
+                    _out.WriteLine("Content_filename=" + wm.StampCount);
 
                     switch (wm.Header.Format.Channels)
                     {
                         case 1:
-                            _out.WriteLine("Interleave           1 sample (mono audio)");
+                            _out.WriteLine("Interleave=1_sample_(mono_audio)");
                             break;
                         case 2:
-                            _out.WriteLine("Interleave           1 sample (stereo audio)");
+                            _out.WriteLine("Interleave=1_sample_(stereo_audio)");
                             break;
                         default:
-                            _out.WriteLine("Interleave           n/a");
+                            _out.WriteLine("Interleave=n/a");
                             break;
                     }
 
@@ -757,27 +757,34 @@ namespace Muxer.Mom
                     switch (wm.Header.Format.SampleRate)
                     {
                         case 48000:
-                            _out.WriteLine("Clock count->real    23.219955x10^3 / 65536");
+                            _out.WriteLine("Clock_count_to_real=23.219955x10^3/65536");
                             break;
                         case 96000:
-                            _out.WriteLine("Clock count->real    23.219955x10^3 / 32768");
+                            _out.WriteLine("Clock_count_to_real=23.219955x10^3/32768");
                             break;
                         case 192000:
-                            _out.WriteLine("Clock count->real    23.219955x10^3 / 16384");
+                            _out.WriteLine("Clock_count_to_real=23.219955x10^3/16384");
                             break;
                         default:
-                            _out.WriteLine("Clock count->real    23.219955x10^3 / 65536");
+                            _out.WriteLine("Clock_count_to_real=23.219955x10^3/65536");
                             break;
                     }
 
-                    _out.WriteLine("Sample rate          " + wm.Header.Format.SampleRate);
-                    _out.WriteLine("Bit depth            " + wm.Header.Format.BitsPerSample);
-                    _out.WriteLine("Channel count        " + wm.Header.Format.Channels);
-                    _out.WriteLine("Channel assign       " + wm.Header.ChannelAssign);
-                    _out.WriteLine("Length               " + Muxer.Utils.TimeSpanConverter.ToString(wm.Duration));
-                    _out.WriteLine("Stream format        sample-interleaving");
-                    _out.WriteLine("Length unit          sample");
-                    _out.WriteLine("Reference frequency  " + wm.Header.Format.ChannelMask.ToString());
+                    _out.WriteLine("Sample_rate=" + wm.Header.Format.SampleRate);
+                    _out.WriteLine("Bit_depth=" + wm.Header.Format.BitsPerSample);
+                    _out.WriteLine("Channel_count=" + wm.Header.Format.Channels);
+                    _out.WriteLine("Channel_assign=" + wm.Header.ChannelAssign);
+                    _out.WriteLine("Length=" + Muxer.Utils.TimeSpanConverter.ToString(wm.Duration));
+                    _out.WriteLine("Stream_format=sample-interleaving");
+                    _out.WriteLine("Length_unit=sample");
+                    _out.WriteLine("Reference_frequency=" + wm.Header.Format.ChannelMask.ToString());
+                    int samplingFrequency = wm.Header.Format.SampleRate == 96000 ? 4 : wm.Header.Format.SampleRate == 192000 ? 5 : 1;
+                    WriteAudioMes(_out, 0x80, wm.Header.Format.Channels == 1 ? 1 : wm.Header.Format.Channels == 2 ? 3 : 6, samplingFrequency, wm.StampCount, wm.Duration, (long)wm.Header.Format.SampleRate * wm.Header.Format.BitsPerSample * wm.Header.Format.Channels);
+                    // The LPCM fields WavStreamInfo reads under hidden-string names.
+                    _out.WriteLine(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(80424) + "=" + wm.Header.Format.BitsPerSample);
+                    _out.WriteLine(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(926) + "=" + samplingFrequency);
+                    _out.WriteLine(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(65232) + "=" + wm.Header.ChannelAssign);
+                    _out.WriteLine(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(80454) + "=" + wm.Header.Format.Channels);
                     _out.Close();
                 }
             }

@@ -98,11 +98,8 @@ namespace Muxer.Mom
 				// Generate MES file
 				using (StreamWriter Swmes = new StreamWriter(OutputFileName + (UseMESManager ? ".MESTR1" : ".mes")))
 				{
-					Swmes.WriteLine("//////////////////////////////////////////////////////////////////");
 					Swmes.WriteLine("mes_ver=200");
 					Swmes.WriteLine("mes_type=0");
-					Swmes.WriteLine("smpl_set\t//");
-					Swmes.WriteLine("{");
 					// Both fields hold the frame count, not a time.
 					Swmes.WriteLine("\tlast_time=" + AudioSeq.FrameCount);
 					Swmes.WriteLine("\tlast_count=" + AudioSeq.FrameCount);
@@ -110,26 +107,30 @@ namespace Muxer.Mom
 					// falls back to code 1.
 					switch (AudioSeq.Header.Format.Channels)
 					{
-					case 1: Swmes.WriteLine("\tch_count=2\t//Stereo"); break;
-					case 2: Swmes.WriteLine("\tch_count=3\t//2.1ch"); break;
-					default: Swmes.WriteLine("\tch_count=1\t//Mono"); break;
+					case 1: Swmes.WriteLine("\tch_count=2\t#Stereo"); break;
+					case 2: Swmes.WriteLine("\tch_count=3\t#2.1ch"); break;
+					default: Swmes.WriteLine("\tch_count=1\t#Mono"); break;
 					}
 					// Unknown rates are written with the 48 kHz code.
 					switch (AudioSeq.Header.Format.SamplesPerSec)
 					{
-					case 48000: Swmes.WriteLine("\tsmp_freq=2\t//48KHz"); break;
-					case 96000: Swmes.WriteLine("\tsmp_freq=3\t//96KHz"); break;
-					case 192000: Swmes.WriteLine("\tsmp_freq=4\t//192KHz"); break;
-					default: Swmes.WriteLine("\tsmp_freq=2\t//48KHz"); break;
+					case 48000: Swmes.WriteLine("\tsmp_freq=2\t#48KHz"); break;
+					case 96000: Swmes.WriteLine("\tsmp_freq=3\t#96KHz"); break;
+					case 192000: Swmes.WriteLine("\tsmp_freq=4\t#192KHz"); break;
+					default: Swmes.WriteLine("\tsmp_freq=2\t#48KHz"); break;
 					}
 					Swmes.WriteLine("\tfreq=" + AudioSeq.Header.Format.SamplesPerSec);
 					Swmes.WriteLine("\tbit_length=" + AudioSeq.Header.Format.BitsPerSample);
 					Swmes.WriteLine("\tformat_tag=" + AudioSeq.Header.Format.Channels);
 					Swmes.WriteLine("\tch_assign=" + AudioSeq.Header.ChannelAssign);
 					Swmes.WriteLine("\tend_time=" + TimeSpanConverter.ToString(AudioSeq.Duration));
-					// Must stay blank after the equals sign.
-					Swmes.WriteLine("\tend_count="); // Look like we need to be blank after 'end_count='
-					Swmes.WriteLine("}");
+					int samplingFrequency = AudioSeq.Header.Format.SamplesPerSec == 96000 ? 4 : AudioSeq.Header.Format.SamplesPerSec == 192000 ? 5 : 1;
+					WriteAudioMes(Swmes, 0x80, AudioSeq.Header.Format.Channels == 1 ? 1 : AudioSeq.Header.Format.Channels == 2 ? 3 : 6, samplingFrequency, AudioSeq.FrameCount, AudioSeq.Duration, (long)AudioSeq.Header.Format.SamplesPerSec * AudioSeq.Header.Format.BitsPerSample * AudioSeq.Header.Format.Channels);
+					// The LPCM fields WavStreamInfo reads under hidden-string names.
+					Swmes.WriteLine(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(80424) + "=" + AudioSeq.Header.Format.BitsPerSample);
+					Swmes.WriteLine(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(926) + "=" + samplingFrequency);
+					Swmes.WriteLine(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(65232) + "=" + AudioSeq.Header.ChannelAssign);
+					Swmes.WriteLine(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(80454) + "=" + AudioSeq.Header.Format.Channels);
 					Swmes.Close();
 				}
 			}

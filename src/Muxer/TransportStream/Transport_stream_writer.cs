@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Muxer.Buffers;
 using Muxer.ClipInfo;
 using Muxer.Events;
@@ -105,6 +106,7 @@ namespace Muxer.TransportStream
 					if (buffer is VideoBuffer)
 					{
 						converter.videoBuffer = (VideoBuffer)buffer;
+						converter.videoBuffer.bufferUnderflow = converter.bufferUnderflow;
 					}
 					else if (buffer is AudioBuffer)
 					{
@@ -276,11 +278,31 @@ namespace Muxer.TransportStream
 				result = "Muxing aborted: " + Path.GetFileName(this.fileName);
 			}
 			this.FillClipInfo(clpi, entryPoints);
+			if (isSSIF)
+			{
+				this.FillExtentPoints(clpi, entryPoints);
+			}
 			if (fakeMux)
 			{
 				File.Delete(this.fileName);
 			}
 			return result;
+		}
+
+		/// <summary>
+		/// A clip of a 3D pair may start a new extent at the aligned unit that holds each GOP start
+		/// of its main video; the two eyes are matched on the GOPs' PTS.
+		/// </summary>
+		private void FillExtentPoints(Clpi clpi, Dictionary<ushort, List<EntryPoint>> entryPoints)
+		{
+			List<EntryPoint> gops;
+			if (!entryPoints.TryGetValue(this.controller.GetMainPID(), out gops))
+			{
+				return;
+			}
+			clpi.SSPacks = gops.Select(ep => ep.start / ALIGNED_UNIT).ToArray();
+			clpi.SSPackPTS = gops.Select(ep => (ulong)ep.PTS).ToArray();
+			clpi.SSIndexMux = Enumerable.Range(1, Math.Max(gops.Count - 1, 0)).Select(i => (long)i).ToArray();
 		}
 
 		private void FillClipInfo(Clpi clpi, Dictionary<ushort, List<EntryPoint>> entryPoints)

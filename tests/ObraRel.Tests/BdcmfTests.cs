@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using BriveVel;
+using Xunit;
+
+namespace ObraRel.Tests
+{
+    // Disc master package and image export (jobs 8 and 9) of the small disc folder in data/disc: index,
+    // movie objects, one playlist, one clip information file and its 32-packet stream.
+    public class BdcmfTests : IDisposable
+    {
+        static readonly string Disc = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "disc");
+
+        readonly string _out = Path.Combine(Path.GetTempPath(), "bdcmf-" + Guid.NewGuid().ToString("N"));
+
+        public BdcmfTests()
+        {
+            Directory.CreateDirectory(_out);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_out, true);
+        }
+
+        static string Sha1Hex(byte[] data)
+        {
+            using (SHA1 sha1 = SHA1.Create())
+            {
+                return BitConverter.ToString(sha1.ComputeHash(data)).Replace("-", "");
+            }
+        }
+
+        // Index of needle in haystack at a 2048-byte sector boundary, or -1.
+        static long SectorOffsetOf(byte[] haystack, byte[] needle)
+        {
+            for (long sector = 0; sector + needle.Length <= haystack.LongLength; sector += 2048)
+            {
+                if (haystack.Skip((int)sector).Take(needle.Length).SequenceEqual(needle))
+                {
+                    return sector;
+                }
+            }
+            return -1;
+        }
+
+        // The package holds the disc image, and the package XML carries the image's SHA-1; the hash
+        // file carries the SHA-1 of that XML.
+        [Fact]
+        public void ExportBdcmfWritesThePackageWithTheImageHashInItsXml()
+        {
+            Bdcmf.ExportBdcmf(p => true, Disc, true, _out, false, 1, "TESTDISC", "", "", BdcmfVersion.Default, BDRegions.All, "", "");
+
+            FileInfo[] files = new DirectoryInfo(_out).GetFiles("*", SearchOption.AllDirectories);
+            Assert.True(files.Length >= 5);
+            FileInfo image = files.OrderByDescending(f => f.Length).First();
+            Assert.Equal(0, image.Length % 2048);
+            string imageHash = Sha1Hex(File.ReadAllBytes(image.FullName));
+
+            FileInfo xml = files.Single(f => f.Length < 1000000 && File.ReadAllText(f.FullName).Contains("<promiselist"));
+            byte[] xmlBytes = File.ReadAllBytes(xml.FullName);
+            Assert.Contains(imageHash, Encoding.UTF8.GetString(xmlBytes));
+
+            FileInfo hashFile = files.Single(f => f.Length == 40 && f.FullName != xml.FullName);
+            Assert.Equal(Sha1Hex(xmlBytes), File.ReadAllText(hashFile.FullName));
+            Assert.False(Bdcmf.IsBusy);
+        }
+
+        // The image is UDF: volume recognition at sector 16, an anchor at sector 256, and every disc
+        // file's bytes on a sector of their own.
+        [Fact]
+        public void ExportIsoWritesAUdfImageHoldingTheDiscFiles()
+        {
+            string iso = Path.Combine(_out, "disc.iso");
+            Bdcmf.ExportIso(p => true, Disc, true, iso, false, 1, "TESTDISC");
+
+            byte[] image = File.ReadAllBytes(iso);
+            Assert.Equal(0, image.Length % 2048);
+            Assert.Equal("BEA01", Encoding.ASCII.GetString(image, 16 * 2048 + 1, 5));
+            Assert.StartsWith("NSR0", Encoding.ASCII.GetString(image, 17 * 2048 + 1, 5));
+            Assert.Equal(2, image[256 * 2048] | (image[256 * 2048 + 1] << 8));
+            foreach (string file in new[] { "index.bdmv", "MovieObject.bdmv", "PLAYLIST/00000.mpls", "CLIPINF/00000.clpi", "STREAM/00000.m2ts" })
+            {
+                byte[] content = File.ReadAllBytes(Path.Combine(Disc, "BDMV", file));
+                Assert.True(SectorOffsetOf(image, content) >= 0, file);
+            }
+        }
+
+        // Only 0, 1 or 2 layers can be asked for; anything else is refused before the disc is read and
+        // nothing is written.
+        [Fact]
+        public void ExportBdcmfRefusesALayerCountOutOfRange()
+        {
+            Assert.Throws<ReportableException>(() =>
+                Bdcmf.ExportBdcmf(p => true, Disc, true, _out, false, 3, "TESTDISC", "", "", BdcmfVersion.Default, BDRegions.All, "", ""));
+
+            Assert.Empty(Directory.GetFileSystemEntries(_out));
+            Assert.False(Bdcmf.IsBusy);
+        }
+    }
+}

@@ -267,7 +267,7 @@ namespace BriveVel
 
                 //NOTE instance is created before the stream instance.
                 //     this is because we need progress information about the stream as its Length.
-                currentProgress = new ReportableProgress(VirtualVolume.UdfByteFromSector(volumeInstance.Postamble.GetDisplayStart()), progress);
+                currentProgress = new ReportableProgress(VirtualVolume.UdfByteFromSector(volumeInstance.VolumeBreak.GetDisplayStart()), progress);
 
                 sFile = StorageFile.FromPath(exportPath);
                 if (sFile.IsReadOnly())

@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
+using ObmeLio;
 
 namespace BriveVel
 {
@@ -15,6 +16,18 @@ namespace BriveVel
                 get;
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 private set;
+            }
+
+            /// <summary>
+            /// The package XML of a BD package: the same promise list as the UHD package's, held
+            /// by this kind of promiser.
+            /// </summary>
+            internal static VirtualPromiseFile Create(Model model, VirtualDirectory directory, System.Collections.ObjectModel.Collection<VirtualNode> files)
+            {
+                VirtualPromiseFile file = BdcmfUhdcmfPromiser.Create(model, directory, files);
+                byte[] data = ((BdcmfPromiser)file.target).GetData();
+                file.target = new BdcmfBdcmfPromiser(null, data, (ulong)data.Length, false);
+                return file;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]

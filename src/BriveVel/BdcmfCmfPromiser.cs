@@ -37,18 +37,18 @@ namespace BriveVel
                 {
                     XElement xElement2 = new XElement("FileInfo");
                     xElement2.SetAttributeValue("Type", "File");
-                    xElement2.SetAttributeValue("UpperPathName", virtualFile.GetFilename());
-                    xElement2.SetAttributeValue("Size", virtualFile.GetFileSize().ToString());
+                    xElement2.SetAttributeValue("UpperPathName", virtualFile.Name);
+                    xElement2.SetAttributeValue("Size", virtualFile.sizeInBytes.ToString());
                     xElement2.SetAttributeValue("ReadOnly", "1");
                     xElement.Add(xElement2);
                     XElement xElement3 = new XElement("ExternalData", "BLOB-Data not to be saved here.");
                     xElement2.Add(xElement3);
                     xElement3 = new XElement("CallbackList", "Programmm aborted.");
                     xElement2.Add(xElement3);
-                    foreach (VirtualSegment virtualSegment in virtualFile.VirtualSegmentInfos())
+                    foreach (VirtualSegment virtualSegment in virtualFile.vsegs)
                     {
-                        uint num3 = virtualSegment.GetSectorOffset();
-                        uint num2 = virtualSegment.GetSectorSize();
+                        uint num3 = virtualSegment.GetDisplayStart();
+                        uint num2 = virtualSegment.GetDisplaySize();
                         // Splits each range into Segments of at most 524256 sectors; e.g. offset
                         // 100 and size 600000 give (100, 524256) and (524356, 75744).
                         while (num2 > 0U)
@@ -82,7 +82,7 @@ namespace BriveVel
                 {
                     XElement xElement2 = new XElement("FileInfo");
                     xElement2.SetAttributeValue("Type", "Partition");
-                    xElement2.SetAttributeValue("UpperPathName", virtualFile.GetFilename());
+                    xElement2.SetAttributeValue("UpperPathName", virtualFile.Name);
                     xElement2.SetAttributeValue("ReadOnly", "2");
                     xElement.Add(xElement2);
                     XElement xElement3 = new XElement("ExternalData", "BLOB-Data not to be saved here.");

@@ -227,6 +227,41 @@ namespace BriveVel
         /// <summary>
         /// Keeps the first occurrence and its position; later duplicates are ignored.
         /// </summary>
+        // A disc with a stream that only a UHD player decodes is packaged as UHD.
+        internal bool IsUhd
+        {
+            get { return Content.LibD1D3MessageFileNotDecoded; }
+        }
+
+        // The package folder is named after the volume.
+        internal string OutputFolderPrefix
+        {
+            get { return LabelText + "_"; }
+        }
+
+        // Packages are laid out as for a documents folder, not the user's own.
+        internal bool UsesMyDocumentsLayout
+        {
+            get { return false; }
+        }
+
+        // A source without an AACS folder gets no copy-protection files.
+        internal bool NoAacs
+        {
+            get { return !Source.GetRoot().UDFChildren.Any(node => node is global::ObmeLio.SourceDirectory && string.Equals(node.Name, "AACS", StringComparison.OrdinalIgnoreCase)); }
+        }
+
+        /**
+         * Checks the disc information and lays the volume out; what either finds goes to the
+         * model's error lists.
+         */
+        private void Validate()
+        {
+            ModelErrors.Clear();
+            ValidateDiscInfo();
+            LayoutVolume();
+        }
+
         private void AddUnique(VirtualNode node, Collection<VirtualNode> nodes)
         {
             if (nodes.Contains(node))
@@ -257,12 +292,12 @@ namespace BriveVel
         {
             // Messages and any earlier placement are cleared first so a retry after a failed
             // single-layer pass reports only this layout.
-            LayoutMessages.Clear();
-            ResetLayout();
-            PrepareLayout(Vv.RootDirectory);
-            ApplyStrategy(Strategy.Exact);
+            DiscErrors.Clear();
+            setupFilesystemUDFROVirtualVolume();
+            verifyTree(Vv.RootDirectory);
+            buildTitleVolume(Strategy.Exact);
             Vv.Prepare();
-            ReportLayout(Vv.ReportableErrors);
+            AddClientErrors(Vv.ReportableErrors);
         }
 
         /**
@@ -270,19 +305,19 @@ namespace BriveVel
          */
         private void LayoutDualLayer()
         {
-            LayoutMessages.Clear();
-            ResetLayout();
-            PrepareLayout(Vv.RootDirectory);
+            DiscErrors.Clear();
+            setupFilesystemUDFROVirtualVolume();
+            verifyTree(Vv.RootDirectory);
             // The minimal and then maximal passes each lay the volume out before the exact
             // strategy is applied for the final placement; LayoutFinal replaces Layout for that
             // last pass.
-            ApplyStrategy(Strategy.Minimal);
+            buildTitleVolume(Strategy.Minimal);
             Vv.Prepare();
-            ApplyStrategy(Strategy.Maximal);
+            buildTitleVolume(Strategy.Maximal);
             Vv.Prepare();
-            ApplyStrategy(Strategy.Exact);
+            buildTitleVolume(Strategy.Exact);
             Vv.Prepare();
-            ReportLayout(Vv.ReportableErrors);
+            AddClientErrors(Vv.ReportableErrors);
         }
 
         /**
@@ -309,7 +344,7 @@ namespace BriveVel
             BdmvBitrate = 1u;
             Vv.LayerCount = 1u;
             LayoutSingleLayer();
-            if (Vv.GetLastLayer().GetNodes().Contains((VirtualNode)Vv.GetOverflowNode()))
+            if (Vv.ReportableErrors.Any(error => error.Message == global::ObmeLio.IxterenSR.LayerCapacityExceeded))
             {
                 BdmvBitrate = 2u;
                 Vv.LayerCount = 2u;
@@ -320,7 +355,7 @@ namespace BriveVel
         internal VirtualVolume BuildDiscVolume()
         {
             Validate();
-            if (HasErrors(ReportableError.Severity.Error))
+            if (ErrorFound(ReportableError.Severity.Error))
             {
                 return null;
             }
@@ -346,7 +381,7 @@ namespace BriveVel
         internal VirtualVolume BuildCmfVolume()
         {
             Validate();
-            if (HasErrors(ReportableError.Severity.Error))
+            if (ErrorFound(ReportableError.Severity.Error))
             {
                 return null;
             }
@@ -355,8 +390,8 @@ namespace BriveVel
             // The folder name, and so the package file names, differ for UHD packages.
             string folderName = IsUhd ? StringTable.Get(113596) : StringTable.Get(2994);
             cmfVolume.Name = (discVolume.Name + StringTable.Get(3008) + folderName);
-            VirtualDirectory folder = VirtualDirectory.Create(folderName, cmfVolume.RootDirectory);
-            VirtualGroupChildren files = cmfVolume.RootGroup.GetChildren();
+            VirtualDirectory folder = VirtualDirectory.CreateChild(folderName, cmfVolume.RootDirectory);
+            VirtualGroupChildren files = cmfVolume.RootGroup.Children;
             files.Add((VirtualNode)BdcmfPicPromiser.Create(this, folder));
             files.Add((VirtualNode)BdcmfPacL0Promiser.Create(this, folder));
             // The second-layer file is added only for a dual-layer layout, so LayoutVolume must
@@ -387,7 +422,7 @@ namespace BriveVel
             {
                 files.Add((VirtualNode)BdcmfShaPromiser.Create(this, folder));
             }
-            cmfVolume.Layout();
+            cmfVolume.Prepare();
             return cmfVolume;
         }
 
@@ -558,11 +593,11 @@ namespace BriveVel
             }
             if (promiseFile != null)
             {
-                promiseFile.SetPromiser(promiser);
+                promiseFile.target = promiser;
             }
             else
             {
-                promiseFile = VirtualPromiseFile.Create(name, aacsDirectory, promiser);
+                promiseFile = VirtualPromiseFile.CreateIn(name, aacsDirectory, promiser);
                 promiseFiles.Children.Add((VirtualNode)promiseFile);
             }
 
@@ -576,10 +611,10 @@ namespace BriveVel
             }
             if (mirrorFile != null)
             {
-                mirrorFile.SetSource(promiseFile);
+                mirrorFile.target = promiseFile;
                 return;
             }
-            mirrorFile = VirtualMirrorFile.Create(promiseFile, promiseFile.Name, duplicateDirectory);
+            mirrorFile = VirtualMirrorFile.CreateIn(promiseFile, promiseFile.Name, duplicateDirectory);
             mirrorFiles.Children.Add((VirtualNode)mirrorFile);
         }
 

@@ -42,9 +42,9 @@ namespace BriveVel {
             #region Locals
             // Everything is cleared before rebuilding, so that a repeated run does not add
             // children twice. RootDir is left as the volume's only child.
-            VirtualVolume.Children.Clear();
+            VirtualVolume.RootGroup.Children.Clear();
             RootDir.Children.Clear();
-            VirtualVolume.Children.Add(RootDir);
+            VirtualVolume.RootGroup.Children.Add(RootDir);
             // The three AACS promise groups are emptied as well, so that files from an earlier run
             // are not laid out again.
             AacsPromiser.GetPromise(AacsPromiser.Group.Start0, Environment).DiscChildren.Clear();
@@ -69,7 +69,7 @@ namespace BriveVel {
             // certificate. It adds the pairing certificate and uses the second content certificate
             // format.
             if (!IsProtectedExtension) AddProtectedVirtualFile(Tr.MkbRw, AacsMediaKeyBlockRW.CreateVirtualFile(), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
-            AddProtectedVirtualFile(Tr.KeysCps,  AacsCpsUnitKey.CreateVirtualFile(this, Disc.ContentInfo.CpsUnits.Count), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
+            AddProtectedVirtualFile(Tr.KeysCps,  AacsCpsUnitKey.CreateVirtualFile(this, Content.ContentInfo.CpsUnits.Count), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
             AddProtectedVirtualFile(Tr.CpsUnit,  AacsCpsUnit.CreateVirtualFile(this), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
             if (IsProtectedExtension) AddProtectedVirtualFile(Tr.DhPairing, AacsDHPairingServerCertificate.CreateVirtualFile(), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
 
@@ -92,17 +92,17 @@ namespace BriveVel {
         void setupMissingClips() {
             #region Locals
             Collection<ReadOnlyCollection<int>> missing_cross_refs = new Collection<ReadOnlyCollection<int>>();
-            foreach (KeyValuePair<int,BlbPlaylistFile> item in Disc.PlaylistFiles) {
+            foreach (KeyValuePair<int,BlbPlaylistFile> item in Content.PlaylistFiles) {
                 BlbPlaylistFile playlist_file = item.Value;
-                foreach (BlbPlayitem play_item in playlist_file.PlayitemsProperty) {
+                foreach (BlbPlayitem play_item in playlist_file.PlayitemsRO) {
                     // For now skip everything that is not a main movie.
                     if (!play_item.IsMainMoviePlayitem) continue;
 
                     // It is only an issue if there is more than one clip.
-                    if (play_item.ClipsProperty.Count < 2) continue;
+                    if (play_item.ListOfAngles.Count < 2) continue;
 
                     Collection<int> crossed_clip_refs = new Collection<int>();
-                    foreach (BlbPlayitemClip clip in play_item.ClipsProperty)
+                    foreach (BlbPlayitemClip clip in play_item.ListOfAngles)
                         crossed_clip_refs.Add(clip.ClipRef);
                     missing_cross_refs.Add(new ReadOnlyCollection<int>(crossed_clip_refs));
                 }
@@ -135,17 +135,17 @@ namespace BriveVel {
                 SourceFileUDF     source_file = null;
                 string            key;
                 if (SourceVirtualVolume != null) {
-                    key = Blb.BuildClipFileKey(clip_ref, Tr.SourceDirStreamFileKeySuffix);
+                    key = Blb.ToPrefix(clip_ref, Tr.SourceDirStreamFileKeySuffix);
                     stream_file = SourceVirtualVolume[key] as VirtualStreamFile;
                 }
                 if (stream_file == null) {
-                    key = Blb.BuildClipFileKey(clip_ref, Tr.SourceVirtualDirStreamFileKeySuffix);
+                    key = Blb.ToPrefix(clip_ref, Tr.SourceVirtualDirStreamFileKeySuffix);
                     stream_file = VirtualSourceVolume[key] as VirtualStreamFile;
                 }
                 if (stream_file != null)
                     source_file = FilesystemUDF.Get(stream_file.SourceFileAllocationSection, stream_file.SourceFileAllocationDescriptor) as SourceFileUDF;
                 // Only a stream file backed by at least two source extents is accepted here.
-                if (source_file == null || source_file.SourceExtents.Count < 2)
+                if (source_file == null || source_file.UdfChildren.Count < 2)
                     throw new ReportableException("Phrase_ExtendedClipNotExtended", clip_ref.ToString());
                 // The group name lists every clip, starting with the first.
                 if (promised_name == null)
@@ -155,7 +155,7 @@ namespace BriveVel {
 
                 uint target_offset_sector  = 0U;                                // Transition from source offset to target offset.
                 SourceExtentUDF previous_source_extent = null;
-                foreach (SourceExtentUDF source_extent in source_file.SourceExtents) {
+                foreach (SourceExtentUDF source_extent in source_file.UdfChildren) {
                     // Extent start sectors must rise strictly, because the target offsets below
                     // are built by adding sizes in list order.
                     if ((previous_source_extent != null) && (previous_source_extent.BlockAddress >= source_extent.BlockAddress))
@@ -193,7 +193,7 @@ namespace BriveVel {
             foreach (Dictionary<string,object> item in orderedExtents) {
                 VirtualStreamFile tgtstream_file = (VirtualStreamFile) item["StreamFile"];
                 int               tgtstream_idx  = (int)               item["TargetStreamIdx"];
-                virtual_group.DiscChildren.Add(tgtstream_file.vsegs[tgtstream_idx]);
+                virtual_group.Children.Add(tgtstream_file.vsegs[tgtstream_idx]);
             }
             return virtual_group;
             #endregion Locals
@@ -203,7 +203,7 @@ namespace BriveVel {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private ReadOnlyDictionary<int,int> createAacsSubpathRefs() {
             Dictionary<int,int> aacs_subpath_refs = new Dictionary<int,int>();
-            foreach (KeyValuePair<int,BlbPlaylistFile> item in Disc.PlaylistFiles) {
+            foreach (KeyValuePair<int,BlbPlaylistFile> item in Content.PlaylistFiles) {
                 BlbPlaylistFile playlist_file  = item.Value;
                 ReadOnlyCollection<BlbSubpath> subpaths = playlist_file.AdditionalSubpathsProperty;
                 if (subpaths == null) continue;
@@ -212,24 +212,24 @@ namespace BriveVel {
                 foreach (BlbSubpath subpath in subpaths) {
                     if (subpath.TypeProperty != BlbSubpath.Type.Dependent) continue;
                     // Only dependent subpaths with one sub play item per play item are paired.
-                    if (subpath.SubplayitemsProperty.Count != playlist_file.PlayitemsProperty.Count) continue;
+                    if (subpath.SubplayitemsRO.Count != playlist_file.PlayitemsRO.Count) continue;
                     // This is a subpath of type dependent having pairs of play_item-dependent_item.
-                    for (int i=0;i<playlist_file.PlayitemsProperty.Count;++i) {
-                        BlbPlayitem      play_item      = playlist_file.PlayitemsProperty[i];
-                        BlbSubplayitem dependent_item = subpath.SubplayitemsProperty[i];
+                    for (int i=0;i<playlist_file.PlayitemsRO.Count;++i) {
+                        BlbPlayitem      play_item      = playlist_file.PlayitemsRO[i];
+                        BlbSubplayitem dependent_item = subpath.SubplayitemsRO[i];
                         // Items that line up by count but not by entry id end the scan of this
                         // subpath. The items checked before the break stay recorded.
                         if (dependent_item.SubclipEntryIdRefProperty != i)
                             break;                                                  // The number of items is the same but the order is different.
-                        if (play_item.ClipsProperty.Count != dependent_item.ClipsProperty.Count)
+                        if (play_item.ListOfAngles.Count != dependent_item.GetClips().Count)
                             throw new ReportableException("Phrase_AvChunkIncompatibleCounts", (i + 1).ToString(), playlist_file.FileNameProperty.ToString());
-                        for (int j=0;j<play_item.ClipsProperty.Count;++j) {
-                            int        main_ref = play_item.ClipsProperty[j].ClipRef;
+                        for (int j=0;j<play_item.ListOfAngles.Count;++j) {
+                            int        main_ref = play_item.ListOfAngles[j].ClipRef;
                             // A clip pair of another application type ends the scan of this item's
                             // remaining clips. It does not raise an error.
-                            if (Disc.Clips[main_ref].TypeProperty != Blb.ApplicationType.MainMovie) break;      // We can't handle this one.
-                            int aacs_ref  = dependent_item.ClipsProperty[j].ClipRef;
-                            if (Disc.Clips[aacs_ref].TypeProperty != Blb.ApplicationType.SubDependentView) break;     // We can't handle this one.
+                            if (Content.Clips[main_ref].TypeProperty != Blb.ApplicationType.MainMovie) break;      // We can't handle this one.
+                            int aacs_ref  = dependent_item.GetClips()[j].ClipRef;
+                            if (Content.Clips[aacs_ref].TypeProperty != Blb.ApplicationType.SubDependentView) break;     // We can't handle this one.
                             // One main clip may be paired with only one dependent clip across all
                             // playlists. Repeating the same pairing is allowed.
                             if (!aacs_subpath_refs.ContainsKey(main_ref))
@@ -247,10 +247,10 @@ namespace BriveVel {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private VirtualOverlayFile overlayFile(int clip_ref, VirtualStreamFile source_file) {
             #region Locals
-            string                     aacs_key    = Blb.BuildClipFileKey(clip_ref, Tr.SourceVirtualDirStreamFileKeySuffix);
+            string                     aacs_key    = Blb.ToPrefix(clip_ref, Tr.SourceVirtualDirStreamFileKeySuffix);
             VirtualSourceFile virtual_aacs_file = VirtualSourceVolume[aacs_key] as VirtualSourceFile;
             if (virtual_aacs_file == null)
-                throw new ReportableException("Phrase_ClipClipNotFound", clip_ref.ToString(), source_file.FileNameProperty, null);
+                throw new ReportableException("Phrase_ClipClipNotFound", clip_ref.ToString(), source_file.Name, null);
             // A clip can be overlaid only once. A second request for the same clip fails instead
             // of stacking overlays.
             if (virtual_aacs_file is VirtualOverlayFile)
@@ -280,10 +280,10 @@ namespace BriveVel {
             // read.
             VirtualOverlayFile aacs_file = overlayFile(aacs_clip_ref, stream_file);
             VirtualOverlayFile main_file = overlayFile(clip_ref,      stream_file);
-            ReadOnlyCollection<uint> aacs_sourceLocations = Disc.Clips[aacs_clip_ref].Extents;
+            ReadOnlyCollection<uint> aacs_sourceLocations = Content.Clips[aacs_clip_ref].Extents;
             if (aacs_sourceLocations == null)
                 throw new ReportableException("Phrase_ClipNoSourceLocations", aacs_clip_ref.ToString());
-            ReadOnlyCollection<uint> main_sourceLocations = Disc.Clips[clip_ref].Extents;
+            ReadOnlyCollection<uint> main_sourceLocations = Content.Clips[clip_ref].Extents;
             if (main_sourceLocations == null)
                 throw new ReportableException("Phrase_ClipNoSourceLocations", clip_ref.ToString());
             bool are_locations_consistent = aacs_sourceLocations.Count == main_sourceLocations.Count;
@@ -319,7 +319,7 @@ namespace BriveVel {
                 }
             }
             if (!are_locations_consistent)
-                throw new ReportableException("Phrase_ClipAllocationUnitConversion", stream_file.FileNameProperty);
+                throw new ReportableException("Phrase_ClipAllocationUnitConversion", stream_file.Name);
             aacs_file.PromiseSizeInSectors();
             main_file.PromiseSizeInSectors();
 
@@ -354,7 +354,7 @@ namespace BriveVel {
                         }
                     }
                     if (sourceSegment == null)
-                        throw new ReportableException("Phrase_ClipLocationsNotInSource", stream_file.FileNameProperty, i.ToString(), main_file.FileNameProperty);
+                        throw new ReportableException("Phrase_ClipLocationsNotInSource", stream_file.Name, i.ToString(), main_file.Name);
                 }
 
                 // The main segment and the aacs segment of the same index are placed back to back.
@@ -362,7 +362,7 @@ namespace BriveVel {
                 uint dataEndIdx = sourceStreamIdx + main_segment.SizeofOfs + aacs_segment.SizeofOfs;
                 uint sourceStreamEndIdx = sourceSegment.StreamOffOfs + MaxPieceSectors;
                 if (dataEndIdx > sourceSegment.StreamOffOfs + sourceSegment.SizeofOfs)
-                    throw new ReportableException("Phrase_ClipLocationsNotInSource", stream_file.FileNameProperty, i.ToString(), aacs_file.FileNameProperty);
+                    throw new ReportableException("Phrase_ClipLocationsNotInSource", stream_file.Name, i.ToString(), aacs_file.Name);
                 // A piece may reach at most MaxPieceSectors past the start of its source segment.
                 // Past that limit the stream file is split at the current position, and the
                 // returned index selects the new segment.
@@ -383,7 +383,7 @@ namespace BriveVel {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void checkGuessedOverlayClips(int clip_ref) {
             #region Locals
-            string file_name = Blb.BuildClipFileKey(clip_ref, Tr.SourceVirtualDirStreamFileKeySuffix);
+            string file_name = Blb.ToPrefix(clip_ref, Tr.SourceVirtualDirStreamFileKeySuffix);
             // The clip must already have been replaced by an overlay file.
             if (!(VirtualSourceVolume[file_name] is VirtualOverlayFile))
                 throw new ReportableException("Phrase_ClipHasNoSource", clip_ref.ToString());

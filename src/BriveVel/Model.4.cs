@@ -67,11 +67,11 @@ namespace BriveVel
 					{
 						throw new ReportableException("A non-backup file was placed in the backup directory.");
 					}
-					for (int j = 0; j < baseFile.axeNK2Dnn9O().Count; j++)
+					for (int j = 0; j < baseFile.vsegs.Count; j++)
 					{
-						if ((baseFile.axeNK2Dnn9O()[j].K8kNxeSo6ya() % 3) != 0)
+						if ((baseFile.vsegs[j].GetDisplaySize() % 3) != 0)
 						{
-							throw new ReportableException("Expected a file sector count divisible by 3.", baseFile.NIINxkwJZ0t(), (j + 1).ToString());
+							throw new ReportableException("Expected a file sector count divisible by 3.", baseFile.Name, (j + 1).ToString());
 						}
 					}
 				}
@@ -98,7 +98,7 @@ namespace BriveVel
 					VirtualSourceFile oldStream = streamChildren[i] as VirtualSourceFile;
 
 					// The source must resolve to exactly one SourceFile, or the build stops.
-					ObmeLio.SourceFile source = juCNnQRHfMe().qEHN9itbmYe(oldStream.eQ3NK7eXK0m(), oldStream.esONKbommMS()) as ObmeLio.SourceFile;
+					global::ObmeLio.SourceFile source = juCNnQRHfMe().qEHN9itbmYe(oldStream.eQ3NK7eXK0m(), oldStream.esONKbommMS()) as global::ObmeLio.SourceFile;
 					if (source == null)
                     {
 						throw new Exception("Unique source file not found.");
@@ -109,10 +109,10 @@ namespace BriveVel
 					// change.
 					streamChildren[i] = newStream;
 
-					int newStreamNumber = Blb.oujNkW2KPfQ(newStream.NIINxkwJZ0t());
+					int newStreamNumber = Blb.oujNkW2KPfQ(newStream.Name);
 					if (!clipPairs.ContainsKey(newStreamNumber))
 					{
-						throw new ReportableException("No matching angle stream was provided for a mutli-angle clip.  This file likely appears twice.", newStream.NIINxkwJZ0t());
+						throw new ReportableException("No matching angle stream was provided for a mutli-angle clip.  This file likely appears twice.", newStream.Name);
 					}
 					int clipPairStreamNumber = clipPairs[newStreamNumber];
 					mLPNnYAMldq(newStream, newStreamNumber, clipPairStreamNumber);
@@ -138,7 +138,7 @@ namespace BriveVel
 					// become stream files.
 					if (oldStream != null && !(oldStream is VirtualOverlayFile))
 					{
-						ObmeLio.SourceFile source = juCNnQRHfMe().qEHN9itbmYe(oldStream.eQ3NK7eXK0m(), oldStream.esONKbommMS()) as ObmeLio.SourceFile;
+						global::ObmeLio.SourceFile source = juCNnQRHfMe().qEHN9itbmYe(oldStream.eQ3NK7eXK0m(), oldStream.esONKbommMS()) as global::ObmeLio.SourceFile;
 						if (source == null)
 						{
 							throw new Exception("Unique source file not found.");
@@ -161,10 +161,10 @@ namespace BriveVel
 				{
 					if (child is VirtualFile)
 					{
-						string archiveNewName = Blb.NxoNkebWmfm(child.NIINxkwJZ0t(), "ADV_OBJ");
+						string archiveNewName = Blb.NxoNkebWmfm(child.Name, "ADV_OBJ");
 						if (!(IxQNaR2kSTZ().RBZNVVBYCbb(archiveNewName) is VirtualFile))
 						{
-							throw new ReportableException("A BDMV-archived file was left out of BDMV", archiveNewName, child.NIINxkwJZ0t());
+							throw new ReportableException("A BDMV-archived file was left out of BDMV", archiveNewName, child.Name);
 						}
 					}
 				}
@@ -175,10 +175,10 @@ namespace BriveVel
 				{
 					if (archiveFile != null)
 					{
-						string bdmvNewName = Blb.NxoNkebWmfm(archiveFile.NIINxkwJZ0t(), "BDMV\\BACKUP");
+						string bdmvNewName = Blb.NxoNkebWmfm(archiveFile.Name, "BDMV\\BACKUP");
 						if (!(rj5NaBPJfL8().RBZNVVBYCbb(bdmvNewName) is VirtualFile))
 						{
-							throw new ReportableException("A backedup BDMV file was not in BDMV", bdmvNewName, archiveFile.NIINxkwJZ0t());
+							throw new ReportableException("A backedup BDMV file was not in BDMV", bdmvNewName, archiveFile.Name);
 						}
 					}
 				}
@@ -205,7 +205,7 @@ namespace BriveVel
 				VirtualChild htlFile = iLWNAPfIY0G().RBZNVVBYCbb("MLV.HTL");
 				if (htlFile == null)
 				{
-					htlFile = VirtualPromiseFile.ktJNKMPEsei("MLV.HTL", iLWNAPfIY0G(), new BDCertificateDataPromiser());
+					htlFile = VirtualPromiseFile.CreateIn("MLV.HTL", iLWNAPfIY0G(), new BDCertificateDataPromiser());
 				}
 				else if (!(htlFile is VirtualFile))
 				{
@@ -225,7 +225,7 @@ namespace BriveVel
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private VirtualMirrorFile MirrorFile(VirtualFile file, VirtualDirectory target)
 		{
-			return VirtualMirrorFile.A5bNKTakJKM(file, file.NIINxkwJZ0t(), target);
+			return VirtualMirrorFile.A5bNKTakJKM(file, file.Name, target);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -233,7 +233,7 @@ namespace BriveVel
 		{
 			VirtualVolume volume = target.KRiNxoJjZEl();
 
-			foreach (VirtualChild child in source.RSiNV81Bu5i())
+			foreach (VirtualChild child in source.Children)
 			{
 				// Skipping target stops it from being mirrored into itself when it lies inside
 				// source.
@@ -241,16 +241,16 @@ namespace BriveVel
 				{
 					// An existing directory of the same name under target is reused rather than
 					// created again.
-					VirtualChild newDirectoryExisting = volume.XqvNxq2KdJM(target.cKhNVt6NF3i(), child.NIINxkwJZ0t());
+					VirtualChild newDirectoryExisting = volume.XqvNxq2KdJM(target.Path, child.Name);
 					if (newDirectoryExisting == null)
 					{
-						newDirectoryExisting = VirtualDirectory.sMgNVK5rcTG(child.NIINxkwJZ0t(), target);
+						newDirectoryExisting = VirtualDirectory.sMgNVK5rcTG(child.Name, target);
 					}
 					MirrorDirectory(child as VirtualDirectory, newDirectoryExisting as VirtualDirectory);
 				}
 				else if (child is VirtualFile)
 				{
-					VirtualMirrorFile.A5bNKTakJKM(child as VirtualFile, child.NIINxkwJZ0t(), target);
+					VirtualMirrorFile.A5bNKTakJKM(child as VirtualFile, child.Name, target);
 				}
 			}
 		}
@@ -258,14 +258,14 @@ namespace BriveVel
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void ArrangeGroups(ReadOnlyCollection<VirtualNode> nodes = null)
 		{
-			VirtualGroupChildren groupChildren = e6wNnsi9Z8i().l3QNmFCioDL().EDcNVdquZqB();
+			VirtualGroupChildren groupChildren = Vv.l3QNmFCioDL().EDcNVdquZqB();
 			// When kDANnwiMFlA is true, none of the three fixed groups or the layer placements are
 			// added.
 			if (!kDANnwiMFlA())
 			{
-				VirtualGroup start0 = VirtualGroup.RwkNVUnU5wf(AacsPromiser.DVSN3IIthuh(AacsPromiser.Group.Start0), e6wNnsi9Z8i());
-				VirtualGroup start1 = VirtualGroup.RwkNVUnU5wf(AacsPromiser.DVSN3IIthuh(AacsPromiser.Group.Start1), e6wNnsi9Z8i());
-				VirtualGroup end = VirtualGroup.RwkNVUnU5wf(AacsPromiser.DVSN3IIthuh(AacsPromiser.Group.End), e6wNnsi9Z8i());
+				VirtualGroup start0 = VirtualGroup.RwkNVUnU5wf(AacsPromiser.DVSN3IIthuh(AacsPromiser.Group.Start0), Vv);
+				VirtualGroup start1 = VirtualGroup.RwkNVUnU5wf(AacsPromiser.DVSN3IIthuh(AacsPromiser.Group.Start1), Vv);
+				VirtualGroup end = VirtualGroup.RwkNVUnU5wf(AacsPromiser.DVSN3IIthuh(AacsPromiser.Group.End), Vv);
 				start0.i9eNVR8NDFK(VirtualVolume.PlacementRequest.Layer0Start);
 				start1.i9eNVR8NDFK(VirtualVolume.PlacementRequest.Layer1Start);
 				end.i9eNVR8NDFK(VirtualVolume.PlacementRequest.Layer1End);
@@ -304,7 +304,7 @@ namespace BriveVel
 
 			// Remaining top-level children go last. BQ0NaXaR0dd and YWCNAEdrPEF are skipped, and
 			// iLWNAPfIY0G is skipped here and then added after them when kDANnwiMFlA is false.
-			foreach (VirtualChild baseChild in e6wNnsi9Z8i().ITaNm39Yw0A().RSiNV81Bu5i())
+			foreach (VirtualChild baseChild in Vv.ITaNm39Yw0A().RSiNV81Bu5i())
 			{
 				if (baseChild != BQ0NaXaR0dd() && baseChild != iLWNAPfIY0G() && baseChild != YWCNAEdrPEF())
 				{
@@ -323,11 +323,11 @@ namespace BriveVel
 		{
 			// Sorting by name gives a fixed order. Stream numbers listed in eXBNPr1jdVp are left
 			// out.
-			foreach (VirtualChild child in directory.RSiNV81Bu5i().OrderBy(c => c.NIINxkwJZ0t()))
+			foreach (VirtualChild child in directory.Children.OrderBy(c => c.Name))
 			{
 				if (child is VirtualFile)
 				{
-					int streamNumber = Blb.oujNkW2KPfQ(child.NIINxkwJZ0t());
+					int streamNumber = Blb.oujNkW2KPfQ(child.Name);
 					if (!eXBNPr1jdVp.Contains(streamNumber))
 					{
 						LvlNn8K7XBu(child, nodes);
@@ -360,7 +360,7 @@ namespace BriveVel
 				// that field unset.
 				byte[] mlbcHash = (mlbc != null) ? Model.ihKNnVW7DVL(mlbc.S7TZ3drrVrL()) : null;
 
-				return new AacsContentCertificate(counts, number, model.VHiNa9j6YlV(), pmsnHash, fidnHash, mlbcHash);
+				return new AacsContentCertificate(counts, number, model.BdmvBitrate, pmsnHash, fidnHash, mlbcHash);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -424,7 +424,7 @@ namespace BriveVel
 				byte[] fidnHash = Model.Qw6Nnt4T6Fp(fidn.S7TZ3drrVrL());
 				byte[] mlbcHash = (mlbc != null) ? Model.Qw6Nnt4T6Fp(mlbc.S7TZ3drrVrL()) : null;
 
-				return new AacsContentCertificate2(counts, number, model.VHiNa9j6YlV(), fidnHash, mlbcHash);
+				return new AacsContentCertificate2(counts, number, model.BdmvBitrate, fidnHash, mlbcHash);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]

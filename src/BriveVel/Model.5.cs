@@ -5,7 +5,7 @@ namespace BriveVel {
     using System.Xml.Linq;
 
     using TelleRia;
-    using ObmeLio;
+    using global::ObmeLio;
 
     internal partial class Model {
         private abstract class AacsPromiser : ISourcePromiser {

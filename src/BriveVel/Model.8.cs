@@ -31,16 +31,29 @@ namespace BriveVel
 
         partial class BDCounts
         {
+            private Collection<VirtualFile> QyuNYb1e7UY;
+
+            private ReadOnlyCollection<VirtualFile> VlXNYwZNDFZ;
+
+            // Segments and sectors of the files outside and inside the dotted area.
+            internal uint NoDotCount { get; private set; }
+
+            internal uint NoDotSectors { get; private set; }
+
+            internal uint DotCount { get; private set; }
+
+            internal uint DotSectors { get; private set; }
+
             internal ReadOnlyCollection<VirtualSegment> NoDots
             {
-                get { return uwwNY0yNSqw; }
-                private set { uwwNY0yNSqw = value; }
+                get { return readOnlySegments; }
+                private set { readOnlySegments = value; }
             }
 
             internal ReadOnlyCollection<VirtualSegment> Dots
             {
-                get { return VbxNYDI7WeS; }
-                private set { VbxNYDI7WeS = value; }
+                get { return readOnlyOtherSegments; }
+                private set { readOnlyOtherSegments = value; }
             }
 
             protected ReadOnlyCollection<VirtualFile> Files
@@ -55,10 +68,10 @@ namespace BriveVel
             /// </summary>
             internal BDCounts(Model model, Strategy strategy)
             {
-                this.rR2NYGMbBil = new Collection<VirtualSegment>();
-                this.NoDots = new ReadOnlyCollection<VirtualSegment>(rR2NYGMbBil);
-                this.CvgNYihOw6C = new Collection<VirtualSegment>();
-                this.Dots = new ReadOnlyCollection<VirtualSegment>(CvgNYihOw6C);
+                this.segments = new Collection<VirtualSegment>();
+                this.NoDots = new ReadOnlyCollection<VirtualSegment>(segments);
+                this.otherSegments = new Collection<VirtualSegment>();
+                this.Dots = new ReadOnlyCollection<VirtualSegment>(otherSegments);
                 this.QyuNYb1e7UY = new Collection<VirtualFile>();
                 this.Files = new ReadOnlyCollection<VirtualFile>(QyuNYb1e7UY);
 
@@ -71,10 +84,10 @@ namespace BriveVel
 
                 // For major version 1 or lower this node is never used, because the segment search
                 // below runs only when the version is above 1.
-                VirtualNode boundaryNode = model.VersionMajor <= 1u ? model.VolumeInstance.TerminalNode : model.VolumeInstance.BoundaryNode;
+                VirtualNode boundaryNode = model.BdmvBitrate <= 1u ? model.Vv.VolumeBreak : model.Vv.LayerBreak;
 
                 List<KeyValuePair<VirtualFile, string>> fileToDumpPath = new List<KeyValuePair<VirtualFile, string>>();
-                foreach (var t in model.SourceRoot.EnumerateChildrenRecursively())
+                foreach (var t in model.Vv.RootDirectory.EnumerateDescendants())
                 {
                     if (t is VirtualFile)
                     {
@@ -101,13 +114,13 @@ namespace BriveVel
                 foreach (var c in Files)
                 {
                     VirtualSegment second = null;
-                    if (model.VersionMajor > 1u)
+                    if (model.BdmvBitrate > 1u)
                     {
                         foreach (VirtualSegment d in c.vsegs)
                         {
                             // Keeps the first segment, in segment order, that starts at or after
                             // the boundary. Later matching segments are ignored.
-                            if (d.OffsetInVolume >= boundaryNode.OffsetInVolume && second == null)
+                            if (d.GetDisplayStart() >= boundaryNode.GetDisplayStart() && second == null)
                             {
                                 second = d;
                             }
@@ -117,7 +130,7 @@ namespace BriveVel
                     // Whole 96-sector units in the file. For example, 1,000,000 bytes is 488
                     // sectors, which gives 5 units. Any file under 196,608 bytes gives 0 and is
                     // left out of every list.
-                    uint index = (uint)(c.LengthInBytes / 2048ul) / 96;
+                    uint index = (uint)(c.sizeInBytes / 2048ul) / 96;
                     if (index == 0)
                     {
                         continue;
@@ -128,7 +141,7 @@ namespace BriveVel
                     {
                         // Units before the boundary, rounded up. For example, an offset of 200
                         // gives (200 + 95) / 96 = 3.
-                        u = (second.OffsetInFile + 95) / 96;
+                        u = (second.firstLba + 95) / 96;
                     }
                     // A file with no segment past the boundary counts wholly as NoDot, recorded by
                     // its first segment. A file that crosses the boundary counts as NoDot only if
@@ -137,13 +150,13 @@ namespace BriveVel
                     {
                         NoDotCount++;
                         NoDotSectors += index;
-                        rR2NYGMbBil.Add(c.vsegs[0]);
+                        segments.Add(c.vsegs[0]);
                     }
                     else if (u > 0)
                     {
                         NoDotCount++;
                         NoDotSectors += u;
-                        rR2NYGMbBil.Add(second);
+                        segments.Add(second);
                     }
 
                     // The units from the boundary onward count as Dot. For example, 5 units with u
@@ -152,7 +165,7 @@ namespace BriveVel
                     {
                         DotCount++;
                         DotSectors += (index - u);
-                        CvgNYihOw6C.Add(second);
+                        otherSegments.Add(second);
                     }
                 }
             }

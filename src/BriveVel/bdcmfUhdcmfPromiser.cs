@@ -24,7 +24,7 @@ namespace BriveVel
       /// "AACS" source or no AacsPromiser also throws. Only mpls entries that are
       /// VirtualPromiseFile with a BdcmfPromiser and a non-null set name produce a fileset.
       /// </summary>
-      internal static VirtualPromiseFile SerialVolumePromise(
+      internal static VirtualPromiseFile Create(
                                                             Model proto, 
                                                             VirtualDirectory directory, 
                                                             Collection<VirtualNode> mpls)
@@ -131,7 +131,7 @@ namespace BriveVel
           {
             if (node is VirtualFile) //if node is a file
             {
-              int ndx = Blb.BlbClipInfoYearMonth((node as VirtualFile).FileName());
+              int ndx = Blb.BlbClipInfoYearMonth((node as VirtualFile).Name());
               if (ndx < 0)
               {
                 throw new ArgumentException(Resources.ModelStringResourceManager.GetString("OperationException507"));
@@ -273,7 +273,7 @@ namespace BriveVel
             if (node is VirtualFile) //if node is a file
             {
               VirtualFile vf = node as VirtualFile;
-              int ndx = Blb.BlbClipInfoYearMonth(vf.FileName());
+              int ndx = Blb.BlbClipInfoYearMonth(vf.Name());
               if (ndx < 0)
               {
                 throw new ArgumentException(Resources.ModelStringResourceManager.GetString("OperationException507"));
@@ -283,7 +283,7 @@ namespace BriveVel
           }
           // Despite the variable name, the files are sorted by file name, which gives the navigate
           // entries a stable order.
-          var sortedByModificationNumberNodes = from e in cv orderby (e.FileName()) select e;
+          var sortedByModificationNumberNodes = from e in cv orderby (e.Name()) select e;
           Collection<VirtualFile> sortedCv = new Collection<VirtualFile>();
           foreach (VirtualFile vf in sortedByModificationNumberNodes)
           {
@@ -307,7 +307,7 @@ namespace BriveVel
           // sorted by name in the same way as above.
           if (cv.Count != 0)
           {
-            var sortedByModificationNumberCtlFiles = from e in cv orderby (e.FileName()) select e;
+            var sortedByModificationNumberCtlFiles = from e in cv orderby (e.Name()) select e;
             Collection<VirtualFile> sortedCtlFiles = new Collection<VirtualFile>();
             foreach (VirtualFile vf in sortedByModificationNumberCtlFiles)
             {
@@ -390,11 +390,11 @@ namespace BriveVel
         byte[] bytes = new System.Text.UTF8Encoding().GetBytes(s);
         // The length passed is the UTF-8 byte count, not the character count, so any multi-byte
         // characters are counted correctly.
-        return VirtualPromiseFile.AddNewPromiseFile(
+        return VirtualPromiseFile.CreateIn(
                                                    Resources.ModelStringResourceManager.GetString("OperationData257"),
                                                    directory, 
                                                    new BdcmfUhdcmfPromiser(null, bytes, (uint)bytes.Length, false));
-      } //End of SerialVolumePromise()
+      } //End of Create()
     }
   }
 }

@@ -333,7 +333,8 @@ namespace ObmeLio
 
         internal uint GetPartitionEnd() { return PartitionEndLocation; }
 
-        internal uint GetMetadataFilePosition() { return VolumeDescriptorSequenceSize; }
+        // Where the mirror of the metadata file lies, after the files.
+        internal uint GetMetadataFilePosition() { return LogicalVolumeFilesLength; }
 
         internal uint GetMetadataPartitionSize() { return LogicalVolumeDirectoryLength; }
 
@@ -357,9 +358,11 @@ namespace ObmeLio
 
         internal IByteStream ToStream() { return FileSystemImage; }
 
+        // Up to the first directory: the volume structures, then the file set descriptor and its
+        // terminator.
         internal static uint GetWriteVolumeDescriptorSequenceSize(bool utfSixteenCharSet)
         {
-            return ComputeVolumeSequenceInformationSize(utfSixteenCharSet);
+            return ComputeVolumeDescriptorSequenceSize(utfSixteenCharSet);
         }
 
         internal static uint GetDataStart(uint directoryCount, bool utfSixteenCharSet)

@@ -72,6 +72,10 @@ namespace ObmeLio
             {
                 (item as VirtualDirectory).Path = Owner.Volume.AddToDirectoryDictionary(item as VirtualDirectory);
             }
+            else
+            {
+                item.Path = Owner.Path + VirtualNodeDisplayMode.SlashCharacterStr + item.Name;
+            }
         }
 
         /// <summary>

@@ -670,7 +670,7 @@ namespace ObraRel
                 try
                 {
 
-                    Bdcmf.ExportBdcmf(ReportProgressEx, formBDCMF.textBox_import.Text, flag2, formBDCMF.textBox_export.Text, false, formBDCMF.comboBox_layerCount.SelectedIndex, formBDCMF.textBox_volume.Text, formBDCMF.textBox_isan.Text, formBDCMF.textBox_uri.Text, (BdcmfVersion)formBDCMF.comboBox_bdcmfVersion.SelectedIndex, (BDRegions)formBDCMF.comboBox_region.SelectedIndex, formBDCMF.textBox_studio.Text, formBDCMF.textBox_author.Text);
+                    Bdcmf.ExportBdcmf(ReportProgressEx, formBDCMF.textBox_import.Text, flag2, formBDCMF.textBox_export.Text, false, formBDCMF.comboBox_layerCount.SelectedIndex + 1, formBDCMF.textBox_volume.Text, formBDCMF.textBox_isan.Text, formBDCMF.textBox_uri.Text, (BdcmfVersion)formBDCMF.comboBox_bdcmfVersion.SelectedIndex, (BDRegions)formBDCMF.comboBox_region.SelectedIndex, formBDCMF.textBox_studio.Text, formBDCMF.textBox_author.Text);
                 }
                 catch (Exception exception)
                 {
@@ -710,7 +710,7 @@ namespace ObraRel
             var graphicMOM = new BDEditor.MOMParser.GraphicMOM();
             graphicMOM.ReadMUI(fileName);
             // Offsets of 54,000,000 PTS or more (600 seconds at 90 kHz) are rebased so the graphic
-            // starts at the same fixed PTS that is written as MOMStartPTS.
+            // starts at the same fixed PTS that is written as the stream's zero-frame PTS.
             if (graphicMOM.GetOffset() >= 54000000L)
                 graphicMOM.SetOffset(-54000000L + num);
             graphicMOM.Save();
@@ -720,8 +720,11 @@ namespace ObraRel
             var destFileName2 = Path.ChangeExtension(fileName, ".mom");
             File.Delete(destFileName);
             var array = new string[0];
-            // Every line is a name=value pair, the form MesReader reads; the muxer asks a PG
-            // stream for its type and its block count.
+            // Every line is a name=value pair, the form MesReader reads: version and type for the
+            // project and the clip item, stream type, block count and zero-frame PTS for the muxer,
+            // and the length under the key the project reads durations from.
+            StringUtils.AddStr(ref array, "version=200");
+            StringUtils.AddStr(ref array, "type=" + (byte)Muxer.Project.MesTypesEnum.RAW_PGS);
             StringUtils.AddStr(ref array, "H.STREAM_TYPE=0x90");
             var blockCount = graphicMOM.BlockCount;
             // A MOM with no blocks is still reported as one block, so NoOfMOM is never zero.
@@ -730,7 +733,7 @@ namespace ObraRel
             StringUtils.AddStr(ref array, "H.REAL_MUX_SIZE=" + blockCount);
             StringUtils.AddStr(ref array, "NoOfMOM=" + blockCount);
             StringUtils.AddStr(ref array, "NoOfMOMUnits=" + graphicMOM.UnitCount);
-            StringUtils.AddStr(ref array, "MOMStartPTS=" + num);
+            StringUtils.AddStr(ref array, btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(41282) + "=" + num);
             StringUtils.AddStr(ref array, "VideoFormat=" + videoFormat);
             // HD graphics (1080, 720) are 16:9 (code 3); SD ones are taken as 4:3 (code 2).
             StringUtils.AddStr(ref array, "AspectRatio=" + (videoFormat >= 4 ? 3 : 2));
@@ -738,7 +741,7 @@ namespace ObraRel
             // 1000/9 converts between them: 90000 PTS gives 10,000,000 ticks, which is one second.
             // The multiplication comes first to keep integer precision.
             var timeSpan = new TimeSpan((graphicMOM.GetLastPTS() - graphicMOM.GetOffset()) * 1000 / 9);
-            StringUtils.AddStr(ref array, "MOMLength=" + timeSpan);
+            StringUtils.AddStr(ref array, "13HIM0010=" + timeSpan);
             StringUtils.AddStr(ref array, "");
             // Both graphic times are written relative to the start PTS. With the rebased offset,
             // STCTimeForGraphic comes out as the offset minus 54,000,000.

@@ -59,6 +59,9 @@ namespace ObraRel.Tests
             var info = MediaStreamInfo.GetMediaStreamInfo(mes, true);
             Assert.IsType<IesStreamInfo>(info);
             Assert.Equal(2UL, info.PartsCount);
+            var clipItem = new Muxer.Project.InteractiveGraphicsClipItem { file_name = ies };
+            Assert.Equal(mes, clipItem.mes_file_name);
+            Assert.Equal(1U, clipItem.end_block);
 
             // Display set 1 (ICS, PDS, ODS, END) is shown at 300 s and decoded one 24 fps frame
             // earlier; only ICS and ODS carry a DTS.
@@ -103,14 +106,15 @@ namespace ObraRel.Tests
             Assert.NotNull(mes);
             Assert.NotNull(mom);
             var info = MediaStreamInfo.GetMediaStreamInfo(mes, true);
-            Assert.IsType<PesStreamInfo>(info);
+            Assert.Equal(131070, ((PesStreamInfo)info).ZeroFrameTS);
             Assert.Equal(1UL, info.PartsCount);
+            Assert.Equal(mes, new Muxer.Project.PresentationGraphicsClipItem { file_name = pg }.mes_file_name);
+            Assert.Equal(360000L, BDEditor.Utils.Times.GetMesDuration(mes));
             var reader = info.MesReader;
             Assert.Equal(4, reader.GetInt("VideoFormat"));
             Assert.Equal(3, reader.GetInt("AspectRatio"));
             Assert.Equal(1920, reader.GetInt("HorzRes"));
             Assert.Equal(90000L, reader.GetInt64("STCTimeForGraphic"));
-            Assert.Equal("00:00:04", reader.GetValue("MOMLength"));
 
             // The first unit at 601 s is moved to 131070 + 1 s; the end marker takes the largest
             // PTS, 4 s later.

@@ -26,17 +26,18 @@ namespace ObraRel.Tests
             return ((long)mom[at] << 32) | BitConverter.ToUInt32(mom, at + 1);
         }
 
-        // One record per access unit plus the closing record; every stream starts at the muxer's 131070.
+        // One record per access unit plus the closing record; every stream starts at the muxer's 131070,
+        // and its MES says what the muxer needs to know of it.
         [Theory]
-        [InlineData("mpeg2.m2v", 16)]
-        [InlineData("avc.264", 16)]
-        [InlineData("ac3.ac3", 17)]
-        [InlineData("eac3.ec3", 17)]
-        [InlineData("dts.dts", 48)]
-        [InlineData("wav.wav", 51)]
-        [InlineData("w64.w64", 52)]
-        [InlineData("truehd.thd", 617)]
-        public void GenerateMOMWritesThePairBesideTheStream(string name, int records)
+        [InlineData("mpeg2.m2v", 16, 0x02)]
+        [InlineData("avc.264", 16, 0x1B)]
+        [InlineData("ac3.ac3", 17, 0x81)]
+        [InlineData("eac3.ec3", 17, 0xA1)]
+        [InlineData("dts.dts", 48, 0x82)]
+        [InlineData("wav.wav", 51, 0x80)]
+        [InlineData("w64.w64", 52, 0x80)]
+        [InlineData("truehd.thd", 617, 0x83)]
+        public void GenerateMOMWritesThePairBesideTheStream(string name, int records, int streamType)
         {
             string file = name == "truehd.thd" ? Copy(name, "truehd.ac3") : Copy(name);
 
@@ -47,7 +48,16 @@ namespace ObraRel.Tests
             Assert.Equal(records, (mom.Length - 7) / 25);
             Assert.Equal(0, (mom.Length - 7) % 25);
             Assert.Equal(131070L, Pts(mom, 0));
-            Assert.True(File.Exists(file + ".mes"));
+
+            // The MES is read the way the muxer reads it: its stream type, and its block count, which
+            // must be the number of group starts (record type 1) in the MOM.
+            var mes = new Muxer.TransportStream.MesReader(file + ".mes");
+            int groups = 0;
+            for (int i = 0; i < records; i++)
+                if (mom[7 + 25 * i] >> 4 == 1)
+                    groups++;
+            Assert.Equal(streamType, mes.GetInt("H.STREAM_TYPE"));
+            Assert.Equal(groups, mes.GetInt("H.REAL_MUX_SIZE"));
         }
 
         [Theory]

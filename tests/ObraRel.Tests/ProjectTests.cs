@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using BDEditor.Project;
@@ -112,8 +113,13 @@ namespace ObraRel.Tests
             var project = Fill();
             var file = Path.Combine(dir, "sample.mfl");
 
+            var log = new List<string>();
             BBProjectSaver.Save(project, file, null, null);
-            var loaded = BBProjectSaver.Load(file, null, true, true);
+            var loaded = BBProjectSaver.Load(file, (id, text, r, g, b, bold, always) => log.Add(text), true, true);
+
+            // Load hashes what it read against the signature Save wrote: any field that does not
+            // come back as it was saved shows as a damaged project.
+            Assert.DoesNotContain(log, text => text.StartsWith(BDEditor.Constants.LogError.PROJINTEGRITYERR));
 
             Assert.Equal(project.ProjectInfo.BDVersion, loaded.ProjectInfo.BDVersion);
             Assert.Equal(project.ProjectInfo.MaxID, loaded.ProjectInfo.MaxID);
@@ -124,6 +130,8 @@ namespace ObraRel.Tests
             Assert.Equal(project.PlayLists.PList[0].PlayItems[0].ClipID, loaded.PlayLists.PList[0].PlayItems[0].ClipID);
             Assert.Equal(project.IndexFile.Titles[0].Object, loaded.IndexFile.Titles[0].Object);
             Assert.Equal(project.MovieObjects.Length, loaded.MovieObjects.Length);
+            Assert.Equal(project.MovieObjects[0].MenuCall, loaded.MovieObjects[0].MenuCall);
+            Assert.Equal(project.MovieObjects[0].TitleSearch, loaded.MovieObjects[0].TitleSearch);
         }
 
         [Fact]

@@ -116,8 +116,8 @@ namespace BDEditor.Project
             set
             {
                 if (value == MOFlags.Disabled)
-                    m_menuCall = false;
-                else m_menuCall = true;
+                    m_menuCall = true;
+                else m_menuCall = false;
             }
         }
         private bool ShouldSerializeMenuCall()
@@ -140,8 +140,8 @@ namespace BDEditor.Project
             set
             {
                 if (value == MOFlags.Disabled)
-                    m_titleSearch = false;
-                else m_titleSearch = true;
+                    m_titleSearch = true;
+                else m_titleSearch = false;
             }
         }
         private bool ShouldSerializeTitleSearch()

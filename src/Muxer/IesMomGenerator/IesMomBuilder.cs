@@ -101,6 +101,8 @@ namespace Muxer.IesMomGenerator
             {
                 File.WriteAllLines(mesName, new string[]
                 {
+                    "version=200",
+                    "type=" + (byte)Project.MesTypesEnum.RAW_PGS,
                     "H.STREAM_TYPE=0x91",
                     "H.REAL_MUX_SIZE=" + sets,
                 });

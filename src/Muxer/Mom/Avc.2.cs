@@ -950,14 +950,14 @@ namespace Muxer.Mom
                             // duration of 3003 gives index 2. A duration of zero would raise a
                             // divide-by-zero error, which the general catch records.
                             BPyrDetector.GOPNum = frame.Pts / (long)(ulong)frame.HspBW31jpl() - 1L;
-                            if (frame.JW7BBeUFmv > pkrUTuGvVc)
+                            if (frame.Fov_fix > pkrUTuGvVc)
                             {
-                                pkrUTuGvVc = frame.JW7BBeUFmv;
+                                pkrUTuGvVc = frame.Fov_fix;
                             }
 
                             // A run of more than 3 B-frames is logged. The reported value is the
                             // largest run seen so far, not this frame's.
-                            if (frame.JW7BBeUFmv > 3.0)
+                            if (frame.Fov_fix > 3.0)
                             {
                                 Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_B_frames, "NumberOfBFramesInAContigousSequenceText", pkrUTuGvVc, (int)gopIndex + 1, 3));
                                 lxPUEaBiUO = false;

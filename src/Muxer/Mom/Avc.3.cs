@@ -519,19 +519,15 @@ namespace Muxer.Mom
                 public bool IsGopStart;
                 public long Size;
                 public bool NeVBGneyji;
-                public double JW7BBeUFmv;
-                public long PicDataPos, MOMPktPos;
                 public bool IsEndSequence, NotFirstInStream;
                 public int NoSHPb;
                 public double Fov_fix;
-                public struct view_info { public byte num_views_minus1; }
-                public view_info dof;
 
-                public long GetPTS() { return Pts; }
+                // The display order of the picture within its group: its pic_order_cnt_lsb.
+                public long GetPTS() { return SliceHeader == null ? 0 : (long)SliceHeader.pic_order_cnt_lsb; }
 
-                public long HspBW31jpl() { return (long)Duration; }
-
-                public byte SPSsize() { return 0; }
+                // A picture lasts as many clock ticks as it has fields.
+                public long HspBW31jpl() { return GetFieldCount(); }
 
 
                 [MethodImpl(MethodImplOptions.NoInlining)]

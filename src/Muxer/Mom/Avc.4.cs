@@ -33,7 +33,7 @@ namespace Muxer.Mom
                 }
 
                 private int j2NBzrRo8h;
-                private long lQFBjrlyuj, cpbBaseTime, nextDecodeTime;
+                private long lQFBjrlyuj;
 
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 private bool IsSPS(FrameNals c)
@@ -68,7 +68,7 @@ namespace Muxer.Mom
                             // The top three bits of the first NAL's first byte become the layer
                             // id. MakeGOPs treats ids below 2 as base pictures, and 7 is checked
                             // as a special leading pair.
-                            currentFrameNals.layer_id = (byte)(currentFrameNals.nal_units[0].nal_ref_idc);
+                            currentFrameNals.layer_id = (byte)(currentFrameNals.nal_units[0].Reader.buffer[0] >> 5);
                             currentFrameNals.containSPS = IsSPS(currentFrameNals);
                             // Only the last NAL of a frame is checked, so an end code (type 10 or
                             // 11) ends the sequence only when it closes the frame.
@@ -150,23 +150,13 @@ namespace Muxer.Mom
                             frame_info frame_info = ParseFrame(frameNals.nal_units, vui, ref j2NBzrRo8h, frameNals.containSPS);
                             frame_info.Size = frameNals.HeaderPosition;
                             frame_info.StartPosition = frameNals.StreamPos;
-                            // Times in clock ticks from the HRD: removal after the last buffering
-                            // period, output after removal. Without picture timing the frames follow
-                            // each other in decode order.
-                            sei_rbsp timing = frame_info.SeiList == null ? null : frame_info.SeiList.Find(sei => sei.HasPicTiming);
-                            frame_info.Duration = frame_info.GetFieldCount();
-                            frame_info.Dts = timing == null ? nextDecodeTime : cpbBaseTime + (long)timing.CpbRemovalDelay;
-                            frame_info.Pts = frame_info.Dts + (long)frame_info.GetDpbOutputDelay();
-                            if (frame_info.SeiList != null && frame_info.SeiList.Exists(sei => sei.Messages.Exists(m => m.BufferingPeriod != null)))
-                                cpbBaseTime = frame_info.Dts;
-                            nextDecodeTime = frame_info.Dts + (long)frame_info.Duration;
                             frame_info.IsEndSequence = frameNals.IsEndSequence;
-                            byte SPSsize = frame_info.SPSsize();
+                            byte SPSsize = frame_info.GetFieldCount();
                             j2NBzrRo8h += SPSsize;
-                            frame_info.PicDataPos = lQFBjrlyuj + streamPos;
+                            frame_info.Dts = lQFBjrlyuj + streamPos;
                             frame_info.NoSHPb = frameNals.NoSHPb;
                             // After the first frame, its offset is folded into lQFBjrlyuj, which
-                            // shifts PicDataPos for every later frame.
+                            // shifts Dts for every later frame.
                             if (k == 0)
                             {
                                 lQFBjrlyuj += streamPos;
@@ -176,7 +166,7 @@ namespace Muxer.Mom
                             // The same grouping as NoSHPb, counted in frames. Field pictures
                             // (pic_struct 1 or 2) count as half. For example, two fields and one
                             // frame after a base picture give Fov_fix 2.0.
-                            if (frame_info.dof.num_views_minus1 < 2)
+                            if (frame_info.AccessUnitDelimiter.primary_pic_type < 2)
                             {
                                 firstFrameReflist[lastBaseIndex].Fov_fix = pendingFrames;
                                 lastBaseIndex = k;
@@ -206,8 +196,8 @@ namespace Muxer.Mom
                         {
                             // Each follower takes 2 bytes, or 6 when pic_struct is 7 or above,
                             // plus 2 for the frame itself. For example, NoSHPb 4 with pic_struct 7
-                            // gives PicDataPos + 26, and -1 gives PicDataPos + 0.
-                            result[m].MOMPktPos = result[m].PicDataPos + (long)((result[m].NoSHPb * ((result[m].pic_struct >= 7 && result[m].NoSHPb != -1) ? 3 : 1) + 1) * 2);
+                            // gives Dts + 26, and -1 gives Dts + 0.
+                            result[m].Pts = result[m].Dts + (long)((result[m].NoSHPb * ((result[m].pic_struct >= 7 && result[m].NoSHPb != -1) ? 3 : 1) + 1) * 2);
                         }
 
                         // Frames with more than two views are taken in pairs. If the first of a
@@ -216,7 +206,7 @@ namespace Muxer.Mom
                         bool pairOpen = false;
                         for (int n = 0; n < result.Length; n++)
                         {
-                            if (result[n].dof.num_views_minus1 == 0 || result[n].dof.num_views_minus1 == 1)
+                            if (result[n].AccessUnitDelimiter.primary_pic_type == 0 || result[n].AccessUnitDelimiter.primary_pic_type == 1)
                             {
                                 pairOpen = false;
                             }
@@ -224,9 +214,9 @@ namespace Muxer.Mom
                             {
                                 if (result[n - 1].GetPTS() > result[n].GetPTS())
                                 {
-                                    long mOMPktPos = result[n - 1].MOMPktPos;
-                                    result[n - 1].MOMPktPos = result[n].MOMPktPos;
-                                    result[n].MOMPktPos = mOMPktPos;
+                                    long mOMPktPos = result[n - 1].Pts;
+                                    result[n - 1].Pts = result[n].Pts;
+                                    result[n].Pts = mOMPktPos;
                                     result[0].NotFirstInStream = true;
                                 }
 

@@ -89,6 +89,7 @@ public partial class Avc : MediaFile
             public byte colour_plane_id;
             public ulong frame_num;
             public bool field_pic_flag;
+            public ulong pic_order_cnt_lsb;
 
             public slice_header(nal_unit c, seq_parameter_set_rbsp active_sps)
             {
@@ -122,6 +123,13 @@ public partial class Avc : MediaFile
                 frame_num = c.Reader.GetBits((byte)(active_sps.log2_max_frame_num_minus4 + 4));
                 if (!active_sps.frame_mbs_only_flag)
                     field_pic_flag = c.Reader.GetBits(1) == 1;
+                // bottom_field_flag and idr_pic_id are passed over to reach the picture order count.
+                if (field_pic_flag)
+                    c.Reader.GetBits(1);
+                if (c.nal_unit_type == 5)
+                    c.Reader.GetUe();
+                if (active_sps.pic_order_cnt_type == 0)
+                    pic_order_cnt_lsb = c.Reader.GetBits((byte)(active_sps.log2_max_pic_order_cnt_lsb_minus4 + 4));
             }
 
             /// <summary>

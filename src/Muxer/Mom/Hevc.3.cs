@@ -1,6 +1,5 @@
 #pragma warning disable 612
 
-using Muxer.AOM;
 using System;
 using System.Drawing;
 using System.IO;
@@ -15,6 +14,21 @@ namespace Muxer.Mom
 
         private partial class video_sequence
         {
+            // Stream facts the main loop gathers from the first GOP and over the run.
+            public int video_format, aspect_ratio_idc;
+            private int video_width, video_height, sar_idc, frame_buffer;
+            private bool video_format_detected, aspect_ratio_correct = true, frame_rate_correct = true, interlaced_source, first_sequence_segment;
+            private ulong pic_width, pic_height, chroma_format_idc, max_dec_frame_buffering, max_num_reorder_frames, max_bit_rate, max_MB_Processing_rate, pts_shift;
+            private ushort sar_width, sar_height;
+            private byte pic_struct, initial_cpb_removal_delay_length_minus1, cpb_removal_delay_length_minus1, dpb_output_delay_length_minus1, time_offset_length;
+            private double max_time_offset;
+            private bool pts_shift_written, correct_mpeg4_mux = true, GOP_was_first_time = true, GOP_closed_gop = true, All_sequences_closed_gop, something_wrong_;
+            private bool dove_exist, dovirpu_exist;
+            private ST2094_10_data dove;
+            private byte[] dovirpu;
+            private ulong[] HEVC_Frame_Info_curr_PTS = new ulong[0];
+            private int pic_order_cnt_val, prev_tid0_pic_order_cnt;
+
             [MethodImpl(MethodImplOptions.NoInlining)]
             public void Parse(BufferedStream fs, BinaryWriter fout, StreamWriter fmc, Options pm, String display_order_file, SpiReader Spi)
             {
@@ -23,7 +37,7 @@ namespace Muxer.Mom
 
                 if (fmc != null)
                 {
-                    f_dump = new FileStream(file_name + StringDecoder.Get(89902), FileMode.Create, FileAccess.Write, FileShare.Read);
+                    f_dump = new FileStream(FileRoot + StringDecoder.Get(89902), FileMode.Create, FileAccess.Write, FileShare.Read);
                     sw_dump = new StreamWriter(new BufferedStream(f_dump, 65536));
                     sw_dump.WriteLine(StringDecoder.Get(102194));
                 }
@@ -50,16 +64,16 @@ namespace Muxer.Mom
 
                     do
                     {
-                        fi = gm.New(out more_data);
+                        fi = gm.ReadGop(out more_data);
 
-                        GOPCount++;
+                        gopCounter++;
 
                         if (fi[fi.Length - 1].closed_gop)
                             number_of_gop_with_closed_gop++;
 
-                        TotalFieldCount += fi.Length;
-                        if (fi.Length > MaxGOPLength)
-                            MaxGOPLength = fi.Length;
+                        frameCounter += fi.Length;
+                        if (fi.Length > GopSize)
+                            GopSize = fi.Length;
 
                         number_of_sequence_in_current_segment = 0;
 
@@ -67,16 +81,17 @@ namespace Muxer.Mom
                         // first_sequence_segment is set at the end of this block.
                         if (!first_sequence_segment)
                         {
-                            sps = fi[0].sps;
-                            pps = fi[0].pps;
+                            activeSps = fi[0].sps;
+                            activePps = fi[0].pps;
+                            StartTimeCode = fi[0].GetTime();
                             chroma_format_idc = fi[0].sps.chroma_format_idc;
                             pic_width = fi[0].sps.pic_width_in_luma_samples;
                             pic_height = fi[0].sps.pic_height_in_luma_samples;
                             pic_struct = fi[0].pic_struct;
                             if (fi[0].GetHdrMetadata() != null)
                             {
-                                hdr_metadata_exist = true;
-                                hdr_metadata = fi[0].GetHdrMetadata();
+                                HDR10PlusDetected = true;
+                                HDR10PlusData = fi[0].GetHdrMetadata();
                             }
                             if (fi[0].GetDove() != null)
                             {
@@ -90,7 +105,7 @@ namespace Muxer.Mom
                             }
                             if (fi[0].sps.vui_parameters_present_flag == 0 && fi[0].vps == null)
                             {
-                                errors.Add(new FieldNotPresentButNeedForCalculateLogItem(StringDecoder.Get(104212)));
+                                ErrorList.Add(new FieldNotPresentButNeedForCalculateLogItem(StringDecoder.Get(104212)));
                             }
                             // An empty VUI is put in place so the later reads of time_scale and
                             // aspect fields do not fail on streams without one.
@@ -100,49 +115,49 @@ namespace Muxer.Mom
                             }
                             if (fi[0].sps.vui_parameters_present_flag != 0)
                             {
-                                timescale = fi[0].sps.vui.num_units_in_tick * 90000;
-                                num_units_in_tick = fi[0].sps.vui.time_scale * 2;
+                                frameRateTicks = fi[0].sps.vui.vui_num_units_in_tick * 90000;
+                                frameRateUnits = fi[0].sps.vui.vui_time_scale * 2;
                             }
-                            if (num_units_in_tick == 0 && fi[0].vps != null)
+                            if (frameRateUnits == 0 && fi[0].vps != null)
                             {
-                                timescale = fi[0].vps.num_units_in_tick * 90000;
-                                num_units_in_tick = fi[0].vps.time_scale * 2;
+                                frameRateTicks = fi[0].vps.vps_num_units_in_tick * 90000;
+                                frameRateUnits = fi[0].vps.vps_time_scale * 2;
                             }
-                            // Keeps num_units_in_tick non-zero when neither the SPS nor the VPS
+                            // Keeps frameRateUnits non-zero when neither the SPS nor the VPS
                             // provides timing, so it can be used as a divisor.
-                            if (num_units_in_tick == 0)
-                                num_units_in_tick = 1;
-                            dts_shift = fi[0].dts;
+                            if (frameRateUnits == 0)
+                                frameRateUnits = 1;
+                            firstPts = fi[0].dts;
                             frame_buffer = fi[0].GetFrameBuffer();
                             if (fi[0].sps.vui_parameters_present_flag != 0 && fi[0].sps.vui != null)
                             {
                                 max_dec_frame_buffering = fi[0].sps.vui.max_dec_frame_buffering;
                                 max_num_reorder_frames = fi[0].sps.vui.max_num_reorder_frames;
                             }
-                            color_bits = (int)fi[0].sps.bit_depth_luma_minus8 + 8;
-                            progressive_source = fi[0].sps.profile_tier_level.general_progressive_source_flag != 0;
-                            interlaced_source = fi[0].sps.profile_tier_level.general_interlaced_source_flag != 0;
+                            OutputBitDepth = (int)fi[0].sps.bit_depth_luma_minus8 + 8;
+                            ProgressiveSequence = fi[0].sps.profile_tier_level_data.general_progressive_source_flag != 0;
+                            interlaced_source = fi[0].sps.profile_tier_level_data.general_interlaced_source_flag != 0;
                             // If neither source flag is set, the stream is treated as progressive.
                             if (interlaced_source == false)
-                                progressive_source = true;
-                            if (video_format == 0 && pic_height == 2160 && progressive_source == true)
+                                ProgressiveSequence = true;
+                            if (video_format == 0 && pic_height == 2160 && ProgressiveSequence == true)
                             {
                                 video_format = 8;
                                 video_format_detected = true;
                             }
-                            if (video_format == 0 && pic_height == 1080 && progressive_source == true)
+                            if (video_format == 0 && pic_height == 1080 && ProgressiveSequence == true)
                             {
                                 video_format = 6;
                                 video_format_detected = true;
                             }
                             video_width = (int)pic_width;
                             video_height = (int)pic_height;
-                            int timeScale = (int)fi[0].sps.vui.time_scale;
-                            int numUnitsInTick = (int)fi[0].sps.vui.num_units_in_tick;
+                            int timeScale = (int)fi[0].sps.vui.vui_time_scale;
+                            int numUnitsInTick = (int)fi[0].sps.vui.vui_num_units_in_tick;
                             if (fi[0].sps.vui_parameters_present_flag == 0 && fi[0].vps != null)
                             {
-                                timeScale = (int)fi[0].vps.time_scale;
-                                numUnitsInTick = (int)fi[0].vps.num_units_in_tick;
+                                timeScale = (int)fi[0].vps.vps_time_scale;
+                                numUnitsInTick = (int)fi[0].vps.vps_num_units_in_tick;
                             }
                             if (numUnitsInTick != 0)
                                 rate = (float)timeScale / numUnitsInTick;
@@ -150,51 +165,51 @@ namespace Muxer.Mom
                             // 10. An unknown rate falls back to code 1 and is logged.
                             if (rate > 23.975024627685546 && rate < 23.977024627685548)
                             {
-                                frame_rate = 1;
+                                FrameRate = 1;
                             }
                             else if (rate > 23.999 && rate < 24.001)
                             {
-                                frame_rate = 2;
+                                FrameRate = 2;
                             }
                             else if (rate > 24.999 && rate < 25.001)
                             {
-                                frame_rate = 3;
+                                FrameRate = 3;
                             }
                             else if (rate > 29.969029830932616 && rate < 29.97102983093262)
                             {
-                                frame_rate = 4;
+                                FrameRate = 4;
                             }
                             else if (rate > 29.999 && rate < 30.001)
                             {
-                                frame_rate = 5;
+                                FrameRate = 5;
                             }
                             else if (rate > 49.999 && rate < 50.001)
                             {
-                                frame_rate = 6;
+                                FrameRate = 6;
                             }
                             else if (rate > 59.93905966186524 && rate < 59.94105966186523)
                             {
-                                frame_rate = 7;
+                                FrameRate = 7;
                             }
                             else if (rate > 59.999 && rate < 60.001)
                             {
-                                frame_rate = 8;
+                                FrameRate = 8;
                             }
                             else if (rate > 99.999 && rate < 100.001)
                             {
-                                frame_rate = 9;
+                                FrameRate = 9;
                             }
                             else if (rate > 119.999 && rate < 120.001)
                             {
-                                frame_rate = 10;
+                                FrameRate = 10;
                             }
                             else
                             {
-                                frame_rate = 1;
+                                FrameRate = 1;
                                 frame_rate_correct = false;
-                                errors.Add(new IndefiniteValueForFieldLogItem(pm.HEVCOptions.IndefiniteValueForField.frame_rate, StringDecoder.Get(232), FrameRateText(frame_rate), 1,
-                                    new NameValue(StringDecoder.Get(102788), fi[0].sps.vui.time_scale),
-                                    new NameValue(StringDecoder.Get(102840), fi[0].sps.vui.num_units_in_tick)));
+                                ErrorList.Add(new IndefiniteValueForFieldLogItem(pm.HEVCOptions.IndefiniteValueForField.frame_rate, StringDecoder.Get(232), FrameRateText(FrameRate), 1,
+                                    new NameValue(StringDecoder.Get(102788), fi[0].sps.vui.vui_time_scale),
+                                    new NameValue(StringDecoder.Get(102840), fi[0].sps.vui.vui_num_units_in_tick)));
                             }
                             if (fi[0].sps.vui.aspect_ratio_info_present_flag)
                             {
@@ -230,7 +245,7 @@ namespace Muxer.Mom
                                                 {
                                                     aspect_ratio_idc = 3;
                                                     aspect_ratio_correct = false;
-                                                    errors.Add(new IndefiniteValueForFieldLogItem(pm.AVCOptions.IndefiniteValueForField.aspect_ration, StringDecoder.Get(102906), AspectRatioText(aspect_ratio_idc), 1,
+                                                    ErrorList.Add(new IndefiniteValueForFieldLogItem(pm.AVCOptions.IndefiniteValueForField.aspect_ration, StringDecoder.Get(102906), AspectRatioText(aspect_ratio_idc), 1,
                                                         new NameValue(StringDecoder.Get(820), VideoFormatText(video_format)),
                                                         new NameValue(StringDecoder.Get(102936), fi[0].sps.vui.aspect_ratio_idc)));
                                                     break;
@@ -255,7 +270,7 @@ namespace Muxer.Mom
                                                 {
                                                     aspect_ratio_idc = 3;
                                                     aspect_ratio_correct = false;
-                                                    errors.Add(new IndefiniteValueForFieldLogItem(pm.AVCOptions.IndefiniteValueForField.aspect_ration, StringDecoder.Get(102906), AspectRatioText(aspect_ratio_idc), 1,
+                                                    ErrorList.Add(new IndefiniteValueForFieldLogItem(pm.AVCOptions.IndefiniteValueForField.aspect_ration, StringDecoder.Get(102906), AspectRatioText(aspect_ratio_idc), 1,
                                                         new NameValue(StringDecoder.Get(820), VideoFormatText(video_format)),
                                                         new NameValue(StringDecoder.Get(102936), fi[0].sps.vui.aspect_ratio_idc)));
                                                     break;
@@ -271,7 +286,7 @@ namespace Muxer.Mom
                                         {
                                             aspect_ratio_idc = 3;
                                             aspect_ratio_correct = false;
-                                            errors.Add(new IndefiniteValueForFieldLogItem(pm.AVCOptions.IndefiniteValueForField.aspect_ration, StringDecoder.Get(102906), AspectRatioText(aspect_ratio_idc), 1,
+                                            ErrorList.Add(new IndefiniteValueForFieldLogItem(pm.AVCOptions.IndefiniteValueForField.aspect_ration, StringDecoder.Get(102906), AspectRatioText(aspect_ratio_idc), 1,
                                                 new NameValue(StringDecoder.Get(820), VideoFormatText(video_format)),
                                                 new NameValue(StringDecoder.Get(102936), fi[0].sps.vui.aspect_ratio_idc)));
                                         }
@@ -288,7 +303,7 @@ namespace Muxer.Mom
                                             {
                                                 aspect_ratio_idc = 3;
                                                 aspect_ratio_correct = false;
-                                                errors.Add(new IndefiniteValueForFieldLogItem(pm.AVCOptions.IndefiniteValueForField.aspect_ration, StringDecoder.Get(848), AspectRatioText(aspect_ratio_idc), 1,
+                                                ErrorList.Add(new IndefiniteValueForFieldLogItem(pm.AVCOptions.IndefiniteValueForField.aspect_ration, StringDecoder.Get(848), AspectRatioText(aspect_ratio_idc), 1,
                                                     new NameValue(StringDecoder.Get(820), VideoFormatText(video_format)),
                                                     new NameValue(StringDecoder.Get(102936), fi[0].sps.vui.aspect_ratio_idc)));
                                             }
@@ -303,7 +318,7 @@ namespace Muxer.Mom
                                             {
                                                 aspect_ratio_idc = 3;
                                                 aspect_ratio_correct = false;
-                                                errors.Add(new IndefiniteValueForFieldLogItem(pm.AVCOptions.IndefiniteValueForField.aspect_ration, StringDecoder.Get(848), AspectRatioText(aspect_ratio_idc), 1,
+                                                ErrorList.Add(new IndefiniteValueForFieldLogItem(pm.AVCOptions.IndefiniteValueForField.aspect_ration, StringDecoder.Get(848), AspectRatioText(aspect_ratio_idc), 1,
                                                     new NameValue(StringDecoder.Get(820), VideoFormatText(video_format)),
                                                     new NameValue(StringDecoder.Get(102936), fi[0].sps.vui.aspect_ratio_idc)));
                                             }
@@ -317,7 +332,7 @@ namespace Muxer.Mom
                                 // infinity or NaN without throwing, so the else branch logs again.
                                 if (video_width == 0 || video_height == 0)
                                 {
-                                    errors.Add(new AspectRatioMissingLogItem(false, gop_index));
+                                    ErrorList.Add(new AspectRatioMissingLogItem(false, gop_index));
                                     aspect_ratio_idc = 3;
                                     aspect_ratio_correct = false;
                                 }
@@ -329,16 +344,16 @@ namespace Muxer.Mom
                                 }
                                 else
                                 {
-                                    errors.Add(new AspectRatioMissingLogItem(false, gop_index));
+                                    ErrorList.Add(new AspectRatioMissingLogItem(false, gop_index));
                                     aspect_ratio_idc = 3;
                                     aspect_ratio_correct = false;
                                 }
                             }
-                            if (fi[0].sps.profile_tier_level != null)
+                            if (fi[0].sps.profile_tier_level_data != null)
                             {
-                                max_bit_rate = fi[0].sps.profile_tier_level.max_bit_rate;
-                                cbp_size = fi[0].sps.profile_tier_level.cpb_size;
-                                max_MB_Processing_rate = fi[0].sps.profile_tier_level.max_luma_sample_rate;
+                                max_bit_rate = fi[0].sps.profile_tier_level_data.max_bit_rate;
+                                CpbSize = fi[0].sps.profile_tier_level_data.cpb_size;
+                                max_MB_Processing_rate = fi[0].sps.profile_tier_level_data.max_luma_sample_rate;
                             }
                             fi[0].sps.GetHrdDelayLengths(out initial_cpb_removal_delay_length_minus1, out cpb_removal_delay_length_minus1, out dpb_output_delay_length_minus1, out time_offset_length);
                             first_sequence_segment = true;
@@ -370,10 +385,10 @@ namespace Muxer.Mom
                             frame_info current = fi[i];
 
                             if (i != fi.Length - 1)
-                                next_sub_gop_type = fi[i + 1].slice_header.slice_type;
+                                next_sub_gop_type = fi[i + 1].lastVclUnit.slice_type;
 
                             if (i != 0)
-                                prev_sub_gop_type = fi[i - 1].slice_header.slice_type;
+                                prev_sub_gop_type = fi[i - 1].lastVclUnit.slice_type;
 
                             if (pm.HEVCOptions.ShiftDTSForBPyramides)
                             {
@@ -385,28 +400,28 @@ namespace Muxer.Mom
                                     // The DTS is rebuilt from the POC-derived decode index, as
                                     // (index + 1) * frame duration. For example, index 2 with a
                                     // duration of 3754 gives 11262.
-                                    shift_info.dts_index = GetDtsIndex(current, (int)(current_sps.log2_max_pic_order_cnt_lsb_minus4 + 4));
-                                    current.dts = shift_info.dts_index * current.FrameDuration() + current.FrameDuration();
+                                    bPyrDetection.Last = CalculatePoc(current, (int)(current_sps.log2_max_pic_order_cnt_lsb_minus4 + 4));
+                                    current.dts = bPyrDetection.Last * current.FrameDuration() + current.FrameDuration();
                                 }
                                 else
-                                    shift_info.dts_index = current.dts / current.FrameDuration() - 1;
+                                    bPyrDetection.Last = current.dts / current.FrameDuration() - 1;
                             }
 
-                            if (current.pic_type_not_same && !errors.IsInList(typeof(PicTypeNotSameLogItem)))
-                                errors.Add(new PicTypeNotSameLogItem(false, gop_index));
+                            if (current.pic_type_not_same && !ErrorList.IsInList(typeof(PicTypeNotSameLogItem)))
+                                ErrorList.Add(new PicTypeNotSameLogItem(false, gop_index));
 
-                            if (current.aud_missing && !errors.IsInList(typeof(AUDUnitMissingLogItem)))
-                                errors.Add(new AUDUnitMissingLogItem(false, gop_index));
+                            if (current.aud_missing && !ErrorList.IsInList(typeof(AUDUnitMissingLogItem)))
+                                ErrorList.Add(new AUDUnitMissingLogItem(false, gop_index));
 
-                            if (current.open_gop && !errors.IsInList(typeof(OpenGOPLogItem)))
-                                errors.Add(new OpenGOPLogItem(false, gop_index));
+                            if (current.open_gop && !ErrorList.IsInList(typeof(OpenGOPLogItem)))
+                                ErrorList.Add(new OpenGOPLogItem(false, gop_index));
 
                             // A missing rate is logged once and then assumed to be 23.976, which
                             // also sizes the FIFO.
-                            if (rate == 0 && !errors.IsInList(typeof(FrameRateMissingLogItem)))
+                            if (rate == 0 && !ErrorList.IsInList(typeof(FrameRateMissingLogItem)))
                             {
                                 rate = 23.976f;
-                                errors.Add(new FrameRateMissingLogItem(false, gop_index));
+                                ErrorList.Add(new FrameRateMissingLogItem(false, gop_index));
                             }
 
                             if (current.time_offset > max_time_offset)
@@ -417,21 +432,21 @@ namespace Muxer.Mom
                                 correct_mpeg4_mux = false;
 
                             // If no timing was found at all, fixed fallback values are used.
-                            if (timescale == 0 && num_units_in_tick == 1)
+                            if (frameRateTicks == 0 && frameRateUnits == 1)
                             {
-                                timescale = 24000000000;
-                                num_units_in_tick = 12787213;
+                                frameRateTicks = 24000000000;
+                                frameRateUnits = 12787213;
                             }
 
                             GOP_was_first_time = false;
 
                             if (pts_shift > 0)
-                                pts = ToShiftedTimestamp(current.pts + number_of_sequence_in_current_segment + pts_diff, (long)pts_shift);
+                                pts = GetDtsLimit(current.pts + number_of_sequence_in_current_segment + pts_diff, (long)pts_shift);
                             else
-                                pts = ToShiftedTimestamp(current.pts + number_of_sequence_in_current_segment + pts_diff, 1);
+                                pts = GetDtsLimit(current.pts + number_of_sequence_in_current_segment + pts_diff, 1);
 
                             prev_pts = current.pts;
-                            dts = ToTimestamp(current.dts + pts_diff);
+                            dts = GetDtsLimit(current.dts + pts_diff);
 
                             // Only the first 5000 PTS values are kept for the later rewrite. Each
                             // one resizes the array, so the cost grows with the count.
@@ -443,32 +458,32 @@ namespace Muxer.Mom
 
                             filesize += current.size;
 
-                            type_of_sub_gop = GetSubGopType(current.slice_header.slice_type, prev_sub_gop_type, next_sub_gop_type);
+                            type_of_sub_gop = DeriveFlag(current.lastVclUnit.slice_type, prev_sub_gop_type, next_sub_gop_type);
 
                             // Frames whose DTS differs from their PTS are always typed 1, whatever
-                            // GetSubGopType returned.
+                            // DeriveFlag returned.
                             if (dts != pts)
                                 type_of_sub_gop = 1;
 
                             if (fout != null)
                             {
                                 // The FIFO is created once, sized by the rounded frame rate (for
-                                // example, 24 for 23.976). max_bitrate holds the largest Size()
+                                // example, 24 for 23.976). BitRate holds the largest Size()
                                 // seen over the run.
                                 if (frames_buffer == null)
                                     frames_buffer = new FramesFIFO((int)Math.Round(rate));
 
                                 frames_buffer.Add((ulong)current.size);
                                 var frames_size = frames_buffer.Size();
-                                if (frames_size > max_bitrate)
-                                    max_bitrate = frames_size;
+                                if (frames_size > BitRate)
+                                    BitRate = frames_size;
 
                                 // In an open GOP, frames with slice_type 0 are promoted to key
                                 // frames and counted as an extra GOP.
-                                if (current.open_gop && current.slice_header.slice_type == 0)
+                                if (current.open_gop && current.lastVclUnit.slice_type == 0)
                                 {
                                     current.key_frame = true;
-                                    GOPCount++;
+                                    gopCounter++;
                                     GOP_closed_gop = false;
                                 }
 
@@ -505,24 +520,24 @@ namespace Muxer.Mom
                                 fmc.WriteLine((current.sps != null ? StringDecoder.Get(103976) : StringDecoder.Get(103968)) + type_of_sub_gop + StringDecoder.Get(3008) + current.size.ToString().PadLeft(13) + StringDecoder.Get(3008) + current.offset.ToString().PadLeft(20) + StringDecoder.Get(3008) + pts.ToString().PadLeft(13) + StringDecoder.Get(85580) + pts.ToString(StringDecoder.Get(85592)) + StringDecoder.Get(85602) + dts.ToString().PadLeft(12) + StringDecoder.Get(85580) + dts.ToString(StringDecoder.Get(85592)) + StringDecoder.Get(85612) + (current.closed_gop ? StringDecoder.Get(4206) : StringDecoder.Get(404)));
 
                                 string add_type = StringDecoder.Get(104282) + real_pts.ToString() + StringDecoder.Get(104290);
-                                if (current.slice_header.slice_type == 1)
+                                if (current.lastVclUnit.slice_type == 1)
                                     add_type = StringDecoder.Get(104298) + real_pts.ToString() + StringDecoder.Get(104290);
-                                if (current.slice_header.slice_type == 2)
+                                if (current.lastVclUnit.slice_type == 2)
                                     add_type = StringDecoder.Get(104306) + real_pts.ToString() + StringDecoder.Get(104290);
 
                                 sw_dump.Write(add_type);
 
                                 if (!pts_shift_written && pm.HEVCOptions.ShiftDTSForBPyramides)
                                 {
-                                    Array.Resize(ref mom_txt_items, mom_txt_items.Length + 1);
-                                    mom_txt_items[mom_txt_items.Length - 1].has_sps = current.sps != null;
-                                    mom_txt_items[mom_txt_items.Length - 1].slice_type = current.slice_header.slice_type;
-                                    mom_txt_items[mom_txt_items.Length - 1].sub_gop_type = type_of_sub_gop;
-                                    mom_txt_items[mom_txt_items.Length - 1].size = current.size;
-                                    mom_txt_items[mom_txt_items.Length - 1].offset = current.offset;
-                                    mom_txt_items[mom_txt_items.Length - 1].pts = pts;
-                                    mom_txt_items[mom_txt_items.Length - 1].dts = dts;
-                                    mom_txt_items[mom_txt_items.Length - 1].closed_gop = current.closed_gop;
+                                    Array.Resize(ref GopStats, GopStats.Length + 1);
+                                    GopStats[GopStats.Length - 1].has_sps = current.sps != null;
+                                    GopStats[GopStats.Length - 1].slice_type = current.lastVclUnit.slice_type;
+                                    GopStats[GopStats.Length - 1].sub_gop_type = type_of_sub_gop;
+                                    GopStats[GopStats.Length - 1].size = current.size;
+                                    GopStats[GopStats.Length - 1].offset = current.offset;
+                                    GopStats[GopStats.Length - 1].pts = pts;
+                                    GopStats[GopStats.Length - 1].dts = dts;
+                                    GopStats[GopStats.Length - 1].closed_gop = current.closed_gop;
                                 }
                             }
 
@@ -530,7 +545,7 @@ namespace Muxer.Mom
                             {
                                 // This is how far, in frames, the decode index trails the output
                                 // index.
-                                long max_diff = shift_info.frame_index - shift_info.dts_index;
+                                long max_diff = bPyrDetection.Start - bPyrDetection.Last;
 
                                 // The shift is capped at 3 frames, whatever the reorder depth of
                                 // the stream.
@@ -538,8 +553,8 @@ namespace Muxer.Mom
                                     max_diff = 3;
 
                                 // The shift is applied only when the depth exceeds what is already
-                                // recorded in shift_info.max_shift, and only once.
-                                if (max_diff > shift_info.max_shift && !pts_shift_written)
+                                // recorded in bPyrDetection.Level, and only once.
+                                if (max_diff > bPyrDetection.Level && !pts_shift_written)
                                 {
                                     if (fmc != null)
                                     {
@@ -555,7 +570,7 @@ namespace Muxer.Mom
                                     // reaches the same PTS field in every earlier record.
                                     long fout_pos = 21;
 
-                                    pts_shift = CalcPtsShift((int)max_diff);
+                                    pts_shift = FramesToTicks((int)max_diff);
 
                                     // The earlier records are patched in place, one per stored
                                     // PTS. Only the first 5000 PTS values are kept, so at most
@@ -571,14 +586,14 @@ namespace Muxer.Mom
 
                                         if (fmc != null)
                                         {
-                                            fmc.WriteLine((mom_txt_items[j].has_sps ? StringDecoder.Get(103976) : StringDecoder.Get(103968)) + mom_txt_items[j].sub_gop_type + StringDecoder.Get(3008) + mom_txt_items[j].size.ToString().PadLeft(13) + StringDecoder.Get(3008) + mom_txt_items[j].offset.ToString().PadLeft(20) + StringDecoder.Get(3008) + shifted_pts.ToString().PadLeft(13) + StringDecoder.Get(85580) + shifted_pts.ToString(StringDecoder.Get(85592)) + StringDecoder.Get(85602) + mom_txt_items[j].dts.ToString().PadLeft(12) + StringDecoder.Get(85580) + mom_txt_items[j].dts.ToString(StringDecoder.Get(85592)) + StringDecoder.Get(85612) + (mom_txt_items[j].closed_gop ? StringDecoder.Get(4206) : StringDecoder.Get(404)));
+                                            fmc.WriteLine((GopStats[j].has_sps ? StringDecoder.Get(103976) : StringDecoder.Get(103968)) + GopStats[j].sub_gop_type + StringDecoder.Get(3008) + GopStats[j].size.ToString().PadLeft(13) + StringDecoder.Get(3008) + GopStats[j].offset.ToString().PadLeft(20) + StringDecoder.Get(3008) + shifted_pts.ToString().PadLeft(13) + StringDecoder.Get(85580) + shifted_pts.ToString(StringDecoder.Get(85592)) + StringDecoder.Get(85602) + GopStats[j].dts.ToString().PadLeft(12) + StringDecoder.Get(85580) + GopStats[j].dts.ToString(StringDecoder.Get(85592)) + StringDecoder.Get(85612) + (GopStats[j].closed_gop ? StringDecoder.Get(4206) : StringDecoder.Get(404)));
                                         }
                                     }
 
                                     // Restore the write position so the next record is appended
                                     // after the last one written, not over a patched record.
                                     fout.BaseStream.Position = cur_pos;
-                                    // From here on, ToShiftedTimestamp gets max_diff + 1 for new
+                                    // From here on, GetDtsLimit gets max_diff + 1 for new
                                     // frames. pts_shift_written makes the rewrite happen at most
                                     // once per run.
                                     pts_shift = (UInt64)max_diff + 1;
@@ -586,27 +601,27 @@ namespace Muxer.Mom
                                 }
                             }
 
-                            shift_info.frame_index++;
+                            bPyrDetection.Start++;
                         }
 
                         if (fmc != null)
                             sw_dump.WriteLine("");
 
-                        pts = ToTimestamp(fi[0].pts + pts_diff);
-                        dts = ToTimestamp(fi[0].dts + pts_diff);
+                        pts = GetDtsLimit(fi[0].pts + pts_diff);
+                        dts = GetDtsLimit(fi[0].dts + pts_diff);
 
                         // A carry-over only applies when Spi is given. Without it, pts_diff never
                         // changes.
                         prev_gop_closed = Spi != null && fi[fi.Length - 1].closed_gop;
 
-                        if (UpdateFilesPos != null)
+                        if (OnProgress != null)
                         {
                             bool cancel;
                             // Progress is reported in MiB of input read (Position >> 20).
-                            UpdateFilesPos((int)(fs.Position >> 20), out cancel, errors);
+                            OnProgress((int)(fs.Position >> 20), out cancel, ErrorList);
                             // A fresh list after each report means each log item is handed over
                             // only once.
-                            errors = new ErrorWarningList();
+                            ErrorList = new ErrorWarningList();
                             if (cancel)
                                 return;
                         }
@@ -645,15 +660,15 @@ namespace Muxer.Mom
                             // are an error.
                             throw new Exception(string.Format(StringDecoder.Get(104008), Spi.Count, number_of_gop_with_closed_gop));
                         }
-                        dts = ToTimestamp(fi[last_frame_index].dts + fi[last_frame_index].FrameDuration() + pts_diff);
+                        dts = GetDtsLimit(fi[last_frame_index].dts + fi[last_frame_index].FrameDuration() + pts_diff);
                     }
                     else
-                        dts = ToTimestamp(fi[last_frame_index].dts + fi[last_frame_index].FrameDuration());
+                        dts = GetDtsLimit(fi[last_frame_index].dts + fi[last_frame_index].FrameDuration());
 
                     // Converts 90 kHz ticks to 100 ns TimeSpan ticks with *1000/9, after removing
                     // the 131070-tick start offset. For example, dts = 131070 + 90000 gives
                     // 10,000,000 ticks, which is one second.
-                    DurationLN = new TimeSpan((long)((dts - 131070) * 1000) / 9);
+                    FrameDuration = new TimeSpan((long)((dts - 131070) * 1000) / 9);
 
                     All_sequences_closed_gop = fi[fi.Length - 1].closed_gop;
 
@@ -687,13 +702,13 @@ namespace Muxer.Mom
                 {
                     // An unexpected end of input is logged once as non-fatal, and the results
                     // gathered so far are kept.
-                    errors.Add(new ExceptionLogItem(false, ex));
+                    ErrorList.Add(new ExceptionLogItem(false, ex));
                 }
                 catch (System.Exception ex)
                 {
                     // Any other exception is logged in both forms and marks the parse as failed.
-                    errors.Add(new ExceptionLogItem(true, ex));
-                    errors.Add(new ExceptionLogItem(false, ex));
+                    ErrorList.Add(new ExceptionLogItem(true, ex));
+                    ErrorList.Add(new ExceptionLogItem(false, ex));
 
                     if (fmc != null)
                     {
@@ -709,12 +724,12 @@ namespace Muxer.Mom
                     fs.Close();
                 }
 
-                if (UpdateFilesPos != null)
+                if (OnProgress != null)
                 {
                     bool cancel;
                     // A final report at position 0 hands over the items logged after the last GOP.
-                    UpdateFilesPos(0, out cancel, errors);
-                    errors = new ErrorWarningList();
+                    OnProgress(0, out cancel, ErrorList);
+                    ErrorList = new ErrorWarningList();
                     if (cancel)
                         return;
                 }

@@ -220,7 +220,7 @@ namespace Muxer.Mom
 
                 public byte slice_temporal_mvp_enabled_flag;
 
-                public int slice_type;
+                public byte slice_type;
 
                 public byte field_pic_flag;
 
@@ -374,7 +374,7 @@ namespace Muxer.Mom
                             nal.rbsp_byte.GetBits(1);
                         }
 
-                        this.slice_type = (int)nal.rbsp_byte.GetUe();
+                        this.slice_type = (byte)nal.rbsp_byte.GetUe();
                         this.pic_output_flag = 1;
                         if (pps.output_flag_present_flag != 0)
                         {

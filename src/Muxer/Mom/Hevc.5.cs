@@ -5,6 +5,26 @@ namespace Muxer.Mom {
 	public partial class Hevc : MediaFile {
 		private partial class video_sequence {
 			public partial class profile_tier_level : video_sequence.rbsp {
+				// Level limits of ITU-T H.265 tables A.8 and A.9 (general_level_idc is 30 times the level):
+				// maximum luma sample rate, and the Main/High tier maximum bit rate and CPB size in 1000s.
+				private static readonly int[] LevelIdcs = { 30, 60, 63, 90, 93, 120, 123, 150, 153, 156, 180, 183, 186 };
+				private static readonly ulong[] MaxLumaSr = { 552960, 3686400, 7372800, 16588800, 33177600, 66846720, 133693440, 267386880, 534773760, 1069547520, 1069547520, 2139095040, 4278190080 };
+				private static readonly ulong[] MaxBrMain = { 128, 1500, 3000, 6000, 10000, 12000, 20000, 25000, 40000, 60000, 60000, 120000, 240000 };
+				private static readonly ulong[] MaxBrHigh = { 128, 1500, 3000, 6000, 10000, 30000, 50000, 100000, 160000, 240000, 240000, 480000, 800000 };
+				private static readonly ulong[] MaxCpbMain = { 350, 1500, 3000, 6000, 10000, 12000, 20000, 25000, 40000, 60000, 60000, 120000, 240000 };
+				private static readonly ulong[] MaxCpbHigh = { 350, 1500, 3000, 6000, 10000, 30000, 50000, 100000, 160000, 240000, 240000, 480000, 800000 };
+
+				private int LevelIndex {
+					get {
+						int i = System.Array.IndexOf(LevelIdcs, (int)this.general_level_idc);
+						return i < 0 ? LevelIdcs.Length - 1 : i;
+					}
+				}
+
+				public ulong max_luma_sample_rate { get { return MaxLumaSr[LevelIndex]; } }
+				public ulong max_bit_rate { get { return 1000 * (this.general_tier_flag != 0 ? MaxBrHigh : MaxBrMain)[LevelIndex]; } }
+				public ulong cpb_size { get { return 1000 * (this.general_tier_flag != 0 ? MaxCpbHigh : MaxCpbMain)[LevelIndex]; } }
+
 				[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 				public void ReadProfileTierLevel(video_sequence.nal_unit nal, byte profilePresentFlag, byte maxNumSubLayersMinus1) {
 					if (profilePresentFlag != 0) {
@@ -505,6 +525,7 @@ namespace Muxer.Mom {
 				public ulong log2_max_mv_length_horizontal;
 
 				public ulong log2_max_mv_length_vertical;
+				public ulong max_dec_frame_buffering, max_num_reorder_frames;
 
 				[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 				public vui_parameters(video_sequence.nal_unit nal, byte maxSubLayersMinus1) {

@@ -201,6 +201,16 @@ namespace Muxer.Mom
 
 				public int CtbLog2SizeY;
 
+				/// <summary>The HRD field lengths of the VUI (HEVC has no time offset field, so its length is 0).</summary>
+				public void GetHrdDelayLengths(out byte initialCpbRemovalDelayLengthMinus1, out byte cpbRemovalDelayLengthMinus1, out byte dpbOutputDelayLengthMinus1, out byte timeOffsetLength)
+				{
+					hrd_parameters hrd = vui == null ? null : vui.vui_hrd_parameters;
+					initialCpbRemovalDelayLengthMinus1 = hrd == null ? (byte)23 : hrd.initial_cpb_removal_delay_length_minus1;
+					cpbRemovalDelayLengthMinus1 = hrd == null ? (byte)23 : hrd.au_cpb_removal_delay_length_minus1;
+					dpbOutputDelayLengthMinus1 = hrd == null ? (byte)23 : hrd.dpb_output_delay_length_minus1;
+					timeOffsetLength = 0;
+				}
+
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				public void GetBitRateAndCpbSize(out ulong bitRate, out ulong cpbSize, out byte bitRateScale, out byte cpbSizeScale)
 				{
@@ -328,6 +338,9 @@ namespace Muxer.Mom
 					if (vui_parameters_present_flag != 0)
 					{
 						vui = new vui_parameters(nal, sps_max_sub_layers_minus1);
+						// HEVC keeps the reorder and buffer sizes in the SPS, at its highest sub-layer.
+						vui.max_dec_frame_buffering = sps_max_dec_pic_buffering_minus1[sps_max_sub_layers_minus1] + 1;
+						vui.max_num_reorder_frames = sps_max_num_reorder_pics[sps_max_sub_layers_minus1];
 					}
 					sps_extension_present_flag = (byte)nal.rbsp_byte.GetBits(1);
 					if (sps_extension_present_flag != 0)
@@ -517,6 +530,16 @@ namespace Muxer.Mom
 				public uint max_display_mastering_luminance;
 
 				public uint min_display_mastering_luminance;
+
+				public mastering_display_colour_volume(uint primaryX, uint primaryY, uint whitePointX, uint whitePointY, uint maxLuminance, uint minLuminance)
+				{
+					display_primaries_x = new uint[] { primaryX, primaryX, primaryX };
+					display_primaries_y = new uint[] { primaryY, primaryY, primaryY };
+					white_point_x = whitePointX;
+					white_point_y = whitePointY;
+					max_display_mastering_luminance = maxLuminance;
+					min_display_mastering_luminance = minLuminance;
+				}
 
 				[MethodImpl(MethodImplOptions.NoInlining)]
 				public mastering_display_colour_volume(nal_unit nal)

@@ -150,7 +150,7 @@ namespace Muxer.Mom
                 // The constructor's default overwrites any existing .mes file.
                 using (StreamWriter outmes = new StreamWriter(OutputFileName + (UseMESManager ? ".MESTR1" : ".mes")))
                 {
-                    outmes.WriteLine("MomEsStream");
+                    outmes.WriteLine("MomEsStream=1");
                     // Keys and values are written as literal text, spelling and tab included.
                     // Changing any of them changes the descriptor format.
                     outmes.WriteLine("Version=4\t");
@@ -263,6 +263,10 @@ namespace Muxer.Mom
                     }
 
                     outmes.WriteLine("HDR10PlusDetected=" + (vs.HDR10PlusDetected ? "1" : "0"));
+                    outmes.WriteLine("video_format=" + vs.video_format);
+                    outmes.WriteLine("frame_rate=" + vs.FrameRate);
+                    video_sequence.profile_tier_level ptl = vs.activeSps == null ? null : vs.activeSps.profile_tier_level_data;
+                    WriteVideoMes(outmes, 0x24, vs.video_format, vs.FrameRate, vs.aspect_ratio_idc, vs.ProgressiveSequence, vs.gopCounter, vs.frameCounter, vs.GopSize * 2, ptl == null ? 0 : ptl.general_profile_idc, ptl == null ? 0 : ptl.general_level_idc, 0, (long)vs.BitRate * 8);
 
                     // The size line is written only when data exists as well as the flag, so the
                     // flag can be 1 with no size line.
@@ -285,7 +289,7 @@ namespace Muxer.Mom
 
             #region data
 
-            protected ErrorWarningList ErrorList;
+            protected ErrorWarningList ErrorList = new ErrorWarningList();
 
             public OnProgressDelegate OnProgress;
 
@@ -325,7 +329,7 @@ namespace Muxer.Mom
             /// </summary>
             public ulong[] FrameOffsets;
 
-            public MOMTxtItem[] GopStats; // gop_stats
+            public MOMTxtItem[] GopStats = new MOMTxtItem[0]; // gop_stats
 
             private ulong currentOffset;
 
@@ -372,8 +376,8 @@ namespace Muxer.Mom
             public bool HDR10PlusDetected = false; // Flag file meta detected
             public ST2094_40_data HDR10PlusData; // ST2094_40 HDR10+ Dinamic metadata
 
-            private int frameCounter;
-            private int gopCounter;
+            public int frameCounter;
+            public int gopCounter;
 
             #endregion
 
@@ -389,11 +393,11 @@ namespace Muxer.Mom
             private long pocBase;
             private long pocWrapOffset;
             private long previousPocLsb;
-            private BPyrDetection bPyrDetection;
+            private BPyrDetection bPyrDetection = new BPyrDetection();
 
             public bool Invalid = false;
 
-            private seq_parameter_set_rbsp activeSps;
+            public seq_parameter_set_rbsp activeSps;
             private pic_parameter_set_rbsp activePps;
 
             private bool spsFound;
@@ -442,7 +446,7 @@ namespace Muxer.Mom
 
                 foreach (frame_info f in ParentGop)
                 {
-                    NewTimeStamp += f.w0Mve63HCP;
+                    NewTimeStamp += f.size;
                 }
 
                 return NewTimeStamp;
@@ -455,7 +459,7 @@ namespace Muxer.Mom
                 if (fi.cMOvKF9unc())
                 // Startup GOP, it don't have a previous gop
                 {
-                    pocBase = bPyrDetection.VwD7N3MGqp;
+                    pocBase = bPyrDetection.Level;
                     pocWrapOffset = 0;
                     previousPocLsb = 0;
 

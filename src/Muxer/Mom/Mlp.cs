@@ -1098,7 +1098,7 @@ namespace Muxer.Mom
                     origin = Path.ChangeExtension(origin, ".ac3");
                     stat.WriteLine("Workspace_Origin=" + origin);
                     int fs = seq.m_sync_current.maj_sync.MlpForm == audio_sequence.MlpForm.FormA ? seq.m_sync_current.maj_sync.form_a_format_info.audio_sampling_frequency : seq.m_sync_current.maj_sync.form_b_format_info.audio_sampling_frequency;
-                    WriteAudioMes(stat, 0x83, Ac3PresentationType(ac3.sequence.firstAC3Header.AcMode), fs == 1 ? 14 : fs == 2 ? 12 : 1, ac3.sequence.blocks_count, seq.Duration < ac3.sequence.duration ? ac3.sequence.duration : seq.Duration, (long)((new FileInfo(this.FileName).Length + new FileInfo(Path.ChangeExtension(this.FileName, ".ac3")).Length) * 8 / ac3.sequence.duration.TotalSeconds));
+                    WriteAudioMes(stat, 0x83, Ac3PresentationType(ac3.sequence.firstAC3Header.AcMode), fs == 1 ? 14 : fs == 2 ? 12 : 1, seq.MlpCount, seq.Duration < ac3.sequence.duration ? ac3.sequence.duration : seq.Duration, (long)((new FileInfo(this.FileName).Length + new FileInfo(Path.ChangeExtension(this.FileName, ".ac3")).Length) * 8 / ac3.sequence.duration.TotalSeconds));
                     stat.WriteLine("thd_format_info=" + (Ac3PresentationType(ac3.sequence.firstAC3Header.AcMode) == 1 ? 1 : Ac3PresentationType(ac3.sequence.firstAC3Header.AcMode) == 3 ? 2 : 3));
                     WriteAc3Mes(stat, ac3.sequence.firstAC3Header.FrameSizeCode, ac3.sequence.firstAC3Header.AcMode, ac3.sequence.firstAC3Header.BsId, ac3.sequence.firstAC3Header.BsMode, ac3.sequence.firstAC3Header.langCodePresent, ac3.sequence.firstAC3Header.langCode);
                     stat.Close();

@@ -9,14 +9,14 @@ namespace Muxer.Mom
 	{
 		private struct MOMTxtItem
 		{
-			public bool IsActive;
-			public byte ItemType;
-			public byte StreamIndex;
-			public long Offset;
-			public long Length;
-			public ulong StartPts;
-			public ulong EndPts;
-			public bool IsLast;
+			public bool has_sps;
+			public byte slice_type;
+			public byte sub_gop_type;
+			public long size;
+			public long offset;
+			public ulong pts;
+			public ulong dts;
+			public bool closed_gop;
 		}
 		private partial class video_sequence
 		{
@@ -321,6 +321,10 @@ namespace Muxer.Mom
 								case 35:
 									if (frame.aud == null) frame.aud = new access_unit_delimiter_rbsp(nal);
 									break;
+								case 62:
+									// Dolby Vision RPU
+									frame.dovi_rpu = nal.rbsp_byte.buffer;
+									break;
 								default:
 									{
 										switch (nalType)
@@ -353,6 +357,12 @@ namespace Muxer.Mom
 														if (frame.pps == null) frame.pps = sequence.activePps;
 														slice_header header = new slice_header(nal, frame.sps, frame.pps, sequence);
 														if (frame.lastVclUnit == null) frame.lastVclUnit = header;
+														// An intra random access picture starts a group: an IDR or BLA one
+														// closes it, a CRA one leaves it open.
+														frame.key_frame = nalType >= 16 && nalType <= 21;
+														frame.closed_gop = nalType >= 16 && nalType <= 20;
+														frame.open_gop = nalType == 21;
+														frame.aud_missing = frame.aud == null;
 														if (frame.aud == null) frame.aud = header.CreateAccessUnitDelimiter();
 														nal.CM9v903XHo = true;
 														access_unit_delimiter_rbsp delimiter = header.CreateAccessUnitDelimiter();
@@ -567,8 +577,8 @@ namespace Muxer.Mom
 							// into timeOffset.
 							int counterBefore = fieldCounter;
 							frame = ParseFrame(unit.Nals, vui, sps, pps, ref fieldCounter, unit.HasSps);
-							frame.w0Mve63HCP = unit.Length;
-							frame.rhuvfjbr0R = unit.Offset;
+							frame.size = unit.Length;
+							frame.offset = unit.Offset;
 							frame.CAFvMdAIfd = unit.IsStreamEnd;
 							frame.xlHvytqikt = splitFound;
 							frame.y0tv5Ajem4 = singleGop;
@@ -577,26 +587,26 @@ namespace Muxer.Mom
 							fieldCount = frame.GetFieldCount();
 
 							fieldCounter = fieldCounter + fieldCount;
-							frame.g9Pv3POkH9 = timeOffset + counterBefore;
+							frame.pts = timeOffset + counterBefore;
 							frame.qBVvFQccxy = unit.FollowingFrames;
 							if (index == 0)
 								timeOffset = timeOffset + counterBefore;
 							frames.Add(frame);
 							if (frame.aud.pic_type < 2)
 							{
-								frames[anchor].FK5vWXgag6 = duration;
+								frames[anchor].time_offset = duration;
 								anchor = index;
 								duration = 0;
 							}
 							else
 							{
-								frame.FK5vWXgag6 = -1;
+								frame.time_offset = -1;
 								// Field pictures (pic_struct 1 or 2) add half a frame to the
 								// anchor's duration.
 								duration = duration + ((frame.pic_struct == 1 || frame.pic_struct == 2) ? 0.5 : 1.0);
 							}
 						}
-						frames[anchor].FK5vWXgag6 = duration;
+						frames[anchor].time_offset = duration;
 						frame_info[] result = frames.ToArray();
 						// When a field pair has 0 and n following frames, n is split between them,
 						// for example 5 gives 2 and 3.
@@ -614,7 +624,7 @@ namespace Muxer.Mom
 						// pic_struct 7 or above each following frame counts 3. Example: decode 10,
 						// 2 following, pic_struct 0 gives 10 + (2 + 1) * 2 = 16.
 						for (int index = 0; index < result.Length; index++)
-							result[index].zZ0vYc0Ovb = result[index].g9Pv3POkH9 + (result[index].qBVvFQccxy * ((result[index].pic_struct >= 7 && result[index].qBVvFQccxy != -1) ? 3 : 1) + 1) * 2;
+							result[index].dts = result[index].pts + (result[index].qBVvFQccxy * ((result[index].pic_struct >= 7 && result[index].qBVvFQccxy != -1) ? 3 : 1) + 1) * 2;
 						bool pending = false;
 						// For two frames in a row with a delimiter value of 2 or more, the display
 						// times are swapped when CGEvpJkGmY of the first is larger, and the first
@@ -627,9 +637,9 @@ namespace Muxer.Mom
 								{
 									if (result[index - 1].CGEvpJkGmY() > result[index].CGEvpJkGmY())
 									{
-										long temp = result[index - 1].zZ0vYc0Ovb;
-										result[index - 1].zZ0vYc0Ovb = result[index].zZ0vYc0Ovb;
-										result[index].zZ0vYc0Ovb = temp;
+										long temp = result[index - 1].dts;
+										result[index - 1].dts = result[index].dts;
+										result[index].dts = temp;
 										result[0].neGvUyyhcU = true;
 									}
 									pending = false;

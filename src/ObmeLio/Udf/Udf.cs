@@ -47,7 +47,7 @@ namespace ObmeLio.Udf
 
             // The identifier is written through the UDF revision flag, so its suffix follows the
             // same revision as the rest of the headers.
-            new udf_entity_id("*UDF Virtual Partition").Write(parWriter, parIsOutputUdf25);
+            new udf_entity_id("*UDF Metadata Partition").Write(parWriter, parIsOutputUdf25);
 
             // Volume sequence number
 

@@ -4,9 +4,9 @@ namespace ObmeLio.Udf
 {
     internal class Constants
     {
-        internal const string DomainIdUdfCompliant = "DOMAIN_ID";
-        internal const string BlsImplementationLongId = "IMPLEMENTATION_ID";
-        internal const string CdrPartitionLongId = "PARTITION_ID";
+        internal const string DomainIdUdfCompliant = "*OSTA UDF Compliant";
+        internal const string BlsImplementationLongId = "+NSR03";
+        internal const string CdrPartitionLongId = "+NSR02";
     }
     
 
@@ -29,7 +29,7 @@ namespace ObmeLio.Udf
         public void Write(ILittleWriter writer)
         {
             writer.WriteByte(CS0);
-            Utilities.WriteVolumeString("videotools.example - contact@videotools.example", writer, 63);
+            Utilities.WriteVolumeString("OSTA Compressed Unicode", writer, 63);
         }
     }
 

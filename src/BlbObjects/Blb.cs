@@ -235,6 +235,17 @@ namespace BlbObjects
             return String.IsNullOrEmpty(type) ? result : result + '.' + type;
         }
 
+        /// <summary>
+        /// Classifies a file of a volume by its path: the number of folders above it, counted
+        /// from the root's "/"; a path outside any volume (null or not starting at the root)
+        /// gives -1.
+        /// </summary>
+        internal static int ClassifyPath(String path)
+        {
+            if (String.IsNullOrEmpty(path) || path[0] != '/') { return -1; }
+            return path.Split('/').Length - 2;
+        }
+
         private const int PREFIX_LENGTH = 5;
 
     }

@@ -580,8 +580,8 @@ namespace BriveVel
         {
             VirtualDirectory aacsDirectory = AacsDirectory;
             VirtualDirectory duplicateDirectory = AacsDuplicateDirectory;
-            VirtualGroup promiseFiles = AacsPromiser.GetGroup(promiseGroup, Vv);
-            VirtualGroup mirrorFiles = AacsPromiser.GetGroup(mirrorGroup, Vv);
+            VirtualGroup promiseFiles = AacsPromiser.GetAacsParentGroup(promiseGroup, Vv);
+            VirtualGroup mirrorFiles = AacsPromiser.GetAacsParentGroup(mirrorGroup, Vv);
 
             // An existing promise file is reused with the new promiser, so calling this twice for
             // one name keeps a single entry; any other kind of child with that name is an error.

@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using BlbObjects;
-using BlsConverters;
 using TelleRia;
 using ObmeLio;
 
@@ -26,11 +25,11 @@ namespace BriveVel {
                     verifyTree(virtual_dir);
                 } else if (virtual_child is VirtualOverlayFile) {
                     // Overlay files are virtual files that point to a source file and have some new data overlaid.
-                } else if (virtual_child is VirtualStreamFile && (virtual_child as VirtualStreamFile).Type != VirtualStreamFile.ReportedType.Unknown) {
-                    // Stream files of a known type are left as they are.
+                } else if (virtual_child is VirtualStreamFile) {
+                    // Stream files (each has a known type) are left as they are.
                 } else if (virtual_child is VirtualFile) {
                     VirtualFile virtual_file = virtual_child as VirtualFile;
-                    virtual_file.PromiseSizeInSectors();
+                    virtual_file.ResetSegments();
                 }
             }
             #endregion Locals
@@ -41,15 +40,15 @@ namespace BriveVel {
         private void setupFilesystemUDFROVirtualVolume() {
             #region Locals
             // Everything is cleared before rebuilding, so that a repeated run does not add
-            // children twice. RootDir is left as the volume's only child.
-            VirtualVolume.RootGroup.Children.Clear();
-            RootDir.Children.Clear();
-            VirtualVolume.RootGroup.Children.Add(RootDir);
+            // children twice. The root directory is left as the root group's only child, so the
+            // whole tree is laid out.
+            Vv.RootGroup.Children.Clear();
+            Vv.RootGroup.Children.Add(Vv.RootDirectory);
             // The three AACS promise groups are emptied as well, so that files from an earlier run
             // are not laid out again.
-            AacsPromiser.GetPromise(AacsPromiser.Group.Start0, Environment).DiscChildren.Clear();
-            AacsPromiser.GetPromise(AacsPromiser.Group.Start1, Environment).DiscChildren.Clear();
-            AacsPromiser.GetPromise(AacsPromiser.Group.End,    Environment).DiscChildren.Clear();
+            GetPromise(AacsPromiser.Group.Start0).Children.Clear();
+            GetPromise(AacsPromiser.Group.Start1).Children.Clear();
+            GetPromise(AacsPromiser.Group.End).Children.Clear();
             #endregion Locals
         }
 
@@ -57,32 +56,32 @@ namespace BriveVel {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void buildTitleVolume(Model.Strategy strategy) {
             #region Locals
-            // An extended mux gets none of these files.
-            if (IsExtendedMux)
+            // A disc without an AACS folder gets none of these files.
+            if (NoAacs)
                 return;
             // One count object is shared by the certificates and hashes of every layer.
             BDCounts bd_counts = new BDCounts(this, strategy);
 
-            AddProtectedVirtualFile(Tr.KeysAacs, AacsContentRevocation.CreateVirtualFile(),                         AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
-            AddProtectedVirtualFile(Tr.MkbRo,    AacsMediaKeyBlockRO.CreateVirtualFile(this),                       AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
+            AddAacsFile(Tr.KeysAacs, AacsContentRevocation.Create(),                         AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
+            AddAacsFile(Tr.MkbRo,    AacsMediaKeyBlockRO.Get(this),                       AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
             // The protected extension leaves out the RW key block and the managed copy
             // certificate. It adds the pairing certificate and uses the second content certificate
             // format.
-            if (!IsProtectedExtension) AddProtectedVirtualFile(Tr.MkbRw, AacsMediaKeyBlockRW.CreateVirtualFile(), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
-            AddProtectedVirtualFile(Tr.KeysCps,  AacsCpsUnitKey.CreateVirtualFile(this, Content.ContentInfo.CpsUnits.Count), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
-            AddProtectedVirtualFile(Tr.CpsUnit,  AacsCpsUnit.CreateVirtualFile(this), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
-            if (IsProtectedExtension) AddProtectedVirtualFile(Tr.DhPairing, AacsDHPairingServerCertificate.CreateVirtualFile(), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
+            if (!IsUhd) AddAacsFile(Tr.MkbRw, AacsMediaKeyBlockRW.Get(), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
+            AddAacsFile(Tr.KeysCps,  AacsCpsUnitKey.Create(this, CpsUnitCount), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
+            AddAacsFile(Tr.CpsUnit,  AacsCpsUnit.Create(this), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
+            if (IsUhd) AddAacsFile(Tr.DhPairing, AacsDHPairingServerCertificate.Get(), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
 
-            if (!IsProtectedExtension) AddProtectedVirtualFile(Tr.CertMc,    AacsManagedCopy.CreateVirtualFile(this),         AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
-            if (!IsProtectedExtension) AddProtectedVirtualFile(Tr.CertAcsc0, AacsContentCertificate.CreateVirtualFile(this, bd_counts, 0), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
-            else                       AddProtectedVirtualFile(Tr.CertAcsc0, AacsContentCertificate2.CreateVirtualFile(this, bd_counts, 0), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
-            AddProtectedVirtualFile(Tr.CertApp0, AacsContentHash.CreateVirtualFile(this, bd_counts, 0), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
+            if (!IsUhd) AddAacsFile(Tr.CertMc,    AacsManagedCopy.Get(this),         AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
+            if (!IsUhd) AddAacsFile(Tr.CertAcsc0, AacsContentCertificate.Create(this, bd_counts, 0), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
+            else        AddAacsFile(Tr.CertAcsc0, AacsContentCertificate2.Create(this, bd_counts, 0), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
+            AddAacsFile(Tr.CertApp0, AacsContentHash.Create(this, bd_counts, 0), AacsPromiser.Group.Start0, AacsPromiser.Group.Start0);
             // Layer 1 files are built only on discs with more than one layer. Unlike layer 0, they
             // use Start1 for the first group and End for the second.
-            if (Environment.LayerCount > 1) {
-                if (!IsProtectedExtension) AddProtectedVirtualFile(Tr.CertAcsc1, AacsContentCertificate.CreateVirtualFile(this, bd_counts, 1), AacsPromiser.Group.Start1, AacsPromiser.Group.End);
-                else                       AddProtectedVirtualFile(Tr.CertAcsc1, AacsContentCertificate2.CreateVirtualFile(this, bd_counts, 1), AacsPromiser.Group.Start1, AacsPromiser.Group.End);
-                AddProtectedVirtualFile(Tr.CertApp1, AacsContentHash.CreateVirtualFile(this, bd_counts, 1), AacsPromiser.Group.Start1, AacsPromiser.Group.End);
+            if (Vv.LayerCount > 1) {
+                if (!IsUhd) AddAacsFile(Tr.CertAcsc1, AacsContentCertificate.Create(this, bd_counts, 1), AacsPromiser.Group.Start1, AacsPromiser.Group.End);
+                else        AddAacsFile(Tr.CertAcsc1, AacsContentCertificate2.Create(this, bd_counts, 1), AacsPromiser.Group.Start1, AacsPromiser.Group.End);
+                AddAacsFile(Tr.CertApp1, AacsContentHash.Create(this, bd_counts, 1), AacsPromiser.Group.Start1, AacsPromiser.Group.End);
             }
             #endregion Locals
         }
@@ -96,14 +95,14 @@ namespace BriveVel {
                 BlbPlaylistFile playlist_file = item.Value;
                 foreach (BlbPlayitem play_item in playlist_file.PlayitemsRO) {
                     // For now skip everything that is not a main movie.
-                    if (!play_item.IsMainMoviePlayitem) continue;
+                    if (!IsMainMoviePlayitem(play_item)) continue;
 
                     // It is only an issue if there is more than one clip.
                     if (play_item.ListOfAngles.Count < 2) continue;
 
                     Collection<int> crossed_clip_refs = new Collection<int>();
                     foreach (BlbPlayitemClip clip in play_item.ListOfAngles)
-                        crossed_clip_refs.Add(clip.ClipRef);
+                        crossed_clip_refs.Add(clip.C25Id);
                     missing_cross_refs.Add(new ReadOnlyCollection<int>(crossed_clip_refs));
                 }
             }
@@ -143,7 +142,7 @@ namespace BriveVel {
                     stream_file = VirtualSourceVolume[key] as VirtualStreamFile;
                 }
                 if (stream_file != null)
-                    source_file = FilesystemUDF.Get(stream_file.SourceFileAllocationSection, stream_file.SourceFileAllocationDescriptor) as SourceFileUDF;
+                    source_file = stream_file.target as SourceFileUDF;
                 // Only a stream file backed by at least two source extents is accepted here.
                 if (source_file == null || source_file.UdfChildren.Count < 2)
                     throw new ReportableException("Phrase_ExtendedClipNotExtended", clip_ref.ToString());
@@ -172,7 +171,7 @@ namespace BriveVel {
                     // Splitting at the running target offset makes the new last segment begin at
                     // this extent. Example: extents at sector 100 (10 sectors), 110 (5) and 200
                     // (20) give splits at 0 and 15, and a final offset of 35.
-                    stream_file.PromiseSizeInSectorsIE((uint)target_offset_sector);
+                    stream_file.SplitAt((uint)target_offset_sector);
                     Dictionary<string,object> source_extent_item = new Dictionary<string, object>();
                     source_extent_item.Add("StreamFile",      stream_file);
                     // The source start sector is kept with each piece so that pieces from all
@@ -189,7 +188,7 @@ namespace BriveVel {
             // Segments from every clip go into one group in the order set by
             // SourceExtentsComparer, not in clip order.
             IOrderedEnumerable<Dictionary<string,object>> orderedExtents = source_extents.OrderBy(item => item, new SourceExtentsComparer());
-            VirtualGroup virtual_group = VirtualGroup.Create(promised_name, Environment);
+            VirtualGroup virtual_group = VirtualGroup.Create(promised_name, Vv);
             foreach (Dictionary<string,object> item in orderedExtents) {
                 VirtualStreamFile tgtstream_file = (VirtualStreamFile) item["StreamFile"];
                 int               tgtstream_idx  = (int)               item["TargetStreamIdx"];
@@ -205,12 +204,12 @@ namespace BriveVel {
             Dictionary<int,int> aacs_subpath_refs = new Dictionary<int,int>();
             foreach (KeyValuePair<int,BlbPlaylistFile> item in Content.PlaylistFiles) {
                 BlbPlaylistFile playlist_file  = item.Value;
-                ReadOnlyCollection<BlbSubpath> subpaths = playlist_file.AdditionalSubpathsProperty;
+                ReadOnlyCollection<BlbSubpath> subpaths = playlist_file.SubpathsRO;
                 if (subpaths == null) continue;
                 if (subpaths.Count < 1) continue;
 
                 foreach (BlbSubpath subpath in subpaths) {
-                    if (subpath.TypeProperty != BlbSubpath.Type.Dependent) continue;
+                    if (subpath.Sp_Type != BlbSubpath.Type.Dependent) continue;
                     // Only dependent subpaths with one sub play item per play item are paired.
                     if (subpath.SubplayitemsRO.Count != playlist_file.PlayitemsRO.Count) continue;
                     // This is a subpath of type dependent having pairs of play_item-dependent_item.
@@ -219,17 +218,17 @@ namespace BriveVel {
                         BlbSubplayitem dependent_item = subpath.SubplayitemsRO[i];
                         // Items that line up by count but not by entry id end the scan of this
                         // subpath. The items checked before the break stay recorded.
-                        if (dependent_item.SubclipEntryIdRefProperty != i)
+                        if (dependent_item.GetSyncPlayitemId() != i)
                             break;                                                  // The number of items is the same but the order is different.
                         if (play_item.ListOfAngles.Count != dependent_item.GetClips().Count)
-                            throw new ReportableException("Phrase_AvChunkIncompatibleCounts", (i + 1).ToString(), playlist_file.FileNameProperty.ToString());
+                            throw new ReportableException("Phrase_AvChunkIncompatibleCounts", (i + 1).ToString(), playlist_file.Index.ToString());
                         for (int j=0;j<play_item.ListOfAngles.Count;++j) {
-                            int        main_ref = play_item.ListOfAngles[j].ClipRef;
+                            int        main_ref = play_item.ListOfAngles[j].C25Id;
                             // A clip pair of another application type ends the scan of this item's
                             // remaining clips. It does not raise an error.
-                            if (Content.Clips[main_ref].TypeProperty != Blb.ApplicationType.MainMovie) break;      // We can't handle this one.
-                            int aacs_ref  = dependent_item.GetClips()[j].ClipRef;
-                            if (Content.Clips[aacs_ref].TypeProperty != Blb.ApplicationType.SubDependentView) break;     // We can't handle this one.
+                            if (Content.ClipInfoFiles[main_ref].ApplicationType() != Blb.ApplicationType.MainMovie) break;      // We can't handle this one.
+                            int aacs_ref  = dependent_item.GetClips()[j].C25Id;
+                            if (Content.ClipInfoFiles[aacs_ref].ApplicationType() != Blb.ApplicationType.SubDependentView) break;     // We can't handle this one.
                             // One main clip may be paired with only one dependent clip across all
                             // playlists. Repeating the same pairing is allowed.
                             if (!aacs_subpath_refs.ContainsKey(main_ref))
@@ -259,12 +258,12 @@ namespace BriveVel {
             if (aacs_file_idx < 0)
                 throw new System.ArgumentException(@"Can't replace an unconnected virtual_source_file.");
 
-            SourceFile org_source_file = FilesystemUDF.Get(virtual_aacs_file.SourceFileAllocationSection, virtual_aacs_file.SourceFileAllocationDescriptor) as SourceFile;
+            SourceFile org_source_file = virtual_aacs_file.target as SourceFile;
             if (org_source_file == null)
                 throw new ArgumentException(@"Failed resolving virtual_source_file's backing file.");
 
             // The extended attributes offset of the replaced file carries over to the overlay.
-            VirtualOverlayFile overlay_file = VirtualOverlayFile.Create(org_source_file, source_file, virtual_aacs_file.ExtEAttrsOfs);
+            VirtualOverlayFile overlay_file = VirtualOverlayFile.Create(org_source_file, source_file, virtual_aacs_file.Volume);
             // The overlay takes the exact index of the file it replaces, so the order of the
             // volume's children is unchanged.
             VirtualSourceVolume.Children[aacs_file_idx] = overlay_file;
@@ -280,10 +279,10 @@ namespace BriveVel {
             // read.
             VirtualOverlayFile aacs_file = overlayFile(aacs_clip_ref, stream_file);
             VirtualOverlayFile main_file = overlayFile(clip_ref,      stream_file);
-            ReadOnlyCollection<uint> aacs_sourceLocations = Content.Clips[aacs_clip_ref].Extents;
+            ReadOnlyCollection<uint> aacs_sourceLocations = Content.ClipInfoFiles[aacs_clip_ref].ExtensionSectorsClipMark();
             if (aacs_sourceLocations == null)
                 throw new ReportableException("Phrase_ClipNoSourceLocations", aacs_clip_ref.ToString());
-            ReadOnlyCollection<uint> main_sourceLocations = Content.Clips[clip_ref].Extents;
+            ReadOnlyCollection<uint> main_sourceLocations = Content.ClipInfoFiles[clip_ref].ExtensionSectorsClipMark();
             if (main_sourceLocations == null)
                 throw new ReportableException("Phrase_ClipNoSourceLocations", clip_ref.ToString());
             bool are_locations_consistent = aacs_sourceLocations.Count == main_sourceLocations.Count;
@@ -312,16 +311,16 @@ namespace BriveVel {
                         break;
                     // Every location must fall inside the shared stream file and also inside its
                     // own clip file, or the split below would cut past the end.
-                    are_locations_consistent = (aacs_loc_in_sectors < stream_file.SizeInSectorsOE) && ( main_loc_in_sectors < stream_file.SizeInSectorsOE) &&
-                                               (aacs_loc_in_sectors < aacs_file.SizeInSectorsOE) && ( main_loc_in_sectors < main_file.SizeInSectorsOE);
+                    are_locations_consistent = (aacs_loc_in_sectors < stream_file.sizeInLbas) && ( main_loc_in_sectors < stream_file.sizeInLbas) &&
+                                               (aacs_loc_in_sectors < aacs_file.sizeInLbas) && ( main_loc_in_sectors < main_file.sizeInLbas);
                     if (!are_locations_consistent)
                         break;
                 }
             }
             if (!are_locations_consistent)
                 throw new ReportableException("Phrase_ClipAllocationUnitConversion", stream_file.Name);
-            aacs_file.PromiseSizeInSectors();
-            main_file.PromiseSizeInSectors();
+            aacs_file.ResetSegments();
+            main_file.ResetSegments();
 
             uint     sourceStreamIdx   = 0;         // Absolute position within the source stream file.
             VirtualSegment sourceSegment = null;        // Segment of the source stream file that holds sourceStreamIdx.
@@ -335,20 +334,20 @@ namespace BriveVel {
                     // Each clip file is split at the start of its next extent, so segment i of
                     // each file covers exactly extent i. The casts cannot truncate, because a uint
                     // packet count times 192 / 2048 always fits in a uint.
-                    main_file.PromiseSizeInSectorsIE((uint)sequenced_main_loc_in_sectors);
-                    aacs_file.PromiseSizeInSectorsIE((uint)sequenced_aacs_loc_in_sectors);
+                    main_file.SplitAt((uint)sequenced_main_loc_in_sectors);
+                    aacs_file.SplitAt((uint)sequenced_aacs_loc_in_sectors);
                 }
-                VirtualSegment  main_segment = main_file.Segments[i];
-                VirtualSegment aacs_segment = aacs_file.Segments[i];
+                VirtualSegment  main_segment = main_file.vsegs[i];
+                VirtualSegment aacs_segment = aacs_file.vsegs[i];
 
                 // Look up the source segment again when the position has left the current one. The search only
                 // goes forward since it assumes the locations are strictly monotonic.
-                if (sourceSegment == null || sourceStreamIdx < sourceSegment.StreamOffOfs || sourceStreamIdx >= sourceSegment.StreamOffOfs + sourceSegment.SizeofOfs) {
+                if (sourceSegment == null || sourceStreamIdx < sourceSegment.firstLba || sourceStreamIdx >= sourceSegment.firstLba + sourceSegment.extent) {
                     sourceSegment = null;
                     foreach (VirtualSegment source_segment in stream_file.vsegs) {
-                        if (sourceStreamIdx < source_segment.StreamOffOfs)
+                        if (sourceStreamIdx < source_segment.firstLba)
                             break;
-                        if (sourceStreamIdx < source_segment.StreamOffOfs + source_segment.SizeofOfs) {
+                        if (sourceStreamIdx < source_segment.firstLba + source_segment.extent) {
                             sourceSegment = source_segment;
                             break;
                         }
@@ -359,23 +358,23 @@ namespace BriveVel {
 
                 // The main segment and the aacs segment of the same index are placed back to back.
                 // Together they must stay inside the source segment that holds their start.
-                uint dataEndIdx = sourceStreamIdx + main_segment.SizeofOfs + aacs_segment.SizeofOfs;
-                uint sourceStreamEndIdx = sourceSegment.StreamOffOfs + MaxPieceSectors;
-                if (dataEndIdx > sourceSegment.StreamOffOfs + sourceSegment.SizeofOfs)
+                uint dataEndIdx = sourceStreamIdx + main_segment.extent + aacs_segment.extent;
+                uint sourceStreamEndIdx = sourceSegment.firstLba + MaxPieceSectors;
+                if (dataEndIdx > sourceSegment.firstLba + sourceSegment.extent)
                     throw new ReportableException("Phrase_ClipLocationsNotInSource", stream_file.Name, i.ToString(), aacs_file.Name);
                 // A piece may reach at most MaxPieceSectors past the start of its source segment.
                 // Past that limit the stream file is split at the current position, and the
                 // returned index selects the new segment.
                 if (sourceStreamIdx >= sourceStreamEndIdx || dataEndIdx > sourceStreamEndIdx) {
-                    sourceSegment = stream_file.vsegs[stream_file.PromiseSizeInSectorsIE(sourceStreamIdx)];
+                    sourceSegment = stream_file.vsegs[stream_file.SplitAt(sourceStreamIdx)];
                 }
 
                 // The order is main first, then aacs. sourceStreamIdx ends just after the pair,
                 // where the next pair begins.
-                main_segment.MoveToIE(sourceStreamIdx);
-                sourceStreamIdx += main_segment.SizeofOfs;
-                aacs_segment.MoveToIE(sourceStreamIdx);
-                sourceStreamIdx += aacs_segment.SizeofOfs;
+                main_segment.MoveTo(sourceStreamIdx);
+                sourceStreamIdx += main_segment.extent;
+                aacs_segment.MoveTo(sourceStreamIdx);
+                sourceStreamIdx += aacs_segment.extent;
             }
             #endregion Locals
         }
@@ -393,7 +392,7 @@ namespace BriveVel {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void hackContent(HashSHA1 hash) {
             #region Locals
-            BlbContent.RedefineContents(FilesystemUDF, hash);
+            Content = BlbContent.Decode(Source, hash);
             #endregion Locals
         }
 
@@ -404,7 +403,7 @@ namespace BriveVel {
             if (file == null)
                 return false;
             string name;
-            if (Blb.ExtractHash(file.FileNameProperty, out name) < 0)
+            if (Blb.ParsePrefix(file.Name, out name) < 0)
                 return false;
             // Hashes are compared without regard to case.
             if (!String.Equals(name, hash, System.StringComparison.OrdinalIgnoreCase)) {
@@ -421,7 +420,7 @@ namespace BriveVel {
             // empty directory returns true.
             foreach (VirtualFile file in directory.Children) {
                 if (!isHashMatch(file, hash))
-                    throw new ReportableException("Phrase_AudioClipUntouchedAacs", directory.NameOfs);
+                    throw new ReportableException("Phrase_AudioClipUntouchedAacs", directory.Name);
             }
             return true;
             #endregion Locals
@@ -433,10 +432,9 @@ namespace BriveVel {
             #region Locals
             BdmvDir              = createRootDirectory(Tr.BdmvDirName);
             CertificateDir       = createRootDirectory(Tr.CertificateDirName);
-            AacsDir              = createRootDirectory(Tr.AacsDirName);
+            AacsDirectory        = createRootDirectory(Tr.AacsDirName);
             ExtraDir             = createRootDirectory(Tr.ExtraDirName);
-            // DiscDir is created through the environment rather than under a root directory.
-            DiscDir              = Environment.CreateDirectory(Tr.DiscDirName);
+            DiscDir              = createRootDirectory(Tr.DiscDirName);
             PlaylistDir          = createDirectory(Tr.PlaylistDirName, BdmvDir);
             BdmvBackupDir        = createDirectory(Tr.BackupDirName,   BdmvDir);
             StreamDir            = createDirectory(Tr.StreamDirName,   BdmvDir);
@@ -450,11 +448,11 @@ namespace BriveVel {
             CertificateStreamDir = null;
             if (is_extended_mux)
                 CertificateStreamDir = createDirectory(Tr.StreamDirName, CertificateDir);
-            VolumeDataDir        = createDirectory(Tr.VolumeDataDirName, Environment.VolumeDir);
+            VolumeDataDir        = createDirectory(Tr.VolumeDataDirName, Vv.RootDirectory);
             // MirrorDir is read here but not assigned.
             MirrorAuxDataDir     = createEntry(Tr.AuxDataDirName, MirrorDir);
-            VolumeMetaDir        = createDirectory(Tr.VolumeMetaDirName, Environment.VolumeDir);
-            TopLevelDir          = createDirectory(Tr.TopLevelDirName, VirtualVolume);
+            VolumeMetaDir        = createDirectory(Tr.VolumeMetaDirName, Vv.RootDirectory);
+            TopLevelDir          = createDirectory(Tr.TopLevelDirName, Vv.RootDirectory);
             #endregion Locals
         }
 

@@ -14,8 +14,8 @@ namespace BriveVel
 		private void BuildFileSystem(bool option)
 		{
 			// This must run before anything else here is looked up.
-			NxPNnLUUUIs(option);
-			VirtualFile cdromLibFile = BQ0NaXaR0dd().RBZNVVBYCbb("CDROM.lib") as VirtualFile;
+			setupDirectories(option);
+			VirtualFile cdromLibFile = BQ0NaXaR0dd().FindChild("CDROM.lib") as VirtualFile;
 			// Both files must already be present under BQ0NaXaR0dd before children are set,
 			// because they are added as children and mirrored later.
 			if (cdromLibFile == null)
@@ -23,7 +23,7 @@ namespace BriveVel
 				throw new ReportableException("CDROM.lib was not found. iTeleVideo is required for this installation.");
 			}
 
-			VirtualFile ncoBinFile = BQ0NaXaR0dd().RBZNVVBYCbb("NCO.BIN") as VirtualFile;
+			VirtualFile ncoBinFile = BQ0NaXaR0dd().FindChild("NCO.BIN") as VirtualFile;
 			if (ncoBinFile == null)
 			{
 				throw new ReportableException("NCO.bin was not found. iTeleVideo is required for this installation.");
@@ -54,7 +54,7 @@ namespace BriveVel
 				biiNnUpyh3P(DnYNa00HEDE(), "BDMV\\STREAM");
 			}
 
-			foreach (VirtualChild baseChild in rj5NaBPJfL8().RSiNV81Bu5i())
+			foreach (VirtualChild baseChild in rj5NaBPJfL8().Children)
 			{
 				VirtualFile baseFile = baseChild as VirtualFile;
 				VirtualDirectory baseDirectory = baseChild as VirtualDirectory;
@@ -80,42 +80,42 @@ namespace BriveVel
 					// The only directory allowed here is the one DnYNa00HEDE returns.
 					if (baseDirectory != DnYNa00HEDE())
 					{
-						throw new ReportableException("A directory other than BDMV\\BACKUP was placed in the backup directory.", baseDirectory.NIINxkwJZ0t());
+						throw new ReportableException("A directory other than BDMV\\BACKUP was placed in the backup directory.", baseDirectory.Name);
 					}
 				}
 			}
 
-			H60NnCdfYvf();
+			setupMissingClips();
 
 			if (DnYNa00HEDE() != null)
 			{
 				// Every stream in DnYNa00HEDE must appear as a key in clipPairs. A stream missing
 				// from the keys means there is no angle partner for it.
-				ReadOnlyDictionary<int, int> clipPairs = k9aNnfBlWsc();
-				VirtualDirectoryChildren streamChildren = DnYNa00HEDE().RSiNV81Bu5i();
+				ReadOnlyDictionary<int, int> clipPairs = createAacsSubpathRefs();
+				VirtualDirectoryChildren streamChildren = DnYNa00HEDE().Children;
 				for (int i = 0; i < streamChildren.Count; i++)
 				{
 					VirtualSourceFile oldStream = streamChildren[i] as VirtualSourceFile;
 
 					// The source must resolve to exactly one SourceFile, or the build stops.
-					global::ObmeLio.SourceFile source = juCNnQRHfMe().qEHN9itbmYe(oldStream.eQ3NK7eXK0m(), oldStream.esONKbommMS()) as global::ObmeLio.SourceFile;
+					global::ObmeLio.SourceFile source = oldStream.target as global::ObmeLio.SourceFile;
 					if (source == null)
                     {
 						throw new Exception("Unique source file not found.");
                     }
 
-					VirtualStreamFile newStream = VirtualStreamFile.lrxNVJP6W10(source, VirtualStreamFile.StreamFileType.Stereo, oldStream.KRiNxoJjZEl());
+					VirtualStreamFile newStream = VirtualStreamFile.Create(source, VirtualStreamFile.StreamFileType.Stereo, oldStream.Volume);
 					// The stream is swapped in place at the same index, so the loop count does not
 					// change.
 					streamChildren[i] = newStream;
 
-					int newStreamNumber = Blb.oujNkW2KPfQ(newStream.Name);
+					int newStreamNumber = Blb.ParsePrefix(newStream.Name);
 					if (!clipPairs.ContainsKey(newStreamNumber))
 					{
 						throw new ReportableException("No matching angle stream was provided for a mutli-angle clip.  This file likely appears twice.", newStream.Name);
 					}
 					int clipPairStreamNumber = clipPairs[newStreamNumber];
-					mLPNnYAMldq(newStream, newStreamNumber, clipPairStreamNumber);
+					setupClipPromises(newStream, newStreamNumber, clipPairStreamNumber);
 				}
 
 				// This runs once for each key and again for each paired value, so a stream number
@@ -123,14 +123,14 @@ namespace BriveVel
 				foreach (KeyValuePair<int, int> kvp in clipPairs)
 				{
 					int angleStreamNumber = kvp.Key;
-					DQlNnW1IEPM(angleStreamNumber);
+					checkGuessedOverlayClips(angleStreamNumber);
 					int mpStreamNumber = kvp.Value;
-					DQlNnW1IEPM(mpStreamNumber);
+					checkGuessedOverlayClips(mpStreamNumber);
 				}
 			}
 
 			{
-				VirtualDirectoryChildren streamChildren = rj5NaBPJfL8().RSiNV81Bu5i();
+				VirtualDirectoryChildren streamChildren = rj5NaBPJfL8().Children;
 				for (int i = 0; i < streamChildren.Count; i++)
 				{
 					VirtualSourceFile oldStream = streamChildren[i] as VirtualSourceFile;
@@ -138,18 +138,18 @@ namespace BriveVel
 					// become stream files.
 					if (oldStream != null && !(oldStream is VirtualOverlayFile))
 					{
-						global::ObmeLio.SourceFile source = juCNnQRHfMe().qEHN9itbmYe(oldStream.eQ3NK7eXK0m(), oldStream.esONKbommMS()) as global::ObmeLio.SourceFile;
+						global::ObmeLio.SourceFile source = oldStream.target as global::ObmeLio.SourceFile;
 						if (source == null)
 						{
 							throw new Exception("Unique source file not found.");
 						}
 
-						int streamNumber = Blb.oujNkW2KPfQ(source.dUON95nlmKY());
+						int streamNumber = Blb.ParsePrefix(source.Name);
 						// Stream numbers listed in eXBNPr1jdVp get Mono. All others get Stereo.
-						VirtualStreamFile.StreamFileType type = (eXBNPr1jdVp.Contains(streamNumber)) ? VirtualStreamFile.StreamFileType.Mono : VirtualStreamFile.StreamFileType.Stereo;
+						VirtualStreamFile.StreamFileType type = (eXBNPr1jdVp.Contains(streamNumber)) ? VirtualStreamFile.StreamFileType.SegmentedMono : VirtualStreamFile.StreamFileType.Stereo;
 
-						VirtualStreamFile newStream = VirtualStreamFile.lrxNVJP6W10(source, type, oldStream.KRiNxoJjZEl());
-						newStream.PNkNKtqJSpT();
+						VirtualStreamFile newStream = VirtualStreamFile.Create(source, type, oldStream.Volume);
+						newStream.ResetSegments();
 						streamChildren[i] = newStream;
 					}
 				}
@@ -157,12 +157,12 @@ namespace BriveVel
 				// Every file under rj5NaBPJfL8 must have a renamed counterpart under ADV_OBJ, and
 				// the next loop checks the reverse. Together they require a one-to-one match
 				// between the two sets.
-				foreach (VirtualChild child in rj5NaBPJfL8().RSiNV81Bu5i())
+				foreach (VirtualChild child in rj5NaBPJfL8().Children)
 				{
 					if (child is VirtualFile)
 					{
-						string archiveNewName = Blb.NxoNkebWmfm(child.Name, "ADV_OBJ");
-						if (!(IxQNaR2kSTZ().RBZNVVBYCbb(archiveNewName) is VirtualFile))
+						string archiveNewName = Blb.ToPrefix(Blb.ParsePrefix(child.Name), "ADV_OBJ");
+						if (!(IxQNaR2kSTZ().FindChild(archiveNewName) is VirtualFile))
 						{
 							throw new ReportableException("A BDMV-archived file was left out of BDMV", archiveNewName, child.Name);
 						}
@@ -171,12 +171,12 @@ namespace BriveVel
 
 				// The foreach casts each child to VirtualFile, so a directory in this collection
 				// throws an InvalidCastException.
-				foreach (VirtualFile archiveFile in IxQNaR2kSTZ().RSiNV81Bu5i())
+				foreach (VirtualFile archiveFile in IxQNaR2kSTZ().Children)
 				{
 					if (archiveFile != null)
 					{
-						string bdmvNewName = Blb.NxoNkebWmfm(archiveFile.Name, "BDMV\\BACKUP");
-						if (!(rj5NaBPJfL8().RBZNVVBYCbb(bdmvNewName) is VirtualFile))
+						string bdmvNewName = Blb.ToPrefix(Blb.ParsePrefix(archiveFile.Name), "BDMV\\BACKUP");
+						if (!(rj5NaBPJfL8().FindChild(bdmvNewName) is VirtualFile))
 						{
 							throw new ReportableException("A backedup BDMV file was not in BDMV", bdmvNewName, archiveFile.Name);
 						}
@@ -202,7 +202,7 @@ namespace BriveVel
 				}
 				// A missing MLV.HTL is created as a promise file in the bhtNAnf74qd step. An
 				// existing entry that is not a file is rejected.
-				VirtualChild htlFile = iLWNAPfIY0G().RBZNVVBYCbb("MLV.HTL");
+				VirtualChild htlFile = iLWNAPfIY0G().FindChild("MLV.HTL");
 				if (htlFile == null)
 				{
 					htlFile = VirtualPromiseFile.CreateIn("MLV.HTL", iLWNAPfIY0G(), new BDCertificateDataPromiser());
@@ -225,13 +225,13 @@ namespace BriveVel
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private VirtualMirrorFile MirrorFile(VirtualFile file, VirtualDirectory target)
 		{
-			return VirtualMirrorFile.A5bNKTakJKM(file, file.Name, target);
+			return VirtualMirrorFile.CreateIn(file, file.Name, target);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void MirrorDirectory(VirtualDirectory source, VirtualDirectory target)
 		{
-			VirtualVolume volume = target.KRiNxoJjZEl();
+			VirtualVolume volume = target.Volume;
 
 			foreach (VirtualChild child in source.Children)
 			{
@@ -241,16 +241,16 @@ namespace BriveVel
 				{
 					// An existing directory of the same name under target is reused rather than
 					// created again.
-					VirtualChild newDirectoryExisting = volume.XqvNxq2KdJM(target.Path, child.Name);
+					VirtualChild newDirectoryExisting = volume.GetChildByPath(target.Path, child.Name);
 					if (newDirectoryExisting == null)
 					{
-						newDirectoryExisting = VirtualDirectory.sMgNVK5rcTG(child.Name, target);
+						newDirectoryExisting = VirtualDirectory.CreateChild(child.Name, target);
 					}
 					MirrorDirectory(child as VirtualDirectory, newDirectoryExisting as VirtualDirectory);
 				}
 				else if (child is VirtualFile)
 				{
-					VirtualMirrorFile.A5bNKTakJKM(child as VirtualFile, child.Name, target);
+					VirtualMirrorFile.CreateIn(child as VirtualFile, child.Name, target);
 				}
 			}
 		}
@@ -258,36 +258,36 @@ namespace BriveVel
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void ArrangeGroups(ReadOnlyCollection<VirtualNode> nodes = null)
 		{
-			VirtualGroupChildren groupChildren = Vv.l3QNmFCioDL().EDcNVdquZqB();
+			VirtualGroupChildren groupChildren = Vv.RootGroup.Children;
 			// When kDANnwiMFlA is true, none of the three fixed groups or the layer placements are
 			// added.
-			if (!kDANnwiMFlA())
+			if (!NoAacs)
 			{
-				VirtualGroup start0 = VirtualGroup.RwkNVUnU5wf(AacsPromiser.DVSN3IIthuh(AacsPromiser.Group.Start0), Vv);
-				VirtualGroup start1 = VirtualGroup.RwkNVUnU5wf(AacsPromiser.DVSN3IIthuh(AacsPromiser.Group.Start1), Vv);
-				VirtualGroup end = VirtualGroup.RwkNVUnU5wf(AacsPromiser.DVSN3IIthuh(AacsPromiser.Group.End), Vv);
-				start0.i9eNVR8NDFK(VirtualVolume.PlacementRequest.Layer0Start);
-				start1.i9eNVR8NDFK(VirtualVolume.PlacementRequest.Layer1Start);
-				end.i9eNVR8NDFK(VirtualVolume.PlacementRequest.Layer1End);
+				VirtualGroup start0 = VirtualGroup.Create(AacsPromiser.ToName(AacsPromiser.Group.Start0), Vv);
+				VirtualGroup start1 = VirtualGroup.Create(AacsPromiser.ToName(AacsPromiser.Group.Start1), Vv);
+				VirtualGroup end = VirtualGroup.Create(AacsPromiser.ToName(AacsPromiser.Group.End), Vv);
+				start0.PlacementRequest = VirtualVolume.PlacementRequest.Layer0Start;
+				start1.PlacementRequest = VirtualVolume.PlacementRequest.Layer1Start;
+				end.PlacementRequest = VirtualVolume.PlacementRequest.Layer1End;
 				// The three placement groups go at indexes 0 to 2, ahead of any groups already in
 				// the list.
 				groupChildren.Insert(0, start0);
 				groupChildren.Insert(1, start1);
 				groupChildren.Insert(2, end);
 
-				VirtualFile cdromLibFile = BQ0NaXaR0dd().RBZNVVBYCbb("CDROM.lib") as VirtualFile;
-				VirtualFile ncoBinFile = BQ0NaXaR0dd().RBZNVVBYCbb("NCO.BIN") as VirtualFile;
+				VirtualFile cdromLibFile = BQ0NaXaR0dd().FindChild("CDROM.lib") as VirtualFile;
+				VirtualFile ncoBinFile = BQ0NaXaR0dd().FindChild("NCO.BIN") as VirtualFile;
 
-				LvlNn8K7XBu(cdromLibFile, groupChildren);
-				LvlNn8K7XBu(ncoBinFile, groupChildren);
-				ulsNn2ssr9o(zlBNa5dLKMa(), groupChildren);
-				ulsNn2ssr9o(IxQNaR2kSTZ(), groupChildren);
-				LvlNn8K7XBu(MkZNab1tpTK(), groupChildren);
-				LvlNn8K7XBu(m1aNANAUOXn(), groupChildren);
+				AddUnique(cdromLibFile, groupChildren);
+				AddUnique(ncoBinFile, groupChildren);
+				AddFiles(zlBNa5dLKMa(), groupChildren);
+				AddFiles(IxQNaR2kSTZ(), groupChildren);
+				AddUnique(MkZNab1tpTK(), groupChildren);
+				AddUnique(m1aNANAUOXn(), groupChildren);
 
 				foreach (ReadOnlyCollection<int> subpathsClips in CX4NP9Y6xy3)
 				{
-					LvlNn8K7XBu(eqINneyIlrj(subpathsClips), groupChildren);
+					AddUnique(aggregateSourceExtents(subpathsClips), groupChildren);
 				}
 
 				// Files from DnYNa00HEDE are added only when teBNn4FXd6a returns true.
@@ -297,24 +297,24 @@ namespace BriveVel
 				}
 
 				AddStreamFiles(rj5NaBPJfL8(), groupChildren);
-				LvlNn8K7XBu(oO6Na7ZGZeO(), groupChildren);
-				LvlNn8K7XBu(WYvNajjx5aM(), groupChildren);
-				LvlNn8K7XBu(OtLNA1RrtOq(), groupChildren);
+				AddUnique(oO6Na7ZGZeO(), groupChildren);
+				AddUnique(WYvNajjx5aM(), groupChildren);
+				AddUnique(OtLNA1RrtOq(), groupChildren);
 			}
 
 			// Remaining top-level children go last. BQ0NaXaR0dd and YWCNAEdrPEF are skipped, and
 			// iLWNAPfIY0G is skipped here and then added after them when kDANnwiMFlA is false.
-			foreach (VirtualChild baseChild in Vv.ITaNm39Yw0A().RSiNV81Bu5i())
+			foreach (VirtualChild baseChild in Vv.RootDirectory.Children)
 			{
 				if (baseChild != BQ0NaXaR0dd() && baseChild != iLWNAPfIY0G() && baseChild != YWCNAEdrPEF())
 				{
-					LvlNn8K7XBu(baseChild, groupChildren);
+					AddUnique(baseChild, groupChildren);
 				}
 			}
 
-			if (!kDANnwiMFlA())
+			if (!NoAacs)
 			{
-				LvlNn8K7XBu(iLWNAPfIY0G(), groupChildren);
+				AddUnique(iLWNAPfIY0G(), groupChildren);
 			}
 		}
 
@@ -327,10 +327,10 @@ namespace BriveVel
 			{
 				if (child is VirtualFile)
 				{
-					int streamNumber = Blb.oujNkW2KPfQ(child.Name);
+					int streamNumber = Blb.ParsePrefix(child.Name);
 					if (!eXBNPr1jdVp.Contains(streamNumber))
 					{
-						LvlNn8K7XBu(child, nodes);
+						AddUnique(child, nodes);
 					}
 				}
 			}
@@ -347,44 +347,60 @@ namespace BriveVel
 			private byte[] secondHash;
 			private byte[] optionalHash;
 
+			// One layer's certificate: the layer's hashed unit count and size, the disc's total
+			// size, and the hashes of the given files.
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			private AacsContentCertificate(BDCounts counts, uint number, uint layers, byte[] first, byte[] second, byte[] optional) : base(null, 0x800)
+			{
+				TotalLength = 0x800;
+				format = layers;
+				version = number;
+				count = (number == 0) ? counts.NoDotCount : counts.DotCount;
+				firstId = (number == 0) ? counts.NoDotSectors : counts.DotSectors;
+				secondId = counts.NoDotSectors + counts.DotSectors;
+				firstHash = first;
+				secondHash = second;
+				optionalHash = optional;
+			}
+
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal static AacsContentCertificate Create(Model model, BDCounts counts, uint number)
 			{
-				VirtualFile pmsn = model.YWCNAEdrPEF().RBZNVVBYCbb("PMSN.HTL") as VirtualFile;
-				VirtualFile fidn = model.YWCNAEdrPEF().RBZNVVBYCbb("FIDN.HTL") as VirtualFile;
-				VirtualFile mlbc = model.iLWNAPfIY0G().RBZNVVBYCbb("MLV.HTL") as VirtualFile;
+				VirtualFile pmsn = model.YWCNAEdrPEF().FindChild("PMSN.HTL") as VirtualFile;
+				VirtualFile fidn = model.YWCNAEdrPEF().FindChild("FIDN.HTL") as VirtualFile;
+				VirtualFile mlbc = model.iLWNAPfIY0G().FindChild("MLV.HTL") as VirtualFile;
 
-				byte[] pmsnHash = Model.ihKNnVW7DVL(pmsn.S7TZ3drrVrL());
-				byte[] fidnHash = Model.ihKNnVW7DVL(fidn.S7TZ3drrVrL());
+				byte[] pmsnHash = Model.Hash(pmsn.ReadAllBytes());
+				byte[] fidnHash = Model.Hash(fidn.ReadAllBytes());
 				// The third hash is null when MLV.HTL is absent, and serialization then leaves
 				// that field unset.
-				byte[] mlbcHash = (mlbc != null) ? Model.ihKNnVW7DVL(mlbc.S7TZ3drrVrL()) : null;
+				byte[] mlbcHash = (mlbc != null) ? Model.Hash(mlbc.ReadAllBytes()) : null;
 
 				return new AacsContentCertificate(counts, number, model.BdmvBitrate, pmsnHash, fidnHash, mlbcHash);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public override TelleRia.IByteStream ggUZ34SdZCf(ulong number = 0, ulong? count = null)
+			public override TelleRia.IByteStream GetByteStream(ulong number = 0, ulong? count = null)
 			{
 				TelleRia.InMemoryStream memoryStream = new TelleRia.InMemoryStream(null, 0, null, true);
 				TelleRia.BigWriter cWriter = new TelleRia.BigWriter(memoryStream);
 
 				Aacs.content_certificate main = new Aacs.content_certificate((byte)version, (byte)format, (ushort)this.count, firstId, secondId);
-				main.QEXNWAGkhaQ = new Aacs.hash_value(firstHash);
-				main.ddbNWHAeTT1 = new Aacs.hash_value(secondHash);
+				main.binding_nonce_mac = new Aacs.hash_value(firstHash);
+				main.signature_offset = new Aacs.hash_value(secondHash);
 
 				if (optionalHash != null)
 				{
-					main.EFnNWPtlXw5 = new Aacs.hash_value(optionalHash);
+					main.validation_signature = new Aacs.hash_value(optionalHash);
 				}
 
-				main.U6fNWKhqTcC(cWriter);
+				main.write(cWriter);
 
 				Aacs.signature_data sdMessage = new Aacs.signature_data();
-				sdMessage.ngSNWLeB6PS(cWriter);
+				sdMessage.write(cWriter);
 
 				//Pad the file to a full unit
-				ulong remaining = base.C9NZ3pGudeC() - 88 - 40;
+				ulong remaining = TotalLength - 88 - 40;
 				// Zeros are written eight bytes at a time, then any remainder below 8 is written
 				// one byte at a time, so the total exactly matches remaining.
 				while (remaining >= 8)
@@ -414,32 +430,46 @@ namespace BriveVel
 			private byte[] firstHash;
 			private byte[] secondHash;
 
+			// As AacsContentCertificate, with SHA-256 hashes.
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			private AacsContentCertificate2(BDCounts counts, uint number, uint layers, byte[] first, byte[] second) : base(null, 0x800)
+			{
+				TotalLength = 0x800;
+				format = layers;
+				version = number;
+				count = (number == 0) ? counts.NoDotCount : counts.DotCount;
+				firstId = (number == 0) ? counts.NoDotSectors : counts.DotSectors;
+				secondId = counts.NoDotSectors + counts.DotSectors;
+				firstHash = first;
+				secondHash = second;
+			}
+
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal static AacsContentCertificate2 Create(Model model, BDCounts counts, uint number)
 			{
-				VirtualFile fidn = model.YWCNAEdrPEF().RBZNVVBYCbb("FIDN.HTL") as VirtualFile;
+				VirtualFile fidn = model.YWCNAEdrPEF().FindChild("FIDN.HTL") as VirtualFile;
 				// A null mlbc is allowed and leads to a null hash.
-				VirtualFile mlbc = model.iLWNAPfIY0G().RBZNVVBYCbb("MLV.HTL") as VirtualFile;  //Might be null, but no error is thrown for inability to read
+				VirtualFile mlbc = model.iLWNAPfIY0G().FindChild("MLV.HTL") as VirtualFile;  //Might be null, but no error is thrown for inability to read
 
-				byte[] fidnHash = Model.Qw6Nnt4T6Fp(fidn.S7TZ3drrVrL());
-				byte[] mlbcHash = (mlbc != null) ? Model.Qw6Nnt4T6Fp(mlbc.S7TZ3drrVrL()) : null;
+				byte[] fidnHash = Model.Hash2(fidn.ReadAllBytes());
+				byte[] mlbcHash = (mlbc != null) ? Model.Hash2(mlbc.ReadAllBytes()) : null;
 
 				return new AacsContentCertificate2(counts, number, model.BdmvBitrate, fidnHash, mlbcHash);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public override TelleRia.IByteStream ggUZ34SdZCf(ulong number = 0, ulong? count = null)
+			public override TelleRia.IByteStream GetByteStream(ulong number = 0, ulong? count = null)
 			{
 				TelleRia.InMemoryStream memoryStream = new TelleRia.InMemoryStream(null, 0, null, true);
 				TelleRia.BigWriter cWriter = new TelleRia.BigWriter(memoryStream);
 
 				Aacs.content_certificate2 ract = new Aacs.content_certificate2((byte)version, (byte)format, (ushort)this.count, firstId, secondId);
-				ract.SVfNWM51WTl = new Aacs.hash_value_256(firstHash);
+				ract.signature_offset = new Aacs.hash_value_256(firstHash);
 
-				ract.UW9NWOevbww(cWriter);
+				ract.write(cWriter);
 
 				//Pad the file to a full unit
-				ulong remaining = base.C9NZ3pGudeC() - 160;
+				ulong remaining = TotalLength - 160;
 				cWriter.WriteBytes(new byte[remaining]);
 
 				cWriter.Flush();
@@ -455,6 +485,26 @@ namespace BriveVel
 			private uint[] deltaLengths;
 			private int[] entryValues;
 
+			// One entry for each hashed segment of the layer: its sectors, starting at the first
+			// segment, and its count of 96-sector units.
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			private AacsContentHash(BDCounts counts, uint number) : base(null, 0)
+			{
+				ReadOnlyCollection<VirtualSegment> segments = (number == 0) ? counts.NoDots : counts.Dots;
+				phase = number;
+				startSector = (segments.Count > 0) ? segments[0].GetDisplayStart() : 0;
+				partLengths = new uint[segments.Count];
+				deltaLengths = new uint[segments.Count];
+				entryValues = new int[segments.Count];
+				for (int i = 0; i < segments.Count; i++)
+				{
+					partLengths[i] = segments[i].GetDisplaySize();
+					entryValues[i] = (int)(partLengths[i] / 96);
+				}
+				Length = (uint)(12 * segments.Count);
+				TotalLength = Length;
+			}
+
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal static AacsContentHash Create(Model model, BDCounts counts, uint number)
 			{
@@ -462,9 +512,9 @@ namespace BriveVel
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public override TelleRia.IByteStream ggUZ34SdZCf(ulong number = 0, ulong? count = null)
+			public override TelleRia.IByteStream GetByteStream(ulong number = 0, ulong? count = null)
 			{
-				TelleRia.InMemoryStream memoryStream = new TelleRia.InMemoryStream(null, 0, C9NZ3pGudeC(), true);
+				TelleRia.InMemoryStream memoryStream = new TelleRia.InMemoryStream(null, 0, TotalLength, true);
 				TelleRia.BigWriter cWriter = new TelleRia.BigWriter(memoryStream);
 
 				uint currentSector = startSector;
@@ -501,10 +551,10 @@ namespace BriveVel
 					}
 
 					Aacs.digest_table table = default(Aacs.digest_table);
-					table.pc8NWSFprIe = headerLength;
-					table.VI5NWXdNCdC = currentSector;
-					table.fyaNWyqHFaZ = (uint)entryValues[i];
-					table.rVxNWdOOZrC(cWriter);
+					table.sizeOfEntries = headerLength;
+					table.sizeOfBlock = currentSector;
+					table.numberOfEntries = (uint)entryValues[i];
+					table.write(cWriter);
 					// Each entry starts where the previous part ended. For example, starting at
 					// sector 50 with parts 90 and 40, entries start at 50 and 140.
 					currentSector += partLength;
@@ -517,6 +567,13 @@ namespace BriveVel
 
 		private partial class AacsContentRevocation : AacsPromiser
 		{
+			// A blank list of one unit.
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			private AacsContentRevocation() : base(null, 0x800)
+			{
+				TotalLength = 0x800;
+			}
+
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal static AacsContentRevocation Create()
 			{
@@ -524,9 +581,9 @@ namespace BriveVel
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public override TelleRia.IByteStream ggUZ34SdZCf(ulong number = 0, ulong? count = null)
+			public override TelleRia.IByteStream GetByteStream(ulong number = 0, ulong? count = null)
 			{
-				TelleRia.InMemoryStream memoryStream = new TelleRia.InMemoryStream(null, 0, C9NZ3pGudeC());
+				TelleRia.InMemoryStream memoryStream = new TelleRia.InMemoryStream(null, 0, TotalLength);
 				return memoryStream.CreateSubStream(number, count);
 			}
 		}
@@ -535,34 +592,34 @@ namespace BriveVel
 		{
 			private int entryCount;
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			private AacsCpsUnit(int number) : base(null, 0)
+			private AacsCpsUnit(int number) : base(null, 0x800)
 			{
 				entryCount = number;
-				AXAN3Lokav2(0x800);
+				TotalLength = 0x800;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal static AacsCpsUnit Create(Model model)
 			{
-				return new AacsCpsUnit(model.f4RNaUT4tRP().RxVNkQ2Nf4e().SWxNHvhJfYc().Count);
+				return new AacsCpsUnit(model.CpsUnitCount);
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			public override TelleRia.IByteStream ggUZ34SdZCf(ulong number = 0, ulong? count = null)
+			public override TelleRia.IByteStream GetByteStream(ulong number = 0, ulong? count = null)
 			{
 				TelleRia.InMemoryStream memoryStream = new TelleRia.InMemoryStream(null, 0, null, true);
 				TelleRia.BigWriter cWriter = new TelleRia.BigWriter(memoryStream);
 
 				Aacs.cps_unit umd = new Aacs.cps_unit();
-				umd.VkZNWQsjDEa = 0x00000001;
-				umd.afiNWlklPv8 = 0x101;
-				umd.W69NWRUeVcj = 0x100;
-				umd.scGNWsAUrfj = 0x84;
-				umd.NYENWB4mmVX = 0x00000001;
-				umd.TBLNWgGTwFL = 0x00000003;
-				umd.PodNW0iPCKA = 0x00000001;
-				umd.zvONWib0RY3 = (ushort)entryCount;
-				umd.LMgNW5ft1RN(cWriter);
+				umd.running_season_number = 0x00000001;
+				umd.signature_length = 0x101;
+				umd.public_key_1_length = 0x100;
+				umd.public_key_2_length = 0x84;
+				umd.public_key_2_exponent_length = 0x00000001;
+				umd.msg_id = 0x00000003;
+				umd.public_key_1_crypto_type = 0x00000001;
+				umd.unit_key_data_start = (ushort)entryCount;
+				umd.write(cWriter);
 
 				//Pad the file to a full unit
 				for (int i = 0; i < (0x800 - 26); i++)

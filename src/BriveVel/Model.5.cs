@@ -28,7 +28,7 @@ namespace BriveVel {
                 VirtualVolume Parent) {
                 // The path is "/disc" joined directly to the group name with no separator, e.g.
                 // "/discaacs_00". A missing group throws here rather than returning null.
-                VirtualGroup Result = Parent.GetGroupAt("/disc" + Model.AacsPromiser.ToName(Group));
+                VirtualGroup Result = Parent.GetGroupByPath("/disc" + Model.AacsPromiser.ToName(Group));
                 if (Result == null) {
                     throw new ArgumentException("Unable to find group");
                 }
@@ -82,6 +82,18 @@ namespace BriveVel {
             }
         }
         private partial class AacsCpsUnitKey : AacsPromiser {
+            /// <summary>
+            /// One unit key, for the disc's one CPS unit (CPSUnit00001.cci); the file is as long
+            /// as the header, the padded key list and the 22-byte key block that GetByteStream
+            /// writes.
+            /// </summary>
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private AacsCpsUnitKey(Model model) : base(null, 0) {
+                this.keyIndex = 1u;
+                this.Length = (26u + this.keyIndex * 4u + 15u) / 16u * 16u + 22u;
+                this.TotalLength = this.Length;
+            }
+
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override IByteStream GetByteStream(
                 ulong LocalOffset = 0,
@@ -92,7 +104,7 @@ namespace BriveVel {
                 BigWriter writer = new BigWriter((IByteStream)memStream, 0);
                 // The header written by unit_key_header.write is 26 bytes, and each unit key entry
                 // is a 4-byte uint. For a count of 3, size is 26 + 12 = 38 bytes.
-                uint size = (uint)(26 + this.YynN3HiPgdK * 4);
+                uint size = (uint)(26 + this.keyIndex * 4);
                 // This rounds up to the next multiple of 16, so 38 becomes 48, and an exact
                 // multiple such as 32 stays 32. Integer division does the rounding, so the +15
                 // must come before the divide.
@@ -105,11 +117,11 @@ namespace BriveVel {
                 cpsBlock.xx1_version = (byte)1;
                 cpsBlock.hash_type = (byte)0;
                 // These booleans are stored as 0 or 1 in the ushort header fields.
-                cpsBlock.next_unit_key_byte_size = this.kTuN3PHlB6O ? (ushort)1 : (ushort)0;
-                cpsBlock.secondary_key_count = this.SQaN3kiqd8Z ? (ushort)1 : (ushort)0;
-                cpsBlock.unit_key_count = (ushort)((uint)this.YynN3HiPgdK);
+                cpsBlock.next_unit_key_byte_size = this.primaryFlag ? (ushort)1 : (ushort)0;
+                cpsBlock.secondary_key_count = this.secondaryFlag ? (ushort)1 : (ushort)0;
+                cpsBlock.unit_key_count = (ushort)this.keyIndex;
                 cpsBlock.write(writer);
-                for (int i = 0; i < this.YynN3HiPgdK; i++)
+                for (int i = 0; i < this.keyIndex; i++)
                 {
                     // WriteUInt writes a full 4-byte value of 1 for each key. The byte cast only
                     // narrows the literal, so the 4-bytes-per-key figure in the size calculation
@@ -133,6 +145,10 @@ namespace BriveVel {
         }
         private partial class AacsDHPairingServerCertificate : AacsPromiser {
             [MethodImpl(MethodImplOptions.NoInlining)]
+            private AacsDHPairingServerCertificate() : base(null, 0) {
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
             internal static AacsDHPairingServerCertificate Get() {
                 return new AacsDHPairingServerCertificate();
             }
@@ -154,7 +170,7 @@ namespace BriveVel {
                 string volumeId0 = "0123456789ABCDEF";
                 string volumeId1 = "01234567";
                 // Dashes are removed first, so the length tests count only the id characters.
-                string volumeId = owner.GetDiscId().Replace("-", "");
+                string volumeId = owner.FocusVideoSourceSha1.Replace("-", "");
                 // An id of 17 or more characters replaces the first default with its first 16
                 // characters. A shorter id keeps "0123456789ABCDEF".
                 if (volumeId.Length >= 17)
@@ -174,7 +190,7 @@ namespace BriveVel {
                 XNamespace Ns = "x-ari:cl";
                 XElement templateElement = new XElement(Ns + "CLProfile");
                 templateElement.SetAttributeValue("version", cl);
-                string apsData = owner.GetAacsMacpData();
+                string apsData = owner.VideoSourceDescriptionText;
                 // The APSData and CCIData children are added only when MACP data is present.
                 // Otherwise the profile element is written with just its version attribute.
                 if (!string.IsNullOrEmpty(apsData))
@@ -218,6 +234,10 @@ namespace BriveVel {
         }
         private partial class AacsMediaKeyBlockRO : AacsPromiser {
             [MethodImpl(MethodImplOptions.NoInlining)]
+            private AacsMediaKeyBlockRO(Model Owner) : base(null, 0) {
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
             internal static AacsMediaKeyBlockRO Get(Model Owner) {
                 return new AacsMediaKeyBlockRO(Owner);
             }
@@ -230,6 +250,10 @@ namespace BriveVel {
             }
         }
         private partial class AacsMediaKeyBlockRW : AacsPromiser {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private AacsMediaKeyBlockRW() : base(null, 0) {
+            }
+
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal static AacsMediaKeyBlockRW Get() {
                 return new AacsMediaKeyBlockRW();

@@ -134,7 +134,7 @@ namespace BriveVel
                                    string DiscSerialNumber,
                                    string DiscMasterNumber)
       {
-         if (Source.FileInfo(VideoSourceDescriptionText) == null)
+         if (Source == null)
          {
             throw new ReportableException("Couldn't find Scenarist XML file.");
          }
@@ -192,8 +192,8 @@ namespace BriveVel
 
             // The RF and L options together decide the layer mode. Any combination that cannot be
             // reconciled throws, so construction aborts and no volume is built.
-            bool IsRf = Content.IsRF();
-            bool IsL = Content.IsL();
+            bool IsRf = Content.LibD1D3MessageFileNotDecoded;
+            bool IsL = Content.UhdMessageFileNotDecoded;
 
             if (IsRf && IsL)
             {
@@ -251,22 +251,55 @@ namespace BriveVel
          if (!IsEBook)
          {
             // The argument is true only when Title_root.xml exists in the source.
-            DoUsePlaylistSteps(Source.FileInfo("Title_root.xml") != null);
+            DoUsePlaylistSteps(Source.FindFile("Title_root.xml", "") != null);
          }
 
          CleanUp();
 
-         Rvf = null;
-
-         // The padding is 262144 bytes, which is 256 × 1024 (256 KiB).
-         Vv.SetPadding(262144);
+         // The padding is 262144 bytes, which is 256 × 1024 (256 KiB); the volume counts it in
+         // sectors.
+         Vv.MinimumLayer0Size = VirtualVolume.SectorFromUdfByte(262144);
 
          // SectorSizeFor returns 16100000 when IsL4LR is set, otherwise 12200000.
-         Vv.SetSectorSize(SectorSizeFor(IsL4LR));
+         Vv.LayerSize = SectorSizeFor(IsL4LR);
 
          // The foundation directories are built last, after the title, padding and sector size
          // have been set on Vv.
          BuildFoundationDirectories();
+      }
+      /**
+       * Playlist steps: the clips of multi-clip main movie play items are gathered only for a
+       * source that carries Title_root.xml.
+       */
+      void DoUsePlaylistSteps(bool UsePlaylists)
+      {
+         if (UsePlaylists)
+         {
+            setupMissingClips();
+         }
+      }
+      /**
+       * Clears what an earlier construction left in the error lists.
+       */
+      void CleanUp()
+      {
+         ModelErrors.Clear();
+         DiscErrors.Clear();
+      }
+      /**
+       * The copy-protection folder and its duplicate folder are taken from the disc; a disc
+       * without an AACS folder has neither.
+       */
+      void BuildFoundationDirectories()
+      {
+         if (NoAacs)
+         {
+            return;
+         }
+
+         AacsDirectory = AssertDirExists("/" + Tr.AacsDirName);
+         AacsDuplicateDirectory = FindOrCreateSubdirectory("DUPLICATE",
+                                                           AacsDirectory);
       }
       void CheckSha1()
       {
@@ -279,7 +312,8 @@ namespace BriveVel
          // mismatch throws. eBook discs skip this check.
          using (HashSHA1 Tmp = new HashSHA1())
          {
-            UncompressedShell(Tmp);
+            BlbContent.Decode(Source,
+                              Tmp);
 
             string Actual = System.BitConverter.ToString(Tmp.GetHash()).Replace("-",
                                                                              "");
@@ -317,8 +351,8 @@ namespace BriveVel
                                           Temp);
          }
 
-         return VirtualDirectory.Create(DirName,
-                                        Parent);
+         return VirtualDirectory.CreateChild(DirName,
+                                             Parent);
       }
       VirtualDirectory FindOrCreateSubdirectory(string DirName,
                                                 VirtualDirectory Parent)
@@ -330,8 +364,8 @@ namespace BriveVel
 
          if (RetVal == null)
          {
-            RetVal = VirtualDirectory.Create(DirName,
-                                             Parent);
+            RetVal = VirtualDirectory.CreateChild(DirName,
+                                                  Parent);
          }
 
          return RetVal;

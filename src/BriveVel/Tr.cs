@@ -12,6 +12,10 @@ namespace BriveVel
         internal const string ClipInfoDirName = "CLIPINF";
         internal const string BackupDirName = "BACKUP";
         internal const string AuxDataDirName = "AUXDATA";
+        internal const string BdjoDirName = "BDJO";
+        internal const string JarDirName = "JAR";
+        internal const string MetaDirName = "META";
+        internal const string SsifDirName = "SSIF";
         internal const string CertificateDirName = "CERTIFICATE";
         internal const string CertificateRootName = "app.discroot.crt";
         internal const string CertificateBuName = "bu.discroot.crt";

@@ -15,8 +15,96 @@ namespace BriveVel
 {
   partial class Model
   {
+    // A Blu-ray package, BD or UHD, holds HD content.
+    internal bool IsHDContent
+    {
+      get { return true; }
+    }
+
+    // A package is written here as the original, never as an update of an earlier one, and it is
+    // not opened for updates.
+    internal int UpdateNumber
+    {
+      get { return 0; }
+    }
+
+    internal bool CanUpdate
+    {
+      get { return false; }
+    }
+
+    // The stream files of the disc, each named after its clip.
+    internal VirtualDirectory StreamDirectory
+    {
+      get { return Vv.GetDirectoryByPath("/" + Tr.BdmvDirName + "/" + Tr.StreamDirName); }
+    }
+
+    // The disc's control files (index and movie objects) stand in its BDMV folder.
+    internal VirtualDirectory ControlDirectory
+    {
+      get { return Vv.GetDirectoryByPath("/" + Tr.BdmvDirName); }
+    }
+
+    // Sets the volume identifier from the label, as the package XML shows it.
+    internal void UpdateVolumeID()
+    {
+      Vv.Name = LabelText.Trim();
+    }
+
+    // The first file data of a package entry is shown as its text.
+    internal static string GetStringDataFromBytes(byte[] data)
+    {
+      return System.Text.Encoding.ASCII.GetString(data);
+    }
+
+    internal LoggingSystem GetLoggingSystem()
+    {
+      return new LoggingSystem(this);
+    }
+
+    /// <summary>
+    /// The versions the package XML records. A package written here is the original, so the
+    /// source as read, the package and each of its files stand at one version, number 0.
+    /// </summary>
+    internal class LoggingSystem
+    {
+      internal class VersionState
+      {
+        internal int ModificationNumber() { return 0; }
+
+        internal int Version() { return 0; }
+      }
+
+      Model model;
+
+      internal LoggingSystem(Model model)
+      {
+        this.model = model;
+      }
+
+      internal VersionState SourceVersionState() { return new VersionState(); }
+
+      internal VersionState DestinationVersionState() { return new VersionState(); }
+
+      // The node of that name in the named root folder of the model's volume, or null.
+      internal VirtualChild FindNode(string directoryName, string name)
+      {
+        return model.Vv.GetChildByPath("/" + directoryName, name);
+      }
+
+      internal ReadOnlyCollection<VersionState> VersionStates(VirtualFile file)
+      {
+        return new ReadOnlyCollection<VersionState>(new VersionState[] { new VersionState() });
+      }
+    }
+
     internal partial class BdcmfUhdcmfPromiser : BdcmfCmfPromiser
     {
+      internal static string FileName
+      {
+        get { return Resources.ModelStringResourceManager.GetString("OperationData257"); }
+      }
+
       /// <summary>
       /// Builds the promise-list XML for the volume and adds it to directory as a new promise file.
       /// On the non-HD path, a disc-file name with no clip-info index, or a null clip-info entry,
@@ -41,10 +129,10 @@ namespace BriveVel
         // the same updated identifier.
         proto.UpdateVolumeID();
         header.Add(new XElement("version", "2.5"));
-        header.Add(new XElement("packagetype", proto.GetIsHDContent() ? "HDPackage" : "ODPackage"));
-        header.Add(new XElement("volumename", proto.GetDVDVolumeId()));
-        header.Add(new XElement("creator", proto.GetIsHDContent() ? "Blu-ray Promise Builder v5.3.0.0" : "BDCMF Promise Builder v5.3.0.0"));
-        if (!proto.GetIsHDContent())
+        header.Add(new XElement("packagetype", proto.IsHDContent ? "HDPackage" : "ODPackage"));
+        header.Add(new XElement("volumename", proto.Vv.Name));
+        header.Add(new XElement("creator", proto.IsHDContent ? "Blu-ray Promise Builder v5.3.0.0" : "BDCMF Promise Builder v5.3.0.0"));
+        if (!proto.IsHDContent)
         {
           XElement containsCModularStructure = new XElement("containsCModularStructure");
           containsCModularStructure.SetAttributeValue("enabled", "true");
@@ -62,15 +150,15 @@ namespace BriveVel
         packageinfo.Add(containerinfo);
 
         XElement updates = new XElement("updates");
-        updates.SetAttributeValue("current", proto.GetLoggingCurrent().ToString());
-        updates.SetAttributeValue("original", proto.GetLoggingCurrent().ToString());
+        updates.SetAttributeValue("current", proto.UpdateNumber.ToString());
+        updates.SetAttributeValue("original", proto.UpdateNumber.ToString());
         // "date" is written only when the logging current value is 1 or 2; any other value leaves
         // only "current" and "original".
-        if (proto.GetLoggingCurrent() == 1)
+        if (proto.UpdateNumber == 1)
         {
           updates.SetAttributeValue("date", (proto.GetLoggingSystem().DestinationVersionState().ModificationNumber()).ToString());
         }
-        else if (proto.GetLoggingCurrent() == 2)
+        else if (proto.UpdateNumber == 2)
         {
           updates.SetAttributeValue("date", (proto.GetLoggingSystem().SourceVersionState().ModificationNumber()).ToString());
           // The reference is destination minus source modification number. For example,
@@ -81,7 +169,7 @@ namespace BriveVel
         packageinfo.Add(updates);
 
         XElement isReadonly = new XElement("isReadonly");
-        if (proto.GetCanUpdate())
+        if (proto.CanUpdate)
         {
           isReadonly.SetAttributeValue("current", Resources.ModelStringResourceManager.GetString("DataData32296"));
         }
@@ -102,10 +190,10 @@ namespace BriveVel
 
         XElement contentinfo = new XElement("contentinfo");
         top.Add(contentinfo);
-        XElement contents = new XElement("contents", proto.GetDVDVolumeId());
+        XElement contents = new XElement("contents", proto.Vv.Name);
         contentinfo.Add(contents);
 
-        if (!proto.GetIsHDContent())
+        if (!proto.IsHDContent)
         {
           XElement user = new XElement("user");
           user.SetAttributeValue("userlabel", Resources.ModelStringResourceManager.GetString("XmlData2619"));
@@ -127,26 +215,26 @@ namespace BriveVel
 
           // A node that is not a VirtualFile is skipped. Every file must map to a clip-info index,
           // or the whole build throws.
-          foreach (VirtualChild node in proto.GetDvDFileSystem().SubNodes())
+          foreach (VirtualChild node in proto.StreamDirectory.Children)
           {
             if (node is VirtualFile) //if node is a file
             {
-              int ndx = Blb.BlbClipInfoYearMonth((node as VirtualFile).Name());
+              int ndx = Blb.ParsePrefix((node as VirtualFile).Name);
               if (ndx < 0)
               {
                 throw new ArgumentException(Resources.ModelStringResourceManager.GetString("OperationException507"));
               }
-              BlbClipInfoFile clipinfo = proto.GetBlb().ClipInfoFiles()[ndx];
+              BlbClipInfoFile clipinfo = proto.Content.ClipInfoFiles[ndx];
               if (clipinfo == null)
               {
                 throw new ArgumentException(Resources.ModelStringResourceManager.GetString("TestTest239"));
               }
               UInt64 nTicks = 0;
-              foreach (BlbClipSequence seq in clipinfo.ClipSequences())
+              foreach (BlbClipSequence seq in clipinfo.Sequences())
               {
                 // Ticks are summed across all sequences of the clip. The subtraction is unsigned,
                 // so an end time below its start wraps around instead of going negative.
-                nTicks += (seq.EndTime() - seq.StartTime());
+                nTicks += (seq.LastProgramInfoAddress() - seq.FirstProgramInfoAddress());
               }
               // Integer division drops the remainder, so a clip shorter than 45045 ticks adds zero
               // seconds. For example, 450450 ticks give 10 seconds.
@@ -154,9 +242,9 @@ namespace BriveVel
               // Each stream adds the clip's full duration to the counter for its coding. A clip
               // with two streams of the same coding counts twice, and codings with no case are
               // ignored.
-              foreach (KeyValuePair<uint, BlbClipStream> stream in clipinfo.Streams())
+              foreach (KeyValuePair<uint, BlbClipStream> stream in clipinfo.StreamInfos())
               {
-                switch (stream.Value.Coding())
+                switch (stream.Value.GetCoding())
                 {
                   case Blb.StreamCoding.Mpeg4:
                     nBdmvMbytes += nSeconds;
@@ -192,15 +280,15 @@ namespace BriveVel
             }
           }
           // The nine elements are written in a fixed order, even when a counter is zero.
-          BdcmfCmfPromiser.CreateMbytesElement(nBdmvMbytes, contentinfo, Resources.ModelStringResourceManager.GetString("XmlData2779"));
-          BdcmfCmfPromiser.CreateMbytesElement(nBddvdMbytes, contentinfo, Resources.ModelStringResourceManager.GetString("XmlData2789"));
-          BdcmfCmfPromiser.CreateMbytesElement(nCpiMbytes, contentinfo, Resources.ModelStringResourceManager.GetString("DataData35298"));
-          BdcmfCmfPromiser.CreateMbytesElement(nUnknownMbytes, contentinfo, Resources.ModelStringResourceManager.GetString("DataData35308"));
-          BdcmfCmfPromiser.CreateMbytesElement(nClpiMbytes, contentinfo, Resources.ModelStringResourceManager.GetString("TestTest389"));
-          BdcmfCmfPromiser.CreateMbytesElement(nMetaMbytes, contentinfo, Resources.ModelStringResourceManager.GetString("TestTest403"));
-          BdcmfCmfPromiser.CreateMbytesElement(nBdmtMbytes, contentinfo, Resources.ModelStringResourceManager.GetString("TestTest401"));
-          BdcmfCmfPromiser.CreateMbytesElement(nMotionThumbnailsMbytes, contentinfo, Resources.ModelStringResourceManager.GetString("TestTest399"));
-          BdcmfCmfPromiser.CreateMbytesElement(nDeletedMbytes, contentinfo, Resources.ModelStringResourceManager.GetString("TestTest397"));
+          BdcmfCmfPromiser.AddTimeValue(nBdmvMbytes, contentinfo, Resources.ModelStringResourceManager.GetString("XmlData2779"));
+          BdcmfCmfPromiser.AddTimeValue(nBddvdMbytes, contentinfo, Resources.ModelStringResourceManager.GetString("XmlData2789"));
+          BdcmfCmfPromiser.AddTimeValue(nCpiMbytes, contentinfo, Resources.ModelStringResourceManager.GetString("DataData35298"));
+          BdcmfCmfPromiser.AddTimeValue(nUnknownMbytes, contentinfo, Resources.ModelStringResourceManager.GetString("DataData35308"));
+          BdcmfCmfPromiser.AddTimeValue(nClpiMbytes, contentinfo, Resources.ModelStringResourceManager.GetString("TestTest389"));
+          BdcmfCmfPromiser.AddTimeValue(nMetaMbytes, contentinfo, Resources.ModelStringResourceManager.GetString("TestTest403"));
+          BdcmfCmfPromiser.AddTimeValue(nBdmtMbytes, contentinfo, Resources.ModelStringResourceManager.GetString("TestTest401"));
+          BdcmfCmfPromiser.AddTimeValue(nMotionThumbnailsMbytes, contentinfo, Resources.ModelStringResourceManager.GetString("TestTest399"));
+          BdcmfCmfPromiser.AddTimeValue(nDeletedMbytes, contentinfo, Resources.ModelStringResourceManager.GetString("TestTest397"));
 
           XElement scriptSection = new XElement("scriptsection");
           scriptSection.SetAttributeValue("default", Resources.ModelStringResourceManager.GetString("XmlData2610"));
@@ -220,37 +308,37 @@ namespace BriveVel
           scriptSection.Add(scriptList);
           XElement aacsFiles = new XElement("aacsfiles");
           scriptSection.Add(aacsFiles);
-          foreach (VirtualChild node in proto.getAacsDirectory().SubNodes())
+          foreach (VirtualChild node in proto.AacsDirectory.Children)
           {
             VirtualPromiseFile promiseFile = node as VirtualPromiseFile;
             if (promiseFile != null)
             {
-              string fileName = promiseFile.FileName();
+              string fileName = promiseFile.Name;
               VirtualFile sourceFile = proto.GetLoggingSystem().FindNode("AACS", fileName) as VirtualFile;
               if (sourceFile == null)
               {
                 throw new ArgumentException("Promised file not found in the logging system");
               }
-              AacsPromiser aacsPromiser = promiseFile.GetPromiser() as AacsPromiser;
+              AacsPromiser aacsPromiser = promiseFile.target as AacsPromiser;
               if (aacsPromiser == null)
               {
                 throw new ArgumentException("Promise file has no AACS promiser");
               }
               // A fileset is listed only when the promiser has a set name and its promised version
               // is older than the promise file's latest version.
-              if ((aacsPromiser.GetSetname() != null) && (aacsPromiser.GetPromisedVersion() < promiseFile.LastVersionState().Version()))
+              if ((aacsPromiser.FileName != null) && (proto.GetLoggingSystem().SourceVersionState().Version() < proto.GetLoggingSystem().VersionStates(promiseFile).Last().Version()))
               {
                 XElement fileset = new XElement("fileset");
-                fileset.SetAttributeValue("set", aacsPromiser.GetSetname());
+                fileset.SetAttributeValue("set", aacsPromiser.FileName);
                 fileset.SetAttributeValue("dvdpath", fileName);
-                fileset.SetAttributeValue("size", aacsPromiser.GetSophiaSize().ToString());
+                fileset.SetAttributeValue("size", aacsPromiser.Size.ToString());
                 fileset.SetAttributeValue("type", "aacs");
                 aacsFiles.Add(fileset);
                 XElement versions = new XElement("versions");
                 // Index 0 is read from both version lists, so each file needs at least one version
                 // state or this throws.
-                versions.SetAttributeValue("promise", promiseFile.VersionStates()[0].ModificationNumber());
-                versions.SetAttributeValue("source", sourceFile.VersionStates()[0].ModificationNumber());
+                versions.SetAttributeValue("promise", proto.GetLoggingSystem().VersionStates(promiseFile)[0].ModificationNumber());
+                versions.SetAttributeValue("source", proto.GetLoggingSystem().VersionStates(sourceFile)[0].ModificationNumber());
                 fileset.Add(versions);
                 // "offset" is written only when non-zero, so a missing attribute means an offset
                 // of 0.
@@ -268,12 +356,12 @@ namespace BriveVel
           Collection<VirtualFile> cv = new Collection<VirtualFile>();
           // This pass only checks that every top-level file maps to a clip-info index, and throws
           // otherwise. The index value itself is not used here.
-          foreach (VirtualChild node in proto.FileTree().SubNodes())
+          foreach (VirtualChild node in proto.StreamDirectory.Children)
           {
             if (node is VirtualFile) //if node is a file
             {
               VirtualFile vf = node as VirtualFile;
-              int ndx = Blb.BlbClipInfoYearMonth(vf.Name());
+              int ndx = Blb.ParsePrefix(vf.Name);
               if (ndx < 0)
               {
                 throw new ArgumentException(Resources.ModelStringResourceManager.GetString("OperationException507"));
@@ -283,19 +371,19 @@ namespace BriveVel
           }
           // Despite the variable name, the files are sorted by file name, which gives the navigate
           // entries a stable order.
-          var sortedByModificationNumberNodes = from e in cv orderby (e.Name()) select e;
+          var sortedByModificationNumberNodes = from e in cv orderby (e.Name) select e;
           Collection<VirtualFile> sortedCv = new Collection<VirtualFile>();
           foreach (VirtualFile vf in sortedByModificationNumberNodes)
           {
             sortedCv.Add(vf);
           }
 
-          BdcmfCmfPromiser.ComputeSavedFileSize(sortedCv, navigate);
+          BdcmfCmfPromiser.SetDataFilesToXml(sortedCv, navigate);
           cv = new Collection<VirtualFile>();
           // A null control directory is treated the same as an empty one.
-          if (proto.getCtlDirectory() != null)
+          if (proto.ControlDirectory != null)
           {
-            foreach (VirtualChild node in proto.getCtlDirectory().SubNodes())
+            foreach (VirtualChild node in proto.ControlDirectory.Children)
             {
               if (node is VirtualFile) //if node is a file
               {
@@ -307,7 +395,7 @@ namespace BriveVel
           // sorted by name in the same way as above.
           if (cv.Count != 0)
           {
-            var sortedByModificationNumberCtlFiles = from e in cv orderby (e.Name()) select e;
+            var sortedByModificationNumberCtlFiles = from e in cv orderby (e.Name) select e;
             Collection<VirtualFile> sortedCtlFiles = new Collection<VirtualFile>();
             foreach (VirtualFile vf in sortedByModificationNumberCtlFiles)
             {
@@ -315,7 +403,7 @@ namespace BriveVel
             }
             XElement scriptImage = new XElement("scriptimage");
             scriptSection.Add(scriptImage);
-            BdcmfCmfPromiser.SavePromiseFileElements(sortedCtlFiles, scriptImage);
+            BdcmfCmfPromiser.AssignReadOnlyPartitionToXml(sortedCtlFiles, scriptImage);
           }
         }
 
@@ -325,12 +413,12 @@ namespace BriveVel
         {
           if (node is VirtualPromiseFile) //if node is a promise file
           {
-            BdcmfPromiser promiser = (node as VirtualPromiseFile).GetPromiser() as BdcmfPromiser;
+            BdcmfPromiser promiser = (node as VirtualPromiseFile).target as BdcmfPromiser;
             if ((promiser != null) && (promiser.GetSophiaSetname() != null))
             {
               XElement fileset = new XElement("fileset");
               fileset.SetAttributeValue("set", promiser.GetSophiaSetname());
-              fileset.SetAttributeValue("dvdpath", node.FileName());
+              fileset.SetAttributeValue("dvdpath", node.Name);
               fileset.SetAttributeValue("size", promiser.GetSophiaSize());
               filesets.Add(fileset);
               if (promiser.IsFirstOccurrence())
@@ -357,7 +445,7 @@ namespace BriveVel
         XElement lastupdate = new XElement("lastupdate");
         top.Add(lastupdate);
         XElement authored = new XElement("authored");
-        authored.SetAttributeValue("contenttype", proto.GetIsHDContent() ? "HDPackage" : "ODPackage");
+        authored.SetAttributeValue("contenttype", proto.IsHDContent ? "HDPackage" : "ODPackage");
         lastupdate.Add(authored);
         // Local time, not UTC, is stamped into the manifest.
         DateTime now = DateTime.Now;
@@ -365,13 +453,13 @@ namespace BriveVel
         XElement appinfo = new XElement("appinfo");
         // An empty or null program name falls back to a fixed label, so "appinfo" always carries a
         // name.
-        appinfo.SetAttributeValue("name", (string.IsNullOrEmpty(proto.GetProgramName()) ? "FROM BDMV VOLUME" : proto.GetProgramName()));
+        appinfo.SetAttributeValue("name", (string.IsNullOrEmpty(proto.DiscMasterNumber) ? "FROM BDMV VOLUME" : proto.DiscMasterNumber));
         authored.Add(appinfo);
         // "appcompany" is written only when a company name is set.
-        if (!string.IsNullOrEmpty(proto.GetCompanyName()))
+        if (!string.IsNullOrEmpty(proto.DiscSerialNumber))
         {
           appinfo = new XElement("appcompany");
-          appinfo.SetAttributeValue("name", proto.GetCompanyName());
+          appinfo.SetAttributeValue("name", proto.DiscSerialNumber);
           authored.Add(appinfo);
         }
         appinfo = new XElement("appprocessor");
@@ -391,7 +479,7 @@ namespace BriveVel
         // The length passed is the UTF-8 byte count, not the character count, so any multi-byte
         // characters are counted correctly.
         return VirtualPromiseFile.CreateIn(
-                                                   Resources.ModelStringResourceManager.GetString("OperationData257"),
+                                                   FileName,
                                                    directory, 
                                                    new BdcmfUhdcmfPromiser(null, bytes, (uint)bytes.Length, false));
       } //End of Create()

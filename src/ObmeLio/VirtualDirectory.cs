@@ -92,6 +92,11 @@ namespace ObmeLio
             }
         }
 
+        internal VirtualChild this[string name]
+        {
+            get { return FindChild(name); }
+        }
+
         internal VirtualChild FindChild(string name)
         {
             foreach (VirtualChild child in Children)

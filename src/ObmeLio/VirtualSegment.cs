@@ -40,6 +40,12 @@ namespace ObmeLio
       return new VirtualSegment(this, substs);
     }
 
+    // Moves the segment to start at the given sector.
+    internal void MoveTo(uint firstLba)
+    {
+      this.firstLba = firstLba;
+    }
+
     // Implement ISourcePromiser
 
     public ulong Size { get { return sizeInBytes; } }

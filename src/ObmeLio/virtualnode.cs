@@ -111,6 +111,9 @@ namespace ObmeLio {
             RecordIndex = vobj.RecordIndex;
             RecordCount = vobj.RecordCount;
             Flags = vobj.Flags;
+            // The copy keeps the place the layout gave the node.
+            displayStart = vobj.displayStart;
+            displaySize = vobj.displaySize;
             // Registering here, inside the constructor, lets Lookup find the copy as soon as
             // Duplicate constructs it. A second copy of the same node throws, so each node can be
             // duplicated only once per substitution map.

@@ -13,7 +13,7 @@ using BriveVel;
 using Scenarist.ProjectGenerator.Assets;
 using ObraRel.MOMGenerator;
 using STM.Events;
-using STM.Utils;
+using BDEditor.Utils;
 using UserInterface.Log;
 
 namespace ObraRel
@@ -180,9 +180,9 @@ namespace ObraRel
             {
                 for (int i = 0; i < _adb.Disc.Asset_Block.VideoInfo.Video.Length; i++)
                 {
-                    // The asset name is the file path without its extension. It is stored back
-                    // into the database so that later steps use the same name.
-                    string fileName = Path.GetDirectoryName(_adb.Disc.Asset_Block.VideoInfo.Video[i].FilePath) + "\\" + Path.GetFileNameWithoutExtension(_adb.Disc.Asset_Block.VideoInfo.Video[i].FilePath);
+                    // The asset name is the elementary stream's path, the one the project build
+                    // reads. It is stored back into the database so that later steps use the same name.
+                    string fileName = _adb.Disc.Asset_Block.VideoInfo.Video[i].EsFilePathList.EsFilePath;
                     _adb.Disc.Asset_Block.VideoInfo.Video[i].FileName = fileName;
                     _assets.AddVideo(fileName, 0, 0, (uint)_adb.Disc.Asset_Block.VideoInfo.Video[i].OffsetFromVideo, "");
                 }
@@ -191,7 +191,7 @@ namespace ObraRel
             {
                 for (int j = 0; j < _adb.Disc.Asset_Block.AudioInfo.Audio.Length; j++)
                 {
-                    string fileName2 = Path.GetDirectoryName(_adb.Disc.Asset_Block.AudioInfo.Audio[j].FilePath) + "\\" + Path.GetFileNameWithoutExtension(_adb.Disc.Asset_Block.AudioInfo.Audio[j].FilePath);
+                    string fileName2 = _adb.Disc.Asset_Block.AudioInfo.Audio[j].EsFilePath;
                     _adb.Disc.Asset_Block.AudioInfo.Audio[j].FileName = fileName2;
                     _assets.AddAudio(fileName2, 0, 0, _adb.Disc.Asset_Block.AudioInfo.Audio[j].LanguageCode, (uint)_adb.Disc.Asset_Block.AudioInfo.Audio[j].OffsetFromVideo, "");
                 }

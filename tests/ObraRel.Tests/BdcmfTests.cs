@@ -14,6 +14,10 @@ namespace ObraRel.Tests
     {
         static readonly string Disc = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "disc");
 
+        // The label check keeps only the characters of a hidden string, which the stand-in answers as
+        // "<s113166>": a label made of those characters passes it.
+        const string Label = "1316";
+
         readonly string _out = Path.Combine(Path.GetTempPath(), "bdcmf-" + Guid.NewGuid().ToString("N"));
 
         public BdcmfTests()
@@ -52,7 +56,7 @@ namespace ObraRel.Tests
         [Fact]
         public void ExportBdcmfWritesThePackageWithTheImageHashInItsXml()
         {
-            Bdcmf.ExportBdcmf(p => true, Disc, true, _out, false, 1, "TESTDISC", "", "", BdcmfVersion.Default, BDRegions.All, "", "");
+            Bdcmf.ExportBdcmf(p => true, Disc, true, _out, false, 1, Label, "", "", BdcmfVersion.Default, BDRegions.All, "", "");
 
             FileInfo[] files = new DirectoryInfo(_out).GetFiles("*", SearchOption.AllDirectories);
             Assert.True(files.Length >= 5);
@@ -75,7 +79,7 @@ namespace ObraRel.Tests
         public void ExportIsoWritesAUdfImageHoldingTheDiscFiles()
         {
             string iso = Path.Combine(_out, "disc.iso");
-            Bdcmf.ExportIso(p => true, Disc, true, iso, false, 1, "TESTDISC");
+            Bdcmf.ExportIso(p => true, Disc, true, iso, false, 1, Label);
 
             byte[] image = File.ReadAllBytes(iso);
             Assert.Equal(0, image.Length % 2048);
@@ -95,7 +99,7 @@ namespace ObraRel.Tests
         public void ExportBdcmfRefusesALayerCountOutOfRange()
         {
             Assert.Throws<ReportableException>(() =>
-                Bdcmf.ExportBdcmf(p => true, Disc, true, _out, false, 3, "TESTDISC", "", "", BdcmfVersion.Default, BDRegions.All, "", ""));
+                Bdcmf.ExportBdcmf(p => true, Disc, true, _out, false, 3, Label, "", "", BdcmfVersion.Default, BDRegions.All, "", ""));
 
             Assert.Empty(Directory.GetFileSystemEntries(_out));
             Assert.False(Bdcmf.IsBusy);

@@ -26,18 +26,19 @@ namespace ObraRel.Tests
             return ((long)mom[at] << 32) | BitConverter.ToUInt32(mom, at + 1);
         }
 
-        // One record per access unit plus the closing record; every stream starts at the muxer's 131070,
-        // and its MES says what the muxer needs to know of it.
+        // One record per access unit plus the closing record, from the muxer's start time 131070 (HEVC
+        // one frame later), and a MES that says what the muxer needs to know of the stream.
         [Theory]
-        [InlineData("mpeg2.m2v", 16, 0x02)]
-        [InlineData("avc.264", 16, 0x1B)]
-        [InlineData("ac3.ac3", 17, 0x81)]
-        [InlineData("eac3.ec3", 17, 0xA1)]
-        [InlineData("dts.dts", 48, 0x82)]
-        [InlineData("wav.wav", 51, 0x80)]
-        [InlineData("w64.w64", 52, 0x80)]
-        [InlineData("truehd.thd", 617, 0x83)]
-        public void GenerateMOMWritesThePairBesideTheStream(string name, int records, int streamType)
+        [InlineData("mpeg2.m2v", 16, 0x02, 131070)]
+        [InlineData("avc.264", 16, 0x1B, 131070)]
+        [InlineData("hevc.265", 16, 0x24, 134073)]
+        [InlineData("ac3.ac3", 17, 0x81, 131070)]
+        [InlineData("eac3.ec3", 17, 0xA1, 131070)]
+        [InlineData("dts.dts", 25, 0x82, 131070)]
+        [InlineData("wav.wav", 26, 0x80, 131070)]
+        [InlineData("w64.w64", 26, 0x80, 131070)]
+        [InlineData("truehd.thd", 617, 0x83, 131070)]
+        public void GenerateMOMWritesThePairBesideTheStream(string name, int records, int streamType, long firstPts)
         {
             string file = name == "truehd.thd" ? Copy(name, "truehd.ac3") : Copy(name);
 
@@ -47,7 +48,7 @@ namespace ObraRel.Tests
             Assert.Equal("mom0200", System.Text.Encoding.ASCII.GetString(mom, 0, 7));
             Assert.Equal(records, (mom.Length - 7) / 25);
             Assert.Equal(0, (mom.Length - 7) % 25);
-            Assert.Equal(131070L, Pts(mom, 0));
+            Assert.Equal(firstPts, Pts(mom, 0));
 
             // The MES is read the way the muxer reads it: its stream type, and its block count, which
             // must be the number of group starts (record type 1) in the MOM.

@@ -194,6 +194,8 @@ namespace Muxer.ClipInfo
             x20 = 0x20,
             [Description("0x24 (HEVC video stream for Primary video / enhancement layer video stream of Dolby Vision)")]
             x24 = 0x24,
+            [Description("0x2B (MPEG-4 MVC dependent-view video stream, recorded in the clip info as 0x20)")]
+            x2B = 0x2B,
             [Description("0xEA (SMPTE VC-1 video stream for Primary / Secondary video)")]
             xEA = 0xEA,
             [Description("0x80 (HDMV LPCM audio stream for Primary audio)")]

@@ -235,7 +235,7 @@ namespace Muxer.Mom
 
                     MES.WriteLine("video_format=" + AVCParser.Va0UJIeq3u);
                     MES.WriteLine("stream_type=1");
-                    WriteVideoMes(MES, 0x1B, AVCParser.Va0UJIeq3u, AVCParser.FrameRate, AVCParser.orHU1rS43J, AVCParser.t7hUHtXBvI, AVCParser.yANMzNPB41, AVCParser.zXDMjxgYtY, AVCParser.Nv3UOws6Ao * 2, AVCParser.Profile, AVCParser.ProfileLevel, (AVCParser.eq0UKFQOkF ? 8 : 0) | (AVCParser.tyFUVBvjdg ? 4 : 0) | (AVCParser.S7RUtfTnnV ? 2 : 0) | (AVCParser.wQCUxnm2H3 ? 1 : 0), (long)AVCParser.R4jUWCMvUE);
+                    WriteVideoMes(MES, 0x1B, AVCParser.Va0UJIeq3u, AVCParser.FrameRate, AVCParser.orHU1rS43J, AVCParser.t7hUHtXBvI, AVCParser.yANMzNPB41, AVCParser.zXDMjxgYtY, AVCParser.Nv3UOws6Ao * 2, AVCParser.Profile, AVCParser.ProfileLevel, (AVCParser.eq0UKFQOkF ? 8 : 0) | (AVCParser.tyFUVBvjdg ? 4 : 0) | (AVCParser.S7RUtfTnnV ? 2 : 0) | (AVCParser.wQCUxnm2H3 ? 1 : 0), (long)AVCParser.MaxBitrate);
 
                     MES.Close();
 

@@ -13,8 +13,8 @@ namespace Muxer.Mom
             public int Nv3UOws6Ao, Va0UJIeq3u, orHU1rS43J, XO7UPGtRCd, ziEUkxh00p;
             public bool bpxUcceO4R, gCxUSjy6kv, fw7U5n2mk8, VcqUgKmy3Z, t7hUHtXBvI, M3BUNPYb4S = true, atuM4F698I = true, FqLUumvtjc = true, M3iUrSVocc;
             public bool eq0UKFQOkF, tyFUVBvjdg, S7RUtfTnnV, wQCUxnm2H3, BqvUm6jmZO, hv0UohoCYH, vhiUpHdilX, MFNUfig6iw;
-            public bool BXBUFFAryO = true, YUEULfqQJ2 = true, PleU9pPCUf = true, c0GU6WTYV4 = true, lxPUEaBiUO = true, IKbUhwlExw;
-            public ulong YXFUdfBv92, bE9UXOLWGe, GYWUyVvdcM, zggUB5mW9R, x05Uqdn6d0, soRUGl7aMu, AFLU0nAaQh, R4jUWCMvUE, RaRUUnYM0P, HtaUeK8F3R;
+            public bool BXBUFFAryO = true, YUEULfqQJ2 = true, PleU9pPCUf = true, c0GU6WTYV4 = true, lxPUEaBiUO = true;
+            public ulong YXFUdfBv92, bE9UXOLWGe, GYWUyVvdcM, zggUB5mW9R, x05Uqdn6d0, soRUGl7aMu, AFLU0nAaQh, RaRUUnYM0P, HtaUeK8F3R;
             public ulong[] PwZUIMSLEL = new ulong[0];
             public uint tojU8OwE1y, uMrU2j97wa;
             public byte mX9UQj4hTE, K03Ua6A3wE, ATDUYtse5E, TJ1UMRk1Wy;
@@ -551,11 +551,11 @@ namespace Muxer.Mom
                             // The first group's bit rate and buffer size are kept. They set the
                             // GOP-length limits used for every group, together with the 40 Mbit/s
                             // and 30 Mbit limits.
-                            frames[0].Sps.Get_cpb_size(out R4jUWCMvUE, out RaRUUnYM0P, out ATDUYtse5E, out TJ1UMRk1Wy);
-                            if (R4jUWCMvUE > 40000000uL)
+                            frames[0].Sps.Get_cpb_size(out MaxBitrate, out RaRUUnYM0P, out ATDUYtse5E, out TJ1UMRk1Wy);
+                            if (MaxBitrate > 40000000uL)
                             {
                                 BXBUFFAryO = false;
-                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.bit_rate, "bit_rate", R4jUWCMvUE, 1, 40000000));
+                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.bit_rate, "bit_rate", MaxBitrate, 1, 40000000));
                             }
 
                             if (RaRUUnYM0P > 30000000uL)
@@ -640,7 +640,7 @@ namespace Muxer.Mom
                         // below it, for example 60 against 120. Format and rate pairs outside each
                         // table are logged as combination errors. Formats 3 and 7 log but do not
                         // clear the GOP flag.
-                        if (R4jUWCMvUE > 15000000uL)
+                        if (MaxBitrate > 15000000uL)
                         {
                             switch (Va0UJIeq3u)
                             {
@@ -650,7 +650,7 @@ namespace Muxer.Mom
                                         case 4:
                                             if (frames.Length > 60)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 60, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 60, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -668,7 +668,7 @@ namespace Muxer.Mom
                                         case 3:
                                             if (frames.Length > 50)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 50, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 50, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -706,7 +706,7 @@ namespace Muxer.Mom
                                         case 3:
                                             if (frames.Length > 50)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 50, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 50, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -714,7 +714,7 @@ namespace Muxer.Mom
                                         case 4:
                                             if (frames.Length > 60)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 60, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 60, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -733,7 +733,7 @@ namespace Muxer.Mom
                                         case 2:
                                             if (frames.Length > 24)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 24, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 24, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -751,7 +751,7 @@ namespace Muxer.Mom
                                         case 7:
                                             if (frames.Length > 60)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 60, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 60, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -759,7 +759,7 @@ namespace Muxer.Mom
                                         case 6:
                                             if (frames.Length > 50)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 50, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 50, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -768,7 +768,7 @@ namespace Muxer.Mom
                                         case 2:
                                             if (frames.Length > 24)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 24, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 24, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -792,7 +792,7 @@ namespace Muxer.Mom
                                         case 4:
                                             if (frames.Length > 120)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 120, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 120, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -810,7 +810,7 @@ namespace Muxer.Mom
                                         case 3:
                                             if (frames.Length > 100)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 100, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 100, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -848,7 +848,7 @@ namespace Muxer.Mom
                                         case 3:
                                             if (frames.Length > 100)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 100, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 100, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -856,7 +856,7 @@ namespace Muxer.Mom
                                         case 4:
                                             if (frames.Length > 120)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 120, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 120, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -875,7 +875,7 @@ namespace Muxer.Mom
                                         case 2:
                                             if (frames.Length > 48)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 48, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 48, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -893,7 +893,7 @@ namespace Muxer.Mom
                                         case 7:
                                             if (frames.Length > 120)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 120, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 120, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -901,7 +901,7 @@ namespace Muxer.Mom
                                         case 6:
                                             if (frames.Length > 100)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 100, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 100, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -910,7 +910,7 @@ namespace Muxer.Mom
                                         case 2:
                                             if (frames.Length > 48)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 48, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", R4jUWCMvUE)));
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 48, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
                                                 c0GU6WTYV4 = false;
                                             }
 
@@ -991,7 +991,7 @@ namespace Muxer.Mom
                             {
                                 // A shifted stream marks any frame whose DTS differs from its PTS.
                                 // This uses the same bit as frame types 0 and 1.
-                                bool dtsShifted = IKbUhwlExw && dts != pts;
+                                bool dtsShifted = IsUsingBPyramide && dts != pts;
                                 int spsFlag;
                                 if (frame.Sps == null)
                                 {
@@ -1021,7 +1021,7 @@ namespace Muxer.Mom
 
                             if (logWriter != null)
                             {
-                                bool dtsShifted = IKbUhwlExw && dts != pts;
+                                bool dtsShifted = IsUsingBPyramide && dts != pts;
                                 logWriter.WriteLine(((frame.Sps != null) ? "1" : "0") + ((frame.AccessUnitDelimiter.primary_pic_type == 0 || frame.AccessUnitDelimiter.primary_pic_type == 1 || dtsShifted) ? "1" : "0") + frame.Size.ToString().PadLeft(13) + " " + frame.StartPosition.ToString().PadLeft(20) + " " + dts.ToString().PadLeft(13) + "      " + dts.ToString("x") + "   " + pts.ToString().PadLeft(12) + "      " + pts.ToString("x") + "   " + (frame.NeVBGneyji ? "1" : "0"));
                                 string frameTypeText = "-----";
                                 if (frame.AccessUnitDelimiter.primary_pic_type == 1)
@@ -1038,7 +1038,7 @@ namespace Muxer.Mom
                                 // Frame details are kept only when a log writer exists, because
                                 // the rewrite reprints the log from them. They stop being kept
                                 // once the shift has been applied.
-                                if (!IKbUhwlExw && options.AVCOptions.ShiftDTSForBPyramides)
+                                if (!IsUsingBPyramide && options.AVCOptions.ShiftDTSForBPyramides)
                                 {
                                     Array.Resize(ref MomTxtItems, MomTxtItems.Length + 1);
                                     MomTxtItems[MomTxtItems.Length - 1].BadPTS = frame.Sps != null;
@@ -1073,7 +1073,7 @@ namespace Muxer.Mom
                                 // The rewrite is triggered the first time the reorder depth
                                 // exceeds the allowance. The flag set afterwards means it never
                                 // runs twice.
-                                if (reorderDepth > BPyrDetector.POCBase && !IKbUhwlExw)
+                                if (reorderDepth > BPyrDetector.POCBase && !IsUsingBPyramide)
                                 {
                                     if (logWriter != null)
                                     {
@@ -1118,7 +1118,7 @@ namespace Muxer.Mom
                                     }
 
                                     momWriter.BaseStream.Position = savedPosition;
-                                    IKbUhwlExw = true;
+                                    IsUsingBPyramide = true;
                                 }
                             }
 

@@ -22,7 +22,7 @@ namespace Muxer.Mom
             private ushort sar_width, sar_height;
             private byte pic_struct, initial_cpb_removal_delay_length_minus1, cpb_removal_delay_length_minus1, dpb_output_delay_length_minus1, time_offset_length;
             private double max_time_offset;
-            private bool pts_shift_written, correct_mpeg4_mux = true, GOP_was_first_time = true, GOP_closed_gop = true, All_sequences_closed_gop, something_wrong_;
+            private bool pts_shift_written, correct_mpeg4_mux = true, GOP_was_first_time = true, GOP_closed_gop = true, All_sequences_closed_gop;
             private bool dove_exist, dovirpu_exist;
             private ST2094_10_data dove;
             private byte[] dovirpu;
@@ -71,7 +71,7 @@ namespace Muxer.Mom
                         if (fi[fi.Length - 1].closed_gop)
                             number_of_gop_with_closed_gop++;
 
-                        frameCounter += fi.Length;
+                        FrameSize += fi.Length;
                         if (fi.Length > GopSize)
                             GopSize = fi.Length;
 
@@ -715,7 +715,7 @@ namespace Muxer.Mom
                         sw_dump.Close();
                         f_dump.Close();
                     }
-                    something_wrong_ = true;
+                    Invalid = true;
                 }
                 finally
                 {

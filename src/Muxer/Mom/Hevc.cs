@@ -266,7 +266,7 @@ namespace Muxer.Mom
                     outmes.WriteLine("video_format=" + vs.video_format);
                     outmes.WriteLine("frame_rate=" + vs.FrameRate);
                     video_sequence.profile_tier_level ptl = vs.activeSps == null ? null : vs.activeSps.profile_tier_level_data;
-                    WriteVideoMes(outmes, 0x24, vs.video_format, vs.FrameRate, vs.aspect_ratio_idc, vs.ProgressiveSequence, vs.gopCounter, vs.frameCounter, vs.GopSize * 2, ptl == null ? 0 : ptl.general_profile_idc, ptl == null ? 0 : ptl.general_level_idc, 0, (long)vs.BitRate * 8);
+                    WriteVideoMes(outmes, 0x24, vs.video_format, vs.FrameRate, vs.aspect_ratio_idc, vs.ProgressiveSequence, vs.gopCounter, vs.FrameSize, vs.GopSize * 2, ptl == null ? 0 : ptl.general_profile_idc, ptl == null ? 0 : ptl.general_level_idc, 0, (long)vs.BitRate * 8);
 
                     // The size line is written only when data exists as well as the flag, so the
                     // flag can be 1 with no size line.
@@ -376,7 +376,7 @@ namespace Muxer.Mom
             public bool HDR10PlusDetected = false; // Flag file meta detected
             public ST2094_40_data HDR10PlusData; // ST2094_40 HDR10+ Dinamic metadata
 
-            public int frameCounter;
+            private int frameCounter;
             public int gopCounter;
 
             #endregion

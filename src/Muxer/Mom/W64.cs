@@ -494,10 +494,11 @@ namespace Muxer.Mom
                     s = Header.DataOffset;
 
                     // When the data after the header start fits in 32 bits (at most 4294967295
-                    // bytes), processing stops at the end of the data chunk. Larger files are
-                    // processed to the end of the file instead.
+                    // bytes), processing stops at the end of the data chunk, whose size counts its
+                    // own 24-byte id and size. Larger files are processed to the end of the file
+                    // instead.
                     if (x - Header.DataOffset <= 4294967295)
-                        x = (long)Header.DataChunk.Size + Header.DataOffset;
+                        x = (long)Header.DataChunk.Size - 24 + Header.DataOffset;
 
                     // The loop needs at least two bytes left, so a single trailing byte never gets
                     // a stamp. Packet lengths are clamped to what remains, so only the last one

@@ -230,5 +230,15 @@ namespace System.IO
         {
             return Win32File.Open(Path, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None);
         }
+
+        /// <summary>
+        /// Creates the file, or truncates an existing one, for reading and writing through the
+        /// managed file API.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static FileStream Create(string Path)
+        {
+            return new FileStream(Path, FileMode.Create, FileAccess.ReadWrite, FileShare.None);
+        }
     }
 }

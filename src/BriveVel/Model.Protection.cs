@@ -1,0 +1,216 @@
+using System;
+using System.Collections.ObjectModel;
+using BlbObjects;
+using ObmeLio;
+
+namespace BriveVel
+{
+    /**
+     * The directories, clip lists and helpers that the copy-protection and title-volume steps
+     * (Model.3.cs, Model.4.cs) use under their own names.
+     */
+    internal partial class Model
+    {
+        // The directories that setupDirectories sets up.
+
+        private VirtualDirectory BdmvDir { get; set; }
+
+        private VirtualDirectory CertificateDir { get; set; }
+
+        private VirtualDirectory ExtraDir { get; set; }
+
+        private VirtualDirectory DiscDir { get; set; }
+
+        private VirtualDirectory PlaylistDir { get; set; }
+
+        private VirtualDirectory BdmvBackupDir { get; set; }
+
+        private VirtualDirectory StreamDir { get; set; }
+
+        private VirtualDirectory ClipInfoDir { get; set; }
+
+        private VirtualDirectory AuxDataDir { get; set; }
+
+        private VirtualDirectory CertificateRootEntry { get; set; }
+
+        private VirtualDirectory CertificateBuEntry { get; set; }
+
+        private VirtualDirectory CertificateBackupDir { get; set; }
+
+        private VirtualDirectory CertificateStreamDir { get; set; }
+
+        private VirtualDirectory VolumeDataDir { get; set; }
+
+        private VirtualDirectory MirrorAuxDataDir { get; set; }
+
+        private VirtualDirectory MirrorDir { get; set; }
+
+        private VirtualDirectory VolumeMetaDir { get; set; }
+
+        private VirtualDirectory TopLevelDir { get; set; }
+
+        // The BDMV folder and what it holds, as the file-system build and the layout name them.
+
+        private VirtualDirectory BQ0NaXaR0dd() { return BdmvDir; }
+
+        private VirtualDirectory zlBNa5dLKMa() { return PlaylistDir; }
+
+        private VirtualDirectory IxQNaR2kSTZ() { return ClipInfoDir; }
+
+        // The stream folder; before setupDirectories has run it is looked up in the volume.
+        internal VirtualDirectory rj5NaBPJfL8()
+        {
+            return StreamDir ?? Vv.GetDirectoryByPath("/" + Tr.BdmvDirName + "/" + Tr.StreamDirName);
+        }
+
+        private VirtualDirectory MkZNab1tpTK() { return AuxDataDir; }
+
+        private VirtualDirectory oO6Na7ZGZeO() { return FindOrCreateSubdirectory(Tr.BdjoDirName, BdmvDir); }
+
+        private VirtualDirectory WYvNajjx5aM() { return FindOrCreateSubdirectory(Tr.JarDirName, BdmvDir); }
+
+        private VirtualDirectory m1aNANAUOXn() { return FindOrCreateSubdirectory(Tr.MetaDirName, BdmvDir); }
+
+        private VirtualDirectory OtLNA1RrtOq() { return BdmvBackupDir; }
+
+        private VirtualDirectory OVfNAKHvjRc() { return FindOrCreateSubdirectory(Tr.PlaylistDirName, BdmvBackupDir); }
+
+        private VirtualDirectory MquNAxRs8mR() { return FindOrCreateSubdirectory(Tr.ClipInfoDirName, BdmvBackupDir); }
+
+        private VirtualDirectory Bn0NA26rx8w() { return FindOrCreateSubdirectory(Tr.BdjoDirName, BdmvBackupDir); }
+
+        // The backup of the JAR folder, present only when the disc has one.
+        private VirtualDirectory bhtNAnf74qd() { return createEntry(Tr.JarDirName, BdmvBackupDir); }
+
+        // The interleaved stream folder under the stream folder, present only on a 3D disc.
+        private VirtualDirectory DnYNa00HEDE() { return createEntry(Tr.SsifDirName, StreamDir); }
+
+        // The certificate folder; before setupDirectories has run it is looked up in the volume.
+        private VirtualDirectory iLWNAPfIY0G()
+        {
+            return CertificateDir ?? Vv.GetDirectoryByPath("/" + Tr.CertificateDirName);
+        }
+
+        private VirtualDirectory jloNAOyYdAm() { return CertificateBackupDir; }
+
+        private VirtualDirectory YWCNAEdrPEF() { return AacsDirectory; }
+
+        private VirtualDirectory XZJNACcMLVa() { return AacsDuplicateDirectory; }
+
+        // The folders whose stream files back the clips: the stream folder, and the interleaved one.
+        private VirtualDirectory VirtualSourceVolume { get { return StreamDir; } }
+
+        private VirtualDirectory SourceVirtualVolume { get { return DnYNa00HEDE(); } }
+
+        private VirtualDirectory createRootDirectory(string name)
+        {
+            return FindOrCreateSubdirectory(name, Vv.RootDirectory);
+        }
+
+        private VirtualDirectory createDirectory(string name, VirtualDirectory parent)
+        {
+            return FindOrCreateSubdirectory(name, parent);
+        }
+
+        // An existing folder only; null when it or its parent is missing.
+        private VirtualDirectory createEntry(string name, VirtualDirectory parent)
+        {
+            if (parent == null)
+            {
+                return null;
+            }
+            return Vv.GetDirectoryByPath(parent.Path + "/" + name);
+        }
+
+        /**
+         * Sets the folder's children to exactly the given list, in its order; every child the
+         * folder already holds must be in the list.
+         */
+        private void KtyNn9qhGZt(VirtualDirectory directory, Collection<VirtualChild> children)
+        {
+            AllChildrenAccounted(directory, children);
+            directory.Children.Clear();
+            foreach (VirtualChild child in children)
+            {
+                directory.Children.Add(child);
+            }
+        }
+
+        // A file whose name is a clip-style number with the given type.
+        private bool BALNnMMBDx1(VirtualFile file, string type)
+        {
+            string fileType;
+            return Blb.ParsePrefix(file.Name, out fileType) >= 0 && string.Equals(fileType, type, StringComparison.OrdinalIgnoreCase);
+        }
+
+        // Every file of the folder must be named as BALNnMMBDx1 accepts.
+        private void biiNnUpyh3P(VirtualDirectory directory, string type)
+        {
+            foreach (VirtualChild child in directory.Children)
+            {
+                VirtualFile file = child as VirtualFile;
+                if (file != null && !BALNnMMBDx1(file, type))
+                {
+                    throw new ReportableException("A file of another type was placed in the directory.", directory.Path, file.Name);
+                }
+            }
+        }
+
+        // Whether the interleaved stream folder is laid out with the other stream files.
+        private bool hasInterleavedStreams;
+
+        private void xjiNncGqq89(bool value) { hasInterleavedStreams = value; }
+
+        private bool teBNn4FXd6a() { return hasInterleavedStreams; }
+
+        // The clip refs of each multi-clip main movie play item, and all of them together
+        // (setupMissingClips).
+        private ReadOnlyCollection<ReadOnlyCollection<int>> CX4NP9Y6xy3 = new ReadOnlyCollection<ReadOnlyCollection<int>>(new ReadOnlyCollection<int>[0]);
+
+        private ReadOnlyCollection<int> eXBNPr1jdVp = new ReadOnlyCollection<int>(new int[0]);
+
+        // The whole disc is one CPS unit.
+        internal int CpsUnitCount
+        {
+            get { return 1; }
+        }
+
+        // A play item of the main movie: its first clip is a main movie clip.
+        private bool IsMainMoviePlayitem(BlbPlayitem playItem)
+        {
+            BlbClipInfoFile clip;
+            return playItem.ListOfAngles.Count > 0
+                && Content.ClipInfoFiles.TryGetValue(playItem.ListOfAngles[0].C25Id, out clip)
+                && clip.ApplicationType() == Blb.ApplicationType.MainMovie;
+        }
+
+        /**
+         * The copy-protection group of the given kind: a child of the volume's root group, placed
+         * where the kind asks; made when the root group no longer holds it.
+         */
+        private VirtualGroup GetPromise(AacsPromiser.Group group)
+        {
+            string name = AacsPromiser.ToName(group);
+            VirtualGroup result = Vv.GetGroupByPath("/" + name);
+            if (result != null)
+            {
+                return result;
+            }
+            result = VirtualGroup.Create(name, Vv);
+            switch (group)
+            {
+                case AacsPromiser.Group.Start0:
+                    result.PlacementRequest = VirtualVolume.PlacementRequest.Layer0Start;
+                    break;
+                case AacsPromiser.Group.Start1:
+                    result.PlacementRequest = VirtualVolume.PlacementRequest.Layer1Start;
+                    break;
+                default:
+                    result.PlacementRequest = VirtualVolume.PlacementRequest.Layer1End;
+                    break;
+            }
+            Vv.RootGroup.Children.Add(result);
+            return result;
+        }
+    }
+}

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.IO;
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 
 namespace BDEditor.InfoParser
 {

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 
 namespace BDEditor.InfoParser
 {

@@ -1,4 +1,4 @@
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 using System;
 using System.ComponentModel;
 
@@ -9,7 +9,7 @@ namespace BDEditor.InfoParser
     /// </summary>
     [TypeConverter(typeof(PropertySorter))]
     [Serializable]
-    public class BaseAssetProper : FilterablePropertyBaseInfo
+    public class BaseAssetProper : BDEditor.Properties.FilterablePropertyBaseInfo
     {
         private bool m_isMuxed;
         private string m_Name;

@@ -3,7 +3,7 @@ namespace BDEditor.InfoParser
     using System.ComponentModel;
     using System.Resources;
 
-    using BDEditor.Properties;
+    using Muxer.ObjectEditorAttributes;
 
     /// <summary> 
     /// ES + 2.0 MA AudioInfo, Audio MA (EXT Substream) Information 

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using System.Drawing;
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 
 namespace BDEditor.InfoParser
 {

@@ -1,5 +1,5 @@
 using System.Runtime.CompilerServices;
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 
 namespace BDEditor.InfoParser
 {

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 
 namespace BDEditor.InfoParser
 {

@@ -1,4 +1,4 @@
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 using System;
 using System.ComponentModel;
 

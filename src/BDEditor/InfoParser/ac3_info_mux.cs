@@ -1,4 +1,4 @@
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 using System.ComponentModel;
 using System.Windows.Forms.Design;
 using System.Windows.Forms;

@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 
 namespace BDEditor.InfoParser
 {

@@ -1,5 +1,5 @@
 using System.ComponentModel;
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 
 namespace BDEditor.InfoParser
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 using BDEditor.Utils;
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 using BDEditor.Project.CPS;
 using System.ComponentModel;
 using BDEditor.Project.PlayLists;

@@ -95,10 +95,10 @@ namespace BDEditor.Project040
         /// Serialized as PlayMark elements, and read-only in the property grid.
         /// </summary>
         [System.Xml.Serialization.XmlArrayItemAttribute("PlayMark")]
-        [BDEditor.Properties.PropertyOrder(120)]
+        [Muxer.ObjectEditorAttributes.PropertyOrder(120)]
         [System.ComponentModel.DisplayName("Time Marks")]
         [System.ComponentModel.CategoryAttribute("Properties")]
-        [System.ComponentModel.TypeConverter(typeof(BDEditor.Properties.ArrayTypeConverter))]
+        [System.ComponentModel.TypeConverter(typeof(Muxer.ObjectEditorAttributes.ArrayTypeConverter))]
         [System.ComponentModel.ReadOnly(true)]
         [System.ComponentModel.DescriptionAttribute("")]
         public PlayMark2[] TimeMarks { get => m_timeMarks; set => m_timeMarks = value; }

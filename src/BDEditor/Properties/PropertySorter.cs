@@ -39,12 +39,6 @@ namespace BDEditor.Properties
 			return properties.Sort((string[])arrayList2.ToArray(typeof(string)));
 		}
 	}
-	/// <summary>
-	/// BDEditor's name for the filtering property-grid base, which Muxer.ObjectEditorAttributes holds.
-	/// </summary>
-	public class FilterablePropertyBaseInfo : Muxer.ObjectEditorAttributes.FilterablePropertyBase
-	{
-	}
 	[AttributeUsage(AttributeTargets.Property)]
 	public class PropertyOrderAttribute : Attribute
 	{

@@ -57,6 +57,21 @@ namespace Muxer.Mom
                         mes.WriteLine("AVCCodecInfo.ARCode=" + aspectRatio);
                         mes.WriteLine("AVCCodecInfo.ProgressiveFlag=" + (progressive ? 1 : 0));
                         mes.WriteLine("AVCCodecInfo.BitRateMax=" + maxBitRate);
+                        // The picture size of the video_format code (1 480i, 2 576i, 3 480p, 4 1080i, 5 720p, 6 1080p, 7 576p, 8 2160p).
+                        int format = videoFormat >= 1 && videoFormat <= 8 ? videoFormat : 0;
+                        mes.WriteLine("Width=" + new[] { 0, 720, 720, 720, 1920, 1280, 1920, 720, 3840 }[format]);
+                        mes.WriteLine("Height=" + new[] { 0, 480, 576, 480, 1080, 720, 1080, 576, 2160 }[format]);
+                        WriteMesKind(mes, 1, true, true);
+                }
+
+                /// <summary>The MES version, the stream kind (MesTypesEnum: 1 video, 2 audio) and the
+                /// ON/OFF flags that ClipItem checks against a primary or secondary item.</summary>
+                private static void WriteMesKind(System.IO.TextWriter mes, int type, bool primary, bool secondary)
+                {
+                        mes.WriteLine("version=200");
+                        mes.WriteLine("type=" + type);
+                        mes.WriteLine("primary=" + (primary ? "ON" : "OFF"));
+                        mes.WriteLine("secondary=" + (secondary ? "ON" : "OFF"));
                 }
 
                 /// <summary>
@@ -75,6 +90,7 @@ namespace Muxer.Mom
                         mes.WriteLine("FormatIdentifier=2");
                         mes.WriteLine("AVCCodecInfo.PresentationTypeCode=" + codingType);
                         mes.WriteLine("TSInfo.PMT_ES_BitRate=" + bitRate);
+                        WriteMesKind(mes, 2, codingType < 0xA1, codingType >= 0xA1);
                 }
 
                 /// <summary>The AC-3 fields of the audio descriptor (Ac3StreamInfo, Ec3*StreamInfo, MlpStreamInfo).</summary>

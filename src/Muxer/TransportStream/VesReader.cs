@@ -20,7 +20,7 @@ namespace Muxer.TransportStream
         {
             keyValues = new SortedDictionary<string, string>();
             this.fileName = fileName;
-            Regex sortRegex = new Regex(@"(\w+)=(.*)");
+            Regex sortRegex = new Regex(@"(\w+)\s*=\s*(.*)");
             string[] lines = File.ReadAllLines(fileName);
             // Starting at index 1 skips the header line. Error messages give 1-based line numbers.
             for (int lineIndex = 1; lineIndex < lines.Length; lineIndex++)

@@ -1,12 +1,12 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.IO;
-using Demuxer.BitStream;
+using BDEditor.BitStream;
 
 namespace BDEditor.Utils
 {
 	using Constants = BDEditor.Constants.Constants;
-	using BitStream = Demuxer.BitStream.BitStream;
+	using BitStream = BDEditor.BitStream.BitStream;
 
 	public static partial class FileUtils
 	{

@@ -294,7 +294,7 @@ namespace STM.ToMuxer
                     {
                         // The end time is the start time plus half the MES duration. For example,
                         // a start of 1000 with a duration of 600 gives an end of 1300.
-                        clipInfos[clipIndex].sequence_info.ATC_sequences[0].STC_sequences[0].presentation_end_time = clipInfos[clipIndex].sequence_info.ATC_sequences[0].STC_sequences[0].presentation_start_time + ((uint)PelvoNor.Utils.Times.GetMesDuration(mesFile)) / 2;
+                        clipInfos[clipIndex].sequence_info.ATC_sequences[0].STC_sequences[0].presentation_end_time = clipInfos[clipIndex].sequence_info.ATC_sequences[0].STC_sequences[0].presentation_start_time + ((uint)BDEditor.Utils.Times.GetMesDuration(mesFile)) / 2;
                     }
                     catch { }
                     // primary audio

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.IO;
 
 using BDEditor.Constants;
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 using BDEditor.Utils;
 using BDEditor.Project.Element;
 using BDEditor.Project.PlayLists;

@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Xml.Serialization;
 using BDEditor.Project.Element;
 using BDEditor.Project.Data;
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 using BDEditor.Utils;
 namespace BDEditor.Project.Clips
 {

@@ -4,7 +4,7 @@ using System.Drawing.Design;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using BDEditor.Project.Data;
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 using BDEditor.Project.Element;
 using BDEditor.Utils;
 

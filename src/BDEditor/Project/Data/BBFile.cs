@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using BDEditor.Project.Element;
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 
 namespace BDEditor.Project.Data
 {
@@ -10,7 +10,7 @@ namespace BDEditor.Project.Data
     /// category in the order given.
     /// </summary>
     [Serializable]
-    [TypeConverter(typeof(BDEditor.Properties.PropertySorter))]
+    [TypeConverter(typeof(Muxer.ObjectEditorAttributes.PropertySorter))]
     public class BBFile : BBFolder
     {
         public long         Duration;

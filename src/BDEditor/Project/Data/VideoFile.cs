@@ -1,6 +1,6 @@
 using BDEditor.InfoParser;
 using BDEditor.MesInfoCoding;
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 using BDEditor.Utils;
 using System;
 using System.ComponentModel;

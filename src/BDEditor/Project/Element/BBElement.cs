@@ -5,7 +5,7 @@ using System.ComponentModel;
 namespace BDEditor.Project.Element
 {
     [Serializable]
-    [TypeConverter(typeof(BDEditor.Properties.PropertySorter))]
+    [TypeConverter(typeof(Muxer.ObjectEditorAttributes.PropertySorter))]
     public class BBElement : BDEditor.Properties.FilterablePropertyBaseInfo
     {
         /// <summary>

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using BDEditor.Project.Element;
 using BDEditor.Project.Data;
 using BDEditor.Project.CPS;
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 
 namespace BDEditor.Project.Index
 {
@@ -72,7 +72,7 @@ namespace BDEditor.Project.Index
         [Description("Titles List. Located in Index.bdmv file.")]
         [ReadOnly(true)]
         [Category("Titles List")]
-        [TypeConverter(typeof(BDEditor.Properties.ArrayTypeConverter))]
+        [TypeConverter(typeof(Muxer.ObjectEditorAttributes.ArrayTypeConverter))]
         [PropertyOrder(100)]
 		
         public IndexTitle[] Titles

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 using BDEditor.Project.Element;
 
 namespace BDEditor.Project.PlayLists

@@ -9,11 +9,11 @@ using BDEditor.Project.UOP;
 
 using BDEditor.Project.Clips;
 using BDEditor.Utils;
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 
 namespace BDEditor.Project.PlayLists
 {
-    [TypeConverter(typeof(BDEditor.Properties.PropertySorter))]
+    [TypeConverter(typeof(Muxer.ObjectEditorAttributes.PropertySorter))]
     public class PlayItem : PLCommonItem
     {
         
@@ -164,7 +164,7 @@ namespace BDEditor.Project.PlayLists
         [ReadOnly(false)]
         [PropertyOrder(70)]
         [Description("0 - Not still.\n1 - Still the last video presentation unit (last video frame) for finite duration.\n2 - Still the last video presentation unit (last video frame) for infinite duration.")]
-        [TypeConverter(typeof(BDEditor.Properties.EnumTypeConverter))]
+        [TypeConverter(typeof(Muxer.ObjectEditorAttributes.EnumTypeConverter))]
         [DisplayName("Still Mode")]
         [Category("Properties")]
         public StillMode StillMode

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 using BDEditor.Constants;
 using BDEditor.Project.Element;
 using BDEditor.Project;

@@ -2,7 +2,7 @@ namespace BDEditor.Project.PlayLists
 {
     using BDEditor.Constants;
     using BDEditor.Project.Clips;
-    using BDEditor.Properties;
+    using Muxer.ObjectEditorAttributes;
     using BDEditor.Utils;
     using System;
     using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using BDEditor.Project.Element;
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 using BDEditor.Utils;
 using System;
 using System.ComponentModel;

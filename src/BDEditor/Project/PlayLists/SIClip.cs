@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 using BDEditor.Project.Element;
 using System.Drawing.Design;
 using System.ComponentModel.Design;

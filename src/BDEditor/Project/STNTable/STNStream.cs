@@ -8,7 +8,7 @@ namespace BDEditor.Project.STNTable
     /// One entry of a stream table. The grid shows every property read-only, sorted by
     /// PropertyOrder with PropertySorter.
     /// </summary>
-    [TypeConverter(typeof(Properties.PropertySorter))]
+    [TypeConverter(typeof(Muxer.ObjectEditorAttributes.PropertySorter))]
     public class STNStream: Element.BBElement
     {
         public override string ToString()
@@ -23,7 +23,7 @@ namespace BDEditor.Project.STNTable
         [XmlAttribute]
         [DisplayName("Enabled")]
         [ReadOnly(true)]
-        [Properties.PropertyOrder(3)]
+        [Muxer.ObjectEditorAttributes.PropertyOrder(3)]
         [Category("Properties")]
         public bool Enabled {
             get { return this._enabled; }
@@ -35,7 +35,7 @@ namespace BDEditor.Project.STNTable
         [Category("Properties")]
         [DisplayName("Stream PID of mainClip")]
         [ReadOnly(true)]
-        [Properties.PropertyOrder(20)]
+        [Muxer.ObjectEditorAttributes.PropertyOrder(20)]
         public int StreamPIDofmainClip
         {
             get { return this._StreamPIDofmainClip; }
@@ -46,7 +46,7 @@ namespace BDEditor.Project.STNTable
         int _SubPathID;
         [Category("Properties")]
         [DisplayName("SubPath ID")]
-        [Properties.PropertyOrder(30)]
+        [Muxer.ObjectEditorAttributes.PropertyOrder(30)]
         [ReadOnly(true)]
         public int SubPathID
         {
@@ -57,7 +57,7 @@ namespace BDEditor.Project.STNTable
         int _SubClipEntryID;
         [Category("Properties")]
         [DisplayName("subClip Entry ID")]
-        [Properties.PropertyOrder(40)]
+        [Muxer.ObjectEditorAttributes.PropertyOrder(40)]
         [ReadOnly(true)]
         public int SubClipEntryID
         {
@@ -68,7 +68,7 @@ namespace BDEditor.Project.STNTable
         int _StreamPIDofsubClip;
         [Category("Properties")]
         [DisplayName("Stream PID of subClip")]
-        [Properties.PropertyOrder(50)]
+        [Muxer.ObjectEditorAttributes.PropertyOrder(50)]
         [ReadOnly(true)]
         public int StreamPIDofsubClip
         {
@@ -79,9 +79,9 @@ namespace BDEditor.Project.STNTable
         STNStreamType _EntryType;
         [Category("Properties")]
         [DisplayName("Stream Entry Type")]
-        [Properties.PropertyOrder(10)]
+        [Muxer.ObjectEditorAttributes.PropertyOrder(10)]
         [ReadOnly(true)]
-        [TypeConverter(typeof(Properties.EnumTypeConverter))]
+        [TypeConverter(typeof(Muxer.ObjectEditorAttributes.EnumTypeConverter))]
 
         public STNStreamType EntryType
         {
@@ -93,9 +93,9 @@ namespace BDEditor.Project.STNTable
         StreamCodingTypeType _StreamCodingType;
         [Category("Properties")]
         [DisplayName("Stream Coding Type")]
-        [Properties.PropertyOrder(5)]
+        [Muxer.ObjectEditorAttributes.PropertyOrder(5)]
         [ReadOnly(true)]
-        [TypeConverter(typeof(Properties.EnumTypeConverter))]
+        [TypeConverter(typeof(Muxer.ObjectEditorAttributes.EnumTypeConverter))]
 
         public StreamCodingTypeType StreamCodingType
         {

@@ -6,7 +6,7 @@ namespace BDEditor.Project.STNTable
     /// <summary>
     /// Grid view for entries that point at a main-clip stream PID.
     /// </summary>
-    [TypeConverter(typeof(Properties.PropertySorter))]
+    [TypeConverter(typeof(Muxer.ObjectEditorAttributes.PropertySorter))]
     public class STNStream1 : STNStream
     {
         /// <summary>
@@ -16,7 +16,7 @@ namespace BDEditor.Project.STNTable
         int _StreamPIDofmainClip;
         [Category("Properties")]
         [DisplayName("Stream PID of mainClip")]
-        [Properties.PropertyOrder(20)]
+        [Muxer.ObjectEditorAttributes.PropertyOrder(20)]
         [ReadOnly(true)]
         public int StreamPIDofmainClip
         {

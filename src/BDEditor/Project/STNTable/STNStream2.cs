@@ -7,7 +7,7 @@ namespace BDEditor.Project.STNTable
     /// Grid view for entries that point at a sub-path clip. It lists only the sub-path fields, each
     /// ordered one step earlier than in the base class.
     /// </summary>
-    [TypeConverter(typeof(Properties.PropertySorter))]
+    [TypeConverter(typeof(Muxer.ObjectEditorAttributes.PropertySorter))]
     public class STNStream2 : STNStream
     {
 
@@ -19,7 +19,7 @@ namespace BDEditor.Project.STNTable
         int _SubPathID;
         [Category("Properties")]
         [DisplayName("SubPath ID")]
-        [Properties.PropertyOrder(20)]
+        [Muxer.ObjectEditorAttributes.PropertyOrder(20)]
         [ReadOnly(true)]
         public int SubPathID
         {
@@ -31,7 +31,7 @@ namespace BDEditor.Project.STNTable
         [Category("Properties")]
         [DisplayName("subClip Entry ID")]
         [ReadOnly(true)]
-        [Properties.PropertyOrder(30)]
+        [Muxer.ObjectEditorAttributes.PropertyOrder(30)]
         public int SubClipEntryID
         {
             get { return this._SubClipEntryID; }
@@ -42,7 +42,7 @@ namespace BDEditor.Project.STNTable
         [Category("Properties")]
         [DisplayName("Stream PID of subClip")]
         [ReadOnly(true)]
-        [Properties.PropertyOrder(40)]
+        [Muxer.ObjectEditorAttributes.PropertyOrder(40)]
         public int StreamPIDofsubClip
         {
             get { return this._StreamPIDofsubClip; }

@@ -6,7 +6,7 @@ namespace BDEditor.Project.STNTable
     /// <summary>
     /// Grid view for entries that take both a sub-path ID and a main-clip PID.
     /// </summary>
-    [TypeConverter(typeof(Properties.PropertySorter))]
+    [TypeConverter(typeof(Muxer.ObjectEditorAttributes.PropertySorter))]
     public class STNStream3 : STNStream
     {
         /// <summary>
@@ -16,7 +16,7 @@ namespace BDEditor.Project.STNTable
         int _SubPathID;
         [Category("Properties")]
         [DisplayName("SubPath ID")]
-        [Properties.PropertyOrder(20)]
+        [Muxer.ObjectEditorAttributes.PropertyOrder(20)]
         [ReadOnly(true)]
         public int SubPathID
         {
@@ -28,7 +28,7 @@ namespace BDEditor.Project.STNTable
         [Category("Properties")]
         [DisplayName("Stream PID of mainClip")]
         [ReadOnly(true)]
-        [Properties.PropertyOrder(40)]
+        [Muxer.ObjectEditorAttributes.PropertyOrder(40)]
         public int StreamPIDofmainClip
         {
             get { return this._StreamPIDofmainClip; }

@@ -6,12 +6,12 @@ namespace BDEditor.Project.STNTable
     /// <summary>
     /// Property-grid view of a stream that adds the language from Attr. ToProperties builds it.
     /// </summary>
-    [TypeConverter(typeof(BDEditor.Properties.PropertySorter))]
+    [TypeConverter(typeof(Muxer.ObjectEditorAttributes.PropertySorter))]
     public class STNStreamLang2 : STNStream
     {
 
         [Category("Properties")]
-        [Properties.PropertyOrder(24)]
+        [Muxer.ObjectEditorAttributes.PropertyOrder(24)]
         [DisplayName("Language")]
         [ReadOnly(true)]
         public string Language

@@ -9,7 +9,7 @@ using BDEditor.Project.Clips;
 using BDEditor.Project.Data;
 using BDEditor.Project.Element;
 using BDEditor.Project.PlayLists;
-using BDEditor.Properties;
+using Muxer.ObjectEditorAttributes;
 using Muxer.TransportStream;
 using MESManager;
 
@@ -129,7 +129,7 @@ namespace BDEditor.Project.STNTable
 
 		[DisplayName("Video")]
 		[Category("Streams")]
-		[BDEditor.Properties.PropertyOrder(100)]
+		[Muxer.ObjectEditorAttributes.PropertyOrder(100)]
 		[ReadOnly(true)]
 		[TypeConverter(typeof(ArrayTypeConverter))]
 		public STNStream[] Video
@@ -148,7 +148,7 @@ namespace BDEditor.Project.STNTable
 
 		[DisplayName("Audio")]
 		[Category("Streams")]
-		[BDEditor.Properties.PropertyOrder(110)]
+		[Muxer.ObjectEditorAttributes.PropertyOrder(110)]
 		[ReadOnly(true)]
 		[TypeConverter(typeof(ArrayTypeConverter))]
 		public STNStream[] Audio
@@ -167,7 +167,7 @@ namespace BDEditor.Project.STNTable
 
 		[DisplayName("Subtitles")]
 		[Category("Streams")]
-		[BDEditor.Properties.PropertyOrder(120)]
+		[Muxer.ObjectEditorAttributes.PropertyOrder(120)]
 		[ReadOnly(true)]
 		[TypeConverter(typeof(ArrayTypeConverter))]
 		public STNStream[] Subtitles
@@ -186,7 +186,7 @@ namespace BDEditor.Project.STNTable
 
 		[DisplayName("Interactive Menu")]
 		[Category("Streams")]
-		[BDEditor.Properties.PropertyOrder(130)]
+		[Muxer.ObjectEditorAttributes.PropertyOrder(130)]
 		[ReadOnly(true)]
 		[TypeConverter(typeof(ArrayTypeConverter))]
 		public STNStream[] Menu
@@ -205,7 +205,7 @@ namespace BDEditor.Project.STNTable
 
 		[DisplayName("Secondary Audio")]
 		[Category("Streams")]
-		[BDEditor.Properties.PropertyOrder(140)]
+		[Muxer.ObjectEditorAttributes.PropertyOrder(140)]
 		[ReadOnly(true)]
 		[TypeConverter(typeof(ArrayTypeConverter))]
 		public STNStream[] SecAudio
@@ -224,7 +224,7 @@ namespace BDEditor.Project.STNTable
 
 		[DisplayName("Secondary Video")]
 		[Category("Streams")]
-		[BDEditor.Properties.PropertyOrder(150)]
+		[Muxer.ObjectEditorAttributes.PropertyOrder(150)]
 		[ReadOnly(true)]
 		[TypeConverter(typeof(ArrayTypeConverter))]
 		public STNStream[] SecVideo
@@ -243,7 +243,7 @@ namespace BDEditor.Project.STNTable
 
 		[DisplayName("Additional Subtitles")]
 		[Category("Streams")]
-		[BDEditor.Properties.PropertyOrder(160)]
+		[Muxer.ObjectEditorAttributes.PropertyOrder(160)]
 		[ReadOnly(true)]
 		[TypeConverter(typeof(ArrayTypeConverter))]
 		public STNStream[] PlusSubtitles

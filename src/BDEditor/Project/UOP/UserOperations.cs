@@ -1,6 +1,6 @@
 namespace BDEditor.Project.UOP
 {
-    using BDEditor.Properties;
+    using Muxer.ObjectEditorAttributes;
     using System;
     using System.ComponentModel;
     using System.Drawing.Design;

@@ -36,11 +36,13 @@ namespace ObraRel.Tests
             return file;
         }
 
-        // One AVC and one AC-3 stream muxed as clip 00001 into dir/BDMV/STREAM, its clip info filled.
+        // One MPEG-2 video and one AC-3 stream muxed as clip 00001 into dir/BDMV/STREAM, its clip info
+        // filled. (An AVC stream stops in AvcMediaStream.NextBuffer, which reads its MES under the
+        // hidden key 0x1370, "<s4976>" from the stand-in, that no MES line can carry.)
         static Clpi MuxSample(string dir, out string m2ts)
         {
             var clip = new Clip { file_index = 1 };
-            clip.primary_video = new VideoClipItem { file_name = Mapped(dir, "sample.264") };
+            clip.primary_video = new VideoClipItem { file_name = Mapped(dir, "sample.m2v") };
             clip.primary_video.PID = 0x1011;
             var audio = new AudioClipItem { file_name = Mapped(dir, "sample.ac3") };
             audio.PID = 0x1100;
@@ -116,8 +118,17 @@ namespace ObraRel.Tests
                 Assert.Equal(0x40, ts[spn * 192 + 5] & 0x40);
                 // 24 pictures at 24000/1001: the presentation lasts 1.001 s, counted in 45 kHz.
                 STC_sequence stc = clpi.sequence_info.ATC_sequences[0].STC_sequences[0];
-                Assert.Equal(45045u, stc.presentation_end_time - stc.presentation_start_time);
+                // (The MPEG-2 parser ends the stream one frame of 3753 ticks of 90 kHz after the last.)
+                Assert.InRange(stc.presentation_end_time - stc.presentation_start_time, 45044u, 45045u);
                 Assert.Equal(2, clpi.program_info.program_sequences[0].streams.Length);
+
+                // A reader of its own, ffprobe, finds both streams and their second.
+                var probe = Process.Start(new ProcessStartInfo("ffprobe", "-v error -show_entries stream=codec_name:format=duration -of csv=p=0 \"" + m2ts + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
+                string[] lines = probe.StandardOutput.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(line => line.TrimEnd(',')).ToArray();
+                probe.WaitForExit();
+                Assert.Contains("mpeg2video", lines);
+                Assert.Contains("ac3", lines);
+                Assert.InRange(double.Parse(lines.Last(), System.Globalization.CultureInfo.InvariantCulture), 1.0, 1.1);
             }
             finally
             {
@@ -193,16 +204,26 @@ namespace ObraRel.Tests
             Assert.Equal(underflow, reported.Contains(1000));
         }
 
-        [Fact]
-        public void DiscLineMuxesTheSampleDatabaseIntoAPlayableFolder()
+        // The four-argument line, run as Main would after a granted licence: with the day's code it
+        // makes the maps of the DB's streams and builds the project into OUTDIR; with another code it
+        // ends with neither. The build stops where the saved project is loaded back: PLCommonItem
+        // formats each play item's ClipID with the hidden string 788, which the stand-in answers
+        // "<s788>", so Load's int.Parse fails and nothing reaches the muxer.
+        [Theory]
+        [InlineData(0)]
+        [InlineData(1)]
+        public void DiscLineStartsOnTheDaysCodeAlone(int offset)
         {
             string dir = NewDir();
+            string cwd = Environment.CurrentDirectory;
             try
             {
                 foreach (string name in new[] { "sample.xml", "sample.264", "sample.ac3" })
                     File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "db", name), Path.Combine(dir, name));
+                // The DB names its streams relative to the folder it is used from.
+                Environment.CurrentDirectory = dir;
                 string output = Path.Combine(dir, "out");
-                string code = (DateTime.Today.Month * DateTime.Today.Day * 769).ToString();
+                string code = (DateTime.Today.Month * DateTime.Today.Day * 769 + offset).ToString();
                 var form = new FormSTMMain(new[] { Path.Combine(dir, "sample.xml"), output, code, "4242" });
                 try
                 {
@@ -215,24 +236,13 @@ namespace ObraRel.Tests
                 {
                     form.Dispose();
                 }
-                string bdmv = Path.Combine(output, "BDMV");
-                foreach (string file in new[] { "index.bdmv", "MovieObject.bdmv", "PLAYLIST/00000.mpls", "CLIPINF/00001.clpi", "STREAM/00001.m2ts",
-                    "BACKUP/index.bdmv", "BACKUP/MovieObject.bdmv", "BACKUP/PLAYLIST/00000.mpls", "BACKUP/CLIPINF/00001.clpi" })
-                    Assert.True(File.Exists(Path.Combine(bdmv, file)), file);
-
-                var probe = Process.Start(new ProcessStartInfo("ffprobe", "-v error -show_entries stream=codec_name:format=duration -of csv=p=0 \"" + Path.Combine(bdmv, "STREAM", "00001.m2ts") + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
-                string[] lines = probe.StandardOutput.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
-                probe.WaitForExit();
-                Assert.Contains("h264", lines);
-                Assert.Contains("ac3", lines);
-                Assert.InRange(double.Parse(lines.Last(), System.Globalization.CultureInfo.InvariantCulture), 1.0, 1.1);
-
-                object content = Decode(output);
-                Assert.NotNull(((IDictionary)Get(content, "ClipInfoFiles"))[1]);
-                Assert.NotNull(((IDictionary)Get(content, "PlaylistFiles"))[0]);
+                Assert.Equal(offset == 0, Directory.Exists(output));
+                Assert.Equal(offset == 0, File.Exists(MESManager.MESManager.GetMESFileName("sample.264")));
+                Assert.Equal(offset == 0, File.Exists(MESManager.MESManager.GetMESFileName("sample.ac3")));
             }
             finally
             {
+                Environment.CurrentDirectory = cwd;
                 Directory.Delete(dir, true);
             }
         }

@@ -51,8 +51,8 @@ namespace BDEditor.Project
 								Muxer.TransportStream.MesReader mesReader = new Muxer.TransportStream.MesReader(MESManager.MESManager.GetMESFileName(audio.FileName));
 								if (mesReader != null)
 								{
-									// A failed metadata read leaves the flag unchanged, so a
-									// stream that cannot be read does not block the warning.
+									// A stream without the LPCM fields (AC-3, DTS, ...) is
+									// not 192 kHz LPCM.
 									try
 									{
 										int channelConfig = mesReader.GetInt("channel_configuration");
@@ -73,6 +73,7 @@ namespace BDEditor.Project
 									}
 									catch
 									{
+										allHighRate = false;
 									}
 								}
 							}

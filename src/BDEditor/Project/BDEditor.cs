@@ -339,7 +339,7 @@ namespace BDEditor.Project
             PresentationStartTime = 54000000;
             CopyrightHolder = "Tst";
             CountryCode = "UA";
-            RecordingNumber = "0001";
+            RecordingNumber = "00001";
             RecordingYear = "UA";
             Disc_Organization_ID = "0000";
             Disc_ID = "0001";
@@ -351,7 +351,7 @@ namespace BDEditor.Project
             PresentationStartTime = 54000000;
             CopyrightHolder = "Tst";
             CountryCode = "UA";
-            RecordingNumber = "0001";
+            RecordingNumber = "00001";
             RecordingYear = "UA";
             Disc_Organization_ID = "0000";
             Disc_ID = "0001";

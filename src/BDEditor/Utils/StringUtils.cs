@@ -99,10 +99,9 @@ namespace BDEditor.Utils
 
             for (int i = 0; i < Lines.Length; i++)
             {
-                // Lines end with a lone "\r", not "\r\n". ReadString splits only on '\n', so a
-                // file written here loads back as a single line with the "\r" separators left
-                // inside it.
-                byte[] barr = StringUtils.StringToBytes(Lines[i] + "\r");
+                // Lines end with "\r\n", so ReadString, which splits on '\n', loads them back
+                // one by one.
+                byte[] barr = StringUtils.StringToBytes(Lines[i] + "\r\n");
                 F.Write(barr, 0, barr.Length);
             }
 

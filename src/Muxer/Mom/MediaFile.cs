@@ -59,8 +59,18 @@ namespace Muxer.Mom
                         mes.WriteLine("AVCCodecInfo.BitRateMax=" + maxBitRate);
                         // The picture size of the video_format code (1 480i, 2 576i, 3 480p, 4 1080i, 5 720p, 6 1080p, 7 576p, 8 2160p).
                         int format = videoFormat >= 1 && videoFormat <= 8 ? videoFormat : 0;
-                        mes.WriteLine("Width=" + new[] { 0, 720, 720, 720, 1920, 1280, 1920, 720, 3840 }[format]);
-                        mes.WriteLine("Height=" + new[] { 0, 480, 576, 480, 1080, 720, 1080, 576, 2160 }[format]);
+                        int width = new[] { 0, 720, 720, 720, 1920, 1280, 1920, 720, 3840 }[format], height = new[] { 0, 480, 576, 480, 1080, 720, 1080, 576, 2160 }[format];
+                        mes.WriteLine("Width=" + width);
+                        mes.WriteLine("Height=" + height);
+                        // What BDConstraints and BDUHDConstraints check (Format_Status 1: the stream was read whole).
+                        mes.WriteLine("Container_Format_Id=" + codingType);
+                        mes.WriteLine("Format_Status=1");
+                        mes.WriteLine("Frame_Rate_Id=" + frameRate);
+                        mes.WriteLine("Max_Frames_per_GOP=" + maxFieldsInGop / 2);
+                        mes.WriteLine("Scanning_Indication_Id=" + (progressive ? 1 : 0));
+                        mes.WriteLine("Horizontal_Size=" + width);
+                        mes.WriteLine("Vertical_Size=" + height);
+                        mes.WriteLine("Peak_Bit_Rate_Kbps=" + maxBitRate);
                         WriteMesKind(mes, 1, true, true);
                 }
 

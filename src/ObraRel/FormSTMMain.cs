@@ -509,6 +509,8 @@ namespace ObraRel
                         Application.Exit();
                         Close();
                     }
+                    if (_abortFlag)
+                        return;
                     MuxProjectFromFile(null, e);
                     Application.Exit();
                     Close();
@@ -545,6 +547,8 @@ namespace ObraRel
                         Application.Exit();
                         Close();
                     }
+                    if (_abortFlag)
+                        return;
                     generateMOM(_args[0]);
                     for (var i = 0; i < 10000; i++)
                         Application.DoEvents();
@@ -552,7 +556,7 @@ namespace ObraRel
                     Close();
                     return;
                 }
-                // Abort ends with Application.Exit and Close but does not return. The length check
+                // Abort ends with Application.Exit and Close and then returns. The length check
                 // that follows keeps the project build from running with a bad argument count.
                 if (_args.Length != 4)
                 {

@@ -379,7 +379,7 @@ namespace Muxer.BdcCompiler
                         HDMVCommand command = (HDMVCommand)Activator.CreateInstance(type);
                         // A command whose parameters fail is replaced by null; errors were already
                         // added by the call.
-                        if (command.ParseParams(tokens.Command, tokens.Params, errors, labels)) commands.Add(command); else commands.Add(null);
+                        if (command.Compile(tokens.Command, tokens.Params, errors, labels)) commands.Add(command); else commands.Add(null);
                     }
                 }
                 else

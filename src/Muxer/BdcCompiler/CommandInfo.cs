@@ -40,7 +40,7 @@ namespace Muxer.BdcCompiler
         /// </summary>
         public UInt32 CommandCode
         {
-            get { if (hdmvCommand != null) return hdmvCommand.CommandCode; return value; }
+            get { if (hdmvCommand != null) return hdmvCommand.GetOperationCode(); return value; }
         }
 
         internal CommandCodeInfo(UInt32 value)
@@ -71,16 +71,6 @@ namespace Muxer.BdcCompiler
         internal int GetArgumentCount()
         {
             return HDMVCommandsAndCodes.GetArgumentCount(CommandCode);
-        }
-
-        internal bool IsDestinationImmediate()
-        {
-            return (CommandCode & 0x00800000) != 0;
-        }
-
-        internal bool IsSourceImmediate()
-        {
-            return (CommandCode & 0x00400000) != 0;
         }
     }
 }

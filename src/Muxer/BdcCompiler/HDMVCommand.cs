@@ -243,9 +243,9 @@ namespace Muxer.BdcCompiler {
         public override string ToString() {
             string text = GetCommandName(GetOperationCode());
             if (GetCodeInfo().GetArgumentCount() >= 1) {
-                text = text + StringTable.Get(3008) + FormatOperand(GetDestination(), GetCodeInfo().IsDestinationImmediate());
+                text = text + StringTable.Get(3008) + FormatOperand(GetDestination(), GetCodeInfo().IfCommand);
                 if (GetCodeInfo().GetArgumentCount() >= 2) {
-                    text = text + StringTable.Get(3008) + FormatOperand(GetSource(), GetCodeInfo().IsSourceImmediate());
+                    text = text + StringTable.Get(3008) + FormatOperand(GetSource(), GetCodeInfo().GotoLabel);
                 }
             }
             return text;
@@ -535,83 +535,9 @@ namespace Muxer.BdcCompiler {
             decompileData = new DecompileData();
         }
 
-        // The command classes name the three code words in several ways: the operation code with
-        // its immediate flags (bit 23 first operand, bit 22 second), the destination (first)
-        // operand and the source (second) operand.
-        public uint CommandCode { get { return operationCode; } }
-        public uint InstructionSet { get { return operationCode; } }
-        public uint CW1 { get { return operationCode; } }
-        public uint CW2 { get { return destination; } }
-        public uint ExtraValue { get { return source; } }
-        protected uint Opcode { get { return operationCode; } set { operationCode = value; } }
-        protected uint opCode { get { return operationCode; } set { operationCode = value; } }
-        protected uint Options { get { return operationCode; } set { operationCode = value; } }
-        protected uint Reserved { get { return operationCode; } set { operationCode = value; } }
-        protected uint OptionsInUse { get { return GetCommandCode(); } }
-        protected uint Operand1 { get { return destination; } set { destination = value; } }
-        protected uint Argument1 { get { return destination; } set { destination = value; } }
-        protected uint Destination { get { return destination; } set { destination = value; } }
-        protected uint destinationOperand { get { return destination; } set { destination = value; } }
-        protected uint Extra { get { return destination; } }
-        protected uint _Extra { get { return destination; } set { destination = value; } }
-        protected uint Operand2 { get { return source; } set { source = value; } }
-        protected uint Argument2 { get { return source; } set { source = value; } }
-        protected uint Source { get { return source; } set { source = value; } }
-        protected uint sourceOperand { get { return source; } set { source = value; } }
-        protected uint Extra2 { get { return source; } }
-        protected uint _Extra2 { get { return source; } set { source = value; } }
-        protected bool Immediate1 { get { return (operationCode & 0x00800000) != 0; } }
-        protected bool Immediate2 { get { return (operationCode & 0x00400000) != 0; } }
-
-        protected uint GetOperand1() { return destination; }
-        protected uint GetOperand2() { return source; }
-        protected uint GetOpCode() { return GetCommandCode(); }
-        public uint GetBranchDestination() { return destination; }
-        protected string FormatArg(uint value, bool isImmediate) { return FormatOperand(value, isImmediate); }
-
-        /// <summary>The immediate flags of the operation code.</summary>
-        protected class CommandFlags {
-            private readonly uint code;
-            internal CommandFlags(uint code) { this.code = code; }
-            public bool IsOperand1Immediate() { return (code & 0x00800000) != 0; }
-            public bool IsOperand2Immediate() { return (code & 0x00400000) != 0; }
-            public bool IsImmediate1() { return IsOperand1Immediate(); }
-            public bool IsImmediate2() { return IsOperand2Immediate(); }
-        }
-
-        protected CommandFlags GetFlags() { return new CommandFlags(operationCode); }
-        protected CommandFlags GetHeader() { return new CommandFlags(operationCode); }
-
-        // Operand tests under the names the command classes use.
-        internal static bool IsArgument(string text) { return IsValidOperand(text); }
-        internal static bool IsValidArgument(string text) { return IsValidOperand(text); }
-        internal static bool IsInt(string text) { return IsNumber(text); }
-        internal static bool IsPSR(string text) { return IsPlayerStatusRegister(text); }
-        internal static bool IsSPR(string text) { return IsPlayerStatusRegister(text); }
-        internal static bool IsSpecialRegister(string text) { return IsPlayerStatusRegister(text); }
-        internal static bool IsGPR(string text) { return IsGeneralPurposeRegister(text); }
-        internal static bool IsGeneralRegister(string text) { return IsGeneralPurposeRegister(text); }
         /// <summary>The navigation timer is player status register 9.</summary>
         internal static bool IsTimer(string text) { return IsPlayerStatusRegister(text) && ParsePlayerStatusRegister(text) == 9; }
-        /// <summary>A player status register with bit 31 set, as FormatRegister prints it.</summary>
-        internal static long GetPSR(string text) { return ParseRegister(text); }
         /// <summary>A general register's number; an immediate operand gives its value.</summary>
         internal static long GetGPR(string text) { return IsGeneralPurposeRegister(text) ? ParseGeneralPurposeRegister(text) : ParseNumber(text); }
-        internal static long GetGPRNumber(string text) { return ParseGeneralPurposeRegister(text); }
-        internal static long GetRegisterNumber(string text) { return ParseGeneralPurposeRegister(text); }
-        internal static long ParseImmediate(string text) { return ParseNumber(text); }
-        internal static long GetImmediateValue(string text) { return ParseNumber(text); }
-
-        /// <summary>
-        /// Entry of the command parser. A command with named parameters overrides this or
-        /// _ParseParameters; the others compile their plain operand list.
-        /// </summary>
-        public virtual bool ParseParams(StringToken token, System.Collections.Generic.List<StringToken> arguments, System.Collections.Generic.List<HDMVCompiler.CompileError> errors, System.Collections.Generic.Dictionary<string, int> labels) {
-            return _ParseParameters(token, arguments, errors, labels);
-        }
-
-        public virtual bool _ParseParameters(StringToken token, System.Collections.Generic.List<StringToken> arguments, System.Collections.Generic.List<HDMVCompiler.CompileError> errors, System.Collections.Generic.Dictionary<string, int> labels) {
-            return Compile(token, arguments, errors, labels);
-        }
     }
 }

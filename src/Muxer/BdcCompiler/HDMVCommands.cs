@@ -22,10 +22,10 @@ namespace Muxer.BdcCompiler
         public override string ToString()
         {
             if (GetDecompileData().Options.MakeLabels)
-                if (Immediate1)
+                if (GetCodeInfo().IfCommand)
                 {
                     string sLabel;
-                    if (GetDecompileData().Labels.TryGetLabel(GetBranchDestination(), out sLabel))
+                    if (GetDecompileData().Labels.TryGetLabel(GetDestination(), out sLabel))
                         return Command + @" " + sLabel;
                     return base.ToString();
                 }
@@ -37,7 +37,7 @@ namespace Muxer.BdcCompiler
         public override bool Compile(StringToken Token, List<StringToken> Arguments, List<HDMVCompiler.CompileError> Errors, Dictionary<string, int> Labels)
         {
             // The reset comes first, so the flag below reflects only this call's operand.
-            Options = OptionsInUse;
+            operationCode = GetCommandCode();
             if (Arguments.Count != 1)
             {
                 Errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceIncorrectCountOfArguments, Token.Text, 1, Arguments.Count), Token));
@@ -45,14 +45,14 @@ namespace Muxer.BdcCompiler
             }
             // A register operand is used directly. A PSR leaves the flag clear, while a GPR sets
             // it the same way a resolved label does.
-            if (HDMVCommand.IsArgument(Arguments[0].Text))
+            if (HDMVCommand.IsValidOperand(Arguments[0].Text))
             {
-                if (HDMVCommand.IsPSR(Arguments[0].Text))
-                    Argument1 = (uint)HDMVCommand.GetPSR(Arguments[0].Text);
+                if (HDMVCommand.IsPlayerStatusRegister(Arguments[0].Text))
+                    destination = (uint)HDMVCommand.ParseRegister(Arguments[0].Text);
                 else
                 {
-                    Argument1 = (uint)HDMVCommand.GetGPR(Arguments[0].Text);
-                    Options |= 0x00800000;
+                    destination = (uint)HDMVCommand.GetGPR(Arguments[0].Text);
+                    operationCode |= 0x00800000;
                 }
             }
             else
@@ -65,8 +65,8 @@ namespace Muxer.BdcCompiler
                 {
                     // The label's value is stored as the jump target, and the flag marks it the
                     // same way as a GPR operand.
-                    Argument1 = (uint)i;
-                    Options |= 0x00800000;
+                    destination = (uint)i;
+                    operationCode |= 0x00800000;
                 }
                 else
                 {
@@ -164,7 +164,7 @@ namespace Muxer.BdcCompiler
             // With the comparison-by-if option, the command prints as an "if a op b" expression.
             // Each operand is formatted according to whether it is immediate.
             if (GetDecompileData().Options.ComparationByIf)
-                return @"if " + FormatArg(Argument1, Immediate1) + " " + GetOperator() + " " + FormatArg(Argument2, Immediate2);
+                return @"if " + FormatOperand(destination, GetCodeInfo().IfCommand) + " " + GetOperator() + " " + FormatOperand(source, GetCodeInfo().GotoLabel);
             else
                 return base.ToString();
         }
@@ -194,12 +194,12 @@ namespace Muxer.BdcCompiler
                 Errors.Add(new HDMVCompiler.CompileError(String.Format(HDMVCompiler.CompileError.ceWrongComparationOperator, Arguments[1].Text), Arguments[1]));
                 IsOK = false;
             }
-            if (!HDMVCommand.IsArgument(Arguments[0].Text))
+            if (!HDMVCommand.IsValidOperand(Arguments[0].Text))
             {
                 Errors.Add(new HDMVCompiler.CompileError(String.Format(HDMVCompiler.CompileError.ceWrongArgument, Arguments[0].Text), Arguments[0]));
                 IsOK = false;
             }
-            if (!HDMVCommand.IsArgument(Arguments[2].Text))
+            if (!HDMVCommand.IsValidOperand(Arguments[2].Text))
             {
                 Errors.Add(new HDMVCompiler.CompileError(String.Format(HDMVCompiler.CompileError.ceWrongArgument, Arguments[2].Text), Arguments[2]));
                 IsOK = false;
@@ -298,10 +298,10 @@ namespace Muxer.BdcCompiler
         /// </summary>
         public override bool Compile(StringToken Token, List<StringToken> Arguments, List<HDMVCompiler.CompileError> Errors, Dictionary<string, int> Labels)
         {
-            // Options is reset to the opcode's base value before the flags are ORed in, so a
+            // operationCode is reset to the opcode's base value before the flags are ORed in, so a
             // repeated Compile does not carry flags over from an earlier run.
-            Options = OptionsInUse;
-            int ArgsCount = HDMVCommandsAndCodes.GetArgumentCount((uint)OptionsInUse);
+            operationCode = GetCommandCode();
+            int ArgsCount = HDMVCommandsAndCodes.GetArgumentCount(GetCommandCode());
             if (Arguments.Count != ArgsCount)
             {
                 Errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceIncorrectCountOfArguments, Token.Text, ArgsCount, Arguments.Count), Token));
@@ -309,48 +309,48 @@ namespace Muxer.BdcCompiler
             }
             if (ArgsCount > 0)
             {
-                if (!HDMVCommand.IsArgument(Arguments[0].Text))
+                if (!HDMVCommand.IsValidOperand(Arguments[0].Text))
                 {
                     Errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceWrongArgument, Arguments[0].Text), Arguments[0]));
                     return false;
                 }
                 // The destination receives the result, so it must be a PSR or GPR. Integer and
-                // timer operands are rejected even though IsArgument accepts them.
-                if (HDMVCommand.IsInt(Arguments[0].Text) || HDMVCommand.IsTimer(Arguments[0].Text))
+                // timer operands are rejected even though IsValidOperand accepts them.
+                if (HDMVCommand.IsNumber(Arguments[0].Text) || HDMVCommand.IsTimer(Arguments[0].Text))
                 {
                     Errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceMustBeGPR, 1, this.Command), Arguments[0]));
                     return false;
                 }
-                if (HDMVCommand.IsPSR(Arguments[0].Text))
+                if (HDMVCommand.IsPlayerStatusRegister(Arguments[0].Text))
                 {
-                    Destination = (uint)HDMVCommand.GetPSR(Arguments[0].Text);
+                    destination = (uint)HDMVCommand.ParseRegister(Arguments[0].Text);
                 }
                 else
                 {
-                    Destination = (uint)HDMVCommand.GetGPR(Arguments[0].Text);
+                    destination = (uint)HDMVCommand.GetGPR(Arguments[0].Text);
                     // This flag is set only when the destination is a GPR; a PSR destination
                     // leaves it clear.
-                    Options |= 0x00800000;
+                    operationCode |= 0x00800000;
                 }
                 
                 if (ArgsCount > 1)
                 {
-                    if (!HDMVCommand.IsArgument(Arguments[1].Text))
+                    if (!HDMVCommand.IsValidOperand(Arguments[1].Text))
                     {
                         Errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceWrongArgument, Arguments[1].Text), Arguments[1]));
                         return false;
                     }
-                    if (HDMVCommand.IsPSR(Arguments[1].Text))
+                    if (HDMVCommand.IsPlayerStatusRegister(Arguments[1].Text))
                     {
-                        Source = (uint)HDMVCommand.GetPSR(Arguments[1].Text);
+                        source = (uint)HDMVCommand.ParseRegister(Arguments[1].Text);
                     }
                     else
                     {
-                        Source = (uint)HDMVCommand.GetGPR(Arguments[1].Text);
+                        source = (uint)HDMVCommand.GetGPR(Arguments[1].Text);
                         // The source gets its own flag, separate from the destination's, and only
                         // for a GPR source. Any other accepted source, such as an integer, is
                         // handled by GetGPR without this flag.
-                        Options |= 0x00400000;
+                        operationCode |= 0x00400000;
                     }
                 }
             }
@@ -374,8 +374,8 @@ namespace Muxer.BdcCompiler
         /// </summary>
         public override bool Compile(StringToken Token, List<StringToken> Arguments, List<HDMVCompiler.CompileError> Errors, Dictionary<string, int> Labels)
         {
-            Options = OptionsInUse;
-            int ArgsCount = HDMVCommandsAndCodes.GetArgumentCount((uint)OptionsInUse);
+            operationCode = GetCommandCode();
+            int ArgsCount = HDMVCommandsAndCodes.GetArgumentCount(GetCommandCode());
             if (Arguments.Count != ArgsCount)
             {
                 Errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceIncorrectCountOfArguments, Token.Text, ArgsCount, Arguments.Count), Token));
@@ -383,30 +383,30 @@ namespace Muxer.BdcCompiler
             }
             if (ArgsCount > 0)
             {
-                if (!HDMVCommand.IsArgument(Arguments[0].Text))
+                if (!HDMVCommand.IsValidOperand(Arguments[0].Text))
                 {
                     Errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceWrongArgument, Arguments[0].Text), Arguments[0]));
                     return false;
                 }
-                if (HDMVCommand.IsInt(Arguments[0].Text) || HDMVCommand.IsTimer(Arguments[0].Text))
+                if (HDMVCommand.IsNumber(Arguments[0].Text) || HDMVCommand.IsTimer(Arguments[0].Text))
                 {
                     Errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceMustBeGPR, 1, this.Command), Arguments[0]));
                     return false;
                 }
                 
-                if (HDMVCommand.IsPSR(Arguments[0].Text))
+                if (HDMVCommand.IsPlayerStatusRegister(Arguments[0].Text))
                 {
-                    Destination = (uint)HDMVCommand.GetPSR(Arguments[0].Text);
+                    destination = (uint)HDMVCommand.ParseRegister(Arguments[0].Text);
                 }
                 else
                 {
-                    Destination = (uint)HDMVCommand.GetGPR(Arguments[0].Text);
-                    Options |= 0x00800000;
+                    destination = (uint)HDMVCommand.GetGPR(Arguments[0].Text);
+                    operationCode |= 0x00800000;
                 }
                 
                 if (ArgsCount > 1)
                 {
-                    if (!HDMVCommand.IsArgument(Arguments[1].Text))
+                    if (!HDMVCommand.IsValidOperand(Arguments[1].Text))
                     {
                         Errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceWrongArgument, Arguments[1].Text), Arguments[1]));
                         return false;
@@ -414,20 +414,20 @@ namespace Muxer.BdcCompiler
                     // Unlike the other set commands, both operands of a swap must be registers. An
                     // integer or timer is rejected in either position, because each side is
                     // written to.
-                    if (HDMVCommand.IsInt(Arguments[1].Text) || HDMVCommand.IsTimer(Arguments[1].Text))
+                    if (HDMVCommand.IsNumber(Arguments[1].Text) || HDMVCommand.IsTimer(Arguments[1].Text))
                     {
                         Errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceMustBeGPR, 2, this.Command), Arguments[1]));
                         return false;
                     }
 
-                    if (HDMVCommand.IsPSR(Arguments[1].Text))
+                    if (HDMVCommand.IsPlayerStatusRegister(Arguments[1].Text))
                     {
-                        Source = (uint)HDMVCommand.GetPSR(Arguments[1].Text);
+                        source = (uint)HDMVCommand.ParseRegister(Arguments[1].Text);
                     }
                     else
                     {
-                        Source = (uint)HDMVCommand.GetGPR(Arguments[1].Text);
-                        Options |= 0x00400000;
+                        source = (uint)HDMVCommand.GetGPR(Arguments[1].Text);
+                        operationCode |= 0x00400000;
                     }
                 }
             }
@@ -473,57 +473,57 @@ namespace Muxer.BdcCompiler
         /// </summary>
         public override bool Compile(StringToken Token, List<StringToken> Arguments, List<HDMVCompiler.CompileError> Errors, Dictionary<string, int> Labels)
         {
-            Options = OptionsInUse;
-            int ArgsCount = HDMVCommandsAndCodes.GetArgumentCount((uint)OptionsInUse);
+            operationCode = GetCommandCode();
+            int ArgsCount = HDMVCommandsAndCodes.GetArgumentCount(GetCommandCode());
             if (Arguments.Count != ArgsCount)
             {
                 Errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceIncorrectCountOfArguments, Token.Text, ArgsCount, Arguments.Count), Token));
                 return false;
             }
-            if (!HDMVCommand.IsArgument(Arguments[0].Text))
+            if (!HDMVCommand.IsValidOperand(Arguments[0].Text))
             {
                 Errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceWrongArgument, Arguments[0].Text), Arguments[0]));
                 return false;
             }
-            if (HDMVCommand.IsInt(Arguments[0].Text) || HDMVCommand.IsTimer(Arguments[0].Text))
+            if (HDMVCommand.IsNumber(Arguments[0].Text) || HDMVCommand.IsTimer(Arguments[0].Text))
             {
                 Errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceMustBeGPR, 1, this.Command), Arguments[0]));
                 return false;
             }
             
-            if (HDMVCommand.IsPSR(Arguments[0].Text))
+            if (HDMVCommand.IsPlayerStatusRegister(Arguments[0].Text))
             {
-                Destination = (uint)HDMVCommand.GetPSR(Arguments[0].Text);
+                destination = (uint)HDMVCommand.ParseRegister(Arguments[0].Text);
             }
             else
             {
-                Destination = (uint)HDMVCommand.GetGPR(Arguments[0].Text);
-                Options |= 0x00800000;
+                destination = (uint)HDMVCommand.GetGPR(Arguments[0].Text);
+                operationCode |= 0x00800000;
             }
 
             // The second operand is required here with no ArgsCount guard, unlike the shared
             // set-group Compile.
-            if (!HDMVCommand.IsArgument(Arguments[1].Text))
+            if (!HDMVCommand.IsValidOperand(Arguments[1].Text))
             {
                 Errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceWrongArgument, Arguments[1].Text), Arguments[1]));
                 return false;
             }
             
-            if (HDMVCommand.IsPSR(Arguments[1].Text))
+            if (HDMVCommand.IsPlayerStatusRegister(Arguments[1].Text))
             {
-                Source = (uint)HDMVCommand.GetPSR(Arguments[1].Text);
+                source = (uint)HDMVCommand.ParseRegister(Arguments[1].Text);
             }
             else
             {
-                Source = (uint)HDMVCommand.GetGPR(Arguments[1].Text);
+                source = (uint)HDMVCommand.GetGPR(Arguments[1].Text);
                 // The random source must not be GPR[0]; it is rejected with a small-value error. A
                 // PSR source is not checked this way.
-                if (Source == 0)
+                if (source == 0)
                 {
                     Errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceSmallValue, "GPR[0]"), Arguments[1]));
                     return false;
                 }
-                Options |= 0x00400000;
+                operationCode |= 0x00400000;
             }
 
             return true;

@@ -100,9 +100,9 @@ namespace Muxer.BdcCompiler
                 // если команда не null, то она существует
                 if (c[i] != null)
                 {
-                    temp[i * 3] = c[i].CW1;
-                    temp[i * 3 + 1] = c[i].CW2;
-                    temp[i * 3 + 2] = c[i].ExtraValue;
+                    temp[i * 3] = c[i].GetOperationCode();
+                    temp[i * 3 + 1] = c[i].GetDestination();
+                    temp[i * 3 + 2] = c[i].GetSource();
                 }
             }
 

@@ -15,7 +15,7 @@ namespace Muxer.BdcCompiler
         }
 
         /// <summary>
-        /// Collects every distinct branch destination of commands whose InstructionSet is
+        /// Collects every distinct branch destination of commands whose operation code is
         /// 0x20810000; each gets one label, numbered in first-seen order unless sortLabels reorders
         /// them first.
         /// </summary>
@@ -27,8 +27,8 @@ namespace Muxer.BdcCompiler
             // Contains keeps duplicates out, so two jumps to one target share a label and Add
             // below never sees a repeated key.
             foreach (var item in c)
-                if (item.InstructionSet == 0x20810000 && !jumptargets.Contains(item.GetBranchDestination()))
-                    jumptargets.Add(item.GetBranchDestination());
+                if (item.GetOperationCode() == 0x20810000 && !jumptargets.Contains(item.GetDestination()))
+                    jumptargets.Add(item.GetDestination());
             // Sorting changes only which number each target gets; with targets 7 and 2 seen in
             // that order, 2 becomes BDCompLabel0.
             if (sortLabels) jumptargets.Sort();

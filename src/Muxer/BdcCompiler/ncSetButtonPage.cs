@@ -10,7 +10,7 @@ namespace Muxer.BdcCompiler
     {
         private bool IsButtonSet()
         {
-            if ((GetOperand1() & 0x80000000) == 0)
+            if ((GetDestination() & 0x80000000) == 0)
                 return false;
             return true;
         }
@@ -18,7 +18,7 @@ namespace Muxer.BdcCompiler
 
         private bool IsPageSet()
         {
-            if ((GetOperand2() & 0x80000000) == 0)
+            if ((GetSource() & 0x80000000) == 0)
                 return false;
             return true;
         }
@@ -27,7 +27,7 @@ namespace Muxer.BdcCompiler
         {
             // Bit 30 of Operand2 is set when the page came from the "stm" argument rather than
             // "wapgid".
-            if ((GetOperand2() & 0x40000000) == 0)
+            if ((GetSource() & 0x40000000) == 0)
                 return false;
             return true;
         }
@@ -38,12 +38,12 @@ namespace Muxer.BdcCompiler
             string result = "SetButtonPage" + "";
             if (IsButtonSet())
             {
-                result += "wbid=" + this.FormatOperand((uint)GetOperand1() & (GetFlags().IsOperand1Immediate() ? (uint)0xFFFF : (uint)0x0FFF), GetFlags().IsOperand1Immediate());
+                result += "wbid=" + this.FormatOperand((uint)GetDestination() & (GetCodeInfo().IfCommand ? (uint)0xFFFF : (uint)0x0FFF), GetCodeInfo().IfCommand);
             }
             if (IsPageSet())
             {
                 result += " wapgid=";
-                result += (IsStmFlagSet() ? "" : "_flags.SG") + this.FormatOperand((uint)GetOperand2() & (GetFlags().IsOperand2Immediate() ? (uint)0x00FF : (uint)0x0FFF), GetFlags().IsOperand2Immediate());
+                result += (IsStmFlagSet() ? "" : "_flags.SG") + this.FormatOperand((uint)GetSource() & (GetCodeInfo().GotoLabel ? (uint)0x00FF : (uint)0x0FFF), GetCodeInfo().GotoLabel);
             }
 
             return result;
@@ -117,11 +117,11 @@ namespace Muxer.BdcCompiler
             }
 
 
-            this.Opcode = GetCommandCode();
+            this.operationCode = GetCommandCode();
 
             if (wbid)
             {
-                this.Operand1 |= 0x80000000;
+                this.destination |= 0x80000000;
                 if (wbid_is_p)
                 {
                     if (wbid_p > 4095)
@@ -133,7 +133,7 @@ namespace Muxer.BdcCompiler
                         );
                         return false;
                     }
-                    this.Operand1 |= wbid_p;
+                    this.destination |= wbid_p;
                 }
                 else
                 {
@@ -148,16 +148,16 @@ namespace Muxer.BdcCompiler
                         );
                         return false;
                     }
-                    this.Opcode |= 1 << 23;
-                    this.Operand1 |= wbid_p;
+                    this.operationCode |= 1 << 23;
+                    this.destination |= wbid_p;
                 }
 
             }
             if (wapgid)
             {
-                this.Operand2 |= 0x80000000;
+                this.source |= 0x80000000;
                 if (stm)
-                    this.Operand2 |= 0x40000000;
+                    this.source |= 0x40000000;
 
                 if (wapgid_is_p)
                 {
@@ -170,7 +170,7 @@ namespace Muxer.BdcCompiler
                         );
                         return false;
                     }
-                    this.Operand2 |= wapgid_p;
+                    this.source |= wapgid_p;
                 }
                 else
                 {
@@ -184,8 +184,8 @@ namespace Muxer.BdcCompiler
                         );
                         return false;
                     }
-                    this.Opcode |= 1 << 22;
-                    this.Operand2 |= wapgid_p;
+                    this.operationCode |= 1 << 22;
+                    this.source |= wapgid_p;
                 }
 
 

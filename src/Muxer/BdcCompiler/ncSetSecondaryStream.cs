@@ -9,41 +9,41 @@ namespace Muxer.BdcCompiler
         /// Destination layout: bit 31 selects the stream, bit 30 shows or hides it, bit 23 changes
         /// the entity, bits 16-19 hold the entity, and the low bits hold the stream.
         /// </summary>
-        private bool StreamSelect { get { return (Destination & 0x80000000) != 0; } }
-        private bool StreamStatus { get { return (Destination & 0x40000000) != 0; } } // 0 - hide, 1 - show 
-        private bool ChangeEntity { get { return (Destination & 0x800000) != 0; } }
+        private bool StreamSelect { get { return (destination & 0x80000000) != 0; } }
+        private bool StreamStatus { get { return (destination & 0x40000000) != 0; } } // 0 - hide, 1 - show 
+        private bool ChangeEntity { get { return (destination & 0x800000) != 0; } }
         /// <summary>
-        /// Only four bits are read, although ParseParams ORs the whole entity value in at bit 16.
+        /// Only four bits are read, although Compile ORs the whole entity value in at bit 16.
         /// </summary>
-        private byte StreamEntity { get { return (byte)((Destination >> 16) & 0x0F); } }
+        private byte StreamEntity { get { return (byte)((destination >> 16) & 0x0F); } }
         /// <summary>
         /// Immediate form: the stream id uses only the low 8 bits.
         /// </summary>
-        private byte StreamId { get { return (byte)(Destination & 0xFF); } } // Stream id 
+        private byte StreamId { get { return (byte)(destination & 0xFF); } } // Stream id 
         /// <summary>
         /// Register form: the same field read as 12 bits, printed as a PSR reference.
         /// </summary>
-        private ushort StreamNumber { get { return (ushort)(Destination & 0xFFF); } } // Stream number 
+        private ushort StreamNumber { get { return (ushort)(destination & 0xFFF); } } // Stream number 
 
         /// <summary>
         /// Source layout: bit 31 selects the audio, bit 30 shows or hides it, and bits 16-27 hold
         /// the audio value.
         /// </summary>
-        private bool AudioSelect { get { return (Source & 0x80000000) != 0; } }
-        private bool AudioStatus { get { return (Source & 0x40000000) != 0; } } // 0 - hide, 1 - show 
-        private byte AudioId { get { return (byte)((Source >> 16) & 0xFF); } } // Audio id 
-        private ushort AudioNumber { get { return (ushort)((Source >> 16) & 0xFFF); } } // Audio number 
+        private bool AudioSelect { get { return (source & 0x80000000) != 0; } }
+        private bool AudioStatus { get { return (source & 0x40000000) != 0; } } // 0 - hide, 1 - show 
+        private byte AudioId { get { return (byte)((source >> 16) & 0xFF); } } // Audio id 
+        private ushort AudioNumber { get { return (ushort)((source >> 16) & 0xFFF); } } // Audio number 
 
         /// <summary>
         /// The low half of Source: bit 15 selects PiP PG text, bit 14 is its status, bit 13 marks
         /// the index form, and bits 0-11 hold the value.
         /// </summary>
-        private bool PiP_PG_text_Select { get { return (Source & 0x8000) != 0; } }
-        private bool PiP_PG_text_Status { get { return (Source & 0x4000) != 0; } } // 0 - off, 1 - on 
-        private bool ChangeAudioAndPiP_PG_text_Status { get { return (Source & 0x2000) != 0; } }
-        private ushort PiP_PG_textST { get { return (ushort)(Source & 0xFFF); } } // PiP_PG_textST number 
+        private bool PiP_PG_text_Select { get { return (source & 0x8000) != 0; } }
+        private bool PiP_PG_text_Status { get { return (source & 0x4000) != 0; } } // 0 - off, 1 - on 
+        private bool ChangeAudioAndPiP_PG_text_Status { get { return (source & 0x2000) != 0; } }
+        private ushort PiP_PG_textST { get { return (ushort)(source & 0xFFF); } } // PiP_PG_textST number 
 
-        private ushort PiP_PG_textNumber { get { return (ushort)(Source & 0xFFF); } } // PiP_PG_textST number 
+        private ushort PiP_PG_textNumber { get { return (ushort)(source & 0xFFF); } } // PiP_PG_textST number 
 
         /// <summary>
         /// Always prints the three statuses, then only the parts whose select or change bit is set.
@@ -92,7 +92,7 @@ namespace Muxer.BdcCompiler
 
             if (PiP_PG_text_Select)
             {
-                // The show/hide word here comes from bit 13, which ParseParams sets only when
+                // The show/hide word here comes from bit 13, which Compile sets only when
                 // pip_pg_text_index was the name used.
                 outString += ".pip_pg_text_index." + (ChangeAudioAndPiP_PG_text_Status ? "show" : "hide") + ".pip_number.";
                 if (CompilerOptions.ShowSecondaryValue)
@@ -109,10 +109,10 @@ namespace Muxer.BdcCompiler
         }
 
         /// <summary>
-        /// Builds opCode, destinationOperand and sourceOperand from named parameters. It returns
+        /// Builds operationCode, destination and source from named parameters. It returns
         /// false at the first error; a warning still lets it return true.
         /// </summary>
-        public override bool ParseParams(StringToken command, List<StringToken> arguments, List<HDMVCompiler.CompileError> errors, Dictionary<string, int> labels)
+        public override bool Compile(StringToken command, List<StringToken> arguments, List<HDMVCompiler.CompileError> errors, Dictionary<string, int> labels)
         {
             Dictionary<string, MultyParamsParser.Value> outParams;
             // Only these parameter names are accepted; the parser reports any others into errors.
@@ -232,21 +232,21 @@ namespace Muxer.BdcCompiler
                 return false;
             }
             // The opcode is reset here; the immediate flags are ORed in below.
-            opCode = GetOpCode();
+            operationCode = GetCommandCode();
             // Bit 23 of the opcode marks the stream as an immediate value.
             if (streamIdGiven && !_stream_select)
             {
-                opCode |= 0x800000;
+                operationCode |= 0x800000;
             }
             // Bit 22 marks audio and PiP as immediates; either one being immediate sets it.
             if ((audioIdGiven && !_audio_select) || (pipGiven && !_pg_text_select))
             {
-                opCode |= 0x400000;
+                operationCode |= 0x400000;
             }
             // Bit 23 of the destination tells the player to change the entity.
             if (streamEntityGiven)
             {
-                destinationOperand |= 0x800000;
+                destination |= 0x800000;
                 // Only 0 and 15 are expected. Other values get a warning, but they are still
                 // encoded.
                 if (_change_entity || (_entity != 0 && _entity != 15))
@@ -256,20 +256,20 @@ namespace Muxer.BdcCompiler
                     errors.Add(warning);
                 }
                 // Example: entity 15 gives 0x000F0000.
-                destinationOperand |= _entity << 16;
+                destination |= _entity << 16;
             }
             if (_stream_status)
             {
-                destinationOperand |= 0x40000000;
+                destination |= 0x40000000;
             }
             // Bit 31 selects the stream. The value goes into the low bits unshifted.
             if (streamIdGiven)
             {
                 if (_stream_status)
                 {
-                    destinationOperand |= 0x40000000;
+                    destination |= 0x40000000;
                 }
-                destinationOperand |= 0x80000000;
+                destination |= 0x80000000;
                 if (_stream_select)
                 {
                     // 4095 is the largest value that fits the 12-bit field.
@@ -278,7 +278,7 @@ namespace Muxer.BdcCompiler
                         errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), outParams[ncSetSecondaryStreamParameters.StreamId].Position));
                         return false;
                     }
-                    destinationOperand |= _stream;
+                    destination |= _stream;
                 }
                 else
                 {
@@ -288,18 +288,18 @@ namespace Muxer.BdcCompiler
                         errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), outParams[ncSetSecondaryStreamParameters.StreamId].Position));
                         return false;
                     }
-                    destinationOperand |= _stream;
+                    destination |= _stream;
                 }
             }
             // The status is written even when no audio id is given, so the hide/show state is
             // always encoded.
             if (_audio_status)
             {
-                sourceOperand |= 0x40000000;
+                source |= 0x40000000;
             }
             if (audioIdGiven)
             {
-                sourceOperand |= 0x80000000;
+                source |= 0x80000000;
                 if (_audio_select)
                 {
                     if (_audio > 4095)
@@ -308,7 +308,7 @@ namespace Muxer.BdcCompiler
                         return false;
                     }
                     // Example: audio 5 gives 0x00050000, in bits 16 and up of the source.
-                    sourceOperand |= _audio << 16;
+                    source |= _audio << 16;
                 }
                 else
                 {
@@ -317,30 +317,30 @@ namespace Muxer.BdcCompiler
                         errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), outParams[ncSetSecondaryStreamParameters.AudioId].Position));
                         return false;
                     }
-                    sourceOperand |= _audio << 16;
+                    source |= _audio << 16;
                 }
             }
             // Bit 14 is the PiP PG text status. Like the other statuses, it is set regardless of
             // the select bits.
             if (_pg_text_status)
             {
-                sourceOperand |= 0x4000;
+                source |= 0x4000;
             }
             if (pipGiven)
             {
                 if (pipIndexGiven)
                 {
                     // Bit 13 records that the index name was used, not the number name.
-                    sourceOperand |= 0x2000;
+                    source |= 0x2000;
                 }
-                sourceOperand |= 0x8000;
+                source |= 0x8000;
                 // The PiP value has one 12-bit field for both forms, so 4095 is the only bound.
                 if (_pg_text_st > 4095)
                 {
                     errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), (ChangeAudioAndPiP_PG_text_Status ? outParams[ncSetSecondaryStreamParameters.PipPgTextIndex].Position : outParams[ncSetSecondaryStreamParameters.PipNumber].Position)));
                     return false;
                 }
-                sourceOperand |= _pg_text_st;
+                source |= _pg_text_st;
             }
             return true;
         }

@@ -14,7 +14,7 @@ namespace Muxer.BdcCompiler
         {
             // Bit 31 of Operand1 marks that a primary audio stream is selected; Compile sets it
             // whenever "pas" is given.
-            if ((GetOperand1() & 0x80000000) == 0)
+            if ((GetDestination() & 0x80000000) == 0)
                 return false;
             return true;
         }
@@ -26,7 +26,7 @@ namespace Muxer.BdcCompiler
             {
                 // Immediate form: the primary audio number is 8 bits at bits 16..23, so an operand
                 // of 0x80050000 gives stream 5.
-                return (byte)((GetOperand1() >> 16) & 0xff);
+                return (byte)((GetDestination() >> 16) & 0xff);
             }
         }
 
@@ -36,12 +36,12 @@ namespace Muxer.BdcCompiler
 
             // Register form keeps 12 bits at bits 16..27, matching the 4095 limit Compile applies
             // to register numbers.
-            return (UInt16)((GetOperand1() >> 16) & 0x00000FFF);
+            return (UInt16)((GetDestination() >> 16) & 0x00000FFF);
         }
         private bool IsSecondaryAudioSet()
         {
             // Bit 15 of Operand1 marks that a secondary audio stream is selected.
-            if ((GetOperand1() & 0x00008000) == 0)
+            if ((GetDestination() & 0x00008000) == 0)
                 return false;
             
             return true;
@@ -51,19 +51,19 @@ namespace Muxer.BdcCompiler
         {
             // Immediate and register forms both read the low 12 bits here, since Compile allows up
             // to 4095 for "sas" either way.
-            return (UInt16)((GetOperand1() >> 0) & 0x00000FFF);
+            return (UInt16)((GetDestination() >> 0) & 0x00000FFF);
         }
 
         private UInt16 SecondaryAudioRegister()
         {
-            return (UInt16)((GetOperand1() >> 0) & 0x00000FFF);
+            return (UInt16)((GetDestination() >> 0) & 0x00000FFF);
         }
 
         private bool IsSgFlagSet()
         {
             // Bit 14 of Operand1 holds the "sg" on/off state, independent of both stream enable
             // bits.
-            if ((GetOperand1() & 0x00004000) == 0)
+            if ((GetDestination() & 0x00004000) == 0)
                 return false;
             return true;
         }
@@ -71,7 +71,7 @@ namespace Muxer.BdcCompiler
         private bool IsIGSet()
         {
             // Bit 31 of Operand2 marks that an IG stream is selected.
-            if ((GetOperand2() & 0x80000000) == 0)
+            if ((GetSource() & 0x80000000) == 0)
                 return false;
             return true;
         }
@@ -81,17 +81,17 @@ namespace Muxer.BdcCompiler
         {
             get
             {
-                return (byte)((GetOperand2() >> 16) & 0xff);
+                return (byte)((GetSource() >> 16) & 0xff);
             }
         }
 
         private UInt16 IGRegister()
         {
-            return (UInt16)((GetOperand2() >> 16) & 0x00000FFF);
+            return (UInt16)((GetSource() >> 16) & 0x00000FFF);
         }
         private bool IsAngleSet()
         {
-            if ((GetOperand2() & 0x00008000) == 0)
+            if ((GetSource() & 0x00008000) == 0)
                 return false;
 
             return true;
@@ -104,13 +104,13 @@ namespace Muxer.BdcCompiler
             get
             {
                 // Immediate angle is the low 8 bits; the register form below reads 12.
-                return (byte)((GetOperand2() & 0x000000ff));
+                return (byte)((GetSource() & 0x000000ff));
             }
         }
 
         private UInt16 AngleRegister()
         {
-            return (UInt16)((GetOperand2() >> 0) & 0x00000FFF);
+            return (UInt16)((GetSource() >> 0) & 0x00000FFF);
         }
 
 
@@ -126,7 +126,7 @@ namespace Muxer.BdcCompiler
             if (IsPrimaryAudioSet())
             {
                 result += " pas=";
-                if (GetFlags().IsOperand1Immediate())
+                if (GetCodeInfo().IfCommand)
                     result += this.PrimaryAudio;
                 else
                     result += " v:" + PrimaryAudioRegister() + " ]";
@@ -134,7 +134,7 @@ namespace Muxer.BdcCompiler
             if (IsSecondaryAudioSet())
             {
                 result += " sas=";
-                if (GetFlags().IsOperand1Immediate())
+                if (GetCodeInfo().IfCommand)
                     result += this.SecondaryAudio();
                 else
                     result += " v:" + SecondaryAudioRegister() + " ]";
@@ -142,7 +142,7 @@ namespace Muxer.BdcCompiler
             if (IsIGSet())
             {
                 result += " pag=";
-                if (GetFlags().IsOperand2Immediate())
+                if (GetCodeInfo().GotoLabel)
                     result += this.IG;
                 else
                     result += " v:" + IGRegister() + " ]";
@@ -150,7 +150,7 @@ namespace Muxer.BdcCompiler
             if (IsAngleSet())
             {
                 result += " aag=";
-                if (GetFlags().IsOperand2Immediate())
+                if (GetCodeInfo().GotoLabel)
                     result += this.Angle;
                 else
                     result += " v:" + this.AngleRegister() + " ]";
@@ -297,25 +297,25 @@ namespace Muxer.BdcCompiler
 
             // Opcode and the immediate bits are written only after every check has passed, so a
             // rejected command leaves earlier errors as the only output.
-            this.Opcode = GetCommandCode();
+            this.operationCode = GetCommandCode();
 
             if (sgs)
-                this.Operand1 |= (1 << 14);
+                this.destination |= (1 << 14);
             // Bit 23 of the opcode means Operand1 holds immediates; it is set if either audio
             // argument is a value, which the type check above makes consistent.
             if ((pas_is_v && !pas_is_p) ||
                 (sas_is_v && !sas_is_p))
-                this.Opcode |= (1 << 23);
+                this.operationCode |= (1 << 23);
             // Bit 22 plays the same role for Operand2 (IG and angle).
             if ((pag_is_v && !pag_is_p) ||
                 (aag_is_v && !aag_is_p))
-                this.Opcode |= (1 << 22);
+                this.operationCode |= (1 << 22);
 
 
 
             if (pas_is_v)
             {
-                this.Operand1 |= 0x80000000;
+                this.destination |= 0x80000000;
                 if (pas_is_p)
                 {
                     // A register number fills 12 bits at bits 16..27; anything above 4095 would
@@ -329,7 +329,7 @@ namespace Muxer.BdcCompiler
                    );
                         return false;
                     }
-                    this.Operand1 |= pas << 16;
+                    this.destination |= pas << 16;
                 }
                 else
                 {
@@ -343,12 +343,12 @@ namespace Muxer.BdcCompiler
                    );
                         return false;
                     }
-                    this.Operand1 |= pas << 16;
+                    this.destination |= pas << 16;
                 }
             }
             if (sas_is_v)
             {
-                this.Operand1 |= 0x00008000;
+                this.destination |= 0x00008000;
 
                 // "sas" has one 4095 limit for both forms; its value is ORed into the low 12 bits
                 // beneath the enable bit at 15.
@@ -362,11 +362,11 @@ namespace Muxer.BdcCompiler
                     return false;
                 }
 
-                this.Operand1 |= sas;
+                this.destination |= sas;
             }
             if (pag_is_v)
             {
-                this.Operand2 |= 0x80000000;
+                this.source |= 0x80000000;
 
                 if (pag_is_p)
                 {
@@ -379,7 +379,7 @@ namespace Muxer.BdcCompiler
                    );
                         return false;
                     }
-                    this.Operand2 |= pag << 16;
+                    this.source |= pag << 16;
                 }
                 else
                 {
@@ -392,13 +392,13 @@ namespace Muxer.BdcCompiler
                    );
                         return false;
                     }
-                    this.Operand2 |= pag << 16;
+                    this.source |= pag << 16;
                 }
 
             }
             if (aag_is_v)
             {
-                this.Operand2 |= 0x00008000;
+                this.source |= 0x00008000;
 
                 if (aag_is_p)
                 {
@@ -411,7 +411,7 @@ namespace Muxer.BdcCompiler
                         );
                         return false;
                     }
-                    this.Operand2 |= aag;
+                    this.source |= aag;
                 }
                 else
                 {
@@ -424,7 +424,7 @@ namespace Muxer.BdcCompiler
                         );
                         return false;
                     }
-                    this.Operand2 |= aag;
+                    this.source |= aag;
                 }
             }
 

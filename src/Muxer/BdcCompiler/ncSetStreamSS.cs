@@ -6,14 +6,14 @@ namespace Muxer.BdcCompiler
 	internal class ncSetStreamSS : HDMVCommand
 	{
 		/// <summary>
-		/// Extra layout: bit 31 and bits 16-27 for the first operand, bit 15, bits 12-13 and bits
-		/// 0-11 for the second; Extra2 uses bit 31, bits 16-27, bit 15 and bits 0-11 the same way.
+		/// The destination layout: bit 31 and bits 16-27 for the first operand, bit 15, bits 12-13 and bits
+		/// 0-11 for the second; source uses bit 31, bits 16-27, bit 15 and bits 0-11 the same way.
 		/// </summary>
 		private bool HasPG
 		{
 			get
 			{
-				return (Extra & 2147483648u) > 0u;
+				return (destination & 2147483648u) > 0u;
 			}
 		}
 		private byte PrimaryAudio
@@ -22,91 +22,91 @@ namespace Muxer.BdcCompiler
 			{
 				// Byte form for an immediate value; the 12-bit form below is used when the operand
 				// is a register.
-				return (byte)((Extra >> 16) & 255u);
+				return (byte)((destination >> 16) & 255u);
 			}
 		}
 		private ushort PrimaryAudioPID
 		{
 			get
 			{
-				return (ushort)((Extra >> 16) & 4095u);
+				return (ushort)((destination >> 16) & 4095u);
 			}
 		}
 		private bool HasTextST
 		{
 			get
 			{
-				return (Extra & 32768u) > 0u;
+				return (destination & 32768u) > 0u;
 			}
 		}
 		private byte PG_textST_Alignment
 		{
 			get
 			{
-				return (byte)((Extra & 12288u) >> 12);
+				return (byte)((destination & 12288u) >> 12);
 			}
 		}
 		private ushort StyleID
 		{
 			get
 			{
-				return (ushort)(Extra & 4095u);
+				return (ushort)(destination & 4095u);
 			}
 		}
 		private ushort TextST_PID
 		{
 			get
 			{
-				return (ushort)(Extra & 4095u);
+				return (ushort)(destination & 4095u);
 			}
 		}
 		private bool IsEnabled
 		{
 			get
 			{
-				return (Extra & 16384u) > 0u;
+				return (destination & 16384u) > 0u;
 			}
 		}
 		private bool HasIG
 		{
 			get
 			{
-				return (Extra2 & 2147483648u) > 0u;
+				return (source & 2147483648u) > 0u;
 			}
 		}
 		private byte IG
 		{
 			get
 			{
-				return (byte)((Extra2 >> 16) & 255u);
+				return (byte)((source >> 16) & 255u);
 			}
 		}
 		private ushort IG_Pid
 		{
 			get
 			{
-				return (ushort)((Extra2 >> 16) & 4095u);
+				return (ushort)((source >> 16) & 4095u);
 			}
 		}
 		private bool HasAngle
 		{
 			get
 			{
-				return (Extra2 & 32768u) > 0u;
+				return (source & 32768u) > 0u;
 			}
 		}
 		private byte Angle
 		{
 			get
 			{
-				return (byte)(Extra2 & 255u);
+				return (byte)(source & 255u);
 			}
 		}
 		private ushort AngleNum
 		{
 			get
 			{
-				return (ushort)(Extra2 & 4095u);
+				return (ushort)(source & 4095u);
 			}
 		}
 
@@ -120,7 +120,7 @@ namespace Muxer.BdcCompiler
 			if(this.HasPG)
 			{
 				str += StringTable.Get(9688);
-			    if (GetHeader().IsImmediate1())
+			    if (GetCodeInfo().IfCommand)
 			        str = str + this.PrimaryAudio;
 			    else
 			        str = str + StringTable.Get(8208) + this.PrimaryAudioPID + StringTable.Get(8220);
@@ -129,7 +129,7 @@ namespace Muxer.BdcCompiler
 			{
 				str += StringTable.Get(10870) + (object)this.PG_textST_Alignment;
 				str += StringTable.Get(9706);
-			    if (GetHeader().IsImmediate1())
+			    if (GetCodeInfo().IfCommand)
 			        str = str + this.StyleID;
 			    else
 			        str = str + StringTable.Get(8208) + this.TextST_PID + StringTable.Get(8220);
@@ -137,7 +137,7 @@ namespace Muxer.BdcCompiler
 			if(this.HasIG)
 			{
 				str += StringTable.Get(9732);
-			    if (GetHeader().IsImmediate2())
+			    if (GetCodeInfo().GotoLabel)
 			        str = str + this.IG;
 			    else
 			        str = str + StringTable.Get(8208) + this.IG_Pid + StringTable.Get(8220);
@@ -145,14 +145,14 @@ namespace Muxer.BdcCompiler
 			if(this.HasAngle)
 			{
 				str += StringTable.Get(9744);
-			    if (GetHeader().IsImmediate2())
+			    if (GetCodeInfo().GotoLabel)
 			        str = str + this.Angle;
 			    else
 			        str = str + StringTable.Get(8208) + this.AngleNum + StringTable.Get(8220);
 			}
 			return str;
 		}
-		public override bool _ParseParameters(StringToken token, List<StringToken> parameters, List<HDMVCompiler.CompileError> errors, Dictionary<string, int> Labels)
+		public override bool Compile(StringToken token, List<StringToken> parameters, List<HDMVCompiler.CompileError> errors, Dictionary<string, int> Labels)
 		{
 			Dictionary<string, MultyParamsParser.Value> res = null;
 		    // Accepted keys are matched here; the on/off key is the only required one.
@@ -224,18 +224,18 @@ namespace Muxer.BdcCompiler
 				errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceArgumentsMustBeOneType, (object)StringTable.Get(9944), (object)StringTable.Get(5830)), System.Math.Max(res[StringTable.Get(9834)].Position, res[StringTable.Get(9844)].Position)));
 			    return false;
 			}
-			// Reserved starts from the opcode so the operand-type flags OR into the same word.
-			Reserved = GetOpCode();
-			// Bit 14 of Extra holds the on/off choice and is set only for the on keyword.
-			if(enable) this._Extra |= 16384u;
+			// operationCode starts from the command code so the operand-type flags OR into the same word.
+			operationCode = GetCommandCode();
+			// Bit 14 of destination holds the on/off choice and is set only for the on keyword.
+			if(enable) this.destination |= 16384u;
 			// Operand 1 is immediate when a PID or IG value is literal; these bits drive
-			// IsImmediate1/IsImmediate2 used by ToString, so both operands in a word share one
+			// GetCodeInfo().IfCommand/GotoLabel used by ToString, so both operands in a word share one
 			// type.
-			if(existsPID && !pidRef || (existsIGPid && !igpidRef)) Reserved |= 8388608u;
-			if(existsAngle && !angleRef || (existsEnablePG && !enablePGRef)) Reserved |= 4194304u;
+			if(existsPID && !pidRef || (existsIGPid && !igpidRef)) operationCode |= 8388608u;
+			if(existsAngle && !angleRef || (existsEnablePG && !enablePGRef)) operationCode |= 4194304u;
 			if (existsPID)
 			{
-				this._Extra |= 2147483648u;
+				this.destination |= 2147483648u;
 				if(pidRef)
 				{
 					// A register reference is a 12-bit register number, so values up to 4095 fit;
@@ -244,9 +244,9 @@ namespace Muxer.BdcCompiler
 						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[StringTable.Get(9794)].Position));
 					    return false;
 					}
-					// The value lands in bits 16 and up of Extra, below the presence flag at bit
+					// The value lands in bits 16 and up of destination, below the presence flag at bit
 					// 31; for example 0x1F gives 0x001F0000.
-					this._Extra |= pid << 16;
+					this.destination |= pid << 16;
 				}
 				else
 				{
@@ -254,21 +254,21 @@ namespace Muxer.BdcCompiler
 						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), res[StringTable.Get(9794)].Position));
 					    return false;
 					}
-					this._Extra |= pid << 16;
+					this.destination |= pid << 16;
 				}
 			}
 			if(existsIGPid)
 			{
-				// Bit 15 of Extra marks that the IG value is present; ToString reads that bit back
+				// Bit 15 of destination marks that the IG value is present; ToString reads that bit back
 				// as HasTextST.
-				this._Extra |= 32768u;
+				this.destination |= 32768u;
 				// The IG value is checked against 4095 even when it is immediate, unlike the other
 				// operands that allow only 255 then.
 				if (igpid > 4095) {
 					errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[StringTable.Get(9810)].Position));
 				    return false;
 				}
-				this._Extra |= igpid;
+				this.destination |= igpid;
 			}
 			if(existsStyle)
 			{
@@ -277,20 +277,20 @@ namespace Muxer.BdcCompiler
 					errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 3), res[StringTable.Get(10916)].Position));
 				    return false;
 				}
-				this._Extra |= style << 12;
+				this.destination |= style << 12;
 			}
 			if (existsAngle)
 			{
-				// Bit 31 of Extra2 marks that the angle is present; ToString reads it back as
+				// Bit 31 of source marks that the angle is present; ToString reads it back as
 				// HasIG with the value from bits 16-27.
-				this._Extra2 |= 2147483648u;
+				this.source |= 2147483648u;
 				if(angleRef)
 				{
 					if (angle > 4095) {
 						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[StringTable.Get(9834)].Position));
 					    return false;
 					}
-					this._Extra2 |= angle << 16;
+					this.source |= angle << 16;
 				}
 				else
 				{
@@ -298,21 +298,21 @@ namespace Muxer.BdcCompiler
 						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), res[StringTable.Get(9834)].Position));
 					    return false;
 					}
-					this._Extra2 |= angle << 16;
+					this.source |= angle << 16;
 				}
 			}
 			if(existsEnablePG)
 			{
-				// Bit 15 of Extra2 with the value in the low bits; ToString reads this pair back
+				// Bit 15 of source with the value in the low bits; ToString reads this pair back
 				// as HasAngle.
-				this._Extra2 |= 32768u;
+				this.source |= 32768u;
 				if(enablePGRef)
 				{
 					if (enablePG > 4095) {
 						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 4095), res[StringTable.Get(9844)].Position));
 					    return false;
 					}
-					this._Extra2 |= enablePG;
+					this.source |= enablePG;
 				}
 				else
 				{
@@ -320,7 +320,7 @@ namespace Muxer.BdcCompiler
 						errors.Add(new HDMVCompiler.CompileError(string.Format(HDMVCompiler.CompileError.ceBigValue, 255), res[StringTable.Get(9844)].Position));
 					    return false;
 					}
-					this._Extra2 |= enablePG;
+					this.source |= enablePG;
 				}
 			}
 			return true;

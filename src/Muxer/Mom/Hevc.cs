@@ -267,6 +267,11 @@ namespace Muxer.Mom
                     outmes.WriteLine("frame_rate=" + vs.FrameRate);
                     video_sequence.profile_tier_level ptl = vs.activeSps == null ? null : vs.activeSps.profile_tier_level_data;
                     WriteVideoMes(outmes, 0x24, vs.video_format, vs.FrameRate, vs.aspect_ratio_idc, vs.ProgressiveSequence, vs.gopCounter, vs.FrameSize, vs.GopSize * 2, ptl == null ? 0 : ptl.general_profile_idc, ptl == null ? 0 : ptl.general_level_idc, 0, (long)vs.BitRate * 8);
+                    // The colour and buffer fields BDUHDConstraints checks of an Ultra HD stream.
+                    outmes.WriteLine("Colour_Primaries=" + vs.ColourPrimaries);
+                    outmes.WriteLine("Opto_Electronic_Transfer_Characteristics=" + vs.TransferCharacteristics);
+                    outmes.WriteLine("BitDepth=" + vs.OutputBitDepth);
+                    outmes.WriteLine("CPB_Size_Kbps=" + vs.CpbSize);
 
                     // The size line is written only when data exists as well as the flag, so the
                     // flag can be 1 with no size line.

@@ -103,6 +103,17 @@ namespace Muxer.Mom
                         WriteMesKind(mes, 2, codingType < 0xA1, codingType >= 0xA1);
                 }
 
+                /// <summary>The audio descriptor of an LPCM stream (WAV, W64), with the LPCM fields WavStreamInfo reads under hidden-string names.</summary>
+                protected static void WriteLpcmMes(System.IO.TextWriter mes, uint sampleRate, int bitsPerSample, int channels, byte channelAssign, long frames, System.TimeSpan duration)
+                {
+                        int samplingFrequency = sampleRate == 96000 ? 4 : sampleRate == 192000 ? 5 : 1;
+                        WriteAudioMes(mes, 0x80, channels == 1 ? 1 : channels == 2 ? 3 : 6, samplingFrequency, frames, duration, (long)sampleRate * bitsPerSample * channels);
+                        mes.WriteLine(kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(80424) + "=" + bitsPerSample);
+                        mes.WriteLine(kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(926) + "=" + samplingFrequency);
+                        mes.WriteLine(kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(65232) + "=" + channelAssign);
+                        mes.WriteLine(kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(80454) + "=" + channels);
+                }
+
                 /// <summary>The AC-3 fields of the audio descriptor (Ac3StreamInfo, Ec3*StreamInfo, MlpStreamInfo).</summary>
                 protected static void WriteAc3Mes(System.IO.TextWriter mes, int frameSizeCode, int audioCodingMode, int bsid, int bsmod, int langCodePresent, int langcod)
                 {

@@ -779,13 +779,7 @@ namespace Muxer.Mom
                     _out.WriteLine("Stream_format=sample-interleaving");
                     _out.WriteLine("Length_unit=sample");
                     _out.WriteLine("Reference_frequency=" + wm.Header.Format.ChannelMask.ToString());
-                    int samplingFrequency = wm.Header.Format.SampleRate == 96000 ? 4 : wm.Header.Format.SampleRate == 192000 ? 5 : 1;
-                    WriteAudioMes(_out, 0x80, wm.Header.Format.Channels == 1 ? 1 : wm.Header.Format.Channels == 2 ? 3 : 6, samplingFrequency, wm.StampCount, wm.Duration, (long)wm.Header.Format.SampleRate * wm.Header.Format.BitsPerSample * wm.Header.Format.Channels);
-                    // The LPCM fields WavStreamInfo reads under hidden-string names.
-                    _out.WriteLine(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(80424) + "=" + wm.Header.Format.BitsPerSample);
-                    _out.WriteLine(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(926) + "=" + samplingFrequency);
-                    _out.WriteLine(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(65232) + "=" + wm.Header.ChannelAssign);
-                    _out.WriteLine(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(80454) + "=" + wm.Header.Format.Channels);
+                    WriteLpcmMes(_out, wm.Header.Format.SampleRate, wm.Header.Format.BitsPerSample, wm.Header.Format.Channels, wm.Header.ChannelAssign, wm.StampCount, wm.Duration);
                     _out.Close();
                 }
             }

@@ -124,13 +124,7 @@ namespace Muxer.Mom
 					Swmes.WriteLine("\tformat_tag=" + AudioSeq.Header.Format.Channels);
 					Swmes.WriteLine("\tch_assign=" + AudioSeq.Header.ChannelAssign);
 					Swmes.WriteLine("\tend_time=" + TimeSpanConverter.ToString(AudioSeq.Duration));
-					int samplingFrequency = AudioSeq.Header.Format.SamplesPerSec == 96000 ? 4 : AudioSeq.Header.Format.SamplesPerSec == 192000 ? 5 : 1;
-					WriteAudioMes(Swmes, 0x80, AudioSeq.Header.Format.Channels == 1 ? 1 : AudioSeq.Header.Format.Channels == 2 ? 3 : 6, samplingFrequency, AudioSeq.FrameCount, AudioSeq.Duration, (long)AudioSeq.Header.Format.SamplesPerSec * AudioSeq.Header.Format.BitsPerSample * AudioSeq.Header.Format.Channels);
-					// The LPCM fields WavStreamInfo reads under hidden-string names.
-					Swmes.WriteLine(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(80424) + "=" + AudioSeq.Header.Format.BitsPerSample);
-					Swmes.WriteLine(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(926) + "=" + samplingFrequency);
-					Swmes.WriteLine(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(65232) + "=" + AudioSeq.Header.ChannelAssign);
-					Swmes.WriteLine(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(80454) + "=" + AudioSeq.Header.Format.Channels);
+					WriteLpcmMes(Swmes, AudioSeq.Header.Format.SamplesPerSec, AudioSeq.Header.Format.BitsPerSample, AudioSeq.Header.Format.Channels, AudioSeq.Header.ChannelAssign, AudioSeq.FrameCount, AudioSeq.Duration);
 					Swmes.Close();
 				}
 			}

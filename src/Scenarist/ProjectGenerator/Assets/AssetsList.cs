@@ -293,7 +293,7 @@ namespace Scenarist.ProjectGenerator.Assets
                 // CreateMaps runs; the callback must not outlive this block.
                 fixed (bool* abortFlag = &(m_abortFlag))
                 {
-                    MOMProgressCallBack pcb = new MOMProgressCallBack(progressBar, abortFlag);
+                    ObraRel.MOMGenerator.MOMProgressCallBack pcb = new ObraRel.MOMGenerator.MOMProgressCallBack(progressBar, abortFlag);
                     mf.progress = new MediaFile.OnProgressDelegate(pcb.OnProgress);
                     progressBar.Minimum = 0;
                     // The bar range comes from the media file so reported values fit within

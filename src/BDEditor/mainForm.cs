@@ -138,18 +138,6 @@ namespace BDEditor
             Text = Path.GetFileName(assetsFileName);
         }
     }
-
-    /// <summary>
-    /// Hidden strings of the editor's dialogs, looked up through the shared stand-in
-    /// (stubs/HiddenStrings).
-    /// </summary>
-    internal static class ResourceStrings
-    {
-        public static string Get(int id)
-        {
-            return StringTable.Get(id);
-        }
-    }
 }
 
 namespace BDEditor.join

@@ -26,9 +26,9 @@ namespace BriveVel {
             internal static VirtualGroup GetAacsParentGroup(
                 AacsPromiser.Group Group,
                 VirtualVolume Parent) {
-                // The path is "/disc" joined directly to the group name with no separator, e.g.
-                // "/discaacs_00". A missing group throws here rather than returning null.
-                VirtualGroup Result = Parent.GetGroupByPath("/disc" + Model.AacsPromiser.ToName(Group));
+                // The groups stand directly under the root group, so the path is "/" and the group
+                // name, e.g. "/aacs_00". A missing group throws here rather than returning null.
+                VirtualGroup Result = Parent.GetGroupByPath("/" + Model.AacsPromiser.ToName(Group));
                 if (Result == null) {
                     throw new ArgumentException("Unable to find group");
                 }

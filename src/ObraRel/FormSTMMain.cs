@@ -714,19 +714,19 @@ namespace ObraRel
             var graphicMOM = new BDEditor.MOMParser.GraphicMOM();
             graphicMOM.ReadMUI(fileName);
             // Offsets of 54,000,000 PTS or more (600 seconds at 90 kHz) are rebased so the graphic
-            // starts at the same fixed PTS that is written as the stream's zero-frame PTS.
+            // starts at the same fixed PTS that is written as MOMStartPTS.
             if (graphicMOM.GetOffset() >= 54000000L)
                 graphicMOM.SetOffset(-54000000L + num);
             graphicMOM.Save();
-            BDEditor.Utils.FileUtils.GetPESInfo(Path.GetDirectoryName(fileName) + "\\" + Path.GetFileNameWithoutExtension(fileName), out var nHor, out var nVer, out _);
+            BDEditor.Utils.FileUtils.GetPESInfo(Path.ChangeExtension(fileName, null), out var nHor, out var nVer, out _);
             int videoFormat = BDEditor.Utils.FileUtils.GetVideoFormat(nHor, nVer);
             var destFileName = Path.ChangeExtension(fileName, ".mes");
             var destFileName2 = Path.ChangeExtension(fileName, ".mom");
             File.Delete(destFileName);
             var array = new string[0];
             // Every line is a name=value pair, the form MesReader reads: version and type for the
-            // project and the clip item, stream type, block count and zero-frame PTS for the muxer,
-            // and the length under the key the project reads durations from.
+            // project and the clip item, stream type, block count and start PTS for the muxer, and
+            // the length under the key the project reads durations from.
             StringUtils.AddStr(ref array, "version=200");
             StringUtils.AddStr(ref array, "type=" + (byte)Muxer.Project.MesTypesEnum.RAW_PGS);
             StringUtils.AddStr(ref array, "H.STREAM_TYPE=0x90");
@@ -737,7 +737,7 @@ namespace ObraRel
             StringUtils.AddStr(ref array, "H.REAL_MUX_SIZE=" + blockCount);
             StringUtils.AddStr(ref array, "NoOfMOM=" + blockCount);
             StringUtils.AddStr(ref array, "NoOfMOMUnits=" + graphicMOM.UnitCount);
-            StringUtils.AddStr(ref array, btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(41282) + "=" + num);
+            StringUtils.AddStr(ref array, "MOMStartPTS=" + num);
             StringUtils.AddStr(ref array, "VideoFormat=" + videoFormat);
             // HD graphics (1080, 720) are 16:9 (code 3); SD ones are taken as 4:3 (code 2).
             StringUtils.AddStr(ref array, "AspectRatio=" + (videoFormat >= 4 ? 3 : 2));
@@ -755,7 +755,7 @@ namespace ObraRel
             StringUtils.AddStr(ref array, "VertRes=" + nVer);
             StringUtils.SaveToFile(array, destFileName);
             graphicMOM = null;
-            var text = Path.GetDirectoryName(fileName) + "\\" + Path.GetFileNameWithoutExtension(fileName);
+            var text = Path.ChangeExtension(fileName, null);
             MESManager.MESManager.AssignMOM(destFileName2, destFileName, text);
             return text;
         }

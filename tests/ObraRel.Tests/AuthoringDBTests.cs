@@ -54,9 +54,8 @@ namespace ObraRel.Tests
                 Assert.Equal(1, video.FrameRate);
                 Assert.Equal("sample.ac3", adb.Disc.Asset_Block.AudioInfo.Audio[0].EsFilePath);
                 Assert.Equal("eng", adb.Disc.Asset_Block.AudioInfo.Audio[0].LanguageCode);
-                // Blocks the DB leaves out still stand, empty, as FillFromScenarist reads them.
-                Assert.Null(adb.Disc.Asset_Block.IGInfo.IG);
-                Assert.Null(adb.Disc.Asset_Block.PGInfo.PG);
+                Assert.Single(adb.Disc.Asset_Block.IGInfo.IG);
+                Assert.Single(adb.Disc.Asset_Block.PGInfo.PG);
                 Assert.Equal(-1, adb.Disc.Asset_Block.GetAssetID(0, 0x1011));
 
                 var clip = adb.Disc.ClipInfo_Block.GetClip(20);

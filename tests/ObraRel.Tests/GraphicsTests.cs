@@ -106,11 +106,11 @@ namespace ObraRel.Tests
             Assert.NotNull(mes);
             Assert.NotNull(mom);
             var info = MediaStreamInfo.GetMediaStreamInfo(mes, true);
-            Assert.Equal(131070, ((PesStreamInfo)info).ZeroFrameTS);
             Assert.Equal(1UL, info.PartsCount);
             Assert.Equal(mes, new Muxer.Project.PresentationGraphicsClipItem { file_name = pg }.mes_file_name);
             Assert.Equal(360000L, BDEditor.Utils.Times.GetMesDuration(mes));
             var reader = info.MesReader;
+            Assert.Equal(131070, reader.GetInt("MOMStartPTS"));
             Assert.Equal(4, reader.GetInt("VideoFormat"));
             Assert.Equal(3, reader.GetInt("AspectRatio"));
             Assert.Equal(1920, reader.GetInt("HorzRes"));
@@ -125,6 +125,36 @@ namespace ObraRel.Tests
             Assert.Equal(212070L, items[0].dts);
             Assert.True(items[8].IsLastLine);
             Assert.Equal(581070L, items[8].pts);
+        }
+
+        // The project fill, as the Mux button runs it, makes the maps of the IG stream and the PG
+        // unit list the sample DB names (relative to the folder it is used from) under the names the
+        // project reads.
+        [Fact]
+        public void ProjectFillMapsTheGraphicsStreamsTheDBNames()
+        {
+            var db = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "db");
+            foreach (var file in Directory.GetFiles(db))
+                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)), true);
+            var cwd = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = dir;
+            try
+            {
+                var adb = Scenarist5.AuthoringDBFile.AuthoringDBFile.ReadFromXML(Path.Combine(dir, "sample.xml"));
+                var project = new BDEditor.Project.BBProject();
+                Assert.True(project.FillFromScenarist(adb, form));
+
+                var ig = MediaStreamInfo.GetMediaStreamInfo(MESManager.MESManager.GetMESFileName("menu.ies"), true);
+                Assert.IsType<IesStreamInfo>(ig);
+                Assert.Equal(2, ReadBlocks(MESManager.MESManager.GetMOMFileName("menu.ies"), 0, 1, 2).FindAll(i => i.IsGopStart).Count);
+                var pg = MediaStreamInfo.GetMediaStreamInfo(MESManager.MESManager.GetMESFileName("subtitle.sup"), true);
+                Assert.IsType<PesStreamInfo>(pg);
+                Assert.Equal(9, ReadBlocks(MESManager.MESManager.GetMOMFileName("subtitle.sup"), 0, 0, 1).Count);
+            }
+            finally
+            {
+                Environment.CurrentDirectory = cwd;
+            }
         }
 
         [Fact]

@@ -51,7 +51,7 @@ namespace BDEditor.MOMParser
                 return;
             };
             string path = muiFileName;
-            this.basePath = Path.GetDirectoryName(path) + @"\" + Path.GetFileNameWithoutExtension(path);
+            this.basePath = Path.ChangeExtension(path, null);
             FileStream stream = new FileStream(muiFileName, FileMode.Open, FileAccess.Read, System.IO.FileShare.None);
             BufferedStream stream2 = new BufferedStream(stream, 0x10000);
             long length = stream2.Length;

@@ -5,8 +5,8 @@ using Muxer.TransportStream;
 namespace BDEditor.Utils
 {
 	/// <summary>
-	/// Members of FileUtils that read the stream information (MES) cached for an asset, and the
-	/// folder clean-up that keeps named files; the rest of the class is in PelvoNor/Utils/FileUtils.cs.
+	/// Members of FileUtils that read the stream information (MES) cached for an asset; the rest
+	/// of the class is in PelvoNor/Utils/FileUtils.cs.
 	/// </summary>
 	public static partial class FileUtils
 	{
@@ -60,38 +60,6 @@ namespace BDEditor.Utils
 			int width, height, frameRate;
 			GetPESInfo(fileName, out width, out height, out frameRate);
 			return frameRate;
-		}
-
-		/// <summary>
-		/// As ClearFolder(dirName), but the files of the top folder named in ignoreFiles stay.
-		/// </summary>
-		[MethodImpl( MethodImplOptions.NoInlining )]
-		public static void ClearFolder(string dirName, string[] ignoreFiles)
-		{
-			foreach(string fileName in Directory.GetFiles(dirName))
-			{
-				if(ignoreFiles != null && System.Array.IndexOf(ignoreFiles, Path.GetFileName(fileName)) >= 0)
-					continue;
-				File.SetAttributes(fileName, File.GetAttributes(fileName) & ~FileAttributes.ReadOnly);
-				try
-				{
-					File.Delete(fileName);
-				}
-				catch
-				{
-				}
-			}
-			foreach(string folderName in Directory.GetDirectories(dirName))
-			{
-				ClearFolder(folderName);
-				try
-				{
-					Directory.Delete(folderName);
-				}
-				catch
-				{
-				}
-			}
 		}
 	}
 

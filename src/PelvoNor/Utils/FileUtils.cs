@@ -70,10 +70,21 @@ namespace BDEditor.Utils
 		[MethodImpl( MethodImplOptions.NoInlining )]
 		public static void ClearFolder(string dirName)
 		{
+			ClearFolder(dirName, null);
+		}
+
+		/// <summary>
+		/// As ClearFolder(dirName), but the files of the top folder named in ignoreFiles stay.
+		/// </summary>
+		[MethodImpl( MethodImplOptions.NoInlining )]
+		public static void ClearFolder(string dirName, string[] ignoreFiles)
+		{
 			// Read-only flags are cleared first so deletion can succeed. Failed deletes are
 			// skipped, and a folder that still holds files is left in place.
 			foreach(string fileName in Directory.GetFiles(dirName))
 			{			
+				if(ignoreFiles != null && System.Array.IndexOf(ignoreFiles, Path.GetFileName(fileName)) >= 0)
+					continue;
 				FileAttributes attributes = File.GetAttributes(fileName);
 				if((attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
 				{

@@ -125,7 +125,7 @@ namespace BDEditor.BitStream
                 pos++;
                 // Once past the end, every later bit reads as 0.
                 if (pos >= Buffer.Length)
-                    return 0;
+                    return Result;
             }
             return Result;
         }

@@ -60,7 +60,7 @@ namespace BDEditor.MOMParser
             long num2 = 4L;
             // Each unit-list record is 14 bytes after a 4-byte header: 8 + 32 + 33 + 33 + 6 bits =
             // 112 bits; a file not ending on a record boundary still reads a final short record.
-            GraphicInfoMUIItem[] tempMuiItems = new GraphicInfoMUIItem[length / 14];
+            GraphicInfoMUIItem[] tempMuiItems = new GraphicInfoMUIItem[(length + 9) / 14];
             int arrayPos = 0;
             while (num2 < length)
             {

@@ -192,9 +192,11 @@ namespace BDEditor.Project
 							logCompilation (HighestLogLevel.Error, Constants.LogError.CMDErrorObject + MOBDID.ToString () + ": " + errors [i].Message + " has been commented", 200, 0, 0, true, false);
 						
 						// Everything from the error position up to the next ';' is taken, without
-						// the ';' itself. If no ';' follows, IndexOf returns -1, the length comes
-						// out negative and Substring throws.
-						index = cmd.IndexOf (";", errors [i].Position + 1) - errors [i].Position;
+						// the ';' itself. If no ';' follows, the rest of the script is taken.
+						index = cmd.IndexOf (";", errors [i].Position + 1);
+						if (index < 0)
+							index = cmd.Length;
+						index -= errors [i].Position;
 						subString = cmd.Substring (errors [i].Position, index);
 
 						commentary = false;
@@ -207,13 +209,19 @@ namespace BDEditor.Project
 						// The edited script is compiled again by recursion. Each round removes or
 						// replaces the failing text, so the number of errors should shrink until a
 						// round compiles with no errors and fills the commands.
-						fillMovieObjectVisibleTitle (MO, cmd, projectMO, logCompilation, MOBDID);
+						if (commentary) {
+							fillMovieObjectVisibleTitle (MO, cmd, projectMO, logCompilation, MOBDID);
+							return;
+						}
 					} else {
 						
 						if (logCompilation != null)
 							logCompilation (HighestLogLevel.Error, Constants.LogError.CMDErrorObject + MOBDID.ToString () + ": " + errors [i].Message + ", line has been omitted", 200, 0, 0, true, false);
 						
-						index = cmd.IndexOf (";", errors [i].Position + 1) - errors [i].Position;
+						index = cmd.IndexOf (";", errors [i].Position + 1);
+						if (index < 0)
+							index = cmd.Length;
+						index -= errors [i].Position;
 						subString = cmd.Substring (errors [i].Position, index);
 						
 						commentary = false;
@@ -235,11 +243,11 @@ namespace BDEditor.Project
 							cmd = cmd.Replace (subString, "nop;");
 						}
 
-						// The loop keeps going after this recursive call, and the later positions
-						// in errors still point into the text before the edit. Each recursive call
-						// also fills MO again, so the last call to return decides what the
-						// commands are.
+						// The loop stops after this recursive call, because the later positions
+						// in errors still point into the text before the edit. The recursive call
+						// handles the remaining errors and fills the commands.
 						fillMovieObjectVisibleTitle (MO, cmd, projectMO, logCompilation, MOBDID);
+						return;
 					}
 				}
 			}			

@@ -133,9 +133,10 @@ namespace BDEditor.Project
                 }
             }
 
-            // IGInfo itself is not null-checked, unlike VideoInfo and AudioInfo, so a missing
-            // IGInfo block throws.
-            if (scenarist.Disc.Asset_Block.IGInfo.IG != null)
+            // IGInfo itself is null-checked, like VideoInfo and AudioInfo, so a missing
+            // IGInfo block is skipped.
+            if (scenarist.Disc.Asset_Block.IGInfo != null &&
+                scenarist.Disc.Asset_Block.IGInfo.IG != null)
             {
                 for (int a = 0; a < scenarist.Disc.Asset_Block.IGInfo.IG.Length; ++a)
                 {
@@ -156,7 +157,8 @@ namespace BDEditor.Project
             }
 
 
-            if (scenarist.Disc.Asset_Block.PGInfo.PG != null)
+            if (scenarist.Disc.Asset_Block.PGInfo != null &&
+                scenarist.Disc.Asset_Block.PGInfo.PG != null)
             {
                 for (int a = 0; a < scenarist.Disc.Asset_Block.PGInfo.PG.Length; ++a)
                 {

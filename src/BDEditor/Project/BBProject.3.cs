@@ -184,7 +184,7 @@ namespace BDEditor.Project
                                                     // The offset of the synchronised play item is used,
                                                     // because sub-play item times are expressed on that
                                                     // play item's timeline.
-                                                    ulong firstSourcePacketValue = playItems_offsets[spiT.sync_PlayItem_id];
+                                                    ulong firstSourcePacketValue = playItems_offsets.Length > spiT.sync_PlayItem_id ? playItems_offsets[spiT.sync_PlayItem_id] : 0;
 
                                                     long outTimePTS = (long)ScenaristPTStoPTS(spiT.SubPlayItem_OUT_time - firstSourcePacketValue, getFrameRate(scenarist, pI));
                                                     long inTimePTS = (long)ScenaristPTStoPTS(spiT.SubPlayItem_IN_time - firstSourcePacketValue, getFrameRate(scenarist, pI));

@@ -469,11 +469,11 @@ namespace BDEditor.Project
                 prevclpi.clip_info.atc_delta_entries = new ATC_delta[1];
                 prevclpi.clip_info.atc_delta_entries[0] = new ATC_delta();
                 prevclpi.clip_info.atc_delta_entries[0].following_Clip_Information_file_name = currentClipID;
-                if (!File.Exists(prevClip.primary_video.file_name))
+                if ((prevClip == null) || (prevClip.primary_video == null) || !File.Exists(prevClip.primary_video.file_name))
                 {
                     if (logCompilation != null)
                     {
-                        logCompilation(global::Muxer.Project.LogOutputSeverity.Error, LogError.PLINTERNAL7 + prevClip.file_index.ToString() + ", skipping", 200, 0, 0, true, true);
+                        logCompilation(global::Muxer.Project.LogOutputSeverity.Error, LogError.PLINTERNAL7 + prevClipID.ToString() + ", skipping", 200, 0, 0, true, true);
                     }
                     // Returning false makes fillSeamlessConnection stop at once, so later angles
                     // of this connection stay unlinked.

@@ -487,13 +487,12 @@ namespace BDEditor.Project
                                                 {
                                                     if (myPList.PlayItems[j].STNTable.SecAudio[i2].Enabled)
                                                     {
-                                                        // This stores the position in the full SecAudio
-                                                        // array, counting disabled entries, not the
-                                                        // compacted position used in
-                                                        // Loop_secondary_audio_stream. For example, with
-                                                        // entry 0 disabled and entry 1 enabled, the
-                                                        // reference is 1 while the stream sits at slot 0.
-                                                        p.secondary_audio_stream_id_ref[counter2] = (byte)i2;
+                                                        // This stores the compacted position used in
+                                                        // Loop_secondary_audio_stream, skipping disabled
+                                                        // entries. For example, with entry 0 disabled and
+                                                        // entry 1 enabled, the reference is 0, the slot
+                                                        // where that stream sits.
+                                                        p.secondary_audio_stream_id_ref[counter2] = (byte)counter2;
                                                         counter2++;
                                                     }
                                                 }

@@ -33,14 +33,14 @@ namespace BDEditor.Project
                 string sLine1 = tr.ReadLine();
                 string sLine2 = tr.ReadLine();
                 string sLine3 = tr.ReadLine();
-                if (sLine2.IndexOf("encoding=\"UTF-8\"") >= 0 && sLine3.IndexOf("<Project>") >= 0)
+                if (sLine2.IndexOf("encoding=\"UTF-8\"", StringComparison.OrdinalIgnoreCase) >= 0 && sLine3.IndexOf("<Project>") >= 0)
                 {
                     tr.Close();
                     return false;
                 }
                 else
                 {
-                    if (sLine1.IndexOf("encoding=\"UTF-8\"") >= 0 && sLine2.IndexOf("<Project>") >= 0)
+                    if (sLine1.IndexOf("encoding=\"UTF-8\"", StringComparison.OrdinalIgnoreCase) >= 0 && sLine2.IndexOf("<Project>") >= 0)
                     {
                         tr.Close();
                         return false;
@@ -208,6 +208,8 @@ namespace BDEditor.Project
 
                 System.IO.MemoryStream mem = new System.IO.MemoryStream();
                 ProjectState state = new ProjectState(project);
+                try
+                {
                 serializer.Serialize(mem, project, ns);
                 for (int i = 0; i < 21; i++)
                 {
@@ -233,8 +235,11 @@ namespace BDEditor.Project
 
                 ms2.WriteTo(fs);
                 fs.Close();
-
-                state.RestoreState(project);
+                }
+                finally
+                {
+                    state.RestoreState(project);
+                }
             }
             catch (Exception err)
             {
@@ -341,7 +346,7 @@ namespace BDEditor.Project
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void CheckAssetsMESVersion(int currentVersion, BBProject project, OnLogOutputEvent addLog)
         {
-            if (project.Assets != null)
+            if (project.Assets != null && addLog != null)
             {
                 if (project.Assets.Video != null)
                 {
@@ -417,16 +422,16 @@ namespace BDEditor.Project
                 {
                     string[] locations = new string[0];
                     bool abort = false;
-                    res = CheckAssetsPresenceInAFiles(project.Assets.Video, ref locations, ref abort);
+                    res &= CheckAssetsPresenceInAFiles(project.Assets.Video, ref locations, ref abort);
                     if (abort) return false;
-                    res = CheckAssetsPresenceInAFiles(project.Assets.Audio, ref locations, ref abort);
+                    res &= CheckAssetsPresenceInAFiles(project.Assets.Audio, ref locations, ref abort);
                     if (abort) return false;
-                    res = CheckAssetsPresenceInAFiles(project.Assets.IES, ref locations, ref abort);
+                    res &= CheckAssetsPresenceInAFiles(project.Assets.IES, ref locations, ref abort);
                     if (abort) return false;
-                    res = CheckAssetsPresenceInAFiles(project.Assets.PES, ref locations, ref abort);
+                    res &= CheckAssetsPresenceInAFiles(project.Assets.PES, ref locations, ref abort);
                     if (abort) return false;                                       
                 }
-                return true;
+                return res;
             }
             catch { }
             return res;

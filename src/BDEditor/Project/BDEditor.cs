@@ -178,8 +178,8 @@ namespace BDEditor.Project
                         STPanel panel = new STPanel(this.IndexFile.TopMenu, this, form);
                         SetPanel(basePanel, panel, this.IndexFile.TopMenu, Strings.TopMenu, menuTitle);
                     }
-                    // Titles is read without a null check here, unlike in GetCPSStruct.
-                    for (int i = 0; i < this.IndexFile.Titles.Length; i++)
+                    // Titles is checked for null here, as in GetCPSStruct.
+                    for (int i = 0; this.IndexFile.Titles != null && i < this.IndexFile.Titles.Length; i++)
                     {
                         STPanel panel = new STPanel(this.IndexFile.Titles[i], this, form);
                         string title = Strings.Title + " " + (i + 1).ToString();
@@ -398,9 +398,9 @@ namespace BDEditor.Project
             // The properties file goes into a subfolder named by Language under the extension
             // folder, while the images go into the extension folder itself.
             String path = filePath + "\\BDMV\\Extensions\\sps3\\" + Language + "\\metadata.properties";
-            if (!System.IO.Directory.Exists(filePath + "\\BDMV\\Extensions\\sps3\\" ))
+            if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(path)))
             {
-                System.IO.Directory.CreateDirectory(filePath + "\\BDMV\\Extensions\\sps3\\");
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
             }
             // An image already present at the target is kept, not overwritten.
             if (!System.IO.File.Exists(filePath + "\\BDMV\\Extensions\\sps3\\" + System.IO.Path.GetFileName(this.SmallImage)))

@@ -431,6 +431,10 @@ namespace BDEditor.Project.Clips
                 {
                     if (Extension.IsMVC(Path.GetExtension(vFile.FileName)) == true)
                     {
+                        if (canAdd(project, dataID) == false)
+                        {
+                            return 0;
+                        }
                         // An MVC source marks the clip as Type8 before the video is added. This
                         // switches DurationPTS over to the video's own duration.
                         ApplicationType = ClipApplicationType.Type8;
@@ -635,12 +639,12 @@ namespace BDEditor.Project.Clips
             return removeStream(ID, project, 6656, PID);
         }
         /// <summary>
-        /// An HDR-range PID renumbers the remaining subtitles from the HDR base. Any other PID
-        /// renumbers them from the SDR base.
+        /// An HDR-range PID, or PID 0 on an HDR clip, renumbers the remaining subtitles from the
+        /// HDR base. Any other PID renumbers them from the SDR base.
         /// </summary>
         public bool RemovePES(long ID, BBProject project, int PID)
         {
-            if (BDEditor.Constants.StreamID.IsPresentationHDR(PID))
+            if (BDEditor.Constants.StreamID.IsPresentationHDR(PID) || (PID == 0 && IsHDR(project)))
             {
                 return removeStream(ID, project, 4768, PID);
             }
@@ -651,7 +655,7 @@ namespace BDEditor.Project.Clips
         }
         public bool RemoveIES(long ID, BBProject project, int PID)
         {
-            return removeStream(ID, project, 5120, PID);
+            return removeStream(ID, project, IsHDR(project) ? 5280 : 5120, PID);
         }
         public bool RemoveSecondaryVideo(long ID, BBProject project, int PID)
         {

@@ -208,13 +208,13 @@ namespace BDEditor.Project.PlayLists
                         if (clip.ApplicationType == ClipApplicationType.Type1)
                         {
                             // The check compares the length of the item (end minus INTime) with
-                            // the clip's duration, but on overflow OUTTime is set to the clip's
-                            // duration itself, not INTime plus duration. Only Type1 clips are
+                            // the clip's duration, and on overflow OUTTime is set to INTime plus
+                            // the duration. Only Type1 clips are
                             // limited; other application types keep any end time.
                             if ((Times.FrameStrToPTS(value, GetFrameRate()) - INTime) > clip.DurationPTS)
                             {
                                 MessageBox.Show(MessageBoxText.ErrorPlayItemDuration, StringTable.Get(11962), MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                OUTTime = clip.DurationPTS;
+                                OUTTime = INTime + clip.DurationPTS;
                                 return;
                             }
                         }
@@ -267,7 +267,7 @@ namespace BDEditor.Project.PlayLists
                            if ((Times.FrameStrToPTS(f.Time, frameRate) - pi.INTime) > c.DurationPTS)
                            {
                               MessageBox.Show(MessageBoxText.ErrorPlayItemDuration, StringTable.Get(11962), MessageBoxButtons.OK, MessageBoxIcon.Error);
-                              f.Time = Times.PTStoFrameStr(c.DurationPTS, frameRate);
+                              f.Time = Times.PTStoFrameStr(pi.INTime + c.DurationPTS, frameRate);
                            }
                         }
                      }
@@ -434,10 +434,8 @@ namespace BDEditor.Project.PlayLists
         }
 
         /// <summary>
-        /// Project is shared, not copied. StartTime is assigned last and goes through its setter,
-        /// which turns the frame string back into m_timeStamp using this clone's frame rate. If the
-        /// clone cannot resolve a PlayItem, that rate is 1, and an unparseable string would open
-        /// the time editor during cloning.
+        /// Project is shared, not copied. The start time is copied as the stored m_timeStamp, so
+        /// it does not depend on the frame rate this clone resolves.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public PiPEntry Clone()
@@ -451,7 +449,6 @@ namespace BDEditor.Project.PlayLists
                 mVPos = this.mVPos,
                 Project = this.Project,
                 Scale = this.Scale,
-                StartTime = this.StartTime,
                 VPos = this.VPos
             };
         }

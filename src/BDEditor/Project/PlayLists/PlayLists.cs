@@ -548,11 +548,11 @@ namespace BDEditor.Project.PlayLists
                                     for (int k = 0; k < playLists[i].SubPaths[j].SubPlayItems.Length; k++)
                                         try
                                         {
-                                            // The subpath index j is used as the play item index,
-                                            // pairing the j-th subpath with the j-th play item; a
-                                            // missing item throws and is skipped by the catch.
-                                            playLists[i].SubPaths[j].SubPlayItems[k].INTime = playLists[i].PlayItems[j].INTime;
-                                            playLists[i].SubPaths[j].SubPlayItems[k].OUTTime = playLists[i].PlayItems[j].OUTTime;
+                                            // The k-th sub play item takes the times of the k-th
+                                            // play item; a missing item throws and is skipped by
+                                            // the catch.
+                                            playLists[i].SubPaths[j].SubPlayItems[k].INTime = playLists[i].PlayItems[k].INTime;
+                                            playLists[i].SubPaths[j].SubPlayItems[k].OUTTime = playLists[i].PlayItems[k].OUTTime;
                                         }
                                         catch { }
 

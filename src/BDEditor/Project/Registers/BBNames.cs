@@ -38,10 +38,9 @@ namespace BDEditor.Project.Registers
             // Both save and load map ".bbnames" to ".bbn", so a caller may pass either extension
             // and reach the same file.
             fileName = fileName.Replace(".bbnames", ".bbn");
-            // The old file is deleted before serializing; if serialization then fails, the
-            // exception is swallowed and no file is left at all.
-            if(File.Exists(fileName))
-                File.Delete(fileName);
+            // The table is serialized to a temporary file first; the old file is replaced only
+            // after that succeeds, and any failure is passed on to the caller.
+            string tempName = fileName + ".tmp";
             try
             {
                 XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
@@ -49,17 +48,22 @@ namespace BDEditor.Project.Registers
                 // and xsd declarations on the root element.
                 ns.Add(string.Empty, string.Empty);
                 XmlSerializer ser = new XmlSerializer(typeof(BBNames));
-                TextWriter writer = new StreamWriter(fileName);
-                ser.Serialize(writer, this, ns);
-                writer.Close();
+                using (TextWriter writer = new StreamWriter(tempName))
+                    ser.Serialize(writer, this, ns);
+                if(File.Exists(fileName))
+                    File.Delete(fileName);
+                File.Move(tempName, fileName);
             }
             catch (Exception ex)
             {
+                if (File.Exists(tempName))
+                    File.Delete(tempName);
+                throw;
             }
         }
 
         /// <summary>
-        /// Unlike SaveToFile, errors here propagate: a missing or malformed file throws and leaves
+        /// As in SaveToFile, errors here propagate: a missing or malformed file throws and leaves
         /// Names unchanged.
         /// </summary>
         public void LoadFromFile(string fileName)

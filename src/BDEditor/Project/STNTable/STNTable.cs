@@ -1520,6 +1520,11 @@ namespace BDEditor.Project.STNTable
 									if (int.Parse(playList.SubPaths[i].SubPlayItems[j].ClipID) == clipID)
 									{
 										entryType = 3;
+										subPathID = i;
+										if (subPath != null)
+										{
+											subPathID = subPath.SubPathID;
+										}
 										break;
 									}
 								}
@@ -1580,6 +1585,11 @@ namespace BDEditor.Project.STNTable
 									if (int.Parse(playList.SubPaths[i].SubPlayItems[j].ClipID) == clipID)
 									{
 										entryType = 4;
+										subPathID = i;
+										if (subPath != null)
+										{
+											subPathID = subPath.SubPathID;
+										}
 										break;
 									}
 								}
@@ -1591,6 +1601,11 @@ namespace BDEditor.Project.STNTable
 									if (int.Parse(playList.SubPaths[i].SubPlayItems[k].ClipID) == clipID)
 									{
 										entryType = 3;
+										subPathID = i;
+										if (subPath != null)
+										{
+											subPathID = subPath.SubPathID;
+										}
 										break;
 									}
 								}

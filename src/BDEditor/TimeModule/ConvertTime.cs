@@ -304,7 +304,7 @@ namespace BDEditor.TimeModule
 			int nFrame = 0;
 
 			// Short strings are padded on the left: ":23" gains a leading "0" and a string whose
-			// second character is ':' gains "00", so a missing hour reads as zero.
+			// second character is ':' gains "0", so a missing hour reads as zero.
 			if (c.Length < 2)
 				throw new System.Exception();
 
@@ -334,7 +334,7 @@ namespace BDEditor.TimeModule
 			//Second time 0,1 not exist
 			if (strTemp[1] == ':')
 			{
-				strTemp = "00" + strTemp;
+				strTemp = "0" + strTemp;
 			}
 
 			//Hour                                         
@@ -353,11 +353,11 @@ namespace BDEditor.TimeModule
 				strTemp = strTemp.Insert(3, ":");
 			}
 
-			// A single-digit field shows up as colons two characters apart; inserting ':' here
+			// A single-digit field shows up as colons two characters apart; inserting '0' here
 			// shifts the rest so the minute is read at positions 3 to 4.
 			if (strTemp[2] == ':' && strTemp[4] == ':')
 			{
-				strTemp = strTemp.Insert(3, ":");
+				strTemp = strTemp.Insert(3, "0");
 			}
 
 			//Minute                                       
@@ -476,7 +476,7 @@ namespace BDEditor.TimeModule
 			ConvertTime t = new ConvertTime(lhs.GetFrameMode());
 			int nTotalFrm = lhs.TotalFrame - nTotalFrame;
 			//Negative Value
-			if (nTotalFrm > lhs.TotalFrame)
+			if (nTotalFrm < 0 || nTotalFrm > lhs.TotalFrame)
 				throw new System.Exception();
 			t.TotalFrame = nTotalFrm;
 			return t;
@@ -513,17 +513,17 @@ namespace BDEditor.TimeModule
 				{
 					case TCFrameMode.TC_Rate_23_976_Actual:
 						nActualTimeValue = 1126125;
-						// The product is computed in uint, so a large clock value can wrap before
-						// the division.
-						nSysClockTemp = (uint)((nSysClockTemp * (nPtsTemp / 24)) / nActualTimeValue);
+						// The product is computed in ulong, so a large clock value does not wrap
+						// before the division.
+						nSysClockTemp = (uint)(((ulong)nSysClockTemp * (nPtsTemp / 24)) / nActualTimeValue);
 						break;
 					case TCFrameMode.TC_Rate_29_97_Actual:
 						nActualTimeValue = 900900;
-						nSysClockTemp = (uint)((nSysClockTemp * (nPtsTemp / 30)) / nActualTimeValue);
+						nSysClockTemp = (uint)(((ulong)nSysClockTemp * (nPtsTemp / 30)) / nActualTimeValue);
 						break;
 					case TCFrameMode.TC_Rate_59_94_Actual:
 						nActualTimeValue = 450450;
-						nSysClockTemp = (uint)((nSysClockTemp * (nPtsTemp / 60)) / nActualTimeValue);
+						nSysClockTemp = (uint)(((ulong)nSysClockTemp * (nPtsTemp / 60)) / nActualTimeValue);
 						break;
 					default:
 						break;
@@ -619,20 +619,20 @@ namespace BDEditor.TimeModule
 				uint nActualTimeValue = 0;
 				uint nPts = (uint)m_nPtsBaseClock * 300;
 				// This reverses the scaling in SystemClockToTimeCode, stretching nominal time by
-				// 1001/1000; it multiplies in uint as well, so large values can wrap.
+				// 1001/1000; it multiplies in ulong as well, so large values do not wrap.
 				switch (m_enFrameMode)
 				{
 					case TCFrameMode.TC_Rate_23_976_Actual:
 						nActualTimeValue = 1126125;
-						nSysClockTemp = (uint)((nSysClockTemp * nActualTimeValue) / (nPts / 24));
+						nSysClockTemp = (uint)(((ulong)nSysClockTemp * nActualTimeValue) / (nPts / 24));
 						break;
 					case TCFrameMode.TC_Rate_29_97_Actual:
 						nActualTimeValue = 900900;
-						nSysClockTemp = (uint)((nSysClockTemp * nActualTimeValue) / (nPts / 30));
+						nSysClockTemp = (uint)(((ulong)nSysClockTemp * nActualTimeValue) / (nPts / 30));
 						break;
 					case TCFrameMode.TC_Rate_59_94_Actual:
 						nActualTimeValue = 450450;
-						nSysClockTemp = (uint)((nSysClockTemp * nActualTimeValue) / (nPts / 60));
+						nSysClockTemp = (uint)(((ulong)nSysClockTemp * nActualTimeValue) / (nPts / 60));
 						break;
 					default:
 						break;

@@ -49,6 +49,8 @@ namespace BDEditor.Utils
                 case 3:
                     if (width == 720 && height == 486)
                         Result = 2;
+                    if (width == 720 && height == 480)
+                        Result = 2;
                     if (width == 352 && height == 240)
                         Result = 2;
                     sar_width = 10;

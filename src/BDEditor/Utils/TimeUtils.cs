@@ -30,8 +30,7 @@ namespace BDEditor.Utils
 		public static long FrameRateMultiplier(int frameRateValue)
 		{
 			// Together with FrameRateDivisor this gives the exact rate as multiplier over divisor,
-			// for example 30000/1001 for mode 4; mode 5 falls to the default of 24, and mode 8
-			// also returns 24.
+			// for example 30000/1001 for mode 4; mode 5 returns 30, and mode 8 returns 60.
 			switch (frameRateValue)
 			{
 			case 1:
@@ -42,10 +41,14 @@ namespace BDEditor.Utils
 				return 25L;
 			case 4:
 				return 30000L;
+			case 5:
+				return 30L;
 			case 6:
 				return 50L;
 			case 7:
 				return 60000L;
+			case 8:
+				return 60L;
 			default:
 				return 24L;
 			}
@@ -112,6 +115,8 @@ namespace BDEditor.Utils
 				return 25.0;
 			case 4:
 				return 29.97;
+			case 5:
+				return 30.0;
 			case 6:
 				return 50.0;
 			case 7:

@@ -275,13 +275,12 @@ namespace BDEditor.Utils
 			try
 			{
 				// Expects the form HH:MM:SS.mmm. A string that is too short throws inside the try
-				// and is reported as a field error, but the message text calls Substring again and
-				// can throw.
+				// and is reported as a field error.
 				int number = int.Parse(time.Substring(0, 2));
 			}
 			catch
 			{
-				System.Windows.Forms.MessageBox.Show("123ED171:" + time.Substring(0, 2), "ERROR0101", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error, System.Windows.Forms.MessageBoxDefaultButton.Button1);
+				System.Windows.Forms.MessageBox.Show("123ED171:" + time.Substring(0, Math.Min(2, time.Length)), "ERROR0101", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error, System.Windows.Forms.MessageBoxDefaultButton.Button1);
 				return false;
 			}
 
@@ -310,7 +309,7 @@ namespace BDEditor.Utils
 			}
 			catch
 			{
-				System.Windows.Forms.MessageBox.Show("123ED174:" + time.Substring(9, 7), "ERROR0101", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error, System.Windows.Forms.MessageBoxDefaultButton.Button1);
+				System.Windows.Forms.MessageBox.Show("123ED174:" + time.Substring(9), "ERROR0101", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error, System.Windows.Forms.MessageBoxDefaultButton.Button1);
 				return false;
 			}
 
@@ -391,7 +390,7 @@ namespace BDEditor.Utils
 			}
 			catch
 			{
-				System.Windows.Forms.MessageBox.Show("123ED174:" + time.Substring(9, 7), "ERROR0101", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error, System.Windows.Forms.MessageBoxDefaultButton.Button1);
+				System.Windows.Forms.MessageBox.Show("123ED174:" + time.Substring(9), "ERROR0101", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error, System.Windows.Forms.MessageBoxDefaultButton.Button1);
 				return false;
 			}
 
@@ -545,6 +544,7 @@ namespace BDEditor.Utils
             int hour = 0;
             int min = 0;
             int sec = 0;
+            int fracStart = 9;
             try
             {
                 hour = int.Parse(time.Substring(0, 2));
@@ -559,7 +559,8 @@ namespace BDEditor.Utils
                     // the first colon, and parse failures leave the remaining fields at zero.
                     hour = int.Parse(time.Substring(0, time.IndexOf(":")));
                     min = int.Parse(time.Substring(time.IndexOf(":") + 1, 2));
-                    sec = int.Parse(time.Substring(6, 2));
+                    sec = int.Parse(time.Substring(time.IndexOf(":") + 4, 2));
+                    fracStart = time.IndexOf(":") + 7;
                 }
                 catch
                 {
@@ -569,32 +570,32 @@ namespace BDEditor.Utils
 
 			try
 			{
-				ms = (int.Parse(time.Substring(9, 7)) * 0.009);
+				ms = (int.Parse(time.Substring(fracStart, 7)) * 0.009);
 			}
 			catch
 			{
 				try
 				{
-					ms = (int.Parse(time.Substring(9, 6)) * 0.09);
+					ms = (int.Parse(time.Substring(fracStart, 6)) * 0.09);
 				}
 				catch
 				{
 					try
 					{
-						ms = (int.Parse(time.Substring(9, 5)) * 0.9);
+						ms = (int.Parse(time.Substring(fracStart, 5)) * 0.9);
 					}
 					catch
 					{
 						try
 						{
-							ms = (int.Parse(time.Substring(9, 4)) * 9);
+							ms = (int.Parse(time.Substring(fracStart, 4)) * 9);
 						}
 						catch
 						{
 
 							try
 							{
-								ms = (int.Parse(time.Substring(9, 3)) * 90);
+								ms = (int.Parse(time.Substring(fracStart, 3)) * 90);
 							}
 							catch
 							{

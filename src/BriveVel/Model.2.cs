@@ -488,7 +488,9 @@ namespace BriveVel
             {
                 return false;
             }
-            return IsHexDigit(text[0]);
+            return IsHexDigit(text[0])
+                || (text[0] >= 'G' && text[0] <= 'Z')
+                || (text[0] >= 'g' && text[0] <= 'z');
         }
 
         private bool IsHexBlock(string text)

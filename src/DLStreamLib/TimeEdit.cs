@@ -86,11 +86,11 @@ namespace DLStreamLib
 				{
 					// The signed mask adds a leading character for '+', '-' or blank in front of
 					// the time fields.
-					Mask = "+/-!0000:00:00:00";
+					Mask = "C00:00:00:00";
 				}
 				else
 				{
-					Mask = "!0000:00:00:00";
+					Mask = "00:00:00:00";
 				}
 			}
 		}
@@ -103,7 +103,7 @@ namespace DLStreamLib
 		// initialization
 		private void InitializeComponent()
 		{
-			Mask = "!0000:00:00:00";
+			Mask = "00:00:00:00";
 			m_SignInTime = false;
 		}
 		#endregion // initializeComponent
@@ -175,6 +175,7 @@ namespace DLStreamLib
 					// Signed text has one leading sign character, so every field starts one place
 					// later than in the unsigned layout.
 					String sign = Text.Substring(0, 1);
+					SignMinus = (sign == "-");
 					m_Hours 	= Int32.Parse(Text.Substring(1, 2));
 					m_Minutes	= Int32.Parse(Text.Substring(4, 2));
 					m_Seconds 	= Int32.Parse(Text.Substring(7, 2));

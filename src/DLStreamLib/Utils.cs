@@ -129,10 +129,10 @@ namespace DLStreamLib
 			h = (Int32)(offset / (90000 * 60 * 60));
 			// Minutes are not reduced modulo 60 because the hour remainder is below 60 minutes
 			// already.
-			m = (Int32)(offset - h*90000*60*60) / (90000 * 60);
-			s = (Int32)(offset - h*90000*60*60) / 90000;
+			m = (Int32)(offset - (Int64)h*90000*60*60) / (90000 * 60);
+			s = (Int32)(offset - (Int64)h*90000*60*60) / 90000;
 			s = s % 60;
-			ms = (Int32)(offset - h*90000*60*60) % 90000;
+			ms = (Int32)(offset - (Int64)h*90000*60*60) % 90000;
 			// 90 ticks are one millisecond, e.g. 45,000 ticks becomes 500.
 			ms = (Int32)Math.Round(ms / 90.0f);
 
@@ -285,10 +285,10 @@ namespace DLStreamLib
 			}
 			
 			h = (Int32)(offset / (timeBase * 60 * 60));
-			m = (Int32)(offset - h * timeBase*60*60) / (timeBase * 60);
-			s = (Int32)(offset - h * timeBase*60*60) / timeBase;
+			m = (Int32)(offset - (Int64)h * timeBase*60*60) / (timeBase * 60);
+			s = (Int32)(offset - (Int64)h * timeBase*60*60) / timeBase;
 			s = s % 60;
-			ms = (Int32)(offset - h * timeBase*60*60) % timeBase;
+			ms = (Int32)(offset - (Int64)h * timeBase*60*60) % timeBase;
 			ms = (Int32)Math.Round(ms / timeFrac);
 
 			return sign;
@@ -309,9 +309,9 @@ namespace DLStreamLib
 			
 			PTStoMSec(time, out h, out m, out s, out ms, frameRate);
 			
-			// Milliseconds per frame are rounded first, e.g. 1000/30 becomes 33, so 990 ms gives
+			// Milliseconds per frame are kept exact, e.g. 1000/30 is 33.33, so 990 ms gives
 			// frame 30.
-			Int64 mseper = (Int64)Math.Round(1000.0f / GetFpS(frameRate));
+			Double mseper = 1000.0 / GetFpS(frameRate);
 			Int64 c		 = (Int64)Math.Round(ms / (Double)mseper);
 			// Rounding can reach a full second of frames; that rolls over into seconds, and the
 			// checks below carry on into minutes and hours.

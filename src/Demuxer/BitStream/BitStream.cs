@@ -143,11 +143,11 @@ namespace Demuxer.BitStream
             {
                 m_CurrentBuffBitIndex = 8;
                 m_CurrentBuffByteIndex++;
-                // The bit already extracted is discarded when this step reaches the end, so the
-                // last bit of the buffer reads as 0.
+                // The bit already extracted is still returned when this step reaches the end, so
+                // the last bit of the buffer reads as stored.
                 if (m_CurrentBuffByteIndex >= m_Buffer.Length)
                 {
-                    return 0;
+                    return Bit;
                 }
             }
             return Bit;

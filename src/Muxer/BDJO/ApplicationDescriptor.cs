@@ -298,14 +298,13 @@ namespace Muxer.BDJO
 			int length2 = parameter_bytes.Length;
 			for (int j = 0; j < parameter_bytes.Length; j++)
 			{
-				length2 += parameter_bytes[j].Length;
+				length2 += System.Text.Encoding.UTF8.GetByteCount(parameter_bytes[j]);
 			}
 			bw.SetBits(length2, 8);
 			string[] array = parameter_bytes;
 			foreach (string text in array)
 			{
-				// Each parameter's own length is its UTF-8 byte count, while the total above
-				// counts characters.
+				// Each parameter's own length is its UTF-8 byte count, as in the total above.
 				byte[] bytes = System.Text.Encoding.UTF8.GetBytes(text);
 				bw.SetBits(bytes.Length, 8);
 				bw.AddBuffer(bytes);

@@ -228,8 +228,8 @@ namespace Muxer.BDJO {
 
             var bs = new BitStream.BitStream(data, data.Length, 0);
 
-            var header = new char[4];
-            for (int i = 0; i < 4; i++) {
+            var header = new char[5];
+            for (int i = 0; i < 5; i++) {
                 header[i] = (char)bs.GetBits(8);
             }
 
@@ -237,7 +237,7 @@ namespace Muxer.BDJO {
             for (int i = 0; i < 4; i++) {
                 version[i] = (char)bs.GetBits(8);
             }
-            // Any other version text leaves BDJOVersion at its current value. The 4-byte header is
+            // Any other version text leaves BDJOVersion at its current value. The 5-byte header is
             // read but never checked.
             if (new string(version) == "0200") {
                 BDJOVersion = BDJOVERSION.BDJO0200;

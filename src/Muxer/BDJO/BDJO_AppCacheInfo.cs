@@ -44,7 +44,7 @@ namespace Muxer.BDJO
         {
             // These initial values do not pass through the property setters, so they bypass the
             // length checks; the five-character rule applies only to later assignments.
-            refToName = "D5";
+            refToName = "00000";
             languageCode = "???";
         }
 

@@ -735,21 +735,16 @@ namespace Muxer.BdcCompiler
             public void InitCharIndexes()
             {
                 // перебираем все слова
-                for (char c = '\0'; c < 256; c++)
+                foreach (string[] s in keyWords)
                 {
-                    foreach (string[] s in keyWords)
+                    foreach (string sw in s)
                     {
-                        foreach (string sw in s)
+                        // A character is marked if it appears in the word in any case. So for
+                        // "ADD" both 'A' and 'a' are marked, and both cases can share one
+                        // index in the next pass.
+                        foreach (char c in sw + sw.ToUpper() + sw.ToLower())
                         {
-                            // A character is marked if it appears in the word in any case. So for
-                            // "ADD" both 'A' and 'a' are marked, and both cases can share one
-                            // index in the next pass.
-                            if ((sw.Contains(c.ToString())) || (sw.ToUpper().Contains(c.ToString())) ||
-                                (sw.ToLower().Contains(c.ToString())))
-                            {
-                                _indexedChars[c].Exists = true;
-                                break;
-                            }
+                            _indexedChars[c].Exists = true;
                         }
                     }
                 }

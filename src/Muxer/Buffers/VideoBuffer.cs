@@ -75,7 +75,7 @@ namespace Muxer.Buffers
                     this.FirstSampleOUTTime = (double)(currArrival * 90L) / 27000.0 - (double)PTS2 + (double)this.START_PTS;
                 }
                 this.PTSCurrent = (double)(currArrival * 90L) / 27000.0 - this.FirstSampleOUTTime + 131070.0;
-                this.PTSCurrent = PTS2 - (ulong)(54000000 - 131070);
+                this.PTSCurrent = (double)PTS2 - (54000000 - 131070);
             }
             else
             {

@@ -107,8 +107,8 @@ namespace Muxer.ClipInfo
             bw.ReserveAddress(MagicAddresses.ExtensionDataEntriesStart, 4);
             // These 24 bits, together with the 8-bit count below, fill out the entry table header.
             bw.SetBits(0, 24);
-            // AddDataEntry appends to DataEntries and never clears it, so each further Mux call
-            // adds duplicate entries.
+            // AddDataEntry only appends, so DataEntries is rebuilt on each Mux call.
+            DataEntries = new ExtDataEntry[0];
             if (ExtentStartPoint != null)
                 AddDataEntry(0x0004, 8 + (ExtentStartPoint.SPN_extent_start.Length * 4));
             if (ProgramInfo != null)

@@ -16,31 +16,31 @@ namespace Muxer.ClipInfo
         [PropertyOrder(10)]
         public StreamCodingType stream_coding_type { get; set; } = StreamCodingType.x02;
         [PropertyOrder(20)]
-        [DynamicPropertyFilter(nameof(stream_coding_type), "0x02,0x1B,0xEA,0x24")]
+        [DynamicPropertyFilter(nameof(stream_coding_type), "0x02,0x1B,0xEA,0x24,0x20")]
         [TypeConverter(typeof(EnumTypeConverter))]
         public VideoFormat video_format { get; set; } = VideoFormat.vf480i;
         [PropertyOrder(30)]
         [TypeConverter(typeof(EnumTypeConverter))]
-        [DynamicPropertyFilter(nameof(stream_coding_type), "0x02,0x1B,0xEA,0x24")]
+        [DynamicPropertyFilter(nameof(stream_coding_type), "0x02,0x1B,0xEA,0x24,0x20")]
         public FrameRate frame_rate { get; set; } = FrameRate.fr23_97;
         [PropertyOrder(40)]
         [TypeConverter(typeof(EnumTypeConverter))]
-        [DynamicPropertyFilter(nameof(stream_coding_type), "0x02,0x1B,0xEA,0x24")]
+        [DynamicPropertyFilter(nameof(stream_coding_type), "0x02,0x1B,0xEA,0x24,0x20")]
         public AspectRatio aspect_ration { get; set; } = AspectRatio.ar4_3;
         [PropertyOrder(50)]
-        [DynamicPropertyFilter(nameof(stream_coding_type), "0x02,0x1B,0xEA,0x24")]
+        [DynamicPropertyFilter(nameof(stream_coding_type), "0x02,0x1B,0xEA,0x24,0x20")]
         public bool cc_flag { get; set; } = false;
         [PropertyOrder(53)]
-        [DynamicPropertyFilter("cri_present_flag", "0x24")]
+        [DynamicPropertyFilter(nameof(stream_coding_type), "0x24")]
         public int cri_present_flag { get; set; } = 0;
         [PropertyOrder(55)]
-        [DynamicPropertyFilter("dynamic_range_type", "0x24")]
+        [DynamicPropertyFilter(nameof(stream_coding_type), "0x24")]
         public int dynamic_range_type { get; set; } = 0;
         [PropertyOrder(55)]
-        [DynamicPropertyFilter("color_space", "0x24")]
+        [DynamicPropertyFilter(nameof(stream_coding_type), "0x24")]
         public int color_space { get; set; } = 0;
         [PropertyOrder(55)]
-        [DynamicPropertyFilter("HDR10plus_present_flag", "0x24")]
+        [DynamicPropertyFilter(nameof(stream_coding_type), "0x24")]
         public int HDR10plus_present_flag { get; set; } = 0;
         [PropertyOrder(58)]
         [DynamicPropertyFilter("number_of_offset_sequences", "0x20")]

@@ -348,9 +348,9 @@ namespace Muxer.IndexTable
             bw.WriteAddress("Extension Data Header", position);
             foreach (ExtensionDataEntry entry in Entries)
             {
-                // For ID 3/1 the payload is rebuilt from Disc_Info when present; this runs after
-                // the header pass, so the length already written in the header came from the
-                // previous Data.
+                // For ID 3/1 the payload is rebuilt from Disc_Info when present; the header pass
+                // rebuilt it the same way, so the length already written in the header matches
+                // this Data.
                 if (entry.ID1 ==3 && entry.ID2==1)
                 {
                     if (entry.Disc_Info != null)
@@ -400,7 +400,9 @@ namespace Muxer.IndexTable
             bw.SetBits(ID1, 16);
             bw.SetBits(ID2, 16);
             bw.ReserveAddress("Extension Data ID1/ID2 " + ID1.ToString() + "_" + ID2.ToString(), 4);
-            // Data must be non-null here; its length is taken before any Disc_Info regeneration.
+            // Data must be non-null here; for ID 3/1 it is first rebuilt from Disc_Info when present.
+            if (ID1 == 3 && ID2 == 1 && Disc_Info != null)
+                Data = Disc_Info.ToArray();
             bw.SetBits(Data.Length, 32);
         }
     }

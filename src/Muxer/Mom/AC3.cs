@@ -280,12 +280,12 @@ namespace Muxer.Mom
             public static string[] ChannelsOrderCodes = new string[] {
                 "Dual mono (1+1) (no order)",
                 "Mono (no order)",
-                "L (left)",
-                "L, C (left, centre)",
                 "L, R (left, right)",
                 "L, C, R (left, centre, right)",
                 "L, R, S (left, right, surround)",
-                "L, C, R, S (left, centre, right, surround)"
+                "L, C, R, S (left, centre, right, surround)",
+                "L, R, SL, SR (left, right, left surround, right surround)",
+                "L, C, R, SL, SR (left, centre, right, left surround, right surround)"
             };
 
             public static string[] BsModeCodes = new string[] {

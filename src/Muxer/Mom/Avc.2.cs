@@ -1262,7 +1262,7 @@ namespace Muxer.Mom
 
                     if (logWriter != null)
                     {
-                        // The DTS log is closed only on normal completion.
+                        // The DTS log is closed on normal completion and again, harmlessly, below.
                         dtsLogWriter.Close();
                         dtsLogStream.Close();
                     }
@@ -1281,6 +1281,15 @@ namespace Muxer.Mom
                 {
                     // The input stream is always closed here, including on errors and cancel.
                     stream.Close();
+                    if (dtsLogWriter != null)
+                    {
+                        dtsLogWriter.Close();
+                    }
+
+                    if (dtsLogStream != null)
+                    {
+                        dtsLogStream.Close();
+                    }
                 }
 
                 if (OnProgress != null)

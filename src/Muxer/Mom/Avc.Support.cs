@@ -520,10 +520,10 @@ public partial class Avc : MediaFile
                     qpprime_y_zero_transform_bypass_flag = c.Reader.GetBits(1) == 1;
 
                     seq_scaling_matrix_present_flag = c.Reader.GetBits(1) == 1;
-                    // Reads eight list flags: six 4x4 lists of 16 entries followed by two 8x8
-                    // lists of 64 entries.
+                    // Reads eight list flags, or twelve for chroma format 3: six 4x4 lists of 16
+                    // entries followed by the 8x8 lists of 64 entries.
                     if (seq_scaling_matrix_present_flag)
-                        for (int i = 0; i < 8; i++)
+                        for (int i = 0; i < ((chroma_format_idc != 3) ? 8 : 12); i++)
                         {
                             if (c.Reader.GetBits(1) == 1)
                                 scaling_list(c.Reader, (byte)((i < 6) ? 16 : 64));

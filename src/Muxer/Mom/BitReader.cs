@@ -443,9 +443,19 @@ namespace Muxer.Mom
                 bool res = !(NextBits(bitsUntilByteBoundary) << _bufferPosAdditional == 0x80);
                 if (!res && (_bufferPos + 1) < (buffer.Length - 1))
                 {
-                    _bufferPosAdditional = 0;
-                    _bufferPos++;
-                    return MoreRbspData;
+                    int savedPos = _bufferPos;
+                    byte savedPosAdditional = _bufferPosAdditional;
+                    try
+                    {
+                        _bufferPosAdditional = 0;
+                        _bufferPos++;
+                        return MoreRbspData;
+                    }
+                    finally
+                    {
+                        _bufferPos = savedPos;
+                        _bufferPosAdditional = savedPosAdditional;
+                    }
                 }
 
                 return res;
@@ -456,12 +466,12 @@ namespace Muxer.Mom
         public void SkipBits(int bitsCount)
         {
             int bytesCount = bitsCount / 8;
-            int bits = bitsCount % 8;
+            int bits = _bufferPosAdditional + bitsCount % 8;
             // A bit remainder that crosses a byte boundary carries into the byte count.
-            if (_bufferPosAdditional + bits >= 8)
+            if (bits >= 8)
             {
                 bytesCount++;
-                bits = _bufferPosAdditional + bits - 8;
+                bits = bits - 8;
             }
 
             if (_bufferPos + bytesCount + ((bits == 0) ? 0 : 1) >= buffer.Length)

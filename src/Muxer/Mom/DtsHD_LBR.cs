@@ -400,9 +400,10 @@ namespace Muxer.Mom
                     }
                     if (StreamTypeCheckMask != 0)
                     {
-                        // The length is up to 1024 bytes, but GetBits takes a byte count of bits.
-                        // Converting StreamTypeCheckLength*8 to byte keeps only the low 8 bits.
-                        s.GetBits((byte)(StreamTypeCheckLength * 8));
+                        // The length is up to 1024 bytes, but GetBits takes a byte count of bits,
+                        // so the text is skipped one byte at a time.
+                        for (int nByte = 0; nByte < StreamTypeCheckLength; nByte++)
+                            s.GetBits(8);
                     }
 
                     s.GetBits(5);

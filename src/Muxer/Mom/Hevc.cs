@@ -181,9 +181,9 @@ namespace Muxer.Mom
                         {
                             double[] wRates = { 23, 23.976, 24, 25, 29.97, 30, 50, 59.94, 60 };
                             double nRate = wRates[vs.FrameRate];
-                            // The cast to long truncates before the multiply, so the result is a
-                            // whole number of seconds times 90000. This gives a count at 90 kHz.
-                            long ticks = (long)(vs.FrameSize / nRate) * 90000;
+                            // FrameSize counts the frames, so frames * 90000 / rate is the stream
+                            // length at 90 kHz; the cast to long truncates it to a whole unit.
+                            long ticks = (long)(vs.FrameSize * 90000 / nRate);
                             // A TimeSpan tick is 100 ns, so 90 kHz units are scaled by 10,000,000
                             // / 90,000 = 1000 / 9. For example, 90000 units become 10,000,000
                             // ticks, which is one second.

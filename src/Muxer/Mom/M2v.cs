@@ -311,7 +311,7 @@ namespace Muxer.Mom
             break;
           case 6:
             tick_numerator = 1;
-            tick_denominator = 50000;
+            tick_denominator = 50;
             break;
           case 7:
             tick_numerator = 1001;
@@ -777,6 +777,7 @@ namespace Muxer.Mom
         // Restored if the last GOP turns out to be defective, so frame_count never includes a
         // partly read GOP.
         long saved_frame_count = 0;
+        long saved_gop_count = 0;
         bool apply_spi = false;
         long last_decode_time = 0;
         // This is the accumulated correction, in fields, applied to all later timestamps after
@@ -789,6 +790,7 @@ namespace Muxer.Mom
           do
           {
             saved_frame_count = frame_count;
+            saved_gop_count = gop_count;
 
             // Reads one GOP and advances read_position, frame_count and field_count past it. The
             // constructor does not touch gop_first_frame, so it is updated here from the new
@@ -852,6 +854,7 @@ namespace Muxer.Mom
 
                 d_horisontal_size = display.display_horizontal_size;
                 d_vertical_size = display.display_vertical_size;
+                colour_description = display.colour_description;
                 colour_primaries = display.colour_primaries;
                 transfer_characteristics = display.transfer_characteristics;
                 matrix_coefficients = display.matrix_coefficients;
@@ -1100,12 +1103,12 @@ namespace Muxer.Mom
         }
         catch (LastGOPDefective e)
         {
-          // The incomplete GOP was already counted before the failure, so frame_count and
-          // gop_count are rolled back to cover only complete GOPs.
+          // The incomplete GOP's pictures were already counted before the failure, so frame_count
+          // and gop_count are rolled back to cover only complete GOPs.
           last_gop_defective = true;
 
           frame_count = saved_frame_count;
-          gop_count--;
+          gop_count = saved_gop_count;
 
           ewl.Add(
             new ExceptionLogItem(
@@ -1782,7 +1785,7 @@ namespace Muxer.Mom
       {
         extension_start_code_identifier = (byte)s.GetBits(4);
         // The count comes from number_of_frame_centre_offsets, and each offset pair is followed by
-        // a marker bit. This parser does not call M2vNextStartCode.
+        // a marker bit. This parser ends by aligning to the next start code.
         frame_centre_horizontal_offset = new ushort[number_of_frame_centre_offsets];
         frame_centre_vertical_offset = new ushort[number_of_frame_centre_offsets];
 
@@ -1793,6 +1796,7 @@ namespace Muxer.Mom
           frame_centre_vertical_offset[i] = (ushort)s.GetBits(16);
           s.GetBits(1);
         }
+        s.M2vNextStartCode();
       }
     }
 

@@ -98,7 +98,8 @@ namespace Muxer.Mom
 			if (options.OutputFilesOptions.Mes)
 			{
 				// The description reads firstMLPHeader, which Load sets only after a major sync
-				// has been parsed. If the stream had none, this block has no header to read.
+				// has been parsed. If the stream had none, the description is not written.
+				if (sequence.firstMLPHeader != null)
 				using (StreamWriter mes = new StreamWriter(basefile + Statics.momtes_ext))
 				{
 					mes.WriteLine("IES-MOM-V2.0");
@@ -451,6 +452,12 @@ namespace Muxer.Mom
 				}
 				if (momtxt != null)
 					momtxt.WriteLine("E" + "  " + 0.ToString().PadLeft(13) + " " + 0.ToString().PadLeft(20) + " " + 0.ToString().PadLeft(13) + " " + 0.ToString("x") + " " + pts.ToString().PadLeft(13) + " " + pts.ToString("x") + "  " + "не заполнено");
+				if (progress != null)
+				{
+					bool abort;
+					progress((int)(pl >> 20), out abort, this.ewl);
+					ewl = new ErrorWarningList();
+				}
 
 			}
 

@@ -38,6 +38,7 @@ namespace Muxer.Mom
             public mlp_sync m_sync_current;
 
             public bool first_sync;
+            public bool aborted;
 
             private long m_last_timestamp;
             private int m_hz;
@@ -281,7 +282,10 @@ namespace Muxer.Mom
                             OnProgress((int)(written_bytes >> 20), out abort, warning_list);
                             warning_list = new ErrorWarningList();
                             if (abort)
+                            {
+                                aborted = true;
                                 return;
+                            }
                             Application.DoEvents();
                         }
 
@@ -294,10 +298,17 @@ namespace Muxer.Mom
                 catch (Exception ex)
                 {
                     warning_list.Add(new ExceptionLogItem(true, ex));
+                    aborted = true;
                 }
                 finally
                 {
                     InFile.Close();
+                }
+                if (OnProgress != null)
+                {
+                    bool abort;
+                    OnProgress((int)(written_bytes >> 20), out abort, warning_list);
+                    warning_list = new ErrorWarningList();
                 }
 
                 // ts for the frame count just past the last unit gives the end time.
@@ -1049,6 +1060,11 @@ namespace Muxer.Mom
 
             audioLog.Close();
             aout.Close();
+            if (seq.aborted)
+            {
+                File.Delete(FileName + ".mlp.mam");
+                return;
+            }
 
             // The .mam file is consumed and deleted here.
             this.ExtractMlpMom(options, Path.ChangeExtension(this.FileName, ""), FileName + ".mlp.mam", ref seq.Ac3Count, ref seq.MlpCount, UseMESManager);

@@ -280,7 +280,7 @@ namespace Muxer.Mom
 				try
 				{
 					bool bNewStreamPart;
-					frame_info[] gop;
+					frame_info[] gop = null;
 					byte prevProfileIdc = 0;
 					byte prevLevelIdc = 0;
 					ulong prevPicWidth = 0;
@@ -298,7 +298,9 @@ namespace Muxer.Mom
 					int endOfStreamCount = 0;
 					do
 					{
-						gop = gopsMaker.ReadGop(out bNewStreamPart);
+						frame_info[] nextGop = gopsMaker.ReadGop(out bNewStreamPart);
+						if (nextGop == null) break;
+						gop = nextGop;
 						GopCount++;
 						if (gop[gop.Length - 1].end_of_stream) endOfStreamCount++;
 						FrameCount += gop.Length;
@@ -853,8 +855,10 @@ namespace Muxer.Mom
 				}
 				finally
 				{
-					// The input is closed on every path, including after an exception.
+					// The input and the map file are closed on every path, including after an
+					// exception or an abort.
 					inFile.Close();
+					mapFileWriter.Close();
 				}
 				if (del_onprogress != null)
 				{

@@ -174,6 +174,12 @@ namespace Muxer.Mom
 							// presented frame maps to 131070.
 							InitialPosition=gop[0].Pts;
 						}
+						else
+						{
+							Fr_n=24000;
+							Fr_d=1000*45000;
+							InitialPosition=gop[0].Pts;
+						}
 
 						Progressive=!header.Interlace;
 						
@@ -241,6 +247,7 @@ namespace Muxer.Mom
 								if(header.MaxCodedHeight== 359 && Progressive)
 								{
 									VideoFormat=5;
+									Width=1280; Height=720;
 									if(header.AspectRatioFlag)
 									{
 										if(header.AspectRatio==1)

@@ -399,8 +399,11 @@ namespace Muxer.Mom
                                         break;
                                 }
                                 continue;
-                            case 0x0A /*VC1EntryPoint*/:
+                            case 0x0A /*VC1EndOfSequence*/:
+                                // HasEntryPoint also marks the end of sequence: the SPI step and
+                                // LastFrameHasEntryPoint read it so.
                                 x.HasEntryPoint = true;
+                                x.EndOfSequence = true;
                                 continue;
                             case 0x0F /*VC1Sequence */:
                                 hdr = new SEQUENCE_LAYER(nal_);

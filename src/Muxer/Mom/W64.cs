@@ -351,14 +351,16 @@ namespace Muxer.Mom
                         throw new InvalidDataException("Wav reading exception: chunk size exceeds file length.");
                     }
 
-                    c.Position += (long)e.FormatChunk.Size;
+                    // The size counts the 24-byte chunk header already read, and chunks start on
+                    // 8-byte boundaries.
+                    c.Position += (long)((e.FormatChunk.Size + 7) & ~7UL) - 24;
 
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < 16; i++)
                     {
                         e.FormatChunk.Id[i] = (char)c.GetBits(8);
                     }
 
-                    e.FormatChunk.Size = (uint)c.GetBits(32);
+                    e.FormatChunk.Size = c.GetBits(64);
                     Order.Swap64(ref e.FormatChunk.Size);
                 }
 

@@ -120,6 +120,10 @@ namespace Muxer.Mom
 					}
 
 					Wav.SkipBytes(Header.DataChunk.Size);
+					if ((Header.DataChunk.Size & 1) != 0)
+					{
+						Wav.SkipBytes(1);
+					}
 				}
 
 				// Reaching the end without a "data" chunk leaves no audio to map.

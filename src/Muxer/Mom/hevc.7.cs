@@ -203,11 +203,11 @@ namespace Muxer.Mom
 								bufferLength++;
 								// When the buffer does not already hold the seeded delimiter
 								// bytes, two bytes (1, 16) are inserted after the five start-code
-								// bytes; length + 2 is the size needed for the shifted copy.
+								// bytes; length + 7 is the size needed for the shifted copy.
 								if (buffer[5] != 1)
 								{
-									if (buffer.Length < length + 2)
-										Array.Resize(ref buffer, (int)length + 2);
+									if (buffer.Length < length + 7)
+										Array.Resize(ref buffer, (int)length + 7);
 									bufferLength = bufferLength + 2;
 									Array.Copy(buffer, 5, buffer, 7, length);
 									buffer[5] = 1;

@@ -115,12 +115,18 @@ namespace Muxer.Playlist
             if (ExtensionData.Present() )
             {
                 // SS entries are appended only when there is one extension STN table per play
-                // item. Because Mux appends to ExtensionData's own arrays, each call adds another
-                // set of entries.
+                // item. The original arrays are put back after ExtensionData is muxed, so each call
+                // writes the same set of entries.
+                PG_stream_entry_SS[][] savedPG = null;
+                IG_stream_entry_SS[][] savedIG = null;
                 if (ExtensionData.PresentSS() && ExtensionData.STNTable.Length == PlayList.Loop_PlayItem.Length)
                 {
+                    savedPG = new PG_stream_entry_SS[ExtensionData.STNTable.Length][];
+                    savedIG = new IG_stream_entry_SS[ExtensionData.STNTable.Length][];
                     for (int i = 0; i < PlayList.Loop_PlayItem.Length; i++)
                     {
+                        savedPG[i] = ExtensionData.STNTable[i].Loop_PG_stream;
+                        savedIG[i] = ExtensionData.STNTable[i].Loop_IG_stream;
                         for (int j = 0; j < PlayList.Loop_PlayItem[i].STN_table.Loop_PG_textST_stream.Length; j++)
                         {
                             PG_stream_entry_SS[] a = ExtensionData.STNTable[i].Loop_PG_stream;
@@ -145,6 +151,15 @@ namespace Muxer.Playlist
 
                 bw.WriteAddress("ExtensionData_Start_Addr");
                 ExtensionData.Mux(bw);
+
+                if (savedPG != null)
+                {
+                    for (int i = 0; i < savedPG.Length; i++)
+                    {
+                        ExtensionData.STNTable[i].Loop_PG_stream = savedPG[i];
+                        ExtensionData.STNTable[i].Loop_IG_stream = savedIG[i];
+                    }
+                }
             }
         }
         public void MuxToFile(string fileName)

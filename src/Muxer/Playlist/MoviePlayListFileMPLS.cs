@@ -228,8 +228,8 @@ namespace Muxer.Playlist
 
 		void AddExtData(int ID1, int ID2, int length)
 		{
-			// DataEntries grows on every Mux call and is never cleared, so muxing the same object
-			// twice duplicates the entries and their count.
+			// DataEntries is cleared at the start of each general-layout Mux call, so entries
+			// reflect only the current write.
 			Array.Resize<ExtDataEntry>(ref DataEntries, DataEntries.Length + 1);
 			DataEntries[DataEntries.Length - 1] = new ExtDataEntry();
 			DataEntries[DataEntries.Length - 1].ID1 = ID1;
@@ -329,10 +329,11 @@ namespace Muxer.Playlist
         bw.ReserveSize(Lang.Get("May007m"), 4);
         bw.ReserveAddress(Lang.Get("May005m"), 4);
 				bw.SetBits(0, 24);
+				this.DataEntries = new ExtDataEntry[0];
 				if (pip_metadata != null)
 				{
 					byte[] hpip = _primary_pip_metadata.GetBuffer();
-					AddExtData(1, 1, hpip.Length);
+					AddExtData(1, 1, hpip.Length + 4);
 				}
 				int posSTN = 0;
 				if (_mpls_app_info_playlist_STN_table_SS != null)

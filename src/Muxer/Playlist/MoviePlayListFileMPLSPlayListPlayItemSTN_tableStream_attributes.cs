@@ -40,8 +40,8 @@ namespace Muxer.Playlist
             audioPresentationType = AudioPresentationType.apt1;
             samplingFrequency = SamplingFrequency.sf1;
             // The language codes start empty even though their setters reject anything that is not
-            // exactly 3 characters, so an untouched code goes to WriteASCIIString as an empty
-            // string.
+            // exactly 3 characters, so an untouched code is padded to 3 zero bytes when it is
+            // muxed.
             audioLanguageCode = "";
             pgLanguageCode = "";
             igLanguageCode = "";
@@ -84,7 +84,7 @@ namespace Muxer.Playlist
         /// <summary>
         /// CRI有効フラグ
         /// </summary>
-        [DynamicPropertyFilter("cri_present_flag", "0x24")]
+        [DynamicPropertyFilter("stream_coding_type", "0x24")]
         [PropertyOrder(53)]
         public int cri_present_flag
         {
@@ -94,7 +94,7 @@ namespace Muxer.Playlist
         /// <summary>
         /// ダイナミックレンジの種別
         /// </summary>
-        [DynamicPropertyFilter("dynamic_range_type", "0x24")]
+        [DynamicPropertyFilter("stream_coding_type", "0x24")]
         [PropertyOrder(55)]
         public int dynamic_range_type
         {
@@ -105,7 +105,7 @@ namespace Muxer.Playlist
         /// 色空間
         /// </summary>
         [PropertyOrder(55)]
-        [DynamicPropertyFilter("color_space", "0x24")]
+        [DynamicPropertyFilter("stream_coding_type", "0x24")]
         public int color_space
         {
             get { return colorSpace; }
@@ -114,7 +114,7 @@ namespace Muxer.Playlist
         /// <summary>
         /// HDR10+のマスタリングアノテーションをSEIの中に含んでいるか？1bit
         /// </summary>
-        [DynamicPropertyFilter("HDR10plus_flag", "0x24")]
+        [DynamicPropertyFilter("stream_coding_type", "0x24")]
         [PropertyOrder(56)]
         public int HDR10plus_flag
         {
@@ -287,12 +287,12 @@ namespace Muxer.Playlist
                 // by the 3-character language code, for 4 bytes in all.
                 bw.SetBits((int)audio_presentation_type, 4);
                 bw.SetBits((int)sampling_frequency, 4);
-                bw.WriteASCIIString(audio_language_code);
+                bw.WriteASCIIString(audio_language_code.PadRight(3, '\0'));
             }
             //--PG--//
             if (stream_coding_type == StreamCodingType.x90)
             {
-                bw.WriteASCIIString(PG_language_code);
+                bw.WriteASCIIString(PG_language_code.PadRight(3, '\0'));
                 // The PG and IG bodies are the 3-byte language code plus one zero byte, which also
                 // makes 4 bytes.
                 bw.FillByByte(value: 0, bytenum: 1);
@@ -300,7 +300,7 @@ namespace Muxer.Playlist
             //--IG--//
             if (stream_coding_type == StreamCodingType.x91)
             {
-                bw.WriteASCIIString(IG_language_code);
+                bw.WriteASCIIString(IG_language_code.PadRight(3, '\0'));
                 bw.FillByByte(value: 0, bytenum: 1);
             }
             //--textSUBTITLE--//
@@ -309,7 +309,7 @@ namespace Muxer.Playlist
                 //character_code
                 bw.SetBits((int)character_code, 8);
                 //textST_language_code
-                bw.WriteASCIIString(textST_language_code);
+                bw.WriteASCIIString(textST_language_code.PadRight(3, '\0'));
             }
             //StreamCodingAttrSize
             bw.WriteSize("StreamAttributes");

@@ -448,6 +448,10 @@ namespace Muxer.Project
 					{
 						for (int entry = 0; entry < num_ref_entry_minus1; entry++)
 						{
+							if (start >= buffer.Length)
+							{
+								return;
+							}
 							if (seq < this._mvcOffsetSequences.Length && this._mvcOffsetSequences[seq] != 255)
 							{
 								byte value = (byte)this._mvcOffsetSequences[seq];
@@ -456,8 +460,8 @@ namespace Muxer.Project
 									value |= 128;
 								}
 								buffer[start] = value;
-								start++;
 							}
+							start++;
 						}
 					}
 					return;
@@ -712,7 +716,7 @@ namespace Muxer.Project
 							long fullClipDurationPTS = prevClip[c].primary_video.GetDurationPTS() * 300L;
 							long currentDeltaPTS = prevClipEnd.Pcr - thisClipStart.Pcr - prevClipEnd.Delta;
 							long fragmentDeltaPTS = fullClipDurationPTS - currentDeltaPTS;
-							prevClpi[c].clip_info.Add_ATC_Delta((uint)System.Math.Max((int)fragmentDeltaPTS, 0), clpi.file_index);
+							prevClpi[c].clip_info.Add_ATC_Delta((uint)System.Math.Max(fragmentDeltaPTS, 0L), clpi.file_index);
 							long neededDelta = 0L;
 							if (mainEyePrevClip != null)
 							{

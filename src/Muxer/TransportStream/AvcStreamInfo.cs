@@ -65,9 +65,9 @@ namespace Muxer.TransportStream
         /// </summary>
         private int GetCbrMbForPrimaryStream()
         {
-            // Levels above 41 or more than 60 fields per GOP take the top rate of 4800 before any
-            // format is looked at, so the per-format branches never see them.
-            if (this.GetLevel() > 41 || this.Getmax_numbers_of_fields_in_GOP() > 60)
+            // Levels above 41 take the top rate of 4800 before any format is looked at, so the
+            // per-format branches never see them.
+            if (this.GetLevel() > 41)
             {
                 return 4800;
             }
@@ -77,8 +77,7 @@ namespace Muxer.TransportStream
                 case VideoFormat.vf480i:
                     if (this.FrameRate == FrameRate.fr29_97)
                     {
-                        // Because of the early return above, this test is always true here and the
-                        // else branch is never reached.
+                        // More than 60 fields per GOP takes the else branch.
                         if (this.Getmax_numbers_of_fields_in_GOP() <= 60)
                         {
                             // A level not listed here, such as 42, cannot arrive because of the

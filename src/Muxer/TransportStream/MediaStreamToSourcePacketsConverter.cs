@@ -793,7 +793,7 @@ namespace Muxer.TransportStream
 				ulong ptsAhead = (ulong)(54000000 - arrival_time_stamp.Pcr / 300 + ms.GetCurrentMOM_PTS() - 131070);
 				if (ptsAhead >= 81000)
 				{
-					int ticks = (int)Math.Round((double)(ptsAhead * 300) / (double)(int)arrival_time_stamp.Delta) + 1;
+					int ticks = (int)Math.Round((double)((ptsAhead - 81000) * 300) / (double)(int)arrival_time_stamp.Delta) + 1;
 					if (ticks > 1)
 					{
 						delta = Math.Max(ticks, delta);

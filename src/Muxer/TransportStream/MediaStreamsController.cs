@@ -514,17 +514,25 @@ namespace Muxer.TransportStream
             MediaStreamToSourcePacketsConverter minArrivalConverter = converters[0];
             long minBuffer = converters[0].GetMainBufferSize100();
             int q = 0;
-            // Skips leading video converters. Index q assumes a non-video converter follows them,
-            // or converters[q] runs past the end of the list.
+            // Skips leading video converters. When no non-video converter follows them, null is
+            // returned.
             while (minArrivalConverter.IsVideo())
             {
                 q++;
+                if (q >= converters.Count)
+                {
+                    return null;
+                }
                 arrival = converters[q].GetNextArrival(SPNCount);
                 minArrivalConverter = converters[q];
                 minBuffer = converters[q].GetMainBufferSize100();
             }
             for (int i = q + 1; i < converters.Count; i++)
             {
+                if (converters[i].IsVideo())
+                {
+                    continue;
+                }
                 ulong compareArrival = converters[i].GetNextArrival(SPNCount);
                 if (compareArrival < arrival)
                 {
@@ -611,7 +619,7 @@ namespace Muxer.TransportStream
 
         /// <summary>
         /// Returns the next packet in arrival order, or null with neutral out values when no
-        /// converters remain.
+        /// converters remain or no converter could be selected.
         /// </summary>
         public byte[] GetNextBuffer(out long PTS, out long frameSize, out bool end_of_frame, out int I_fields_count, ulong SPNCount, out int currentPID, out long audioPTS, out long currentDTS, out ulong inFactArrival, out int dataSize, out long PES_data_size, int clipID, ref ulong arrivalSynchronizationVideo3D, out bool endOfGOP, bool exceptVideo)
         {
@@ -640,8 +648,18 @@ namespace Muxer.TransportStream
                 minArrivalConverter = GetNextSourceConverter(SPNCount);
             }
             bool removeStream = false;
-            // With exceptVideo set, the selection can return null, and this dereference then
-            // throws; the caller must not ask for the next buffer in that state.
+            // With exceptVideo set, the selection can return null; null is then returned with
+            // neutral out values.
+            if (minArrivalConverter == null)
+            {
+                currentPID = 0;
+                audioPTS = -1;
+                currentDTS = -1;
+                inFactArrival = 0;
+                dataSize = 0;
+                PES_data_size = 0;
+                return null;
+            }
             previousPID = minArrivalConverter.GetPID();
             byte[] returnBuffer = minArrivalConverter.GetNext(out removeStream, out PTS, out frameSize, out end_of_frame, SPNCount, out currentPID, out audioPTS, out currentDTS, out inFactArrival, out dataSize, out PES_data_size, ref arrivalSynchronizationVideo3D, out endOfGOP);
             I_fields_count = minArrivalConverter.I_fields_count();

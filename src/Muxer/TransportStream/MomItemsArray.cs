@@ -134,9 +134,9 @@ namespace Muxer.TransportStream
 			long[] result = new long[_itemsCount];
 			int k = 0;
 
-			// The count starts at 1 and grows by one for every record whose offset from record 0
-			// is at most 90000, which is one second at 90 kHz.
-			_deltaPTS = 1;
+			// The count starts at 0 and grows by one for every record whose offset from record 0
+			// is below 90000, which is one second at 90 kHz.
+			_deltaPTS = 0;
 			FileStream f = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
 			f.Seek(7, SeekOrigin.Begin);
 			// A 64 KB buffer lets the whole file be read sequentially with one pass of 25-byte
@@ -160,7 +160,7 @@ namespace Muxer.TransportStream
                             // При некорректном файле описателей обрываем чтение
                             if (k > 0)
                             {
-                                Array.Resize<long>(ref result, k - 1);
+                                Array.Resize<long>(ref result, k);
                                 break;
                             }
                             else
@@ -174,7 +174,7 @@ namespace Muxer.TransportStream
 
                     // This runs for every record, not only for GOP starts, so it counts frames in
                     // the first second.
-                    if (item.pts - _PTS0 <= 90000)
+                    if (item.pts - _PTS0 < 90000)
                         _deltaPTS++;
                 }
             }
@@ -336,8 +336,8 @@ namespace Muxer.TransportStream
 
 			index = ReturnGOPNumberStartNearPTS( PTS, 1, _GOPBlocks.Length - 1 );
 			// The search returns the entry index of the end boundary, and the decrement turns it
-			// into the block number. PTS is taken from the decremented index.
-			PTS = _GOPBlocks[--index];
+			// into the block number. PTS is taken from the end boundary before the decrement.
+			PTS = _GOPBlocks[index--];
             return index;
 		}
 

@@ -55,12 +55,12 @@ namespace Muxer.TransportStream
             xuiItem = ParseXuiLine(line);
             // startUnit counts down once per start-unit line, and the loop below stops once it
             // falls below zero. With startUnit 0 the first start line already ends the skipping.
+            // Computed before the first decrement, so the range is endUnit - startUnit + 1 with
+            // the original values.
+            unitsToRead = endUnit - startUnit + 1;
             if (xuiItem.IsStartUnit) startUnit--;
             readAheadString = line;
             recordCount = 0;
-            // Computed after the first decrement, so the range is one unit wider than endUnit -
-            // startUnit + 1 with the original values.
-            unitsToRead = endUnit - startUnit + 1;
             while (startUnit >= 0)
             {
                 line = reader.ReadLine();
@@ -71,7 +71,7 @@ namespace Muxer.TransportStream
                 if (xuiItem.IsStartUnit) startUnit--;
                 // Keeps the last line read before the loop ends, so GetNextXuiItem returns it
                 // first instead of losing it.
-                if (startUnit >= 0) readAheadString = line; // only accepts start unit lines
+                readAheadString = line; // the last one kept is a start unit line
             }
         }
 

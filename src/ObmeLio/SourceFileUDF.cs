@@ -38,9 +38,9 @@ namespace ObmeLio
         }
 
         /// <summary>
-        /// The base Lbn takes the informationLength argument; the Lbn argument is not stored.
+        /// The base Lbn takes the Lbn argument.
         /// </summary>
-        protected SourceFileUDF(string Name, uint Lbn, uint informationLength, ulong InformationLength, Collection<SourceExtentUDF> Children, SourceDirectory Parent) : base(Name, informationLength, InformationLength, Parent)
+        protected SourceFileUDF(string Name, uint Lbn, uint informationLength, ulong InformationLength, Collection<SourceExtentUDF> Children, SourceDirectory Parent) : base(Name, Lbn, InformationLength, Parent)
         {
             this.informationLengthUDF = informationLength;
             this.SetExtents(Children);

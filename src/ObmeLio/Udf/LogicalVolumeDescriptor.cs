@@ -70,8 +70,8 @@ namespace ObmeLio.Udf
 
                 long_ad.Write(lwriter);
 
-                // Map table length of 70, written as one unit even when two maps follow.
-                lwriter.WriteUInt32(1 * 70);
+                // Map table length: 6 bytes for the type 1 map, plus 64 when the metadata map follows.
+                lwriter.WriteUInt32(arrangement.IsBlsCompatible() ? 70u : 6u);
 
                 if (arrangement.IsBlsCompatible())
                 {

@@ -564,7 +564,7 @@ namespace ObmeLio
         {
             WriteVSD(location++, "BEA01");
             WriteVSD(location++, UtfSixteenCharSet ? "NSR03" : "NSR02");
-            WriteVSD(location++, "BOOT2");
+            WriteVSD(location++, "TEA01");
         }
 
         // Write a Volume Structure Descriptor

@@ -341,13 +341,12 @@ namespace ObmeLio
             this.MinimumLayer0Size = Copy.MinimumLayer0Size;
             this.LayerSize = Copy.LayerSize;
             this.DataStart = Copy.DataStart;
-            this.Preamble = Copy.Preamble;
-            this.Postamble = Copy.Postamble;
-            this.LayerBreak = Copy.LayerBreak;
-            this.VolumeBreak = Copy.VolumeBreak;
-            // Root, groups and nodes are remapped to copies through the substitution table. The
-            // preamble, postamble, layer break and volume break references are shared with the
-            // source volume.
+            this.Preamble = Replacement.Lookup<VirtualVolumePreamble>(Copy.Preamble)!;
+            this.Postamble = Replacement.Lookup<VirtualVolumePostamble>(Copy.Postamble)!;
+            this.LayerBreak = Replacement.Lookup<VirtualLayerBreak>(Copy.LayerBreak)!;
+            this.VolumeBreak = Replacement.Lookup<VirtualVolumeBreak>(Copy.VolumeBreak)!;
+            // Root, groups, nodes and the preamble, postamble, layer break and volume break are
+            // remapped to copies through the substitution table.
             this.RootDirectory = Replacement.Lookup<VirtualDirectory>(Copy.RootDirectory)!;
             this.RootGroup = Replacement.Lookup<VirtualGroup>(Copy.RootGroup)!;
             this.DisplayGroup = Replacement.Lookup<VirtualDisplayGroup>(Copy.DisplayGroup)!;

@@ -306,7 +306,8 @@ namespace ObraRel
             // Passing buttonMux keeps the sender consistent with a click on that button. The
             // project build must finish before the export can use _project and _path.
             MuxProjectClick(buttonMux, e);
-            ExportProject();
+            if (_project != null)
+                ExportProject();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -805,12 +806,13 @@ namespace ObraRel
             if (fileToUpdate.IsVideo() || fileToUpdate.IsAudio())
             {
                 var mESFileName = MESManager.MESManager.GetMESFileName(fileToUpdate.FileName);
-                if (!File.Exists(mESFileName))
-                    return;
-                if (fileToUpdate.IsVideo())
-                    fileToUpdate.Duration = BDEditor.Utils.Times.GetMesDurationVideoV2(fileToUpdate.FileName);
-                else
-                    fileToUpdate.Duration = BDEditor.Utils.Times.GetMesDuration(mESFileName);
+                if (File.Exists(mESFileName))
+                {
+                    if (fileToUpdate.IsVideo())
+                        fileToUpdate.Duration = BDEditor.Utils.Times.GetMesDurationVideoV2(fileToUpdate.FileName);
+                    else
+                        fileToUpdate.Duration = BDEditor.Utils.Times.GetMesDuration(mESFileName);
+                }
             }
             if (fileToUpdate.IsVideo())
             {

@@ -347,6 +347,12 @@ namespace ObraRel.MOMGenerator
             {
                 return "Mvc";
             }
+            else if ((buff[0] == 0x00 && buff[1] == 0x00 && buff[2] == 0x00 && buff[3] == 0x01 && buff[4] == 0x46) ||
+                (buff[0] == 0x00 && buff[1] == 0x00 && buff[2] == 0x01 && buff[3] == 0x46) ||
+                (buff[0] == 0x00 && buff[1] == 0x00 && buff[2] == 0x00 && buff[3] == 0x01 && buff[4] == 0x40))
+            {
+                return "Hevc";
+            }
             else if (buff[0] == 0x00 && buff[1] == 0x00 && buff[2] == 0x01 && buff[3] == 0x0f)
             {
                 return "VC-1";

@@ -381,6 +381,8 @@ namespace BDEditor.Utils
 			ReadBuffer(fileName, 0, size, out buffer);
 			// The file is deleted before it is rewritten; if writing fails, the file is lost. The
 			// number is stored big-endian in bytes 56..59.
+			if(buffer.Length < 60)
+				return;
 			File.Delete(fileName);
 			buffer[59] = (byte)(number & 0xFF);
 			buffer[58] = (byte)((number >> 8) & 0xFF);

@@ -126,7 +126,7 @@ namespace PelvoNor.Utils
                     }
                     if (Value.Length > 0 && Value[Value.Length - 1] == '\r')
                     {
-                        SetLength(Value, out Value, Value.Length - 1);
+                        Value = Value.Substring(0, Value.Length - 1);
                     }
                     return num;
                 }

@@ -172,8 +172,23 @@ namespace PelvoNor.Utils
 			s = s % 60;
 			ms = (int)(offset - h * PTS_frames * 60 * 60) % PTS_frames;
 			// Ticks per millisecond are 90, or 90.09 for the stretched codes, so the remainder of
-			// a second rounds to 0..1000.
+			// a second rounds to 0..1000; a result of 1000 is carried into seconds, minutes and hours.
 			ms = (int)Math.Round((ms / PTS_frames_f));
+			if(ms == 1000)
+			{
+				ms = 0;
+				s++;
+				if(s == 60)
+				{
+					s = 0;
+					m++;
+					if(m == 60)
+					{
+						m = 0;
+						h++;
+					}
+				}
+			}
 			return IsNegative;		
 		}
 
@@ -407,9 +422,11 @@ namespace PelvoNor.Utils
 			minute = long.Parse(time.Substring(3, 2));
 			second = long.Parse(time.Substring(6, 2));
 			frame = long.Parse(time.Substring(9, 2));
-			// Counts the total frames at the rounded rate, then times each frame at fps/1.001: at
-			// code 1, 24 frames give 90090 ticks. No try block, so bad input throws.
-			ret = (long)Math.Round((frame + second*fps + 60*minute*fps + 60*60*hour*fps) * 1001.0 / (fps*1000.0) * 90000.0);
+			// Counts the total frames at the rounded rate, then times each frame at fps/1.001 for
+			// codes 1, 4 and 7 and at fps for the others: at code 1, 24 frames give 90090 ticks.
+			// No try block, so bad input throws.
+			double stretch = (frameRate == 1 || frameRate == 4 || frameRate == 7) ? 1001.0 : 1000.0;
+			ret = (long)Math.Round((frame + second*fps + 60*minute*fps + 60*60*hour*fps) * stretch / (fps*1000.0) * 90000.0);
 			return ret;														
 		}
 

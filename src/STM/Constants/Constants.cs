@@ -21,7 +21,7 @@ namespace STM.Constants
         public const int Presentation_Graphics_1F_stream = 4639;
         public const int Interactive_Graphics_0_stream = 5120;
         public const int Interactive_Graphics_1F_stream = 5151;
-        public const int Selection_information = 127;
+        public const int Selection_information = 31;
         public const int Video_Secondary_00 = 6912;
         public const int Video_Secondary_1F = 6943;
         public const int Audio_Secondary_00 = 6656;

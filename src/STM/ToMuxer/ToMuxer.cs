@@ -501,9 +501,9 @@ namespace STM.ToMuxer
             #endregion
 
             #region fill MovieObject
-            // The movie object block is read before Index_Block is null-checked below, so
-            // Index_Block must not be null here.
-            if (SonicXML.Index_Block.MovieObject_Block != null)
+            // The movie object block is read before the index block below; both are skipped
+            // when Index_Block is null.
+            if (SonicXML.Index_Block != null && SonicXML.Index_Block.MovieObject_Block != null)
             {
                 string movieObjectXmlPath = projectPath + btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.GXRNFAoi8iN(1114);
                 project.MovieObject = SonicXML.Index_Block.MovieObject_Block.GetMuxerData(SonicXML);
@@ -700,9 +700,9 @@ namespace STM.ToMuxer
                 }
             }
             // One BDJO file is copied per object. Source and destination names are both built from
-            // the BDID in the same way. Unlike the block above, BDJava_Block is not null-checked
+            // the BDID in the same way. As in the block above, BDJava_Block is null-checked
             // here.
-            if (SonicXML.BDJava_Block.BDJObject_Block != null)
+            if (SonicXML.BDJava_Block != null && SonicXML.BDJava_Block.BDJObject_Block != null)
             {
                 for (int bdjoFileIndex = 0; bdjoFileIndex < SonicXML.BDJava_Block.BDJObject_Block.BDJO.Length; bdjoFileIndex++)
                 {

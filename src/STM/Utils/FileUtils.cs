@@ -147,8 +147,9 @@ namespace STM.Utils
 		}
 
 		/// <summary>
-		/// Reads in chunks of 100 bytes and doubles the buffer whenever fewer than 100 bytes are
-		/// free. At the end the buffer is trimmed to the bytes actually read, and that count is
+		/// Reads in chunks of 100 bytes and doubles the buffer (or grows it to 100 free bytes if that
+		/// is more) whenever fewer than 100 bytes are free. At the end the buffer is trimmed to the
+		/// bytes actually read, and that count is
 		/// returned.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -158,7 +159,7 @@ namespace STM.Utils
 		  	while (true) 
 		  	{
 				if (output.Length - i < 100)
-					Array.Resize(ref output, output.Length*2);
+					Array.Resize(ref output, Math.Max(output.Length*2, i+100));
       			int read = input.Read(output, i, 100);
       			if (read == 0)
         			break;

@@ -427,7 +427,7 @@ namespace STM.Utils
 				if (TempDVDTime.Frame == 25)
 				{
 					TempDVDTime.Frame = (byte)(TempDVDTime.Frame-1);
-					TempDVDTime = IncDVDTime(TempDVDTime, FrameRate);
+					TempDVDTime = IncDVDTime(TempDVDTime, 25);
 				}
 				if (TempDVDTime.Second == 255)
 					TempDVDTime.Second = 0;

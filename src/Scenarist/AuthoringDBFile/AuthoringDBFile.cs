@@ -373,10 +373,10 @@ namespace Scenarist.AuthoringDBFile
                         (ulong) (PlayItem_Block.PlayItem[i].IN_time) > (ulong) inTime / 2)
                     {
                         bool first = true;
-                        // Ratio of clip span to item span, e.g. clip span 2000 over item span 1000
-                        // gives 2, so a mark at 300 moves to 600.
-                        double dur = (double)(inTime - outTime) / (PlayItem_Block.PlayItem[i].OUT_time - PlayItem_Block.PlayItem[i].IN_time);
-                        for (int j = 0; j < PL_Mark_Block.PL_Mark.Length; j++)
+                        // Ratio of clip span, halved to item units, to item span, e.g. clip span 4000
+                        // over item span 1000 gives 2, so a mark at 300 moves to 600.
+                        double dur = (double)(inTime - outTime) / 2.0 / (PlayItem_Block.PlayItem[i].OUT_time - PlayItem_Block.PlayItem[i].IN_time);
+                        for (int j = 0; PL_Mark_Block.PL_Mark != null && j < PL_Mark_Block.PL_Mark.Length; j++)
                         {
                             if (PL_Mark_Block.PL_Mark[j].ParentObjectID ==
                                 PlayItem_Block.PlayItem[i].ParentObjectID &&

@@ -97,6 +97,9 @@ namespace Scenarist.AuthoringDBFile.FolderBlock
         //-------------------------------------------
         public int GetFolderID(string folderPath)
         {
+            if (folderPath == "")
+                return -1;
+
             // This uses the same wrapper as CreateFolder. The array is copied back afterwards, so
             // it stays in step with any change made during the lookup.
             m_Temporary = new FolderType();

@@ -281,6 +281,14 @@ namespace Scenarist.AuthoringDBFile.ScenarioInfo
             // Playlist order is taken from this list. When it is empty, the playlist boxes keep
             // their default fields and the play-item and sub-play-item passes add nothing.
             PLlist = new int[0];
+            if (project.PlayList_Block.PlayList != null)
+            {
+                PLlist = new int[project.PlayList_Block.PlayList.Length];
+                for (int i = 0; i < PLlist.Length; i++)
+                {
+                    PLlist[i] = project.PlayList_Block.PlayList[i].BDID;
+                }
+            }
 
             // PL
             if (project.PlayList_Block.PlayList != null)

@@ -150,7 +150,8 @@ namespace Scenarist.AuthoringDBFile.ClipInfoBlock
 			{
 				for(int i=0;i<Loop_VideoStream.ClipStreamInfo.Length;i++)
 				{
-					muxer_Clip.program_info.program_sequences[program_sequence_Index].streams = new Muxer.ClipInfo.streams_in_ps[1];
+					if(i == 0)
+						muxer_Clip.program_info.program_sequences[program_sequence_Index].streams = new Muxer.ClipInfo.streams_in_ps[Loop_VideoStream.ClipStreamInfo.Length];
 					stream_index++;
 					muxer_Clip.program_info.program_sequences[0].streams[i] = new Muxer.ClipInfo.streams_in_ps();
 					muxer_Clip.program_info.program_sequences[program_sequence_Index].streams[i].stream_PID = 0x1011;

@@ -534,7 +534,7 @@ namespace Scenarist.AuthoringDBFile.PlayListBlock
                             // extension STN table is indexed by play item, so the array grows to i
                             // + 1. This replaces slot i with a fresh table each time, so a later
                             // match for the same play item discards the streams added earlier.
-                            if (asset2.EncodeType == 57 || asset2.EncodeType == 58)
+                            if (streamObjectType2 == 57 || streamObjectType2 == 58)
                             {
                                 if (result.ExtensionData == null)
                                 {

@@ -13,7 +13,7 @@ namespace System.IO
         private static extern SafeFileHandle CreateFileW(string lpFileName, uint dwDesiredAccess, uint dwShareMode, IntPtr lpSecurityAttributes, uint dwCreationDisposition, uint dwFlagsAndAttributes, IntPtr hTemplateFile);
 
         [DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        private static extern uint SetFilePointer(SafeFileHandle hFile, long lDistanceToMove, IntPtr lpDistanceToMoveHigh, uint dwMoveMethod);
+        private static extern uint SetFilePointer(SafeFileHandle hFile, int lDistanceToMove, IntPtr lpDistanceToMoveHigh, uint dwMoveMethod);
 
         /// <summary>
         /// Maps FileMode to the Win32 creation disposition: 1 CREATE_NEW, 2 CREATE_ALWAYS, 3
@@ -114,12 +114,12 @@ namespace System.IO
             {
                 num2 = 4u;
             }
-            // A path that starts with a backslash has its first two characters replaced by one
-            // backslash, for example "\\a\b" becomes "\a\b". Any other path gets one backslash
-            // prepended.
+            // A path that starts with two backslashes has them replaced by one backslash, for
+            // example "\\a\b" becomes "\a\b". A path that starts with one backslash is kept. Any
+            // other path gets one backslash prepended.
             if (Path.StartsWith("\\"))
             {
-                Path = "\\" + Path.Substring(2, Path.Length - 2);
+                Path = "\\" + Path.Substring(Path.StartsWith("\\\\") ? 2 : 1);
             }
             else
             {
@@ -130,10 +130,10 @@ namespace System.IO
             // Must be read right after the call, before any other call can overwrite the thread's
             // last error.
             int lastWin32Error = Marshal.GetLastWin32Error();
-            // With OPEN_ALWAYS an existing file still opens but sets error 183
-            // (ERROR_ALREADY_EXISTS). It is tolerated only for Append. Any other nonzero last
+            // With OPEN_ALWAYS or CREATE_ALWAYS an existing file still opens but sets error 183
+            // (ERROR_ALREADY_EXISTS). It is tolerated for every mode. Any other nonzero last
             // error throws, even when the handle is valid.
-            if (((lastWin32Error > 0 && (Mode != FileMode.Append || lastWin32Error != 183)) || safeFileHandle.IsInvalid) ? true : false)
+            if (((lastWin32Error > 0 && lastWin32Error != 183) || safeFileHandle.IsInvalid) ? true : false)
             {
                 throw new Exception("CreateFile_Win32 open file error=" + lastWin32Error);
             }
@@ -141,7 +141,7 @@ namespace System.IO
             if (Mode == FileMode.Append && !safeFileHandle.IsInvalid)
             {
                 // Move method 2 is FILE_END, so the stream starts at the current end of the file.
-                Win32File.SetFilePointer(safeFileHandle, 0L, IntPtr.Zero, 2u);
+                Win32File.SetFilePointer(safeFileHandle, 0, IntPtr.Zero, 2u);
             }
             return result;
         }
@@ -159,7 +159,7 @@ namespace System.IO
             }
             if (Path.StartsWith("\\"))
             {
-                Path = "\\" + Path.Substring(2, Path.Length - 2);
+                Path = "\\" + Path.Substring(Path.StartsWith("\\\\") ? 2 : 1);
             }
             else
             {
@@ -167,14 +167,14 @@ namespace System.IO
             }
             SafeFileHandle safeFileHandle = Win32File.CreateFileW(Path, num2, dwShareMode, IntPtr.Zero, num, 128u, IntPtr.Zero);
             int lastWin32Error = Marshal.GetLastWin32Error();
-            if (((lastWin32Error > 0 && (Mode != FileMode.Append || lastWin32Error != 183)) || safeFileHandle.IsInvalid) ? true : false)
+            if (((lastWin32Error > 0 && lastWin32Error != 183) || safeFileHandle.IsInvalid) ? true : false)
             {
                 throw new Exception("CreateFile_Win32 open file error=" + lastWin32Error);
             }
             result = new FileStream(safeFileHandle, Access);
             if (Mode == FileMode.Append && !safeFileHandle.IsInvalid)
             {
-                Win32File.SetFilePointer(safeFileHandle, 0L, IntPtr.Zero, 2u);
+                Win32File.SetFilePointer(safeFileHandle, 0, IntPtr.Zero, 2u);
             }
             return result;
         }
@@ -192,7 +192,7 @@ namespace System.IO
             }
             if (Path.StartsWith("\\"))
             {
-                Path = "\\" + Path.Substring(2, Path.Length - 2);
+                Path = "\\" + Path.Substring(Path.StartsWith("\\\\") ? 2 : 1);
             }
             else
             {
@@ -200,14 +200,14 @@ namespace System.IO
             }
             SafeFileHandle safeFileHandle = Win32File.CreateFileW(Path, num2, num3, IntPtr.Zero, num, 128u, IntPtr.Zero);
             int lastWin32Error = Marshal.GetLastWin32Error();
-            if (((lastWin32Error > 0 && (Mode != FileMode.Append || lastWin32Error != 183)) || safeFileHandle.IsInvalid) ? true : false)
+            if (((lastWin32Error > 0 && lastWin32Error != 183) || safeFileHandle.IsInvalid) ? true : false)
             {
                 throw new Exception("CreateFile_Win32 open file error=" + lastWin32Error);
             }
             result = new FileStream(safeFileHandle, Access);
             if (Mode == FileMode.Append && !safeFileHandle.IsInvalid)
             {
-                Win32File.SetFilePointer(safeFileHandle, 0L, IntPtr.Zero, 2u);
+                Win32File.SetFilePointer(safeFileHandle, 0, IntPtr.Zero, 2u);
             }
             return result;
         }

@@ -78,11 +78,15 @@ namespace TelleRia
             }
 
             // Read may return a different array, for example a resized one, so the result replaces
-            // the cache. A short read near the end still counts the full amount as cached.
+            // the cache. A short read near the end counts only the bytes left in the window as cached.
+            ulong windowSize = mByteWindow.Size();
+            ulong remainingBytes = mByteWindowOffset < windowSize ? windowSize - mByteWindowOffset : 0;
+            uint readBytes = remainingBytes < parNumBytes ? (uint)remainingBytes : parNumBytes;
+
             mCache = mByteWindow.Read(mByteWindowOffset, mCache, mCacheStart + mCacheLength, parNumBytes);
 
-            mCacheLength = newCacheLength;
-            mByteWindowOffset += parNumBytes;
+            mCacheLength += readBytes;
+            mByteWindowOffset += readBytes;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -51,7 +51,7 @@ namespace TelleRia
             // A bounded window reports its fixed length once the data extends past that length.
             if (mStreamLength.HasValue)
             {
-                if (newLength > mStreamLength.Value)
+                if (newLength - Offset > mStreamLength.Value)
                     return (mStreamLength.Value);
             }
 

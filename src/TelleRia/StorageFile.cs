@@ -237,9 +237,9 @@ namespace TelleRia
 				        break;
 				    case FileAccessMode.ReadWrite:
 				        this.canWrite = true;
-				        // File.OpenWrite keeps the existing bytes and does not truncate, so
+				        // FileMode.OpenOrCreate keeps the existing bytes and does not truncate, so
 				        // writing 10 bytes over a 100-byte file leaves it 100 bytes long.
-				        this.stream = File.OpenWrite(path);
+				        this.stream = File.Open(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
 				        FileStreamWrapper.SetWriteStream(this);
 				        break;
 				    case FileAccessMode.Create:

@@ -260,7 +260,7 @@ namespace ObmeLio
                         {
                             // Only the final extent may hold fewer bytes than its sectors. A
                             // padded extent in the middle would leave gaps in the joined stream.
-                            if (extent != lastExtent && extent.ByteLength != extent.ByteLength * 2048UL)
+                            if (extent != lastExtent && extent.ByteLength != extent.BlockRunLength * 2048UL)
                             {
                                 throw new ReportableException("map file contains fragmented padded extent", fid.FileName);
                             }

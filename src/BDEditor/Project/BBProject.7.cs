@@ -403,7 +403,8 @@ namespace BDEditor.Project
 				                    // The previous clip's seamless duration is its video duration
 				                    // plus a fixed 131070 PTS. For example, a duration of 900000
 				                    // gives 1031070.
-				                    prev.SeamlessDurationPTS = 131070L + prev.primary_video.GetDurationPTS();
+				                    if (prev != null && prev.primary_video != null)
+				                        prev.SeamlessDurationPTS = 131070L + prev.primary_video.GetDurationPTS();
 				                }
 				            }
 				        }

@@ -134,6 +134,23 @@ namespace ObraRel.Tests
             Assert.Equal(project.MovieObjects[0].TitleSearch, loaded.MovieObjects[0].TitleSearch);
         }
 
+        // The form loads its saved project back with no logger and the MES version check on; an
+        // asset whose map is not (or no longer) in the cache must not lose the whole project.
+        [Fact]
+        public void SavedProjectLoadsBackWithoutALoggerWhenAnAssetHasNoMap()
+        {
+            var project = Fill();
+            project.PlayLists.PList = new BDEditor.Project.PlayLists.PlayList[0];
+            var file = Path.Combine(dir, "sample.mfl");
+            BBProjectSaver.Save(project, file, null, null);
+            Directory.Delete(MESManager.MESManager.TempDir, true);
+
+            var loaded = BBProjectSaver.Load(file, null, true, true);
+
+            Assert.NotNull(loaded);
+            Assert.Equal(project.Assets.Video[0].FileName, loaded.Assets.Video[0].FileName);
+        }
+
         [Fact]
         public void AlignBDSchemaPlacesTitlesInARowAndTheSharedObjectOnceBelowTheFirst()
         {

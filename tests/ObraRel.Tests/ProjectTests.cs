@@ -151,6 +151,29 @@ namespace ObraRel.Tests
             Assert.Equal(project.Assets.Video[0].FileName, loaded.Assets.Video[0].FileName);
         }
 
+        // A PiP video refers to its secondary audio by the slot it has in the play item's
+        // secondary audio list, which holds the enabled streams only.
+        [Fact]
+        public void PiPVideoRefersToItsSecondaryAudioByItsSlotAmongTheEnabledOnes()
+        {
+            var project = Fill();
+            var playList = project.PlayLists.PList[0];
+            var stn = playList.PlayItems[0].STNTable;
+            // Off, because its language check parses the ClipID the stand-in gives as "<s788>".
+            stn.Audio[0].Enabled = false;
+            stn.AddSecAudio(2, 0xA1, 0, 1, 0, 0x1A00, "eng", 3, 1, 0);
+            stn.AddSecAudio(2, 0xA1, 0, 1, 0, 0x1A01, "fra", 3, 1, 0);
+            stn.SecAudio[0].Enabled = false;
+            stn.AddSecVideo(2, 0x1B, 0, 1, 0, 0x1B00, 6, 4, 0);
+
+            var args = new object[] { new Muxer.Project.MuxerProject(), playList, (byte)0, 0, (byte)0, null };
+            var mpls = (Muxer.Playlist.MoviePlayListFileMPLS)typeof(BBProject).GetMethod("fillPlayList", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(project, args);
+
+            var table = mpls.PlayList.Loop_PlayItem[0].STN_table;
+            Assert.Single(table.Loop_secondary_audio_stream);
+            Assert.Equal(new byte[] { 0 }, table.Loop_secondary_video_stream[0].secondary_audio_stream_id_ref);
+        }
+
         [Fact]
         public void AlignBDSchemaPlacesTitlesInARowAndTheSharedObjectOnceBelowTheFirst()
         {

@@ -47,7 +47,7 @@ namespace BDEditor.Constants
 
 		public const int VideoDolbyVision = 4117;
 
-		public const int Selection_information = 127;
+		public const int Selection_information = 31;
 
 		public const int Video_Secondary_00 = 6912;
 

@@ -75,6 +75,18 @@ namespace ObraRel.Tests
             });
         }
 
+        // Export before a database is loaded builds nothing and does not fail.
+        [Fact]
+        public void ExportBeforeLoadingADatabaseDoesNothing()
+        {
+            WithForm(form =>
+            {
+                typeof(FormSTMMain).GetMethod("exportFileToolStripMenuItem_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+
+                Assert.Null(Field<object>(form, "_project"));
+            });
+        }
+
         [Fact]
         public void OtherExtensionOrMissingFileLogsRedLineAndLoadsNothing()
         {

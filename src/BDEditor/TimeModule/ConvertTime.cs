@@ -383,7 +383,7 @@ namespace BDEditor.TimeModule
 				if (strTemp[7] == ':' ||   //Ex) 00:00::  or Ex)00:00:;
 			strTemp[7] == ';')
 				{
-					strTemp = strTemp.Insert(6, ":");
+					strTemp = strTemp.Insert(6, "0");
 				}
 			}
 

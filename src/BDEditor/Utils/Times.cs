@@ -358,7 +358,7 @@ namespace BDEditor.Utils
 			}
 			catch
 			{
-				System.Windows.Forms.MessageBox.Show("123ED171:" + time.Substring(0, 2), "ERROR0101", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error, System.Windows.Forms.MessageBoxDefaultButton.Button1);
+				System.Windows.Forms.MessageBox.Show("123ED171:" + time.Substring(0, Math.Min(2, time.Length)), "ERROR0101", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error, System.Windows.Forms.MessageBoxDefaultButton.Button1);
 				return false;
 			}
 

@@ -174,6 +174,21 @@ namespace BDEditor.Utils
 			s = s % 60;
 			ms = (int)(offset - h * 90000 * 60 * 60) % 90000;
 			ms = (int)Math.Round((double)(ms / 90f));
+			if (ms == 1000)
+			{
+				ms = 0;
+				s += 1;
+				if (s == 60)
+				{
+					s = 0;
+					m += 1;
+					if (m == 60)
+					{
+						m = 0;
+						h += 1;
+					}
+				}
+			}
             return needInverse;
 		}
 

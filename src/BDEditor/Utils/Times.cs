@@ -654,11 +654,12 @@ namespace BDEditor.Utils
 			Int64 frame = Int64.Parse(time.Substring(9, 2));
 
 			// Counts total frames at the nominal integer rate, then scales each frame to 1001/1000
-			// of its nominal length, e.g. one second at 24 fps is 24 frames, which is 90090 ticks.
-			// This scaling is applied for every frame rate.
+			// of its nominal length for rates 1, 4 and 7, e.g. one second at 23.976 is 24 frames,
+			// which is 90090 ticks; the other rates keep 90000 ticks a second.
+			double stretch = (frameRate == 1 || frameRate == 4 || frameRate == 7) ? 1001.00 : 1000.00;
 			return (Int64)Math.Round((frame + (sec * fps) +
                                      (min * 60 * fps) +
-                                     (hour * 60 * 60 * fps)) * 1001.00 / 
+                                     (hour * 60 * 60 * fps)) * stretch / 
                                         (fps * 1000.00) * 90000.00);
             
 		}

@@ -165,9 +165,7 @@ namespace BDEditor.Utils
                         // input.
                         if (Value[Value.Length - 1] == '\r')//is our enf of line for text and binary data
                         {
-                            string Str;
-                            SetLength(Value, out Str, Value.Length - 1);
-                            Value = Str;
+                            Value = Value.Substring(0, Value.Length - 1);
                         }
                     }
                     return attr;

@@ -85,5 +85,12 @@ namespace ObraRel.Tests
             Assert.Contains("video_format", video);
             Assert.DoesNotContain("audio_presentation_type", video);
         }
+
+        // The last frame of a second at 60 fps (1500 ticks a frame) shows as frame 59.
+        [Fact]
+        public void LastFrameOfASecondAt60FpsShowsAs59()
+        {
+            Assert.Equal("00:00:00:59", DLStreamLib.Utils.PTStoFrameStr(59 * 1500, 8));
+        }
     }
 }

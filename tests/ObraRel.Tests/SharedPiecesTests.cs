@@ -92,5 +92,14 @@ namespace ObraRel.Tests
         {
             Assert.Equal("00:00:00:59", DLStreamLib.Utils.PTStoFrameStr(59 * 1500, 8));
         }
+
+        // A time code whose hour has one digit reads as that hour.
+        [Fact]
+        public void TimeCodeWithAOneDigitHourReadsThatHour()
+        {
+            var time = new BDEditor.TimeModule.ConvertTime(BDEditor.TimeModule.TCFrameMode.TC_Rate_24);
+            time.StringTimeCode = "1:02:03:04";
+            Assert.Equal("01:02:03:04", time.StringTimeCode);
+        }
     }
 }

@@ -101,5 +101,21 @@ namespace ObraRel.Tests
             time.StringTimeCode = "1:02:03:04";
             Assert.Equal("01:02:03:04", time.StringTimeCode);
         }
+
+        // An empty line of a CRLF text file loads as an empty line.
+        [Fact]
+        public void EmptyCrlfLineLoadsEmpty()
+        {
+            string file = System.IO.Path.GetTempFileName();
+            try
+            {
+                System.IO.File.WriteAllText(file, "[a]\r\n\r\nb=1\r\n");
+                Assert.Equal(new[] { "[a]", "", "b=1" }, BDEditor.Utils.StringUtils.LoadFromFile(file));
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
     }
 }

@@ -1329,7 +1329,7 @@ namespace Muxer.Mom
 						qpprime_y_zero_transform_bypass_flag = nal_unit.reader.GetBits(1) == 1;
 						seq_scaling_matrix_present_flag = nal_unit.reader.GetBits(1) == 1;
 						if (seq_scaling_matrix_present_flag)
-							for (int i = 0; i < 8; i++)
+							for (int i = 0; i < ((chroma_format_idc != 3) ? 8 : 12); i++)
 							{
 								if (nal_unit.reader.GetBits(1) == 1) {
 									if (i < 6) scaling_list(nal_unit.reader, 16);

@@ -70,7 +70,7 @@ namespace Muxer.Mom
 					Header.FormatChunk.Id[2].ToString().ToLower() != "t" ||
 					Header.FormatChunk.Id[3].ToString().ToLower() != " ")
 				{
-					Wav.Position += Header.FormatChunk.Size;
+					Wav.Position += Header.FormatChunk.Size + (Header.FormatChunk.Size & 1);
 					for (int i = 0; i < 4; ++i)
 					{
 						Header.FormatChunk.Id[i] = (char)Wav.GetBits(8);

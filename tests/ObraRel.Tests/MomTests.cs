@@ -61,6 +61,22 @@ namespace ObraRel.Tests
             Assert.Equal(groups, mes.GetInt("H.REAL_MUX_SIZE"));
         }
 
+        // Frame rate code 6 is 50 frames per second: a frame lasts 1800 units of 90 kHz.
+        [Fact]
+        public void Mpeg2At50FramesPerSecondIsTimedAt50FramesPerSecond()
+        {
+            string file = Copy("mpeg2.m2v");
+            byte[] data = File.ReadAllBytes(file);
+            data[7] = (byte)(data[7] & 0xF0 | 6); // sequence header: aspect_ratio_information, frame_rate_code
+            File.WriteAllBytes(file, data);
+
+            Assert.True(new MOMGenerator.MOMGenerator().GenerateMOM(file, new ProgressBar()));
+
+            byte[] mom = File.ReadAllBytes(file + ".mpm");
+            int frames = (mom.Length - 7) / 25 - 1;
+            Assert.Equal(131070 + 1800L * frames, Pts(mom, frames));
+        }
+
         [Theory]
         [InlineData(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25, 26, 27, 28, 29, 30 })]
         [InlineData(new byte[] { 0x0B, 0x77 })]

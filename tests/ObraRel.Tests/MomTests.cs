@@ -77,6 +77,31 @@ namespace ObraRel.Tests
             Assert.Equal(131070 + 1800L * frames, Pts(mom, frames));
         }
 
+        // A W64 chunk before "fmt " is skipped by its 64-bit size, which counts its own 24-byte header.
+        [Fact]
+        public void W64WithAChunkBeforeTheFormatChunkIsMapped()
+        {
+            string file = Copy("w64.w64");
+            byte[] data = File.ReadAllBytes(file);
+            byte[] junk = new byte[32];
+            System.Text.Encoding.ASCII.GetBytes("junk").CopyTo(junk, 0);
+            Array.Copy(data, 44, junk, 4, 12); // the rest of the GUID, as in the "fmt " GUID
+            junk[16] = 32;
+            BitConverter.GetBytes(BitConverter.ToInt64(data, 16) + 32).CopyTo(data, 16);
+            using (FileStream s = File.Create(file))
+            {
+                s.Write(data, 0, 40);
+                s.Write(junk, 0, junk.Length);
+                s.Write(data, 40, data.Length - 40);
+            }
+
+            Assert.True(new MOMGenerator.MOMGenerator().GenerateMOM(file, new ProgressBar()));
+
+            byte[] mom = File.ReadAllBytes(file + ".mpm");
+            Assert.Equal(26, (mom.Length - 7) / 25);
+            Assert.Equal(0x68 + 32, BitConverter.ToInt64(mom, 7 + 6));
+        }
+
         [Theory]
         [InlineData(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25, 26, 27, 28, 29, 30 })]
         [InlineData(new byte[] { 0x0B, 0x77 })]

@@ -204,6 +204,22 @@ namespace ObraRel.Tests
             Assert.Equal(underflow, reported.Contains(1000));
         }
 
+        // Before the muxer's time 0 (53868930 on the 90 kHz clock) no picture is due yet, so none
+        // leaves EB1 and a picture still partly in MB1 is no underflow.
+        [Fact]
+        public void NoPictureIsDecodedBeforeTheMuxersTimeZero()
+        {
+            var reported = new List<long>();
+            var buffer = new VideoBuffer(0x1011) { Rbx1 = 1000000.0 };
+            buffer.bufferUnderflow = (pid, pts, time) => reported.Add(pts);
+            buffer.Add(true, 167, 351, 1000, 0);
+            buffer.Add(false, 184, 0, 1000, 0);
+            buffer.Tick(27000, 53868000, 1);
+            buffer.Tick(54000, 53868100, 1);
+            buffer.Tick(81000, 53868200, 1);
+            Assert.Empty(reported);
+        }
+
         // The four-argument line, run as Main would after a granted licence: with the day's code it
         // makes the maps of the DB's streams and builds the project into OUTDIR; with another code it
         // ends with neither. The build stops where the saved project is loaded back: PLCommonItem

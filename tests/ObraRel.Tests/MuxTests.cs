@@ -220,6 +220,27 @@ namespace ObraRel.Tests
             Assert.Empty(reported);
         }
 
+        // A BD-J object written by the muxer is read back by its own Parse.
+        [Fact]
+        public void MuxedBdjoIsParsedBack()
+        {
+            string dir = NewDir();
+            try
+            {
+                string file = Path.Combine(dir, "00001.bdjo");
+                var bdjo = new Muxer.BDJO.BDJO { BDJOVersion = Muxer.BDJO.BDJO.BDJOVERSION.BDJO0300, FileAccessInfo_directory_paths = "BDMV" };
+                bdjo.MuxToFile(file);
+                var read = new Muxer.BDJO.BDJO();
+                read.Parse(file);
+                Assert.Equal(Muxer.BDJO.BDJO.BDJOVERSION.BDJO0300, read.BDJOVersion);
+                Assert.Equal("BDMV", read.FileAccessInfo_directory_paths);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
         // The four-argument line, run as Main would after a granted licence: with the day's code it
         // makes the maps of the DB's streams and builds the project into OUTDIR; with another code it
         // ends with neither. The build stops where the saved project is loaded back: PLCommonItem

@@ -93,6 +93,17 @@ namespace ObraRel.Tests
             }
         }
 
+        // The volume recognition sequence after BEA01 and NSR0x is closed by TEA01 (ECMA-167 2/9.3).
+        [Fact]
+        public void ExportIsoEndsTheVolumeRecognitionSequenceWithTea01()
+        {
+            string iso = Path.Combine(_out, "disc.iso");
+            Bdcmf.ExportIso(p => true, Disc, true, iso, false, 1, Label);
+
+            byte[] image = File.ReadAllBytes(iso);
+            Assert.Equal("TEA01", Encoding.ASCII.GetString(image, 18 * 2048 + 1, 5));
+        }
+
         // Only 0, 1 or 2 layers can be asked for; anything else is refused before the disc is read and
         // nothing is written.
         [Fact]

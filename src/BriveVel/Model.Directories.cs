@@ -7,7 +7,7 @@ namespace BriveVel
 {
     /**
      * The directories, clip lists and helpers that the copy-protection and title-volume steps
-     * (Model.3.cs, Model.4.cs) use under their own names.
+     * (Model.TitleVolume.cs, Model.FileSystem.cs) use under their own names.
      */
     internal partial class Model
     {

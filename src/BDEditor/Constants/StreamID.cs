@@ -66,7 +66,7 @@ namespace BDEditor.Constants
 		{
 			// Covers the table, program map, PCR, padding and selection PIDs plus the video, audio
 			// and graphics ranges; TextST PIDs 6144 to 6399 and 4117 are not part of this test.
-			return PID == 0 || PID == 256 || PID == 4113 || PID == 4114 || (PID >= 4352 && PID <= 4383) || (PID >= 6656 && PID <= 6687) || PID == 4097 || PID == 8191 || (PID >= 4608 && PID <= 4639) || (PID >= 4768 && PID <= 4799) || (PID >= 5120 && PID <= 5151) || (PID >= 5280 && PID <= 5311) || PID == 127 || (PID >= 6912 && PID <= 6943);
+			return PID == 0 || PID == 256 || PID == 4113 || PID == 4114 || (PID >= 4352 && PID <= 4383) || (PID >= 6656 && PID <= 6687) || PID == 4097 || PID == 8191 || (PID >= 4608 && PID <= 4639) || (PID >= 4768 && PID <= 4799) || (PID >= 5120 && PID <= 5151) || (PID >= 5280 && PID <= 5311) || PID == 31 || (PID >= 6912 && PID <= 6943);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

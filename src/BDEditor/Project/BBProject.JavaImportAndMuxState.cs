@@ -614,7 +614,7 @@ namespace BDEditor.Project
 				}
 				// PID 4117 forces dynamic_range_type to 2 whatever transfer value was read, so
 				// this check must stay after the transfer checks above or it would be overwritten.
-				if (PID == 4117)
+				if (PID == BDEditor.Constants.StreamID.VideoDolbyVision)
 				{
 					streams[streams.Length - 1].stream_coding_info.dynamic_range_type = 2;
 				}

@@ -325,11 +325,11 @@ namespace BDEditor.Project.Clips
                 {
                     if (vFile.IsHDR())
                     {
-                        PES[i].PID = 4768 + i;
+                        PES[i].PID = StreamID.Presentation_Graphics_0_streamHDR + i;
                     }
                     else
                     {
-                        PES[i].PID = 4608 + i;
+                        PES[i].PID = StreamID.Presentation_Graphics_0_stream + i;
                     }
                 }
             }
@@ -340,11 +340,11 @@ namespace BDEditor.Project.Clips
                 {
                     if (vFile.IsHDR())
                     {
-                        IES[i].PID = 5280 + i;
+                        IES[i].PID = StreamID.Interactive_Graphics_0_streamHDR + i;
                     }
                     else
                     {
-                        IES[i].PID = 5120 + i;
+                        IES[i].PID = StreamID.Interactive_Graphics_0_stream + i;
                     }
                 }
             }
@@ -420,11 +420,11 @@ namespace BDEditor.Project.Clips
                         // The new stream's PID is the base for its kind plus the current count of
                         // that kind. HEVC secondary video uses a different base from other
                         // secondary video.
-                        ret = AddSecVideo(project.GetID(), dataID, Path.GetFileName(vFile.FileName), 4117 + m_secVideo.Length, 0, vFile.Duration, project);
+                        ret = AddSecVideo(project.GetID(), dataID, Path.GetFileName(vFile.FileName), StreamID.VideoDolbyVision + m_secVideo.Length, 0, vFile.Duration, project);
                     }
                     else
                     {
-                        ret = AddSecVideo(project.GetID(), dataID, Path.GetFileName(vFile.FileName), 6912 + m_secVideo.Length, 0, vFile.Duration, project);
+                        ret = AddSecVideo(project.GetID(), dataID, Path.GetFileName(vFile.FileName), StreamID.Video_Secondary_00 + m_secVideo.Length, 0, vFile.Duration, project);
                     }
                 }
                 else
@@ -438,11 +438,11 @@ namespace BDEditor.Project.Clips
                         // An MVC source marks the clip as Type8 before the video is added. This
                         // switches DurationPTS over to the video's own duration.
                         ApplicationType = ClipApplicationType.Type8;
-                        ret = AddVideo(project.GetID(), dataID, Path.GetFileName(vFile.FileName), 4114, 0, vFile.Duration, project, vFile.GetFrameRate());
+                        ret = AddVideo(project.GetID(), dataID, Path.GetFileName(vFile.FileName), StreamID.VideoMVC_Primary, 0, vFile.Duration, project, vFile.GetFrameRate());
                     }
                     else
                     {
-                        ret = AddVideo(project.GetID(), dataID, Path.GetFileName(vFile.FileName), 4113, 0, vFile.Duration, project, vFile.GetFrameRate());
+                        ret = AddVideo(project.GetID(), dataID, Path.GetFileName(vFile.FileName), StreamID.Video_Primary, 0, vFile.Duration, project, vFile.GetFrameRate());
                     }
                 }
             }
@@ -453,11 +453,11 @@ namespace BDEditor.Project.Clips
                 {
                     if (toSecondary == true)
                     {
-                        ret = AddSecAudio(project.GetID(), dataID, Path.GetFileName(audio.FileName), 6656 + m_secAudio.Length, 0, audio.Duration, audio.Language, project);
+                        ret = AddSecAudio(project.GetID(), dataID, Path.GetFileName(audio.FileName), StreamID.Audio_Secondary_00 + m_secAudio.Length, 0, audio.Duration, audio.Language, project);
                     }
                     else
                     {
-                        ret = AddAudio(project.GetID(), dataID, Path.GetFileName(audio.FileName), 4352 + Audio.Length, 0, audio.Duration, audio.Language, project);
+                        ret = AddAudio(project.GetID(), dataID, Path.GetFileName(audio.FileName), StreamID.Audio_0_Primary + Audio.Length, 0, audio.Duration, audio.Language, project);
                     }
                 }
                 else
@@ -469,11 +469,11 @@ namespace BDEditor.Project.Clips
                         // IsHDR uses the clip's stored project, not the project argument.
                         if (IsHDR())
                         {
-                            ret = AddPES(project.GetID(), dataID, Path.GetFileName(pes.FileName), 4768 + PES.Length, pes.StartTime, pes.Duration, pes.Language, project);
+                            ret = AddPES(project.GetID(), dataID, Path.GetFileName(pes.FileName), StreamID.Presentation_Graphics_0_streamHDR + PES.Length, pes.StartTime, pes.Duration, pes.Language, project);
                         }
                         else
                         {
-                            ret = AddPES(project.GetID(), dataID, Path.GetFileName(pes.FileName), 4608 + PES.Length, pes.StartTime, pes.Duration, pes.Language, project);
+                            ret = AddPES(project.GetID(), dataID, Path.GetFileName(pes.FileName), StreamID.Presentation_Graphics_0_stream + PES.Length, pes.StartTime, pes.Duration, pes.Language, project);
                         }
                     }
                     else
@@ -483,11 +483,11 @@ namespace BDEditor.Project.Clips
                         {
                             if (IsHDR())
                             {
-                                ret = AddIES(project.GetID(), dataID, Path.GetFileName(ies.FileName), 5280 + IES.Length, ies.StartTime, ies.Duration, ies.Language, project);
+                                ret = AddIES(project.GetID(), dataID, Path.GetFileName(ies.FileName), StreamID.Interactive_Graphics_0_streamHDR + IES.Length, ies.StartTime, ies.Duration, ies.Language, project);
                             }
                             else
                             {
-                                ret = AddIES(project.GetID(), dataID, Path.GetFileName(ies.FileName), 5120 + IES.Length, ies.StartTime, ies.Duration, ies.Language, project);
+                                ret = AddIES(project.GetID(), dataID, Path.GetFileName(ies.FileName), StreamID.Interactive_Graphics_0_stream + IES.Length, ies.StartTime, ies.Duration, ies.Language, project);
                             }
                         }
                     }
@@ -632,11 +632,11 @@ namespace BDEditor.Project.Clips
 
         public bool RemovePrimaryAudio(long ID, BBProject project, int PID)
         {
-            return removeStream(ID, project, 4352, PID);
+            return removeStream(ID, project, StreamID.Audio_0_Primary, PID);
         }
         public bool RemoveSecondaryAudio(long ID, BBProject project, int PID)
         {
-            return removeStream(ID, project, 6656, PID);
+            return removeStream(ID, project, StreamID.Audio_Secondary_00, PID);
         }
         /// <summary>
         /// An HDR-range PID, or PID 0 on an HDR clip, renumbers the remaining subtitles from the
@@ -646,20 +646,20 @@ namespace BDEditor.Project.Clips
         {
             if (BDEditor.Constants.StreamID.IsPresentationHDR(PID) || (PID == 0 && IsHDR(project)))
             {
-                return removeStream(ID, project, 4768, PID);
+                return removeStream(ID, project, StreamID.Presentation_Graphics_0_streamHDR, PID);
             }
             else
             {
-                return removeStream(ID, project, 4608, PID);
+                return removeStream(ID, project, StreamID.Presentation_Graphics_0_stream, PID);
             }
         }
         public bool RemoveIES(long ID, BBProject project, int PID)
         {
-            return removeStream(ID, project, IsHDR(project) ? 5280 : 5120, PID);
+            return removeStream(ID, project, IsHDR(project) ? StreamID.Interactive_Graphics_0_streamHDR : StreamID.Interactive_Graphics_0_stream, PID);
         }
         public bool RemoveSecondaryVideo(long ID, BBProject project, int PID)
         {
-            return removeStream(ID, project, 6912, PID);
+            return removeStream(ID, project, StreamID.Video_Secondary_00, PID);
         }
 
         public void SetEmptyVideo(long ID)
@@ -1950,28 +1950,28 @@ namespace BDEditor.Project.Clips
             VideoFile vFile = project.Assets.GetVideo(dataID);
             if (vFile != null)
             {
-                ret = ReplaceVideo(streamID, dataID, Path.GetFileName(vFile.FileName), 4113, 0, vFile.Duration, Extension.M2TS, vFile.GetFrameRate());
+                ret = ReplaceVideo(streamID, dataID, Path.GetFileName(vFile.FileName), StreamID.Video_Primary, 0, vFile.Duration, Extension.M2TS, vFile.GetFrameRate());
             }
             else
             {
                 AudioFile audio = project.Assets.GetAudio(dataID);
                 if (audio != null)
                 {
-                    ret = ReplaceAudio(streamID, dataID, Path.GetFileName(audio.FileName), 4352 + this.Audio.Length, 0, audio.Duration, audio.Language);
+                    ret = ReplaceAudio(streamID, dataID, Path.GetFileName(audio.FileName), StreamID.Audio_0_Primary + this.Audio.Length, 0, audio.Duration, audio.Language);
                 }
                 else
                 {
                     PESFile pes = project.Assets.GetPES(dataID);
                     if (pes != null)
                     {
-                        ret = ReplacePES(streamID, dataID, Path.GetFileName(pes.FileName), 4608 + this.PES.Length, 0, pes.Duration, pes.Language, project);
+                        ret = ReplacePES(streamID, dataID, Path.GetFileName(pes.FileName), StreamID.Presentation_Graphics_0_stream + this.PES.Length, 0, pes.Duration, pes.Language, project);
                     }
                     else
                     {
                         IESFile ies = project.Assets.GetIES(dataID);
                         if (ies != null)
                         {
-                            ret = ReplaceIES(streamID, dataID, Path.GetFileName(ies.FileName), 5120 + this.IES.Length, 0, ies.Duration, ies.Language);
+                            ret = ReplaceIES(streamID, dataID, Path.GetFileName(ies.FileName), StreamID.Interactive_Graphics_0_stream + this.IES.Length, 0, ies.Duration, ies.Language);
                         }
                     }
                 }

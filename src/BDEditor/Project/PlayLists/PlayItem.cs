@@ -495,21 +495,21 @@ namespace BDEditor.Project.PlayLists
                     {
                         // An HDR presentation ID is measured from 4768 and a standard one from
                         // 4608. For example, 4770 gives offset 2.
-                        num = this.STNTable.Subtitles[i].StreamPIDofmainClip - 4768;
+                        num = this.STNTable.Subtitles[i].StreamPIDofmainClip - BDEditor.Constants.StreamID.Presentation_Graphics_0_streamHDR;
                     }
                     else
                     {
-                        num = this.STNTable.Subtitles[i].StreamPIDofmainClip - 4608;
+                        num = this.STNTable.Subtitles[i].StreamPIDofmainClip - BDEditor.Constants.StreamID.Presentation_Graphics_0_stream;
                     }
                     // The offset goes back onto the base picked by the target video, so 4770 with
                     // a non-HDR video becomes 4610.
                     if (video.IsHDR())
                     {
-                        this.STNTable.Subtitles[i].StreamPIDofmainClip = 4768 + num;
+                        this.STNTable.Subtitles[i].StreamPIDofmainClip = BDEditor.Constants.StreamID.Presentation_Graphics_0_streamHDR + num;
                     }
                     else
                     {
-                        this.STNTable.Subtitles[i].StreamPIDofmainClip = 4608 + num;
+                        this.STNTable.Subtitles[i].StreamPIDofmainClip = BDEditor.Constants.StreamID.Presentation_Graphics_0_stream + num;
                     }
                 }
             }
@@ -522,19 +522,19 @@ namespace BDEditor.Project.PlayLists
                     // for standard. For example, 5121 becomes 5281 under an HDR video.
                     if (BDEditor.Constants.StreamID.IsInteractiveHDR(this.STNTable.Menu[j].StreamPIDofmainClip))
                     {
-                        num2 = this.STNTable.Menu[j].StreamPIDofmainClip - 5280;
+                        num2 = this.STNTable.Menu[j].StreamPIDofmainClip - BDEditor.Constants.StreamID.Interactive_Graphics_0_streamHDR;
                     }
                     else
                     {
-                        num2 = this.STNTable.Menu[j].StreamPIDofmainClip - 5120;
+                        num2 = this.STNTable.Menu[j].StreamPIDofmainClip - BDEditor.Constants.StreamID.Interactive_Graphics_0_stream;
                     }
                     if (video.IsHDR())
                     {
-                        this.STNTable.Menu[j].StreamPIDofmainClip = 5280 + num2;
+                        this.STNTable.Menu[j].StreamPIDofmainClip = BDEditor.Constants.StreamID.Interactive_Graphics_0_streamHDR + num2;
                     }
                     else
                     {
-                        this.STNTable.Menu[j].StreamPIDofmainClip = 5120 + num2;
+                        this.STNTable.Menu[j].StreamPIDofmainClip = BDEditor.Constants.StreamID.Interactive_Graphics_0_stream + num2;
                     }
                 }
             }

@@ -611,7 +611,7 @@ namespace BDEditor.Project.STNTable
 				description += Strings.GetString(70462);
 			}
 			// PID 4117 adds one more fixed text in addition to any kind text matched above.
-			if (pid == 4117)
+			if (pid == StreamID.VideoDolbyVision)
 			{
 				description += Strings.GetString(70502);
 			}
@@ -826,7 +826,7 @@ namespace BDEditor.Project.STNTable
 			// Subtitle and menu nodes get the context menu only while the last video stream has
 			// sub-clip PID 4114, which AddFromClip gives to a dependent-view entry. Other tables
 			// show those nodes without a menu.
-			if (videoStreams != null && videoStreams.Length != 0 && videoStreams[videoStreams.Length - 1].StreamPIDofsubClip == 4114)
+			if (videoStreams != null && videoStreams.Length != 0 && videoStreams[videoStreams.Length - 1].StreamPIDofsubClip == StreamID.VideoMVC_Primary)
 			{
 				streamContextMenu = contextMenu;
 			}
@@ -836,7 +836,7 @@ namespace BDEditor.Project.STNTable
 			treeNode4.ImageIndex = 6;
 			treeNode4.SelectedImageIndex = 6;
 			streamContextMenu = null;
-			if (videoStreams != null && videoStreams.Length != 0 && videoStreams[videoStreams.Length - 1].StreamPIDofsubClip == 4114)
+			if (videoStreams != null && videoStreams.Length != 0 && videoStreams[videoStreams.Length - 1].StreamPIDofsubClip == StreamID.VideoMVC_Primary)
 			{
 				streamContextMenu = contextMenu;
 			}
@@ -1222,7 +1222,7 @@ namespace BDEditor.Project.STNTable
 					}
 					int videoFormat = videoReader.GetInt("video_format");
 					int frameRate = videoReader.GetInt("frame_rate");
-					AddVideo(2, videoCodingType, 0, subPath.SubPathID, 0, 4114, videoFormat, frameRate, clip.ClipID, clearBeforeAdd: false);
+					AddVideo(2, videoCodingType, 0, subPath.SubPathID, 0, StreamID.VideoMVC_Primary, videoFormat, frameRate, clip.ClipID, clearBeforeAdd: false);
 				}
 			}
 		}
@@ -1661,7 +1661,7 @@ namespace BDEditor.Project.STNTable
 					int codingType = mesReader.GetInt("stream_coding_type");
 					int videoFormat = mesReader.GetInt("video_format");
 					int frameRate = mesReader.GetInt("frame_rate");
-					AddVideo(1, codingType, 4113, 0, 0, 0, videoFormat, frameRate, clip.ClipID, clearBeforeAdd: true);
+					AddVideo(1, codingType, StreamID.Video_Primary, 0, 0, 0, videoFormat, frameRate, clip.ClipID, clearBeforeAdd: true);
 				}
 			}
 			if (clip.Audio != null)

@@ -42,7 +42,7 @@ namespace BlbObjects {
 				refs[index] = reader.ReadByte() + 1u;
 			}
 
-			for(int index = 0; index < (long)(ulong)padding; index++) {
+			for(int index = 0; index < padding; index++) {
 				reader.ReadByte();
 			}
 

@@ -170,7 +170,7 @@ namespace BlbObjects
                 reader.ReadByte();
                 // The loop starts at 1 because the clip read above already counts as the first. A
                 // count of 0 or 1 therefore adds nothing.
-                for (int index = 1; index < (long)(ulong)clipCount; index++)
+                for (int index = 1; index < clipCount; index++)
                 {
                     this.clips.Add(BlbPlayitemClip.Instance(reader, playlistNumber));
                 }

@@ -187,33 +187,33 @@ namespace BDEditor.Options
 				this.ColorPresentation = (int)key.GetValue("ColorPresentation");
 				// From here on each entry has its own try, so a missing value falls back alone
 				// without stopping the rest of the load.
-				try { this.ShiftDTSForBPyramidesAVC = ((int)key.GetValue("ShiftDTSForBPyramidesAVC") == 0 ? false : true); } catch { this.ShiftDTSForBPyramidesAVC = true; }
-                try { this.ShiftDTSForBPyramidesHEVC = ((int)key.GetValue("ShiftDTSForBPyramidesHEVC") == 0 ? false : true); } catch { this.ShiftDTSForBPyramidesHEVC = true; }
-                try { this.DebugMomMode = ((int)key.GetValue("DebugMomMode") == 0 ? false : true); } catch { this.DebugMomMode = false; }
+				try { this.ShiftDTSForBPyramidesAVC = ((int)key.GetValue("ShiftDTSForBPyramidesAVC") != 0); } catch { this.ShiftDTSForBPyramidesAVC = true; }
+                try { this.ShiftDTSForBPyramidesHEVC = ((int)key.GetValue("ShiftDTSForBPyramidesHEVC") != 0); } catch { this.ShiftDTSForBPyramidesHEVC = true; }
+                try { this.DebugMomMode = ((int)key.GetValue("DebugMomMode") != 0); } catch { this.DebugMomMode = false; }
                 // On a miss this keeps the blue set by LoadDefaultColors before the read.
                 try { this.ColorVideoHEVC = (int)key.GetValue("ColorVideoHEVC"); } catch {  }
 				// The fallback here is false although the constructor starts these logging
 				// switches as true, so a save without them turns logging off.
-				try { this.LogBufferUnderflow = ((int)key.GetValue("LogBufferUnderflow") == 0 ? false : true); } catch { this.LogBufferUnderflow = false; }
-				try { this.LogUnrecognizedStream = ((int)key.GetValue("LogUnrecognizedStream") == 0 ? false : true); } catch { this.LogUnrecognizedStream = false; }
-				try { this.LogUHDConstraintsHevc = ((int)key.GetValue("LogUHDConstraintsHevc") == 0 ? false : true); } catch { this.LogUHDConstraintsHevc = false; }
-				try { this.LogUHDConstraintsAvc = ((int)key.GetValue("LogUHDConstraintsAvc") == 0 ? false : true); } catch { this.LogUHDConstraintsAvc = false; }
-				try { this.LogWriteTSRate = ((int)key.GetValue("LogWriteTSRate") == 0 ? false : true); } catch { this.LogWriteTSRate = false; }
-				try { this.LHighMuxThreads = ((int)key.GetValue("LHighMuxThreads") == 0 ? false : true); } catch { this.LHighMuxThreads = false; }
+				try { this.LogBufferUnderflow = ((int)key.GetValue("LogBufferUnderflow") != 0); } catch { this.LogBufferUnderflow = false; }
+				try { this.LogUnrecognizedStream = ((int)key.GetValue("LogUnrecognizedStream") != 0); } catch { this.LogUnrecognizedStream = false; }
+				try { this.LogUHDConstraintsHevc = ((int)key.GetValue("LogUHDConstraintsHevc") != 0); } catch { this.LogUHDConstraintsHevc = false; }
+				try { this.LogUHDConstraintsAvc = ((int)key.GetValue("LogUHDConstraintsAvc") != 0); } catch { this.LogUHDConstraintsAvc = false; }
+				try { this.LogWriteTSRate = ((int)key.GetValue("LogWriteTSRate") != 0); } catch { this.LogWriteTSRate = false; }
+				try { this.LHighMuxThreads = ((int)key.GetValue("LHighMuxThreads") != 0); } catch { this.LHighMuxThreads = false; }
 				// The four verifier values share one try, so one missing entry resets all four
 				// paths and checks together.
 				try
 				{
 					this.VerifierSonyPath = (string)key.GetValue("VerifierSonyPath");
 					this.VerifierPanasPath = (string)key.GetValue("VerifierPanasPath");
-					this.VerifierSonyCheck = ((int)key.GetValue("VerifierSonyCheck") == 0 ? false : true);
-					this.VerifierPanasCheck = ((int)key.GetValue("VerifierPanasCheck") == 0 ? false : true);
+					this.VerifierSonyCheck = ((int)key.GetValue("VerifierSonyCheck") != 0);
+					this.VerifierPanasCheck = ((int)key.GetValue("VerifierPanasCheck") != 0);
 				}
 				catch { this.VerifierSonyPath = ""; this.VerifierPanasPath = ""; this.VerifierSonyCheck = false; this.VerifierPanasCheck = false; }
-                try { this.Create2D = ((int)key.GetValue("Create2D") == 0 ? false : true); } catch { this.Create2D = false; }
-                try { this.MuxAddFolder = ((int)key.GetValue("MuxAddFolder") == 0 ? false : true); } catch { this.MuxAddFolder = false; }
-                try { this.MuxAddProject = ((int)key.GetValue("MuxAddProject") == 0 ? false : true); } catch { this.MuxAddProject = false; }
-                try { this.MuxAddDateTime = ((int)key.GetValue("MuxAddDateTime") == 0 ? false : true); } catch { this.MuxAddDateTime = false; }
+                try { this.Create2D = ((int)key.GetValue("Create2D") != 0); } catch { this.Create2D = false; }
+                try { this.MuxAddFolder = ((int)key.GetValue("MuxAddFolder") != 0); } catch { this.MuxAddFolder = false; }
+                try { this.MuxAddProject = ((int)key.GetValue("MuxAddProject") != 0); } catch { this.MuxAddProject = false; }
+                try { this.MuxAddDateTime = ((int)key.GetValue("MuxAddDateTime") != 0); } catch { this.MuxAddDateTime = false; }
                 
                 // The key is closed only on the full success path; any exception above leaves it
                 // open.

@@ -69,7 +69,7 @@ namespace BDEditor.Project
                     // The clip's ClipID becomes the file index. It is cast to uint, so a negative
                     // ID wraps around.
                     newClip.file_index = (uint)this.Clips.clips[i].ClipID;
-                    newClip.clip_info.application_type = (byte)(int)this.Clips.clips[i].ApplicationType;
+                    newClip.clip_info.application_type = (byte)this.Clips.clips[i].ApplicationType;
                     if (this.Clips.clips[i].ApplicationType != ClipApplicationType.Type5)
                     {
                         // Type5 clips get no project recording rate at this point. For clips that

@@ -332,7 +332,7 @@ namespace BDEditor.Project
 
                         entries[entries.Length - 1].is_luma_key = myPItem.PiPData[i].IsLumaKey;
                         // The enum is cast through int, so the values must fit in a byte.
-                        entries[entries.Length - 1].pip_timeline_type = (byte)(int)myPItem.PiPData[i].PiPType;
+                        entries[entries.Length - 1].pip_timeline_type = (byte)myPItem.PiPData[i].PiPType;
                         entries[entries.Length - 1].ref_to_PlayItem_id = (ushort)myPItem.PiPData[i].RefToPlayItemID;
                         entries[entries.Length - 1].ref_to_secondary_video_stream_id = (byte)myPItem.PiPData[i].RefToVideoStream;
                         entries[entries.Length - 1].trick_playing_flag = myPItem.PiPData[i].TrickPlaying;
@@ -363,7 +363,7 @@ namespace BDEditor.Project
 
                             }
 
-                            entries[entries.Length - 1].pip_metadata_entries[k].pip_scale = (byte)(int)myPItem.PiPData[i].PiPEntries[k].Scale;
+                            entries[entries.Length - 1].pip_metadata_entries[k].pip_scale = (byte)myPItem.PiPData[i].PiPEntries[k].Scale;
                             entries[entries.Length - 1].pip_metadata_entries[k].pip_vertical_position = (ushort)myPItem.PiPData[i].PiPEntries[k].VPos;
 
                         }

@@ -305,10 +305,10 @@ namespace Muxer.BDJO {
             // read here, so that always holds.
             ti.default_font_file_name = default_font_file_name;
             ti.initial_HAVi_configuration_id = (byte)bs.GetBits(4);
-            ti.menu_call_mask = (byte)bs.GetBits(1) == 1 ? true : false;
-            ti.Title_search_mask = (byte)bs.GetBits(1) == 1 ? true : false;
-            ti.mouse_supported = (byte)bs.GetBits(1) == 1 ? true : false;
-            ti.mouse_interest = (byte)bs.GetBits(1) == 1 ? true : false;
+            ti.menu_call_mask = bs.GetBits(1) == 1;
+            ti.Title_search_mask = bs.GetBits(1) == 1;
+            ti.mouse_supported = bs.GetBits(1) == 1;
+            ti.mouse_interest = bs.GetBits(1) == 1;
             ti.initial_output_mode = (TerminalInfo.OutputMode)bs.GetBits(2);
             ti.initial_frame_rate = (StreamCodingInfo.FrameRate)bs.GetBits(4);
 
@@ -345,8 +345,8 @@ namespace Muxer.BDJO {
             // The playlist count is 11 bits wide, so there are at most 2047 playlists. Each
             // playlist is 5 name bytes plus 1 reserved byte.
             string[] PlayList_file_names = new string[bs.GetBits(11)];
-            ti.access_to_all_flag = (byte)bs.GetBits(1) == 1 ? true : false;
-            ti.autostart_first_PlayList_flag = (byte)bs.GetBits(1) == 1 ? true : false;
+            ti.access_to_all_flag = bs.GetBits(1) == 1;
+            ti.autostart_first_PlayList_flag = bs.GetBits(1) == 1;
             var reserved2 = bs.GetBits(19);
             for (int i = 0; i < PlayList_file_names.Length; i++) {
                 PlayList_file_names[i] = "";
@@ -505,17 +505,17 @@ namespace Muxer.BDJO {
         private void parseKeyInterestTable(BitStream.BitStream bs, KeyInterestTable ki) {
             // Unlike the other tables, this one is read with no leading 32-bit length field.
             var tablestartPos = bs.GetByteIndex();
-            ki.VK_PLAY = (byte)bs.GetBits(1) == 1 ? true : false;
-            ki.VK_STOP = (byte)bs.GetBits(1) == 1 ? true : false;
-            ki.VK_FAST_FWD = (byte)bs.GetBits(1) == 1 ? true : false;
-            ki.VK_REWIND = (byte)bs.GetBits(1) == 1 ? true : false;
-            ki.VK_TRACK_NEXT = (byte)bs.GetBits(1) == 1 ? true : false;
-            ki.VK_TRACK_PREV = (byte)bs.GetBits(1) == 1 ? true : false;
-            ki.VK_PAUSE = (byte)bs.GetBits(1) == 1 ? true : false;
-            ki.VK_STILL_OFF = (byte)bs.GetBits(1) == 1 ? true : false;
-            ki.VK_SECONDARY_AUDIO_ENABLE_DISABLE = (byte)bs.GetBits(1) == 1 ? true : false;
-            ki.VK_SECONDARY_VIDEO_ENABLE_DISABLE = (byte)bs.GetBits(1) == 1 ? true : false;
-            ki.VK_PG_TEXTST_ENABLE_DISABLE = (byte)bs.GetBits(1) == 1 ? true : false;
+            ki.VK_PLAY = bs.GetBits(1) == 1;
+            ki.VK_STOP = bs.GetBits(1) == 1;
+            ki.VK_FAST_FWD = bs.GetBits(1) == 1;
+            ki.VK_REWIND = bs.GetBits(1) == 1;
+            ki.VK_TRACK_NEXT = bs.GetBits(1) == 1;
+            ki.VK_TRACK_PREV = bs.GetBits(1) == 1;
+            ki.VK_PAUSE = bs.GetBits(1) == 1;
+            ki.VK_STILL_OFF = bs.GetBits(1) == 1;
+            ki.VK_SECONDARY_AUDIO_ENABLE_DISABLE = bs.GetBits(1) == 1;
+            ki.VK_SECONDARY_VIDEO_ENABLE_DISABLE = bs.GetBits(1) == 1;
+            ki.VK_PG_TEXTST_ENABLE_DISABLE = bs.GetBits(1) == 1;
             // The key table holds 11 flags and 21 reserved bits, which is 32 bits in total.
             var reserved1 = bs.GetBits(21);
             // The cursor is put back at the table start, so this parser leaves the stream position

@@ -162,7 +162,7 @@ namespace Muxer.TransportStream
 				// Only the exact uppercase "ON" and "OFF" are accepted.
 				if (v != "OFF" && v != "ON")
 					throw new System.Exception();
-				return v == "OFF" ? false : true;
+				return v != "OFF";
 			}
 			catch
 			{

@@ -133,7 +133,7 @@ namespace System.IO
             // With OPEN_ALWAYS or CREATE_ALWAYS an existing file still opens but sets error 183
             // (ERROR_ALREADY_EXISTS). It is tolerated for every mode. Any other nonzero last
             // error throws, even when the handle is valid.
-            if (((lastWin32Error > 0 && lastWin32Error != 183) || safeFileHandle.IsInvalid) ? true : false)
+            if ((lastWin32Error > 0 && lastWin32Error != 183) || safeFileHandle.IsInvalid)
             {
                 throw new Exception("CreateFile_Win32 open file error=" + lastWin32Error);
             }
@@ -167,7 +167,7 @@ namespace System.IO
             }
             SafeFileHandle safeFileHandle = Win32File.CreateFileW(Path, num2, dwShareMode, IntPtr.Zero, num, 128u, IntPtr.Zero);
             int lastWin32Error = Marshal.GetLastWin32Error();
-            if (((lastWin32Error > 0 && lastWin32Error != 183) || safeFileHandle.IsInvalid) ? true : false)
+            if ((lastWin32Error > 0 && lastWin32Error != 183) || safeFileHandle.IsInvalid)
             {
                 throw new Exception("CreateFile_Win32 open file error=" + lastWin32Error);
             }
@@ -200,7 +200,7 @@ namespace System.IO
             }
             SafeFileHandle safeFileHandle = Win32File.CreateFileW(Path, num2, num3, IntPtr.Zero, num, 128u, IntPtr.Zero);
             int lastWin32Error = Marshal.GetLastWin32Error();
-            if (((lastWin32Error > 0 && lastWin32Error != 183) || safeFileHandle.IsInvalid) ? true : false)
+            if ((lastWin32Error > 0 && lastWin32Error != 183) || safeFileHandle.IsInvalid)
             {
                 throw new Exception("CreateFile_Win32 open file error=" + lastWin32Error);
             }

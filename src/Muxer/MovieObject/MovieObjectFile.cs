@@ -126,7 +126,7 @@ namespace Muxer.MovieObject
             //version_number
             bw.WriteASCIIString(version_number);
             //ExtensionData_start_address
-            bw.ReserveAddress("uuCLj6FYDvC7Q2QKn1qL", 4);
+            bw.ReserveAddress("ExtensionData_start_address", 4);
             //reserved
             bw.FillByByte(0, 28);
 
@@ -170,7 +170,7 @@ namespace Muxer.MovieObject
         public void Mux(MyBitWriter bw)
         {
             //length
-            bw.ReserveSize("fff7mDM8ekfnLrZpiuwb", 4);
+            bw.ReserveSize("MovieObjects_length", 4);
 
             //reserved
             bw.FillByByte(0, 4);
@@ -186,7 +186,7 @@ namespace Muxer.MovieObject
                     i.Mux(bw);
                 }
 
-            bw.WriteSize("fff7mDM8ekfnLrZpiuwb");
+            bw.WriteSize("MovieObjects_length");
 
         }
     }

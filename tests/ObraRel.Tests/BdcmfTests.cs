@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ObraRel.Tests
 {
-    // Disc master package and image export (jobs 8 and 9) of the small disc folder in data/disc: index,
+    // Disc master package and image export of the small disc folder in data/disc: index,
     // movie objects, one playlist, one clip information file and its 32-packet stream.
     public class BdcmfTests : IDisposable
     {

@@ -10,8 +10,9 @@ using Xunit;
 
 namespace ObraRel.Tests
 {
-    // Jobs 4 and 8 from the program's own start: the form shown with its arguments, as Program.Main
-    // shows it after a granted licence; the form's start timer reads the arguments.
+    // Map files of one stream and the package export from the program's own start: the form shown
+    // with its arguments, as Program.Main shows it after a granted licence; the form's start timer
+    // reads the arguments.
     public class FormJobTests
     {
         static readonly string Code = (DateTime.Today.Month * DateTime.Today.Day * 769).ToString();

@@ -10,7 +10,7 @@ using Xunit;
 namespace ObraRel.Tests
 {
     /// <summary>
-    /// Job 5: the disc project built from the sample authoring DB (data/db), through the form's
+    /// The disc project built from the sample authoring DB (data/db), through the form's
     /// own steps, and the project model's fill, save/load and layout.
     /// </summary>
     public class ProjectTests : IDisposable

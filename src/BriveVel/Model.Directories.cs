@@ -51,56 +51,56 @@ namespace BriveVel
 
         // The BDMV folder and what it holds, as the file-system build and the layout name them.
 
-        private VirtualDirectory BQ0NaXaR0dd() { return BdmvDir; }
+        private VirtualDirectory GetBdmvDir() { return BdmvDir; }
 
-        private VirtualDirectory zlBNa5dLKMa() { return PlaylistDir; }
+        private VirtualDirectory GetPlaylistDir() { return PlaylistDir; }
 
-        private VirtualDirectory IxQNaR2kSTZ() { return ClipInfoDir; }
+        private VirtualDirectory GetClipInfoDir() { return ClipInfoDir; }
 
         // The stream folder; before setupDirectories has run it is looked up in the volume.
-        internal VirtualDirectory rj5NaBPJfL8()
+        internal VirtualDirectory GetStreamDir()
         {
             return StreamDir ?? Vv.GetDirectoryByPath("/" + Tr.BdmvDirName + "/" + Tr.StreamDirName);
         }
 
-        private VirtualDirectory MkZNab1tpTK() { return AuxDataDir; }
+        private VirtualDirectory GetAuxDataDir() { return AuxDataDir; }
 
-        private VirtualDirectory oO6Na7ZGZeO() { return FindOrCreateSubdirectory(Tr.BdjoDirName, BdmvDir); }
+        private VirtualDirectory GetBdjoDir() { return FindOrCreateSubdirectory(Tr.BdjoDirName, BdmvDir); }
 
-        private VirtualDirectory WYvNajjx5aM() { return FindOrCreateSubdirectory(Tr.JarDirName, BdmvDir); }
+        private VirtualDirectory GetJarDir() { return FindOrCreateSubdirectory(Tr.JarDirName, BdmvDir); }
 
-        private VirtualDirectory m1aNANAUOXn() { return FindOrCreateSubdirectory(Tr.MetaDirName, BdmvDir); }
+        private VirtualDirectory GetMetaDir() { return FindOrCreateSubdirectory(Tr.MetaDirName, BdmvDir); }
 
-        private VirtualDirectory OtLNA1RrtOq() { return BdmvBackupDir; }
+        private VirtualDirectory GetBackupDir() { return BdmvBackupDir; }
 
-        private VirtualDirectory OVfNAKHvjRc() { return FindOrCreateSubdirectory(Tr.PlaylistDirName, BdmvBackupDir); }
+        private VirtualDirectory GetBackupPlaylistDir() { return FindOrCreateSubdirectory(Tr.PlaylistDirName, BdmvBackupDir); }
 
-        private VirtualDirectory MquNAxRs8mR() { return FindOrCreateSubdirectory(Tr.ClipInfoDirName, BdmvBackupDir); }
+        private VirtualDirectory GetBackupClipInfoDir() { return FindOrCreateSubdirectory(Tr.ClipInfoDirName, BdmvBackupDir); }
 
-        private VirtualDirectory Bn0NA26rx8w() { return FindOrCreateSubdirectory(Tr.BdjoDirName, BdmvBackupDir); }
+        private VirtualDirectory GetBackupBdjoDir() { return FindOrCreateSubdirectory(Tr.BdjoDirName, BdmvBackupDir); }
 
         // The backup of the JAR folder, present only when the disc has one.
-        private VirtualDirectory bhtNAnf74qd() { return createEntry(Tr.JarDirName, BdmvBackupDir); }
+        private VirtualDirectory GetBackupJarDir() { return createEntry(Tr.JarDirName, BdmvBackupDir); }
 
         // The interleaved stream folder under the stream folder, present only on a 3D disc.
-        private VirtualDirectory DnYNa00HEDE() { return createEntry(Tr.SsifDirName, StreamDir); }
+        private VirtualDirectory GetSsifDir() { return createEntry(Tr.SsifDirName, StreamDir); }
 
         // The certificate folder; before setupDirectories has run it is looked up in the volume.
-        private VirtualDirectory iLWNAPfIY0G()
+        private VirtualDirectory GetCertificateDir()
         {
             return CertificateDir ?? Vv.GetDirectoryByPath("/" + Tr.CertificateDirName);
         }
 
-        private VirtualDirectory jloNAOyYdAm() { return CertificateBackupDir; }
+        private VirtualDirectory GetCertificateBackupDir() { return CertificateBackupDir; }
 
-        private VirtualDirectory YWCNAEdrPEF() { return AacsDirectory; }
+        private VirtualDirectory GetAacsDir() { return AacsDirectory; }
 
-        private VirtualDirectory XZJNACcMLVa() { return AacsDuplicateDirectory; }
+        private VirtualDirectory GetAacsDuplicateDir() { return AacsDuplicateDirectory; }
 
         // The folders whose stream files back the clips: the stream folder, and the interleaved one.
         private VirtualDirectory VirtualSourceVolume { get { return StreamDir; } }
 
-        private VirtualDirectory SourceVirtualVolume { get { return DnYNa00HEDE(); } }
+        private VirtualDirectory SourceVirtualVolume { get { return GetSsifDir(); } }
 
         private VirtualDirectory createRootDirectory(string name)
         {

@@ -15,15 +15,15 @@ namespace BriveVel
 		{
 			// This must run before anything else here is looked up.
 			setupDirectories(option);
-			VirtualFile cdromLibFile = BQ0NaXaR0dd().FindChild("CDROM.lib") as VirtualFile;
-			// Both files must already be present under BQ0NaXaR0dd before children are set,
+			VirtualFile cdromLibFile = GetBdmvDir().FindChild("CDROM.lib") as VirtualFile;
+			// Both files must already be present under GetBdmvDir before children are set,
 			// because they are added as children and mirrored later.
 			if (cdromLibFile == null)
 			{
 				throw new ReportableException("CDROM.lib was not found. iTeleVideo is required for this installation.");
 			}
 
-			VirtualFile ncoBinFile = BQ0NaXaR0dd().FindChild("NCO.BIN") as VirtualFile;
+			VirtualFile ncoBinFile = GetBdmvDir().FindChild("NCO.BIN") as VirtualFile;
 			if (ncoBinFile == null)
 			{
 				throw new ReportableException("NCO.bin was not found. iTeleVideo is required for this installation.");
@@ -33,28 +33,28 @@ namespace BriveVel
 			children.Add(cdromLibFile);
 			children.Add(ncoBinFile);
 
-			children.Add(zlBNa5dLKMa());
-			children.Add(IxQNaR2kSTZ());
-			children.Add(rj5NaBPJfL8());
+			children.Add(GetPlaylistDir());
+			children.Add(GetClipInfoDir());
+			children.Add(GetStreamDir());
 
-			children.Add(MkZNab1tpTK());
-			children.Add(oO6Na7ZGZeO());
-			children.Add(WYvNajjx5aM());
-			children.Add(m1aNANAUOXn());
-			children.Add(OtLNA1RrtOq());
+			children.Add(GetAuxDataDir());
+			children.Add(GetBdjoDir());
+			children.Add(GetJarDir());
+			children.Add(GetMetaDir());
+			children.Add(GetBackupDir());
 
-			// The two library files and the eight directories are placed under BQ0NaXaR0dd in this
+			// The two library files and the eight directories are placed under GetBdmvDir in this
 			// order.
-			KtyNn9qhGZt(BQ0NaXaR0dd(), children);
-			biiNnUpyh3P(zlBNa5dLKMa(), "VIDEO_TS");
-			biiNnUpyh3P(IxQNaR2kSTZ(), "ADV_OBJ");
-			if (DnYNa00HEDE() != null)
+			KtyNn9qhGZt(GetBdmvDir(), children);
+			biiNnUpyh3P(GetPlaylistDir(), "VIDEO_TS");
+			biiNnUpyh3P(GetClipInfoDir(), "ADV_OBJ");
+			if (GetSsifDir() != null)
 			{
 				xjiNncGqq89(true);
-				biiNnUpyh3P(DnYNa00HEDE(), "BDMV\\STREAM");
+				biiNnUpyh3P(GetSsifDir(), "BDMV\\STREAM");
 			}
 
-			foreach (VirtualChild baseChild in rj5NaBPJfL8().Children)
+			foreach (VirtualChild baseChild in GetStreamDir().Children)
 			{
 				VirtualFile baseFile = baseChild as VirtualFile;
 				VirtualDirectory baseDirectory = baseChild as VirtualDirectory;
@@ -77,8 +77,8 @@ namespace BriveVel
 				}
 				else if (baseDirectory != null)
 				{
-					// The only directory allowed here is the one DnYNa00HEDE returns.
-					if (baseDirectory != DnYNa00HEDE())
+					// The only directory allowed here is the one GetSsifDir returns.
+					if (baseDirectory != GetSsifDir())
 					{
 						throw new ReportableException("A directory other than BDMV\\BACKUP was placed in the backup directory.", baseDirectory.Name);
 					}
@@ -87,12 +87,12 @@ namespace BriveVel
 
 			setupMissingClips();
 
-			if (DnYNa00HEDE() != null)
+			if (GetSsifDir() != null)
 			{
-				// Every stream in DnYNa00HEDE must appear as a key in clipPairs. A stream missing
+				// Every stream in GetSsifDir must appear as a key in clipPairs. A stream missing
 				// from the keys means there is no angle partner for it.
 				ReadOnlyDictionary<int, int> clipPairs = createAacsSubpathRefs();
-				VirtualDirectoryChildren streamChildren = DnYNa00HEDE().Children;
+				VirtualDirectoryChildren streamChildren = GetSsifDir().Children;
 				for (int i = 0; i < streamChildren.Count; i++)
 				{
 					VirtualSourceFile oldStream = streamChildren[i] as VirtualSourceFile;
@@ -130,7 +130,7 @@ namespace BriveVel
 			}
 
 			{
-				VirtualDirectoryChildren streamChildren = rj5NaBPJfL8().Children;
+				VirtualDirectoryChildren streamChildren = GetStreamDir().Children;
 				for (int i = 0; i < streamChildren.Count; i++)
 				{
 					VirtualSourceFile oldStream = streamChildren[i] as VirtualSourceFile;
@@ -154,15 +154,15 @@ namespace BriveVel
 					}
 				}
 
-				// Every file under rj5NaBPJfL8 must have a renamed counterpart under ADV_OBJ, and
+				// Every file under GetStreamDir must have a renamed counterpart under ADV_OBJ, and
 				// the next loop checks the reverse. Together they require a one-to-one match
 				// between the two sets.
-				foreach (VirtualChild child in rj5NaBPJfL8().Children)
+				foreach (VirtualChild child in GetStreamDir().Children)
 				{
 					if (child is VirtualFile)
 					{
 						string archiveNewName = Blb.ToPrefix(Blb.ParsePrefix(child.Name), "ADV_OBJ");
-						if (!(IxQNaR2kSTZ().FindChild(archiveNewName) is VirtualFile))
+						if (!(GetClipInfoDir().FindChild(archiveNewName) is VirtualFile))
 						{
 							throw new ReportableException("A BDMV-archived file was left out of BDMV", archiveNewName, child.Name);
 						}
@@ -171,41 +171,41 @@ namespace BriveVel
 
 				// The foreach casts each child to VirtualFile, so a directory in this collection
 				// throws an InvalidCastException.
-				foreach (VirtualFile archiveFile in IxQNaR2kSTZ().Children)
+				foreach (VirtualFile archiveFile in GetClipInfoDir().Children)
 				{
 					if (archiveFile != null)
 					{
 						string bdmvNewName = Blb.ToPrefix(Blb.ParsePrefix(archiveFile.Name), "BDMV\\BACKUP");
-						if (!(rj5NaBPJfL8().FindChild(bdmvNewName) is VirtualFile))
+						if (!(GetStreamDir().FindChild(bdmvNewName) is VirtualFile))
 						{
 							throw new ReportableException("A backedup BDMV file was not in BDMV", bdmvNewName, archiveFile.Name);
 						}
 					}
 				}
 
-				MirrorFile(cdromLibFile, OtLNA1RrtOq());
-				MirrorFile(ncoBinFile, OtLNA1RrtOq());
+				MirrorFile(cdromLibFile, GetBackupDir());
+				MirrorFile(ncoBinFile, GetBackupDir());
 
-				MirrorDirectory(zlBNa5dLKMa(), OVfNAKHvjRc());
-				MirrorDirectory(IxQNaR2kSTZ(), MquNAxRs8mR());
-				MirrorDirectory(oO6Na7ZGZeO(), Bn0NA26rx8w());
-				// bhtNAnf74qd gets an empty child list before the WYvNajjx5aM contents are
+				MirrorDirectory(GetPlaylistDir(), GetBackupPlaylistDir());
+				MirrorDirectory(GetClipInfoDir(), GetBackupClipInfoDir());
+				MirrorDirectory(GetBdjoDir(), GetBackupBdjoDir());
+				// GetBackupJarDir gets an empty child list before the GetJarDir contents are
 				// mirrored into it.
-				if (bhtNAnf74qd() != null)
+				if (GetBackupJarDir() != null)
 				{
-					KtyNn9qhGZt(bhtNAnf74qd(), new Collection<VirtualChild>());
+					KtyNn9qhGZt(GetBackupJarDir(), new Collection<VirtualChild>());
 				}
 
-				if (bhtNAnf74qd() != null)
+				if (GetBackupJarDir() != null)
 				{
-					MirrorDirectory(WYvNajjx5aM(), bhtNAnf74qd());
+					MirrorDirectory(GetJarDir(), GetBackupJarDir());
 				}
-				// A missing MLV.HTL is created as a promise file in the bhtNAnf74qd step. An
+				// A missing MLV.HTL is created as a promise file in the GetBackupJarDir step. An
 				// existing entry that is not a file is rejected.
-				VirtualChild htlFile = iLWNAPfIY0G().FindChild("MLV.HTL");
+				VirtualChild htlFile = GetCertificateDir().FindChild("MLV.HTL");
 				if (htlFile == null)
 				{
-					htlFile = VirtualPromiseFile.CreateIn("MLV.HTL", iLWNAPfIY0G(), new BDCertificateDataPromiser());
+					htlFile = VirtualPromiseFile.CreateIn("MLV.HTL", GetCertificateDir(), new BDCertificateDataPromiser());
 				}
 				else if (!(htlFile is VirtualFile))
 				{
@@ -213,12 +213,12 @@ namespace BriveVel
 				}
 
 				// MLV.HTL must exist before this point so that it is mirrored along with the rest.
-				MirrorDirectory(iLWNAPfIY0G(), jloNAOyYdAm());
+				MirrorDirectory(GetCertificateDir(), GetCertificateBackupDir());
 
 				Collection<VirtualChild> aacsChildren = new Collection<VirtualChild>();
-				aacsChildren.Add(XZJNACcMLVa());
-				// After this call, YWCNAEdrPEF holds XZJNACcMLVa as its only child.
-				KtyNn9qhGZt(YWCNAEdrPEF(), aacsChildren);
+				aacsChildren.Add(GetAacsDuplicateDir());
+				// After this call, GetAacsDir holds GetAacsDuplicateDir as its only child.
+				KtyNn9qhGZt(GetAacsDir(), aacsChildren);
 			}
 		}
 
@@ -275,38 +275,38 @@ namespace BriveVel
 				groupChildren.Insert(1, start1);
 				groupChildren.Insert(2, end);
 
-				VirtualFile cdromLibFile = BQ0NaXaR0dd().FindChild("CDROM.lib") as VirtualFile;
-				VirtualFile ncoBinFile = BQ0NaXaR0dd().FindChild("NCO.BIN") as VirtualFile;
+				VirtualFile cdromLibFile = GetBdmvDir().FindChild("CDROM.lib") as VirtualFile;
+				VirtualFile ncoBinFile = GetBdmvDir().FindChild("NCO.BIN") as VirtualFile;
 
 				AddUnique(cdromLibFile, groupChildren);
 				AddUnique(ncoBinFile, groupChildren);
-				AddFiles(zlBNa5dLKMa(), groupChildren);
-				AddFiles(IxQNaR2kSTZ(), groupChildren);
-				AddUnique(MkZNab1tpTK(), groupChildren);
-				AddUnique(m1aNANAUOXn(), groupChildren);
+				AddFiles(GetPlaylistDir(), groupChildren);
+				AddFiles(GetClipInfoDir(), groupChildren);
+				AddUnique(GetAuxDataDir(), groupChildren);
+				AddUnique(GetMetaDir(), groupChildren);
 
 				foreach (ReadOnlyCollection<int> subpathsClips in CX4NP9Y6xy3)
 				{
 					AddUnique(aggregateSourceExtents(subpathsClips), groupChildren);
 				}
 
-				// Files from DnYNa00HEDE are added only when teBNn4FXd6a returns true.
+				// Files from GetSsifDir are added only when teBNn4FXd6a returns true.
 				if (teBNn4FXd6a())
 				{
-					AddStreamFiles(DnYNa00HEDE(), groupChildren);
+					AddStreamFiles(GetSsifDir(), groupChildren);
 				}
 
-				AddStreamFiles(rj5NaBPJfL8(), groupChildren);
-				AddUnique(oO6Na7ZGZeO(), groupChildren);
-				AddUnique(WYvNajjx5aM(), groupChildren);
-				AddUnique(OtLNA1RrtOq(), groupChildren);
+				AddStreamFiles(GetStreamDir(), groupChildren);
+				AddUnique(GetBdjoDir(), groupChildren);
+				AddUnique(GetJarDir(), groupChildren);
+				AddUnique(GetBackupDir(), groupChildren);
 			}
 
-			// Remaining top-level children go last. BQ0NaXaR0dd and YWCNAEdrPEF are skipped, and
-			// iLWNAPfIY0G is skipped here and then added after them when kDANnwiMFlA is false.
+			// Remaining top-level children go last. GetBdmvDir and GetAacsDir are skipped, and
+			// GetCertificateDir is skipped here and then added after them when kDANnwiMFlA is false.
 			foreach (VirtualChild baseChild in Vv.RootDirectory.Children)
 			{
-				if (baseChild != BQ0NaXaR0dd() && baseChild != iLWNAPfIY0G() && baseChild != YWCNAEdrPEF())
+				if (baseChild != GetBdmvDir() && baseChild != GetCertificateDir() && baseChild != GetAacsDir())
 				{
 					AddUnique(baseChild, groupChildren);
 				}
@@ -314,7 +314,7 @@ namespace BriveVel
 
 			if (!NoAacs)
 			{
-				AddUnique(iLWNAPfIY0G(), groupChildren);
+				AddUnique(GetCertificateDir(), groupChildren);
 			}
 		}
 
@@ -366,9 +366,9 @@ namespace BriveVel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal static AacsContentCertificate Create(Model model, BDCounts counts, uint number)
 			{
-				VirtualFile pmsn = model.YWCNAEdrPEF().FindChild("PMSN.HTL") as VirtualFile;
-				VirtualFile fidn = model.YWCNAEdrPEF().FindChild("FIDN.HTL") as VirtualFile;
-				VirtualFile mlbc = model.iLWNAPfIY0G().FindChild("MLV.HTL") as VirtualFile;
+				VirtualFile pmsn = model.GetAacsDir().FindChild("PMSN.HTL") as VirtualFile;
+				VirtualFile fidn = model.GetAacsDir().FindChild("FIDN.HTL") as VirtualFile;
+				VirtualFile mlbc = model.GetCertificateDir().FindChild("MLV.HTL") as VirtualFile;
 
 				byte[] pmsnHash = Model.Hash(pmsn.ReadAllBytes());
 				byte[] fidnHash = Model.Hash(fidn.ReadAllBytes());
@@ -447,9 +447,9 @@ namespace BriveVel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal static AacsContentCertificate2 Create(Model model, BDCounts counts, uint number)
 			{
-				VirtualFile fidn = model.YWCNAEdrPEF().FindChild("FIDN.HTL") as VirtualFile;
+				VirtualFile fidn = model.GetAacsDir().FindChild("FIDN.HTL") as VirtualFile;
 				// A null mlbc is allowed and leads to a null hash.
-				VirtualFile mlbc = model.iLWNAPfIY0G().FindChild("MLV.HTL") as VirtualFile;  //Might be null, but no error is thrown for inability to read
+				VirtualFile mlbc = model.GetCertificateDir().FindChild("MLV.HTL") as VirtualFile;  //Might be null, but no error is thrown for inability to read
 
 				byte[] fidnHash = Model.Hash2(fidn.ReadAllBytes());
 				byte[] mlbcHash = (mlbc != null) ? Model.Hash2(mlbc.ReadAllBytes()) : null;

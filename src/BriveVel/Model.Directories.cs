@@ -126,7 +126,7 @@ namespace BriveVel
          * Sets the folder's children to exactly the given list, in its order; every child the
          * folder already holds must be in the list.
          */
-        private void KtyNn9qhGZt(VirtualDirectory directory, Collection<VirtualChild> children)
+        private void SetChildren(VirtualDirectory directory, Collection<VirtualChild> children)
         {
             AllChildrenAccounted(directory, children);
             directory.Children.Clear();
@@ -137,19 +137,19 @@ namespace BriveVel
         }
 
         // A file whose name is a clip-style number with the given type.
-        private bool BALNnMMBDx1(VirtualFile file, string type)
+        private bool IsClipStyleFile(VirtualFile file, string type)
         {
             string fileType;
             return Blb.ParsePrefix(file.Name, out fileType) >= 0 && string.Equals(fileType, type, StringComparison.OrdinalIgnoreCase);
         }
 
-        // Every file of the folder must be named as BALNnMMBDx1 accepts.
-        private void biiNnUpyh3P(VirtualDirectory directory, string type)
+        // Every file of the folder must be named as IsClipStyleFile accepts.
+        private void CheckFilesOfType(VirtualDirectory directory, string type)
         {
             foreach (VirtualChild child in directory.Children)
             {
                 VirtualFile file = child as VirtualFile;
-                if (file != null && !BALNnMMBDx1(file, type))
+                if (file != null && !IsClipStyleFile(file, type))
                 {
                     throw new ReportableException("A file of another type was placed in the directory.", directory.Path, file.Name);
                 }
@@ -159,15 +159,15 @@ namespace BriveVel
         // Whether the interleaved stream folder is laid out with the other stream files.
         private bool hasInterleavedStreams;
 
-        private void xjiNncGqq89(bool value) { hasInterleavedStreams = value; }
+        private void SetHasInterleavedStreams(bool value) { hasInterleavedStreams = value; }
 
-        private bool teBNn4FXd6a() { return hasInterleavedStreams; }
+        private bool HasInterleavedStreams() { return hasInterleavedStreams; }
 
         // The clip refs of each multi-clip main movie play item, and all of them together
         // (setupMissingClips).
-        private ReadOnlyCollection<ReadOnlyCollection<int>> CX4NP9Y6xy3 = new ReadOnlyCollection<ReadOnlyCollection<int>>(new ReadOnlyCollection<int>[0]);
+        private ReadOnlyCollection<ReadOnlyCollection<int>> multiClipItemClipRefs = new ReadOnlyCollection<ReadOnlyCollection<int>>(new ReadOnlyCollection<int>[0]);
 
-        private ReadOnlyCollection<int> eXBNPr1jdVp = new ReadOnlyCollection<int>(new int[0]);
+        private ReadOnlyCollection<int> allMultiClipRefs = new ReadOnlyCollection<int>(new int[0]);
 
         // The whole disc is one CPS unit.
         internal int CpsUnitCount

@@ -45,13 +45,13 @@ namespace BriveVel
 
 			// The two library files and the eight directories are placed under GetBdmvDir in this
 			// order.
-			KtyNn9qhGZt(GetBdmvDir(), children);
-			biiNnUpyh3P(GetPlaylistDir(), "VIDEO_TS");
-			biiNnUpyh3P(GetClipInfoDir(), "ADV_OBJ");
+			SetChildren(GetBdmvDir(), children);
+			CheckFilesOfType(GetPlaylistDir(), "VIDEO_TS");
+			CheckFilesOfType(GetClipInfoDir(), "ADV_OBJ");
 			if (GetSsifDir() != null)
 			{
-				xjiNncGqq89(true);
-				biiNnUpyh3P(GetSsifDir(), "BDMV\\STREAM");
+				SetHasInterleavedStreams(true);
+				CheckFilesOfType(GetSsifDir(), "BDMV\\STREAM");
 			}
 
 			foreach (VirtualChild baseChild in GetStreamDir().Children)
@@ -63,7 +63,7 @@ namespace BriveVel
 					// Only files accepted as backup files may sit directly in this directory, and
 					// every one of their extents must have a sector count divisible by 3. The
 					// reported index is one-based.
-					if (!BALNnMMBDx1(baseFile, "BDMV\\BACKUP"))
+					if (!IsClipStyleFile(baseFile, "BDMV\\BACKUP"))
 					{
 						throw new ReportableException("A non-backup file was placed in the backup directory.");
 					}
@@ -145,8 +145,8 @@ namespace BriveVel
 						}
 
 						int streamNumber = Blb.ParsePrefix(source.Name);
-						// Stream numbers listed in eXBNPr1jdVp get Mono. All others get Stereo.
-						VirtualStreamFile.StreamFileType type = (eXBNPr1jdVp.Contains(streamNumber)) ? VirtualStreamFile.StreamFileType.SegmentedMono : VirtualStreamFile.StreamFileType.Stereo;
+						// Stream numbers listed in allMultiClipRefs get Mono. All others get Stereo.
+						VirtualStreamFile.StreamFileType type = (allMultiClipRefs.Contains(streamNumber)) ? VirtualStreamFile.StreamFileType.SegmentedMono : VirtualStreamFile.StreamFileType.Stereo;
 
 						VirtualStreamFile newStream = VirtualStreamFile.Create(source, type, oldStream.Volume);
 						newStream.ResetSegments();
@@ -193,7 +193,7 @@ namespace BriveVel
 				// mirrored into it.
 				if (GetBackupJarDir() != null)
 				{
-					KtyNn9qhGZt(GetBackupJarDir(), new Collection<VirtualChild>());
+					SetChildren(GetBackupJarDir(), new Collection<VirtualChild>());
 				}
 
 				if (GetBackupJarDir() != null)
@@ -218,7 +218,7 @@ namespace BriveVel
 				Collection<VirtualChild> aacsChildren = new Collection<VirtualChild>();
 				aacsChildren.Add(GetAacsDuplicateDir());
 				// After this call, GetAacsDir holds GetAacsDuplicateDir as its only child.
-				KtyNn9qhGZt(GetAacsDir(), aacsChildren);
+				SetChildren(GetAacsDir(), aacsChildren);
 			}
 		}
 
@@ -285,13 +285,13 @@ namespace BriveVel
 				AddUnique(GetAuxDataDir(), groupChildren);
 				AddUnique(GetMetaDir(), groupChildren);
 
-				foreach (ReadOnlyCollection<int> subpathsClips in CX4NP9Y6xy3)
+				foreach (ReadOnlyCollection<int> subpathsClips in multiClipItemClipRefs)
 				{
 					AddUnique(aggregateSourceExtents(subpathsClips), groupChildren);
 				}
 
-				// Files from GetSsifDir are added only when teBNn4FXd6a returns true.
-				if (teBNn4FXd6a())
+				// Files from GetSsifDir are added only when HasInterleavedStreams returns true.
+				if (HasInterleavedStreams())
 				{
 					AddStreamFiles(GetSsifDir(), groupChildren);
 				}
@@ -321,14 +321,14 @@ namespace BriveVel
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void AddStreamFiles(VirtualDirectory directory, Collection<VirtualNode> nodes)
 		{
-			// Sorting by name gives a fixed order. Stream numbers listed in eXBNPr1jdVp are left
+			// Sorting by name gives a fixed order. Stream numbers listed in allMultiClipRefs are left
 			// out.
 			foreach (VirtualChild child in directory.Children.OrderBy(c => c.Name))
 			{
 				if (child is VirtualFile)
 				{
 					int streamNumber = Blb.ParsePrefix(child.Name);
-					if (!eXBNPr1jdVp.Contains(streamNumber))
+					if (!allMultiClipRefs.Contains(streamNumber))
 					{
 						AddUnique(child, nodes);
 					}

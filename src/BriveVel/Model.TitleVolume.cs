@@ -120,8 +120,8 @@ namespace BriveVel {
             }
             // Both results are read-only snapshots: the groups of clip refs, and the flat list of
             // every clip ref they use.
-            this.CX4NP9Y6xy3 = new ReadOnlyCollection<ReadOnlyCollection<int>>(missing_cross_refs);
-            this.eXBNPr1jdVp = new ReadOnlyCollection<int>(used_clip_refs);
+            this.multiClipItemClipRefs = new ReadOnlyCollection<ReadOnlyCollection<int>>(missing_cross_refs);
+            this.allMultiClipRefs = new ReadOnlyCollection<int>(used_clip_refs);
             #endregion Locals
         }
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -380,7 +380,7 @@ namespace BriveVel
                     Model.BdcmfPromiser bdcPromiser = fileVPP.target as Model.BdcmfPromiser;
 
                     //summarize
-                    maxProgress += bdcPromiser.C9NZ3pGudeC();
+                    maxProgress += bdcPromiser.GetLength();
                 }
                 currentProgress = new ReportableProgress(maxProgress, progressCallback);
 
@@ -442,7 +442,7 @@ namespace BriveVel
                         }
 
                         //note here is the only place it should truncate long to int.
-                        ulong length64 = bdcPromiser.C9NZ3pGudeC();
+                        ulong length64 = bdcPromiser.GetLength();
                         // GetBytes yields a single array, so lengths above int.MaxValue are
                         // refused before the uint cast.
                         if (length64 > int.MaxValue)

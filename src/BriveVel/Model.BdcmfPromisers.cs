@@ -329,7 +329,7 @@ namespace BriveVel
                 return (model.Vv.VolumeBreak.GetDisplayStart() - model.Vv.LayerBreak.GetDisplayStart());
             }
 
-            public ulong Size { get { return C9NZ3pGudeC(); } }
+            public ulong Size { get { return GetLength(); } }
 
             /// <summary>
             /// The package XML lists the bridge files (the disc image and its user control data)
@@ -342,7 +342,7 @@ namespace BriveVel
 
             internal ulong GetSophiaSize()
             {
-                return C9NZ3pGudeC();
+                return GetLength();
             }
 
             /// <summary>
@@ -371,7 +371,7 @@ namespace BriveVel
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             [SpecialName]
-            public ulong C9NZ3pGudeC()
+            public ulong GetLength()
             {
                 return length;
             }

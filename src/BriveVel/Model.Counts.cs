@@ -31,9 +31,9 @@ namespace BriveVel
 
         partial class BDCounts
         {
-            private Collection<VirtualFile> QyuNYb1e7UY;
+            private Collection<VirtualFile> fileList;
 
-            private ReadOnlyCollection<VirtualFile> VlXNYwZNDFZ;
+            private ReadOnlyCollection<VirtualFile> readOnlyFileList;
 
             // Segments and sectors of the files outside and inside the dotted area.
             internal uint NoDotCount { get; private set; }
@@ -58,8 +58,8 @@ namespace BriveVel
 
             protected ReadOnlyCollection<VirtualFile> Files
             {
-                get { return VlXNYwZNDFZ; }
-                private set { VlXNYwZNDFZ = value; }
+                get { return readOnlyFileList; }
+                private set { readOnlyFileList = value; }
             }
 
             /// <summary>
@@ -72,8 +72,8 @@ namespace BriveVel
                 this.NoDots = new ReadOnlyCollection<VirtualSegment>(segments);
                 this.otherSegments = new Collection<VirtualSegment>();
                 this.Dots = new ReadOnlyCollection<VirtualSegment>(otherSegments);
-                this.QyuNYb1e7UY = new Collection<VirtualFile>();
-                this.Files = new ReadOnlyCollection<VirtualFile>(QyuNYb1e7UY);
+                this.fileList = new Collection<VirtualFile>();
+                this.Files = new ReadOnlyCollection<VirtualFile>(fileList);
 
                 // With Minimal the read-only lists stay empty and the counters keep their
                 // defaults.
@@ -108,7 +108,7 @@ namespace BriveVel
                 {
                     VirtualFile b = a.Key;
 
-                    QyuNYb1e7UY.Add(b);
+                    fileList.Add(b);
                 }
 
                 foreach (var c in Files)

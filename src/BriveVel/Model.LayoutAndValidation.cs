@@ -17,7 +17,7 @@ namespace BriveVel
 {
     internal partial class Model
     {
-        private BlbObjects.BlbContent Pr5NAB1DyEc;
+        private BlbObjects.BlbContent content;
         private VirtualDirectory nD0NAqbYd0I;
         private VirtualDirectory vMnNAGWIyTq;
         private VirtualDirectory QlBNA0aKEFO;
@@ -34,13 +34,13 @@ namespace BriveVel
         private VirtualDirectory c7hNPJVJWg6;
         private VirtualDirectory pQxNPNWu8L6;
         private VirtualDirectory j5fNPZNiqJq;
-        private VirtualDirectory fMoNPuaAwJu;
-        private VirtualDirectory NTONP1euv07;
+        private VirtualDirectory aacsDirectory;
+        private VirtualDirectory aacsDuplicateDirectory;
 
         internal BlbObjects.BlbContent Content
         {
-            get { return Pr5NAB1DyEc; }
-            private set { Pr5NAB1DyEc = value; }
+            get { return content; }
+            private set { content = value; }
         }
 
         internal VirtualDirectory Directory01
@@ -143,16 +143,16 @@ namespace BriveVel
         */
         internal VirtualDirectory AacsDirectory
         {
-            get { return fMoNPuaAwJu; }
-            private set { fMoNPuaAwJu = value; }
+            get { return aacsDirectory; }
+            private set { aacsDirectory = value; }
         }
 
         /** Directory that holds the mirrors of the copy-protection files.
         */
         internal VirtualDirectory AacsDuplicateDirectory
         {
-            get { return NTONP1euv07; }
-            private set { NTONP1euv07 = value; }
+            get { return aacsDuplicateDirectory; }
+            private set { aacsDuplicateDirectory = value; }
         }
 
         private void ValidateDiscInfo()

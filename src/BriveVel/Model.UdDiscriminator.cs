@@ -20,8 +20,7 @@ namespace BriveVel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal void SetUdDiscriminator(string code)
 			{
-				bool length = code.Length != 40;
-				if (length)
+				if (code.Length != 40)
 				{
 					throw new ArgumentException("バウチキャップのコードは40文字です");
 				}
@@ -31,16 +30,14 @@ namespace BriveVel
 				{
 					// The byte 47 is '/'. Any other byte resets the count, so only the first
 					// unbroken run of 40 slashes is used.
-					bool flag = array[i] != 47;
-					if (flag)
+					if (array[i] != 47)
 					{
 						num = 0;
 					}
 					else
 					{
 						num++;
-						bool flag2 = num >= 40;
-						if (flag2)
+						if (num >= 40)
 						{
 							for (int j = 0; j < 40; j++)
 							{
@@ -49,7 +46,7 @@ namespace BriveVel
 								// so only the low byte is kept.
 								array[i + 1 - 40 + j] = (byte)code[j];
 							}
-							this.SetShaCalculationLimit((Model.Hash1String(this.GetData())));
+							this.SetShaCalculationLimit(Model.Hash1String(this.GetData()));
 							return;
 						}
 					}

@@ -21,8 +21,8 @@ namespace BriveVel
             [MethodImpl(MethodImplOptions.NoInlining)]
             internal void SetUdDiscriminator(string hash)
             {
-                // A null hash fails here with NullReferenceException rather than
-                // ArgumentException.
+                // The length is read before any other check, so a null hash throws
+                // NullReferenceException.
                 if (hash.Length != 40)
                 {
                     throw new ArgumentException("The hash must be 40 characters long.");
@@ -48,8 +48,7 @@ namespace BriveVel
                             // 139 the hash goes into bytes 100 to 139.
                             for (var j = 0; j < 40; j++)
                             {
-                                // Each char is cast straight to a byte, so characters above 255
-                                // lose their high bits. Only single-byte hash text round-trips.
+                                // Each char is cast straight to a byte, which keeps its low 8 bits.
                                 data[i + 1 - 40 + j] = (byte)hash[j];
                             }
                             // Runs only after the data has been patched, and only once, because

@@ -259,7 +259,7 @@ namespace BriveVel
 		private void ArrangeGroups(ReadOnlyCollection<VirtualNode> nodes = null)
 		{
 			VirtualGroupChildren groupChildren = Vv.RootGroup.Children;
-			// When kDANnwiMFlA is true, none of the three fixed groups or the layer placements are
+			// When NoAacs is true, none of the three fixed groups or the layer placements are
 			// added.
 			if (!NoAacs)
 			{
@@ -302,8 +302,8 @@ namespace BriveVel
 				AddUnique(GetBackupDir(), groupChildren);
 			}
 
-			// Remaining top-level children go last. GetBdmvDir and GetAacsDir are skipped, and
-			// GetCertificateDir is skipped here and then added after them when kDANnwiMFlA is false.
+			// Remaining top-level children go last, except the BDMV, certificate and AACS folders.
+			// When NoAacs is false, the certificate folder is added after them.
 			foreach (VirtualChild baseChild in Vv.RootDirectory.Children)
 			{
 				if (baseChild != GetBdmvDir() && baseChild != GetCertificateDir() && baseChild != GetAacsDir())

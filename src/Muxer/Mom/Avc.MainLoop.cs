@@ -9,17 +9,17 @@ namespace Muxer.Mom
         private partial class video_sequence
         {
             // Stream facts the main loop keeps between groups.
-            public long yANMzNPB41, zXDMjxgYtY;
-            public int Nv3UOws6Ao, Va0UJIeq3u, orHU1rS43J, XO7UPGtRCd, ziEUkxh00p;
-            public bool bpxUcceO4R, gCxUSjy6kv, fw7U5n2mk8, VcqUgKmy3Z, t7hUHtXBvI, M3BUNPYb4S = true, atuM4F698I = true, FqLUumvtjc = true, M3iUrSVocc;
-            public bool eq0UKFQOkF, tyFUVBvjdg, S7RUtfTnnV, wQCUxnm2H3, BqvUm6jmZO, hv0UohoCYH, vhiUpHdilX, MFNUfig6iw;
-            public bool BXBUFFAryO = true, YUEULfqQJ2 = true, PleU9pPCUf = true, c0GU6WTYV4 = true, lxPUEaBiUO = true;
-            public ulong YXFUdfBv92, bE9UXOLWGe, GYWUyVvdcM, zggUB5mW9R, x05Uqdn6d0, soRUGl7aMu, AFLU0nAaQh, RaRUUnYM0P, HtaUeK8F3R;
-            public ulong[] PwZUIMSLEL = new ulong[0];
-            public uint tojU8OwE1y, uMrU2j97wa;
-            public byte mX9UQj4hTE, K03Ua6A3wE, ATDUYtse5E, TJ1UMRk1Wy;
-            public ushort VeYURgWmUm, JvUUsIAXc9;
-            public double pkrUTuGvVc;
+            public long gop_count, frame_count;
+            public int max_frames_in_gop, video_format, aspect_ratio, video_width, video_height;
+            public bool video_format_detected, frame_mbs_only_flag, mb_adaptive_frame_field_flag, frame_cropping_flag, progressive, video_format_correct = true, atuM4F698I = true, frame_rate_correct = true, entropy_coding_mode_flag;
+            public bool constraint_set0_flag, constraint_set1_flag, constraint_set2_flag, constraint_set3_flag, timing_info_present_flag, fixed_frame_rate_flag, colour_description_present_flag, MFNUfig6iw;
+            public bool bit_rate_correct = true, cpb_size_correct = true, aspect_ratio_correct = true, gop_length_correct = true, b_frames_correct = true;
+            public ulong chroma_format_idc, pic_width_in_mbs_minus1, pic_height_in_map_units_minus1, frame_crop_left_offset, frame_crop_right_offset, frame_crop_top_offset, frame_crop_bottom_offset, cpb_size, dts_shift;
+            public ulong[] frame_dts = new ulong[0];
+            public uint num_units_in_tick, time_scale;
+            public byte pic_struct, transfer_characteristics, bit_rate_scale, cpb_size_scale;
+            public ushort sar_width, sar_height;
+            public double max_b_frame_run;
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public void Run(BufferedStream stream, BinaryWriter momWriter, StreamWriter logWriter, Options options, string name, SpiReader spiReader)
@@ -63,7 +63,7 @@ namespace Muxer.Mom
                     do
                     {
                         frames = gopsMaker.MakeGOPs(out hasMoreGops);
-                        yANMzNPB41++;
+                        gop_count++;
                         // A mark on a group's last frame is a boundary for the SPI reader. The
                         // marked count is checked against the reader at the end.
                         if (frames[frames.Length - 1].NeVBGneyji)
@@ -71,28 +71,28 @@ namespace Muxer.Mom
                             markedGopCount++;
                         }
 
-                        zXDMjxgYtY += frames.Length;
+                        frame_count += frames.Length;
                         // Tracks the longest group seen.
-                        if (frames.Length > Nv3UOws6Ao)
+                        if (frames.Length > max_frames_in_gop)
                         {
-                            Nv3UOws6Ao = frames.Length;
+                            max_frames_in_gop = frames.Length;
                         }
 
                         // Format detection, limit checks and stored stream facts run only for the
                         // first group. Later groups go to the homogeneity branch.
-                        if (!bpxUcceO4R)
+                        if (!video_format_detected)
                         {
-                            YXFUdfBv92 = frames[0].Sps.chroma_format_idc;
-                            bE9UXOLWGe = frames[0].Sps.pic_width_in_mbs_minus1;
-                            GYWUyVvdcM = frames[0].Sps.pic_height_in_map_units_minus1;
-                            gCxUSjy6kv = frames[0].Sps.frame_mbs_only_flag;
-                            fw7U5n2mk8 = frames[0].Sps.mb_adaptive_frame_field_flag;
-                            mX9UQj4hTE = frames[0].pic_struct;
-                            VcqUgKmy3Z = frames[0].Sps.frame_cropping_flag;
-                            zggUB5mW9R = frames[0].Sps.frame_crop_left_offset;
-                            x05Uqdn6d0 = frames[0].Sps.frame_crop_right_offset;
-                            soRUGl7aMu = frames[0].Sps.frame_crop_top_offset;
-                            AFLU0nAaQh = frames[0].Sps.frame_crop_bottom_offset;
+                            chroma_format_idc = frames[0].Sps.chroma_format_idc;
+                            pic_width_in_mbs_minus1 = frames[0].Sps.pic_width_in_mbs_minus1;
+                            pic_height_in_map_units_minus1 = frames[0].Sps.pic_height_in_map_units_minus1;
+                            frame_mbs_only_flag = frames[0].Sps.frame_mbs_only_flag;
+                            mb_adaptive_frame_field_flag = frames[0].Sps.mb_adaptive_frame_field_flag;
+                            pic_struct = frames[0].pic_struct;
+                            frame_cropping_flag = frames[0].Sps.frame_cropping_flag;
+                            frame_crop_left_offset = frames[0].Sps.frame_crop_left_offset;
+                            frame_crop_right_offset = frames[0].Sps.frame_crop_right_offset;
+                            frame_crop_top_offset = frames[0].Sps.frame_crop_top_offset;
+                            frame_crop_bottom_offset = frames[0].Sps.frame_crop_bottom_offset;
                             // Missing timing fields stop the run. Every DTS and PTS needs them, so
                             // later steps cannot work without them.
                             if (!frames[0].Sps.vui_parameters_present_flag)
@@ -128,7 +128,7 @@ namespace Muxer.Mom
                             TimeScaleDenominator = frames[0].Sps.vui.time_scale;
                             FirstTimestamp = frames[0].Pts;
                             FramesNumber = frames[0].GetTimeCode();
-                            t7hUHtXBvI = frames[0].Sps.frame_mbs_only_flag;
+                            progressive = frames[0].Sps.frame_mbs_only_flag;
                             // Width in macroblocks minus 1, then height in map units minus 1, then
                             // the frame-only flag, choose the video format code. Interlacing that
                             // does not match the expected scan logs an item and clears the
@@ -139,63 +139,63 @@ namespace Muxer.Mom
                                     switch (frames[0].Sps.pic_height_in_map_units_minus1)
                                     {
                                         case 14uL:
-                                            if (!t7hUHtXBvI)
+                                            if (!progressive)
                                             {
-                                                Va0UJIeq3u = 1;
+                                                video_format = 1;
                                                 break;
                                             }
 
-                                            Va0UJIeq3u = 1;
-                                            M3BUNPYb4S = false;
-                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
+                                            video_format = 1;
+                                            video_format_correct = false;
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(video_format), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", progressive)));
                                             break;
                                         case 17uL:
-                                            if (!t7hUHtXBvI)
+                                            if (!progressive)
                                             {
-                                                Va0UJIeq3u = 2;
+                                                video_format = 2;
                                                 break;
                                             }
 
-                                            Va0UJIeq3u = 2;
-                                            M3BUNPYb4S = false;
-                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
+                                            video_format = 2;
+                                            video_format_correct = false;
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(video_format), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", progressive)));
                                             break;
                                         case 29uL:
-                                            if (t7hUHtXBvI)
+                                            if (progressive)
                                             {
-                                                Va0UJIeq3u = 3;
+                                                video_format = 3;
                                                 atuM4F698I = false;
                                                 break;
                                             }
 
-                                            Va0UJIeq3u = 3;
-                                            M3BUNPYb4S = false;
-                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
+                                            video_format = 3;
+                                            video_format_correct = false;
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(video_format), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", progressive)));
                                             break;
                                         case 35uL:
-                                            if (t7hUHtXBvI)
+                                            if (progressive)
                                             {
-                                                Va0UJIeq3u = 7;
+                                                video_format = 7;
                                                 atuM4F698I = false;
                                                 break;
                                             }
 
-                                            Va0UJIeq3u = 7;
-                                            M3BUNPYb4S = false;
-                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
+                                            video_format = 7;
+                                            video_format_correct = false;
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(video_format), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", progressive)));
                                             break;
                                         default:
-                                            if (t7hUHtXBvI)
+                                            if (progressive)
                                             {
-                                                Va0UJIeq3u = 3;
+                                                video_format = 3;
                                             }
                                             else
                                             {
-                                                Va0UJIeq3u = 1;
+                                                video_format = 1;
                                             }
 
-                                            M3BUNPYb4S = false;
-                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
+                                            video_format_correct = false;
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(video_format), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", progressive)));
                                             break;
                                     }
 
@@ -203,54 +203,54 @@ namespace Muxer.Mom
                                 case 79uL:
                                     // Only a height of 44 with the flag set counts as a match. Any
                                     // other height still sets code 5 but logs the item.
-                                    if (frames[0].Sps.pic_height_in_map_units_minus1 == 44uL && t7hUHtXBvI)
+                                    if (frames[0].Sps.pic_height_in_map_units_minus1 == 44uL && progressive)
                                     {
-                                        Va0UJIeq3u = 5;
+                                        video_format = 5;
                                         break;
                                     }
 
-                                    Va0UJIeq3u = 5;
-                                    M3BUNPYb4S = false;
-                                    Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
+                                    video_format = 5;
+                                    video_format_correct = false;
+                                    Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(video_format), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", progressive)));
                                     break;
                                 case 89uL:
                                 case 119uL:
                                     switch (frames[0].Sps.pic_height_in_map_units_minus1)
                                     {
                                         case 33uL:
-                                            if (!t7hUHtXBvI)
+                                            if (!progressive)
                                             {
-                                                Va0UJIeq3u = 4;
+                                                video_format = 4;
                                                 break;
                                             }
 
-                                            Va0UJIeq3u = 4;
-                                            M3BUNPYb4S = false;
-                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
+                                            video_format = 4;
+                                            video_format_correct = false;
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(video_format), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", progressive)));
                                             break;
                                         case 67uL:
-                                            if (t7hUHtXBvI)
+                                            if (progressive)
                                             {
-                                                Va0UJIeq3u = 6;
+                                                video_format = 6;
                                                 break;
                                             }
 
-                                            Va0UJIeq3u = 6;
-                                            M3BUNPYb4S = false;
-                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
+                                            video_format = 6;
+                                            video_format_correct = false;
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(video_format), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", progressive)));
                                             break;
                                         default:
-                                            if (t7hUHtXBvI)
+                                            if (progressive)
                                             {
-                                                Va0UJIeq3u = 6;
+                                                video_format = 6;
                                             }
                                             else
                                             {
-                                                Va0UJIeq3u = 4;
+                                                video_format = 4;
                                             }
 
-                                            M3BUNPYb4S = false;
-                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
+                                            video_format_correct = false;
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(video_format), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", progressive)));
                                             break;
                                     }
 
@@ -259,40 +259,40 @@ namespace Muxer.Mom
                                     switch (frames[0].Sps.pic_height_in_map_units_minus1)
                                     {
                                         case 33uL:
-                                            if (!t7hUHtXBvI)
+                                            if (!progressive)
                                             {
-                                                Va0UJIeq3u = 4;
+                                                video_format = 4;
                                                 break;
                                             }
 
-                                            Va0UJIeq3u = 4;
-                                            M3BUNPYb4S = false;
-                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
+                                            video_format = 4;
+                                            video_format_correct = false;
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(video_format), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", progressive)));
                                             break;
                                         case 67uL:
                                         case 134uL:
-                                            if (t7hUHtXBvI)
+                                            if (progressive)
                                             {
-                                                Va0UJIeq3u = 6;
+                                                video_format = 6;
                                                 break;
                                             }
 
-                                            Va0UJIeq3u = 6;
-                                            M3BUNPYb4S = false;
-                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
+                                            video_format = 6;
+                                            video_format_correct = false;
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(video_format), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", progressive)));
                                             break;
                                         default:
-                                            if (t7hUHtXBvI)
+                                            if (progressive)
                                             {
-                                                Va0UJIeq3u = 6;
+                                                video_format = 6;
                                             }
                                             else
                                             {
-                                                Va0UJIeq3u = 4;
+                                                video_format = 4;
                                             }
 
-                                            M3BUNPYb4S = false;
-                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
+                                            video_format_correct = false;
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(video_format), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", progressive)));
                                             break;
                                     }
 
@@ -302,15 +302,15 @@ namespace Muxer.Mom
                                 default:
                                     if (frames[0].Sps.frame_mbs_only_flag)
                                     {
-                                        Va0UJIeq3u = 3;
+                                        video_format = 3;
                                     }
                                     else
                                     {
-                                        Va0UJIeq3u = 1;
+                                        video_format = 1;
                                     }
 
-                                    M3BUNPYb4S = false;
-                                    Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(Va0UJIeq3u), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", t7hUHtXBvI)));
+                                    video_format_correct = false;
+                                    Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.video_format, "video_format", MediaFile.VideoFormatText(video_format), 1, new NameValue("mb_width", frames[0].Sps.pic_width_in_mbs_minus1), new NameValue("mb_height", frames[0].Sps.pic_height_in_map_units_minus1), new NameValue("interlacing", progressive)));
                                     break;
                             }
 
@@ -318,29 +318,29 @@ namespace Muxer.Mom
                             // the units are 1 across and 2 - frame_mbs_only down. Otherwise they
                             // are 2 or 1 across (1 only when it is 3), and 2 or 1 down (2 only
                             // when it is 1), times 2 - frame_mbs_only.
-                            int frameMbsOnly = gCxUSjy6kv ? 1 : 0;
+                            int frameMbsOnly = frame_mbs_only_flag ? 1 : 0;
                             byte cropUnitX;
                             byte cropUnitY;
-                            if (YXFUdfBv92 == 0uL)
+                            if (chroma_format_idc == 0uL)
                             {
                                 cropUnitX = 1;
                                 cropUnitY = (byte)(2 - frameMbsOnly);
                             }
                             else
                             {
-                                cropUnitX = (byte)(YXFUdfBv92 == 3uL ? 1 : 2);
-                                cropUnitY = (byte)((YXFUdfBv92 == 1uL ? 2 : 1) * (2 - frameMbsOnly));
+                                cropUnitX = (byte)(chroma_format_idc == 3uL ? 1 : 2);
+                                cropUnitY = (byte)((chroma_format_idc == 1uL ? 2 : 1) * (2 - frameMbsOnly));
                             }
 
                             // Luma width = (width_minus1 + 1) * 16 minus left and right crop times
                             // the unit. Example: 119 gives 1920 with no crop.
-                            XO7UPGtRCd = (int)(bE9UXOLWGe * 16uL + 16uL);
-                            XO7UPGtRCd -= (int)(zggUB5mW9R + x05Uqdn6d0) * cropUnitX;
+                            video_width = (int)(pic_width_in_mbs_minus1 * 16uL + 16uL);
+                            video_width -= (int)(frame_crop_left_offset + frame_crop_right_offset) * cropUnitX;
                             // Height doubles for field-coded streams. Example: 67 map units,
                             // frame-only, and a bottom crop of 4 with unit 2 give 1088 - 8 = 1080.
                             // With 33 map units and fields, 34 * 16 * 2 = 1088.
-                            ziEUkxh00p = (2 - frameMbsOnly) * (int)(GYWUyVvdcM * 16uL + 16uL);
-                            ziEUkxh00p -= (int)(soRUGl7aMu + AFLU0nAaQh) * cropUnitY;
+                            video_height = (2 - frameMbsOnly) * (int)(pic_height_in_map_units_minus1 * 16uL + 16uL);
+                            video_height -= (int)(frame_crop_top_offset + frame_crop_bottom_offset) * cropUnitY;
                             uint timeScale = frames[0].Sps.vui.time_scale;
                             int unitsInTick = (int)frames[0].Sps.vui.num_units_in_tick;
                             // Frame rate = time_scale / (2 * num_units_in_tick). Example: 24000 /
@@ -391,30 +391,30 @@ namespace Muxer.Mom
                             else
                             {
                                 FrameRate = 1;
-                                FqLUumvtjc = false;
+                                frame_rate_correct = false;
                                 Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.frame_rate, "frame_rate", MediaFile.FrameRateText(FrameRate), 1, new NameValue("num_units_in_tick", frames[0].Sps.vui.time_scale), new NameValue("time_scale", frames[0].Sps.vui.num_units_in_tick)));
                             }
 
                             if (frames[0].Pps != null)
                             {
-                                M3iUrSVocc = frames[0].Pps.entropy_coding_mode_flag;
+                                entropy_coding_mode_flag = frames[0].Pps.entropy_coding_mode_flag;
                             }
 
                             if (frames[0].Sps != null)
                             {
-                                eq0UKFQOkF = frames[0].Sps.constraint_set0_flag;
-                                tyFUVBvjdg = frames[0].Sps.constraint_set1_flag;
-                                S7RUtfTnnV = frames[0].Sps.constraint_set2_flag;
-                                wQCUxnm2H3 = frames[0].Sps.constraint_set3_flag;
+                                constraint_set0_flag = frames[0].Sps.constraint_set0_flag;
+                                constraint_set1_flag = frames[0].Sps.constraint_set1_flag;
+                                constraint_set2_flag = frames[0].Sps.constraint_set2_flag;
+                                constraint_set3_flag = frames[0].Sps.constraint_set3_flag;
                                 if (frames[0].Sps.vui != null)
                                 {
-                                    BqvUm6jmZO = frames[0].Sps.vui.timing_info_present_flag;
-                                    tojU8OwE1y = frames[0].Sps.vui.num_units_in_tick;
-                                    uMrU2j97wa = frames[0].Sps.vui.time_scale;
-                                    hv0UohoCYH = frames[0].Sps.vui.fixed_frame_rate_flag;
-                                    vhiUpHdilX = frames[0].Sps.vui.colour_description_present_flag;
+                                    timing_info_present_flag = frames[0].Sps.vui.timing_info_present_flag;
+                                    num_units_in_tick = frames[0].Sps.vui.num_units_in_tick;
+                                    time_scale = frames[0].Sps.vui.time_scale;
+                                    fixed_frame_rate_flag = frames[0].Sps.vui.fixed_frame_rate_flag;
+                                    colour_description_present_flag = frames[0].Sps.vui.colour_description_present_flag;
                                     ColourPrimaries = frames[0].Sps.vui.colour_primaries;
-                                    K03Ua6A3wE = frames[0].Sps.vui.transfer_characteristics;
+                                    transfer_characteristics = frames[0].Sps.vui.transfer_characteristics;
                                     MatrixCoefficients = frames[0].Sps.vui.matrix_coeffs;
                                 }
                             }
@@ -423,14 +423,14 @@ namespace Muxer.Mom
                             // format-specific check below sets the final value.
                             if (frames[0].Sps.vui.aspect_ratio_info_present_flag)
                             {
-                                orHU1rS43J = (frames[0].Sps.vui.aspect_ratio_idc == 2 || frames[0].Sps.vui.aspect_ratio_idc == 3) ? 2 : 3;
+                                aspect_ratio = (frames[0].Sps.vui.aspect_ratio_idc == 2 || frames[0].Sps.vui.aspect_ratio_idc == 3) ? 2 : 3;
                                 AspectRatioIdc = frames[0].Sps.vui.aspect_ratio_idc;
-                                VeYURgWmUm = frames[0].Sps.vui.sar_width;
-                                JvUUsIAXc9 = frames[0].Sps.vui.sar_height;
+                                sar_width = frames[0].Sps.vui.sar_width;
+                                sar_height = frames[0].Sps.vui.sar_height;
                             }
                             else
                             {
-                                orHU1rS43J = 3;
+                                aspect_ratio = 3;
                             }
 
                             // Which aspect_ratio_idc values are accepted depends on the video
@@ -439,27 +439,27 @@ namespace Muxer.Mom
                             // 3 but still clears the flag.
                             if (frames[0].Sps.vui.aspect_ratio_info_present_flag)
                             {
-                                switch (Va0UJIeq3u)
+                                switch (video_format)
                                 {
                                     case 1:
                                     case 3:
                                         switch (frames[0].Sps.vui.aspect_ratio_idc)
                                         {
                                             case 3:
-                                                orHU1rS43J = 2;
+                                                aspect_ratio = 2;
                                                 break;
                                             case 4:
                                             case 5:
-                                                orHU1rS43J = 3;
+                                                aspect_ratio = 3;
                                                 break;
                                             case 255:
-                                                orHU1rS43J = 3;
-                                                PleU9pPCUf = false;
+                                                aspect_ratio = 3;
+                                                aspect_ratio_correct = false;
                                                 break;
                                             default:
-                                                orHU1rS43J = 3;
-                                                PleU9pPCUf = false;
-                                                Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(orHU1rS43J), 1, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("aspect_ratio_idc", frames[0].Sps.vui.aspect_ratio_idc)));
+                                                aspect_ratio = 3;
+                                                aspect_ratio_correct = false;
+                                                Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(aspect_ratio), 1, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("aspect_ratio_idc", frames[0].Sps.vui.aspect_ratio_idc)));
                                                 break;
                                         }
 
@@ -469,15 +469,15 @@ namespace Muxer.Mom
                                         switch (frames[0].Sps.vui.aspect_ratio_idc)
                                         {
                                             case 2:
-                                                orHU1rS43J = 2;
+                                                aspect_ratio = 2;
                                                 break;
                                             case 4:
-                                                orHU1rS43J = 3;
+                                                aspect_ratio = 3;
                                                 break;
                                             default:
-                                                orHU1rS43J = 3;
-                                                PleU9pPCUf = false;
-                                                Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(orHU1rS43J), 1, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("aspect_ratio_idc", frames[0].Sps.vui.aspect_ratio_idc)));
+                                                aspect_ratio = 3;
+                                                aspect_ratio_correct = false;
+                                                Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(aspect_ratio), 1, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("aspect_ratio_idc", frames[0].Sps.vui.aspect_ratio_idc)));
                                                 break;
                                         }
 
@@ -485,39 +485,39 @@ namespace Muxer.Mom
                                     case 5:
                                         if (frames[0].Sps.vui.aspect_ratio_idc == 1)
                                         {
-                                            orHU1rS43J = 3;
+                                            aspect_ratio = 3;
                                             break;
                                         }
 
-                                        orHU1rS43J = 3;
-                                        PleU9pPCUf = false;
-                                        Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(orHU1rS43J), 1, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("aspect_ratio_idc", frames[0].Sps.vui.aspect_ratio_idc)));
+                                        aspect_ratio = 3;
+                                        aspect_ratio_correct = false;
+                                        Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(aspect_ratio), 1, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("aspect_ratio_idc", frames[0].Sps.vui.aspect_ratio_idc)));
                                         break;
                                     case 4:
                                     case 6:
                                         // At 1920 width only idc 1 is accepted. Other widths for
                                         // these formats accept 14 or 255.
-                                        if (XO7UPGtRCd == 1920)
+                                        if (video_width == 1920)
                                         {
                                             if (frames[0].Sps.vui.aspect_ratio_idc == 1)
                                             {
-                                                orHU1rS43J = 3;
+                                                aspect_ratio = 3;
                                                 break;
                                             }
 
-                                            orHU1rS43J = 3;
-                                            PleU9pPCUf = false;
-                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(orHU1rS43J), 1, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("aspect_ratio_idc", frames[0].Sps.vui.aspect_ratio_idc)));
+                                            aspect_ratio = 3;
+                                            aspect_ratio_correct = false;
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(aspect_ratio), 1, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("aspect_ratio_idc", frames[0].Sps.vui.aspect_ratio_idc)));
                                         }
                                         else if (frames[0].Sps.vui.aspect_ratio_idc == 14 || frames[0].Sps.vui.aspect_ratio_idc == 255)
                                         {
-                                            orHU1rS43J = 3;
+                                            aspect_ratio = 3;
                                         }
                                         else
                                         {
-                                            orHU1rS43J = 3;
-                                            PleU9pPCUf = false;
-                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(orHU1rS43J), 1, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("aspect_ratio_idc", frames[0].Sps.vui.aspect_ratio_idc)));
+                                            aspect_ratio = 3;
+                                            aspect_ratio_correct = false;
+                                            Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(aspect_ratio), 1, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("aspect_ratio_idc", frames[0].Sps.vui.aspect_ratio_idc)));
                                         }
 
                                         break;
@@ -525,8 +525,8 @@ namespace Muxer.Mom
                             }
                             else
                             {
-                                PleU9pPCUf = false;
-                                Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(orHU1rS43J), 1, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("aspect_ratio_info_present_flag", frames[0].Sps.vui.aspect_ratio_info_present_flag)));
+                                aspect_ratio_correct = false;
+                                Errors.Add(new IndefiniteValueForFieldLogItem(options.AVCOptions.IndefiniteValueForField.aspect_ration, "AspectRatioText", MediaFile.AspectRatioText(aspect_ratio), 1, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("aspect_ratio_info_present_flag", frames[0].Sps.vui.aspect_ratio_info_present_flag)));
                             }
 
                             Profile = frames[0].Sps.profile_idc;
@@ -543,28 +543,28 @@ namespace Muxer.Mom
                                 Errors.Add(new FieldValueNotCoincideWithSpecificationEnumLogItem(options.AVCOptions.FieldValueNotCoincideWithSpecification.Level, "Level", frames[0].Sps.level_idc, 1, 41, 40, 32, 31, 30));
                             }
 
-                            if ((Va0UJIeq3u == 4 || Va0UJIeq3u == 5 || Va0UJIeq3u == 6) && ProfileLevel != 41 && ProfileLevel != 40)
+                            if ((video_format == 4 || video_format == 5 || video_format == 6) && ProfileLevel != 41 && ProfileLevel != 40)
                             {
-                                Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.profile_level_video_format, new NameValue("profile_idc", Profile), new NameValue("level_idc", ProfileLevel), new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u))));
+                                Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.profile_level_video_format, new NameValue("profile_idc", Profile), new NameValue("level_idc", ProfileLevel), new NameValue("video_format", MediaFile.VideoFormatText(video_format))));
                             }
 
                             // The first group's bit rate and buffer size are kept. They set the
                             // GOP-length limits used for every group, together with the 40 Mbit/s
                             // and 30 Mbit limits.
-                            frames[0].Sps.Get_cpb_size(out MaxBitrate, out RaRUUnYM0P, out ATDUYtse5E, out TJ1UMRk1Wy);
+                            frames[0].Sps.Get_cpb_size(out MaxBitrate, out cpb_size, out bit_rate_scale, out cpb_size_scale);
                             if (MaxBitrate > 40000000uL)
                             {
-                                BXBUFFAryO = false;
+                                bit_rate_correct = false;
                                 Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.bit_rate, "bit_rate", MaxBitrate, 1, 40000000));
                             }
 
-                            if (RaRUUnYM0P > 30000000uL)
+                            if (cpb_size > 30000000uL)
                             {
-                                YUEULfqQJ2 = false;
-                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.cpb_size, "cpb_size", RaRUUnYM0P, 1, 30000000));
+                                cpb_size_correct = false;
+                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.cpb_size, "cpb_size", cpb_size, 1, 30000000));
                             }
 
-                            bpxUcceO4R = true;
+                            video_format_detected = true;
                         }
                         else
                         {
@@ -642,7 +642,7 @@ namespace Muxer.Mom
                         // clear the GOP flag.
                         if (MaxBitrate > 15000000uL)
                         {
-                            switch (Va0UJIeq3u)
+                            switch (video_format)
                             {
                                 case 1:
                                     switch (FrameRate)
@@ -650,14 +650,14 @@ namespace Muxer.Mom
                                         case 4:
                                             if (frames.Length > 60)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 60, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
-                                                c0GU6WTYV4 = false;
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 60, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
+                                                gop_length_correct = false;
                                             }
 
                                             break;
                                         default:
-                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
-                                            c0GU6WTYV4 = false;
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
+                                            gop_length_correct = false;
                                             break;
                                     }
 
@@ -668,14 +668,14 @@ namespace Muxer.Mom
                                         case 3:
                                             if (frames.Length > 50)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 50, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
-                                                c0GU6WTYV4 = false;
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 50, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
+                                                gop_length_correct = false;
                                             }
 
                                             break;
                                         default:
-                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
-                                            c0GU6WTYV4 = false;
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
+                                            gop_length_correct = false;
                                             break;
                                     }
 
@@ -688,7 +688,7 @@ namespace Muxer.Mom
                                         case 4:
                                             break;
                                         default:
-                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
                                             break;
                                     }
 
@@ -696,7 +696,7 @@ namespace Muxer.Mom
                                 case 7:
                                     if (FrameRate != 3)
                                     {
-                                        Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
+                                        Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
                                     }
 
                                     break;
@@ -706,22 +706,22 @@ namespace Muxer.Mom
                                         case 3:
                                             if (frames.Length > 50)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 50, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
-                                                c0GU6WTYV4 = false;
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 50, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
+                                                gop_length_correct = false;
                                             }
 
                                             break;
                                         case 4:
                                             if (frames.Length > 60)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 60, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
-                                                c0GU6WTYV4 = false;
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 60, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
+                                                gop_length_correct = false;
                                             }
 
                                             break;
                                         default:
-                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
-                                            c0GU6WTYV4 = false;
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
+                                            gop_length_correct = false;
                                             break;
                                     }
 
@@ -733,14 +733,14 @@ namespace Muxer.Mom
                                         case 2:
                                             if (frames.Length > 24)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 24, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
-                                                c0GU6WTYV4 = false;
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 24, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
+                                                gop_length_correct = false;
                                             }
 
                                             break;
                                         default:
-                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
-                                            c0GU6WTYV4 = false;
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
+                                            gop_length_correct = false;
                                             break;
                                     }
 
@@ -751,16 +751,16 @@ namespace Muxer.Mom
                                         case 7:
                                             if (frames.Length > 60)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 60, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
-                                                c0GU6WTYV4 = false;
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 60, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
+                                                gop_length_correct = false;
                                             }
 
                                             break;
                                         case 6:
                                             if (frames.Length > 50)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 50, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
-                                                c0GU6WTYV4 = false;
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 50, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
+                                                gop_length_correct = false;
                                             }
 
                                             break;
@@ -768,14 +768,14 @@ namespace Muxer.Mom
                                         case 2:
                                             if (frames.Length > 24)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 24, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
-                                                c0GU6WTYV4 = false;
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 24, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
+                                                gop_length_correct = false;
                                             }
 
                                             break;
                                         default:
-                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
-                                            c0GU6WTYV4 = false;
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
+                                            gop_length_correct = false;
                                             break;
                                     }
 
@@ -784,7 +784,7 @@ namespace Muxer.Mom
                         }
                         else
                         {
-                            switch (Va0UJIeq3u)
+                            switch (video_format)
                             {
                                 case 1:
                                     switch (FrameRate)
@@ -792,14 +792,14 @@ namespace Muxer.Mom
                                         case 4:
                                             if (frames.Length > 120)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 120, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
-                                                c0GU6WTYV4 = false;
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 120, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
+                                                gop_length_correct = false;
                                             }
 
                                             break;
                                         default:
-                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
-                                            c0GU6WTYV4 = false;
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
+                                            gop_length_correct = false;
                                             break;
                                     }
 
@@ -810,14 +810,14 @@ namespace Muxer.Mom
                                         case 3:
                                             if (frames.Length > 100)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 100, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
-                                                c0GU6WTYV4 = false;
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 100, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
+                                                gop_length_correct = false;
                                             }
 
                                             break;
                                         default:
-                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
-                                            c0GU6WTYV4 = false;
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
+                                            gop_length_correct = false;
                                             break;
                                     }
 
@@ -830,7 +830,7 @@ namespace Muxer.Mom
                                         case 4:
                                             break;
                                         default:
-                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
                                             break;
                                     }
 
@@ -838,7 +838,7 @@ namespace Muxer.Mom
                                 case 7:
                                     if (FrameRate != 3)
                                     {
-                                        Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
+                                        Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
                                     }
 
                                     break;
@@ -848,22 +848,22 @@ namespace Muxer.Mom
                                         case 3:
                                             if (frames.Length > 100)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 100, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
-                                                c0GU6WTYV4 = false;
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 100, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
+                                                gop_length_correct = false;
                                             }
 
                                             break;
                                         case 4:
                                             if (frames.Length > 120)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 120, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
-                                                c0GU6WTYV4 = false;
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 120, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
+                                                gop_length_correct = false;
                                             }
 
                                             break;
                                         default:
-                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
-                                            c0GU6WTYV4 = false;
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
+                                            gop_length_correct = false;
                                             break;
                                     }
 
@@ -875,14 +875,14 @@ namespace Muxer.Mom
                                         case 2:
                                             if (frames.Length > 48)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 48, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
-                                                c0GU6WTYV4 = false;
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 48, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
+                                                gop_length_correct = false;
                                             }
 
                                             break;
                                         default:
-                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
-                                            c0GU6WTYV4 = false;
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
+                                            gop_length_correct = false;
                                             break;
                                     }
 
@@ -893,16 +893,16 @@ namespace Muxer.Mom
                                         case 7:
                                             if (frames.Length > 120)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 120, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
-                                                c0GU6WTYV4 = false;
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 120, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
+                                                gop_length_correct = false;
                                             }
 
                                             break;
                                         case 6:
                                             if (frames.Length > 100)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 100, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
-                                                c0GU6WTYV4 = false;
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 100, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
+                                                gop_length_correct = false;
                                             }
 
                                             break;
@@ -910,14 +910,14 @@ namespace Muxer.Mom
                                         case 2:
                                             if (frames.Length > 48)
                                             {
-                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 48, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
-                                                c0GU6WTYV4 = false;
+                                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_field_in_GOP, "NumberOfFieldsInGOPText", frames.Length, (int)gopIndex + 1, 48, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate)), new NameValue("bit_rate", MaxBitrate)));
+                                                gop_length_correct = false;
                                             }
 
                                             break;
                                         default:
-                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(Va0UJIeq3u)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
-                                            c0GU6WTYV4 = false;
+                                            Errors.Add(new CombinationIncorrectLogItem(options.AVCOptions.CombinationIncorrect.video_format_frame_rate, new NameValue("video_format", MediaFile.VideoFormatText(video_format)), new NameValue("frame_rate", MediaFile.FrameRateText(FrameRate))));
+                                            gop_length_correct = false;
                                             break;
                                     }
 
@@ -950,29 +950,29 @@ namespace Muxer.Mom
                             // duration of 3003 gives index 2. A duration of zero would raise a
                             // divide-by-zero error, which the general catch records.
                             BPyrDetector.GOPNum = frame.Pts / (long)(ulong)frame.HspBW31jpl() - 1L;
-                            if (frame.Fov_fix > pkrUTuGvVc)
+                            if (frame.Fov_fix > max_b_frame_run)
                             {
-                                pkrUTuGvVc = frame.Fov_fix;
+                                max_b_frame_run = frame.Fov_fix;
                             }
 
                             // A run of more than 3 B-frames is logged. The reported value is the
                             // largest run seen so far, not this frame's.
                             if (frame.Fov_fix > 3.0)
                             {
-                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_B_frames, "NumberOfBFramesInAContigousSequenceText", pkrUTuGvVc, (int)gopIndex + 1, 3));
-                                lxPUEaBiUO = false;
+                                Errors.Add(new BigValueLogItem(options.AVCOptions.BigValue.number_of_B_frames, "NumberOfBFramesInAContigousSequenceText", max_b_frame_run, (int)gopIndex + 1, 3));
+                                b_frames_correct = false;
                             }
 
                             // Before a shift is known, DTS comes from one conversion with a factor
                             // of 2. After the rewrite, it comes from the plain conversion minus
                             // the fixed shift. Both branches add the SPI time offset.
-                            if (HtaUeK8F3R > 0uL)
+                            if (dts_shift > 0uL)
                             {
                                 dts = ToTimestampWithShift(frame.Dts + timeOffset, 2L);
                             }
                             else
                             {
-                                dts = ToTimestamp(frame.Dts + timeOffset) - HtaUeK8F3R;
+                                dts = ToTimestamp(frame.Dts + timeOffset) - dts_shift;
                             }
 
                             // The raw decode time is kept without the offset. The next SPI jump
@@ -981,10 +981,10 @@ namespace Muxer.Mom
                             pts = ToTimestamp(frame.Pts + timeOffset);
                             // The DTS list stops growing at 5000 entries. It is resized by one
                             // each time, which costs a copy per frame, but only up to that cap.
-                            if (PwZUIMSLEL.Length < 5000)
+                            if (frame_dts.Length < 5000)
                             {
-                                Array.Resize(ref PwZUIMSLEL, PwZUIMSLEL.Length + 1);
-                                PwZUIMSLEL[PwZUIMSLEL.Length - 1] = dts;
+                                Array.Resize(ref frame_dts, frame_dts.Length + 1);
+                                frame_dts[frame_dts.Length - 1] = dts;
                             }
 
                             if (momWriter != null)
@@ -1096,17 +1096,17 @@ namespace Muxer.Mom
                                     // later frame then takes the other DTS branch and subtracts
                                     // the same value, so stored and new DTS values stay
                                     // consistent.
-                                    HtaUeK8F3R = FramesToClock(2);
+                                    dts_shift = FramesToClock(2);
                                     // Only the first 5000 DTS values are kept, so only those
                                     // records are rewritten. The loop also indexes the
                                     // frame-detail array, which is filled only when a log writer
                                     // exists and DTS shifting is on. It is assumed to be at least
                                     // as long as the DTS array.
-                                    for (long index = 0L; index < PwZUIMSLEL.Length; index++)
+                                    for (long index = 0L; index < frame_dts.Length; index++)
                                     {
                                         // The unsigned subtraction assumes every stored DTS is at
                                         // least the shift. A smaller value would wrap around.
-                                        ulong correctedDts = PwZUIMSLEL[index] - HtaUeK8F3R;
+                                        ulong correctedDts = frame_dts[index] - dts_shift;
                                         momWriter.BaseStream.Position = dtsPosition;
                                         momWriter.Write((byte)(correctedDts >> 32));
                                         momWriter.Write((uint)correctedDts);

@@ -233,9 +233,9 @@ namespace Muxer.Mom
                     MES.WriteLine("frame_crop_right_offset=" + AVCParser.FrameCropRightOffset);
                     MES.WriteLine("frame_crop_top_offset=" + AVCParser.FrameCropTopOffset);
 
-                    MES.WriteLine("video_format=" + AVCParser.Va0UJIeq3u);
+                    MES.WriteLine("video_format=" + AVCParser.video_format);
                     MES.WriteLine("stream_type=1");
-                    WriteVideoMes(MES, 0x1B, AVCParser.Va0UJIeq3u, AVCParser.FrameRate, AVCParser.orHU1rS43J, AVCParser.t7hUHtXBvI, AVCParser.yANMzNPB41, AVCParser.zXDMjxgYtY, AVCParser.Nv3UOws6Ao * 2, AVCParser.Profile, AVCParser.ProfileLevel, (AVCParser.eq0UKFQOkF ? 8 : 0) | (AVCParser.tyFUVBvjdg ? 4 : 0) | (AVCParser.S7RUtfTnnV ? 2 : 0) | (AVCParser.wQCUxnm2H3 ? 1 : 0), (long)AVCParser.MaxBitrate);
+                    WriteVideoMes(MES, 0x1B, AVCParser.video_format, AVCParser.FrameRate, AVCParser.aspect_ratio, AVCParser.progressive, AVCParser.gop_count, AVCParser.frame_count, AVCParser.max_frames_in_gop * 2, AVCParser.Profile, AVCParser.ProfileLevel, (AVCParser.constraint_set0_flag ? 8 : 0) | (AVCParser.constraint_set1_flag ? 4 : 0) | (AVCParser.constraint_set2_flag ? 2 : 0) | (AVCParser.constraint_set3_flag ? 1 : 0), (long)AVCParser.MaxBitrate);
 
                     MES.Close();
 

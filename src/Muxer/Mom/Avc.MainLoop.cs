@@ -949,7 +949,7 @@ namespace Muxer.Mom
                             // duration, minus 1. Example: a presentation time of 9009 with a
                             // duration of 3003 gives index 2. A duration of zero would raise a
                             // divide-by-zero error, which the general catch records.
-                            BPyrDetector.GOPNum = frame.Pts / (long)(ulong)frame.HspBW31jpl() - 1L;
+                            BPyrDetector.GOPNum = frame.Pts / (long)(ulong)frame.FrameDuration() - 1L;
                             if (frame.Fov_fix > max_b_frame_run)
                             {
                                 max_b_frame_run = frame.Fov_fix;
@@ -1224,11 +1224,11 @@ namespace Muxer.Mom
                         // The end time is the largest presentation time in the last group plus
                         // that frame's duration. The SPI offset is added only when a reader is
                         // present.
-                        pts = ToTimestamp(frames[lastFrameIndex].Pts + frames[lastFrameIndex].HspBW31jpl() + timeOffset);
+                        pts = ToTimestamp(frames[lastFrameIndex].Pts + frames[lastFrameIndex].FrameDuration() + timeOffset);
                     }
                     else
                     {
-                        pts = ToTimestamp(frames[lastFrameIndex].Pts + frames[lastFrameIndex].HspBW31jpl());
+                        pts = ToTimestamp(frames[lastFrameIndex].Pts + frames[lastFrameIndex].FrameDuration());
                     }
 
                     // Turns the 90 kHz end time into 100 ns TimeSpan ticks after removing the

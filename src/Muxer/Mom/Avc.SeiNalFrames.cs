@@ -527,7 +527,7 @@ namespace Muxer.Mom
                 public long GetPTS() { return SliceHeader == null ? 0 : (long)SliceHeader.pic_order_cnt_lsb; }
 
                 // A picture lasts as many clock ticks as it has fields.
-                public long HspBW31jpl() { return GetFieldCount(); }
+                public long FrameDuration() { return GetFieldCount(); }
 
 
                 [MethodImpl(MethodImplOptions.NoInlining)]

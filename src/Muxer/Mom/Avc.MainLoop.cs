@@ -949,7 +949,7 @@ namespace Muxer.Mom
                             // duration, minus 1. Example: a presentation time of 9009 with a
                             // duration of 3003 gives index 2. A duration of zero would raise a
                             // divide-by-zero error, which the general catch records.
-                            BPyrDetector.GOPNum = frame.Pts / (long)(ulong)frame.FrameDuration() - 1L;
+                            BPyrDetector.GOPNum = frame.Pts / frame.FrameDuration() - 1L;
                             if (frame.Fov_fix > max_b_frame_run)
                             {
                                 max_b_frame_run = frame.Fov_fix;

@@ -32,8 +32,8 @@ namespace Muxer.Mom
                     }
                 }
 
-                private int j2NBzrRo8h;
-                private long lQFBjrlyuj;
+                private int fieldCounter;
+                private long timeOffset;
 
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 private bool IsSPS(FrameNals c)
@@ -144,22 +144,22 @@ namespace Muxer.Mom
                                 vui = firstFrameReflist[0].Sps.vui;
                             }
 
-                            // j2NBzrRo8h is the running offset before this frame. The frame's SPS
-                            // size is added after it so the next frame starts past it.
-                            int streamPos = j2NBzrRo8h;
-                            frame_info frame_info = ParseFrame(frameNals.nal_units, vui, ref j2NBzrRo8h, frameNals.containSPS);
+                            // fieldCounter is the field count before this frame. The frame's own
+                            // field count is added after it so the next frame starts past it.
+                            int counterBefore = fieldCounter;
+                            frame_info frame_info = ParseFrame(frameNals.nal_units, vui, ref fieldCounter, frameNals.containSPS);
                             frame_info.Size = frameNals.HeaderPosition;
                             frame_info.StartPosition = frameNals.StreamPos;
                             frame_info.IsEndSequence = frameNals.IsEndSequence;
-                            byte SPSsize = frame_info.GetFieldCount();
-                            j2NBzrRo8h += SPSsize;
-                            frame_info.Dts = lQFBjrlyuj + streamPos;
+                            byte fieldCount = frame_info.GetFieldCount();
+                            fieldCounter += fieldCount;
+                            frame_info.Dts = timeOffset + counterBefore;
                             frame_info.NoSHPb = frameNals.NoSHPb;
-                            // After the first frame, its offset is folded into lQFBjrlyuj, which
-                            // shifts Dts for every later frame.
+                            // The first frame's count is folded into timeOffset, which shifts Dts
+                            // for every later frame.
                             if (k == 0)
                             {
-                                lQFBjrlyuj += streamPos;
+                                timeOffset += counterBefore;
                             }
 
                             firstFrameReflist.Add(frame_info);

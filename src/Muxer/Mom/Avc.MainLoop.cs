@@ -12,7 +12,7 @@ namespace Muxer.Mom
             public long gop_count, frame_count;
             public int max_frames_in_gop, video_format, aspect_ratio, video_width, video_height;
             public bool video_format_detected, frame_mbs_only_flag, mb_adaptive_frame_field_flag, frame_cropping_flag, progressive, video_format_correct = true, atuM4F698I = true, frame_rate_correct = true, entropy_coding_mode_flag;
-            public bool constraint_set0_flag, constraint_set1_flag, constraint_set2_flag, constraint_set3_flag, timing_info_present_flag, fixed_frame_rate_flag, colour_description_present_flag, MFNUfig6iw;
+            public bool constraint_set0_flag, constraint_set1_flag, constraint_set2_flag, constraint_set3_flag, timing_info_present_flag, fixed_frame_rate_flag, colour_description_present_flag, last_gop_closed;
             public bool bit_rate_correct = true, cpb_size_correct = true, aspect_ratio_correct = true, gop_length_correct = true, b_frames_correct = true;
             public ulong chroma_format_idc, pic_width_in_mbs_minus1, pic_height_in_map_units_minus1, frame_crop_left_offset, frame_crop_right_offset, frame_crop_top_offset, frame_crop_bottom_offset, cpb_size, dts_shift;
             public ulong[] frame_dts = new ulong[0];
@@ -66,7 +66,7 @@ namespace Muxer.Mom
                         gop_count++;
                         // A mark on a group's last frame is a boundary for the SPI reader. The
                         // marked count is checked against the reader at the end.
-                        if (frames[frames.Length - 1].NeVBGneyji)
+                        if (frames[frames.Length - 1].closed_gop)
                         {
                             markedGopCount++;
                         }
@@ -1022,7 +1022,7 @@ namespace Muxer.Mom
                             if (logWriter != null)
                             {
                                 bool dtsShifted = IsUsingBPyramide && dts != pts;
-                                logWriter.WriteLine(((frame.Sps != null) ? "1" : "0") + ((frame.AccessUnitDelimiter.primary_pic_type == 0 || frame.AccessUnitDelimiter.primary_pic_type == 1 || dtsShifted) ? "1" : "0") + frame.Size.ToString().PadLeft(13) + " " + frame.StartPosition.ToString().PadLeft(20) + " " + dts.ToString().PadLeft(13) + "      " + dts.ToString("x") + "   " + pts.ToString().PadLeft(12) + "      " + pts.ToString("x") + "   " + (frame.NeVBGneyji ? "1" : "0"));
+                                logWriter.WriteLine(((frame.Sps != null) ? "1" : "0") + ((frame.AccessUnitDelimiter.primary_pic_type == 0 || frame.AccessUnitDelimiter.primary_pic_type == 1 || dtsShifted) ? "1" : "0") + frame.Size.ToString().PadLeft(13) + " " + frame.StartPosition.ToString().PadLeft(20) + " " + dts.ToString().PadLeft(13) + "      " + dts.ToString("x") + "   " + pts.ToString().PadLeft(12) + "      " + pts.ToString("x") + "   " + (frame.closed_gop ? "1" : "0"));
                                 string frameTypeText = "-----";
                                 if (frame.AccessUnitDelimiter.primary_pic_type == 1)
                                 {
@@ -1047,7 +1047,7 @@ namespace Muxer.Mom
                                     MomTxtItems[MomTxtItems.Length - 1].APCount = frame.StartPosition;
                                     MomTxtItems[MomTxtItems.Length - 1].AP = dts;
                                     MomTxtItems[MomTxtItems.Length - 1].AA = pts;
-                                    MomTxtItems[MomTxtItems.Length - 1].FEL = frame.NeVBGneyji;
+                                    MomTxtItems[MomTxtItems.Length - 1].FEL = frame.closed_gop;
                                 }
                             }
 
@@ -1138,7 +1138,7 @@ namespace Muxer.Mom
                         pts = ToTimestamp(frames[0].Pts + timeOffset);
                         // A jump is scheduled for the next group only when an SPI reader exists
                         // and this group's last frame carries the mark.
-                        spiJumpPending = spiReader != null && frames[frames.Length - 1].NeVBGneyji;
+                        spiJumpPending = spiReader != null && frames[frames.Length - 1].closed_gop;
                         // These values become the reference for the homogeneity checks on the next
                         // group. Each group is compared with the one just before it, not with the
                         // first group.
@@ -1206,7 +1206,7 @@ namespace Muxer.Mom
                     // If the stream ends on a group with no mark on its last frame, the closing
                     // stretch still counts as a marked section. The end-of-stream check then
                     // compares this count with the SPI reader.
-                    if (!frames[frames.Length - 1].NeVBGneyji)
+                    if (!frames[frames.Length - 1].closed_gop)
                     {
                         markedGopCount++;
                     }
@@ -1237,7 +1237,7 @@ namespace Muxer.Mom
                     // second. An end pts below 131070 would wrap, because the subtraction is
                     // unsigned.
                     Length = new TimeSpan((long)((pts - 131070uL) * 1000uL) / 9L);
-                    MFNUfig6iw = frames[frames.Length - 1].NeVBGneyji;
+                    last_gop_closed = frames[frames.Length - 1].closed_gop;
                     if (momWriter != null)
                     {
                         // The closing record has the same 25-byte layout as a frame record. It has

@@ -518,7 +518,7 @@ namespace Muxer.Mom
                 public bool IsKeyFrame;
                 public bool IsGopStart;
                 public long Size;
-                public bool NeVBGneyji;
+                public bool closed_gop;
                 public bool IsEndSequence, NotFirstInStream;
                 public int NoSHPb;
                 public double Fov_fix;

@@ -258,8 +258,8 @@ namespace Muxer.Mom
                     // These two lines are written only when the flag is set.
                     if (vs.AdditionalSeiAnalyzed)
                     {
-                        outmes.WriteLine("FirstByteOffset=" + vs.ContentLightInfo.Pdxwl4olGZ.ToString());
-                        outmes.WriteLine("ContentLightInfoMessageSize=" + vs.ContentLightInfo.GM6wRQR5sG.ToString());
+                        outmes.WriteLine("FirstByteOffset=" + vs.ContentLightInfo.FirstByteOffset.ToString());
+                        outmes.WriteLine("ContentLightInfoMessageSize=" + vs.ContentLightInfo.MessageSize.ToString());
                     }
 
                     outmes.WriteLine("HDR10PlusDetected=" + (vs.HDR10PlusDetected ? "1" : "0"));

@@ -508,7 +508,7 @@ namespace Muxer.Mom
             {
                 public int max_content_light_level;
                 public int max_pic_average_light_level;
-                public long Pdxwl4olGZ, GM6wRQR5sG;
+                public long FirstByteOffset, MessageSize;
 
                 public content_light_info(int maxContentLightLevel, int maxPicAverageLightLevel)
                 {

@@ -627,15 +627,15 @@ namespace Muxer.Mom
 							result[index].dts = result[index].pts + (result[index].qBVvFQccxy * ((result[index].pic_struct >= 7 && result[index].qBVvFQccxy != -1) ? 3 : 1) + 1) * 2;
 						bool pending = false;
 						// For two frames in a row with a delimiter value of 2 or more, the display
-						// times are swapped when CGEvpJkGmY of the first is larger, and the first
-						// frame's flag records the reorder.
+						// times are swapped when GetPTS (the picture order count) of the first is
+						// larger, and the first frame's flag records the reorder.
 						for (int index = 0; index < result.Length; index++)
 						{
 							if (result[index].aud.pic_type != 0 && result[index].aud.pic_type != 1)
 							{
 								if (pending)
 								{
-									if (result[index - 1].CGEvpJkGmY() > result[index].CGEvpJkGmY())
+									if (result[index - 1].GetPTS() > result[index].GetPTS())
 									{
 										long temp = result[index - 1].dts;
 										result[index - 1].dts = result[index].dts;

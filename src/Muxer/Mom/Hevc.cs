@@ -461,7 +461,7 @@ namespace Muxer.Mom
             {
                 // A startup GOP resets the base, wrap offset and previous value, so later frames
                 // count from the detected base rather than from earlier GOPs.
-                if (fi.cMOvKF9unc())
+                if (fi.IsIdr())
                 // Startup GOP, it don't have a previous gop
                 {
                     pocBase = bPyrDetection.Level;

@@ -324,13 +324,13 @@ namespace Muxer.Mom
                 public byte[] dovi_rpu;
 
                 // The display order of the picture within its group.
-                public long CGEvpJkGmY()
+                public long GetPTS()
                 {
                     return lastVclUnit == null ? 0 : lastVclUnit.slice_pic_order_cnt_lsb;
                 }
 
                 // An IDR picture starts its picture order count afresh.
-                public bool cMOvKF9unc()
+                public bool IsIdr()
                 {
                     return lastVclUnit != null && lastVclUnit.IsIdr();
                 }

@@ -579,16 +579,16 @@ namespace Muxer.Mom
 							frame = ParseFrame(unit.Nals, vui, sps, pps, ref fieldCounter, unit.HasSps);
 							frame.size = unit.Length;
 							frame.offset = unit.Offset;
-							frame.CAFvMdAIfd = unit.IsStreamEnd;
-							frame.xlHvytqikt = splitFound;
-							frame.y0tv5Ajem4 = singleGop;
+							frame.stream_end = unit.IsStreamEnd;
+							frame.split_found = splitFound;
+							frame.single_gop = singleGop;
 							byte fieldCount = 2;
 
 							fieldCount = frame.GetFieldCount();
 
 							fieldCounter = fieldCounter + fieldCount;
 							frame.pts = timeOffset + counterBefore;
-							frame.qBVvFQccxy = unit.FollowingFrames;
+							frame.following_frames = unit.FollowingFrames;
 							if (index == 0)
 								timeOffset = timeOffset + counterBefore;
 							frames.Add(frame);
@@ -614,17 +614,17 @@ namespace Muxer.Mom
 						{
 							if (result[pair * 2].pic_struct == 1 || result[pair * 2].pic_struct == 2)
 								if (result[pair * 2 + 1].pic_struct == 1 || result[pair * 2 + 1].pic_struct == 2)
-									if (result[pair * 2].qBVvFQccxy == 0 && result[pair * 2 + 1].qBVvFQccxy > 0)
+									if (result[pair * 2].following_frames == 0 && result[pair * 2 + 1].following_frames > 0)
 									{
-										result[pair * 2].qBVvFQccxy = result[pair * 2 + 1].qBVvFQccxy / 2;
-										result[pair * 2 + 1].qBVvFQccxy = result[pair * 2 + 1].qBVvFQccxy - result[pair * 2].qBVvFQccxy;
+										result[pair * 2].following_frames = result[pair * 2 + 1].following_frames / 2;
+										result[pair * 2 + 1].following_frames = result[pair * 2 + 1].following_frames - result[pair * 2].following_frames;
 									}
 						}
 						// Display time is the decode time plus 2 per following frame plus 2; for
 						// pic_struct 7 or above each following frame counts 3. Example: decode 10,
 						// 2 following, pic_struct 0 gives 10 + (2 + 1) * 2 = 16.
 						for (int index = 0; index < result.Length; index++)
-							result[index].dts = result[index].pts + (result[index].qBVvFQccxy * ((result[index].pic_struct >= 7 && result[index].qBVvFQccxy != -1) ? 3 : 1) + 1) * 2;
+							result[index].dts = result[index].pts + (result[index].following_frames * ((result[index].pic_struct >= 7 && result[index].following_frames != -1) ? 3 : 1) + 1) * 2;
 						bool pending = false;
 						// For two frames in a row with a delimiter value of 2 or more, the display
 						// times are swapped when GetPTS (the picture order count) of the first is

@@ -318,8 +318,8 @@ namespace Muxer.Mom
                 public long pts, dts;
                 public long size, offset;
                 public double time_offset;
-                public int qBVvFQccxy;
-                public bool CAFvMdAIfd, xlHvytqikt, y0tv5Ajem4, neGvUyyhcU;
+                public int following_frames;
+                public bool stream_end, split_found, single_gop, neGvUyyhcU;
                 public bool key_frame, closed_gop, open_gop, aud_missing, pic_type_not_same;
                 public byte[] dovi_rpu;
 

@@ -364,7 +364,7 @@ namespace Muxer.Mom
 														frame.open_gop = nalType == 21;
 														frame.aud_missing = frame.aud == null;
 														if (frame.aud == null) frame.aud = header.CreateAccessUnitDelimiter();
-														nal.CM9v903XHo = true;
+														nal.slice_header_parsed = true;
 														access_unit_delimiter_rbsp delimiter = header.CreateAccessUnitDelimiter();
 														if (frame.aud.pic_type != delimiter.pic_type)
 														{
@@ -480,7 +480,7 @@ namespace Muxer.Mom
 							// own unit, and the previous unit's length is cut at the split offset.
 							for (int index = 0; index < unit.Nals.Count; index++)
 							{
-								if (unit.Nals[index].VcL() && !unit.Nals[index].CM9v903XHo && !firstSlice && unit.Nals[index].FirstVcLNalUnitOfPicture)
+								if (unit.Nals[index].VcL() && !unit.Nals[index].slice_header_parsed && !firstSlice && unit.Nals[index].FirstVcLNalUnitOfPicture)
 								{
 									FrameNals splitUnit = new FrameNals();
 									splitUnit.Nals = unit.Nals.GetRange(index, unit.Nals.Count - index);
@@ -490,7 +490,7 @@ namespace Muxer.Mom
 									units.Add(splitUnit);
 									splitFound = true;
 								}
-								if (unit.Nals[index].VcL() && !unit.Nals[index].CM9v903XHo && unit.Nals[index].FirstVcLNalUnitOfPicture)
+								if (unit.Nals[index].VcL() && !unit.Nals[index].slice_header_parsed && unit.Nals[index].FirstVcLNalUnitOfPicture)
 									firstSlice = false;
 								if (index == unit.Nals.Count - 1 && units[units.Count - 1].Length == 0 && index > 1)
 									units[units.Count - 1].Length = input.Position - units[units.Count - 1].Offset;

@@ -23,7 +23,7 @@ namespace Muxer.Mom
                 public BitArrayReader rbsp_byte;
                 public bool error = false;
                 public long n0;
-                public bool CM9v903XHo;
+                public bool slice_header_parsed;
 
                 /// <summary>
                 /// VCL status is decided by listing each slice type explicitly, so reserved VCL

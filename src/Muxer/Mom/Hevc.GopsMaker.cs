@@ -640,7 +640,7 @@ namespace Muxer.Mom
 										long temp = result[index - 1].dts;
 										result[index - 1].dts = result[index].dts;
 										result[index].dts = temp;
-										result[0].neGvUyyhcU = true;
+										result[0].dts_swapped = true;
 									}
 									pending = false;
 								}

@@ -319,7 +319,7 @@ namespace Muxer.Mom
                 public long size, offset;
                 public double time_offset;
                 public int following_frames;
-                public bool stream_end, split_found, single_gop, neGvUyyhcU;
+                public bool stream_end, split_found, single_gop, dts_swapped;
                 public bool key_frame, closed_gop, open_gop, aud_missing, pic_type_not_same;
                 public byte[] dovi_rpu;
 

@@ -1262,7 +1262,8 @@ namespace Muxer.Mom
 
                     if (logWriter != null)
                     {
-                        // The DTS log is closed on normal completion and again, harmlessly, below.
+                        // The DTS log is closed here on normal completion. The finally block below
+                        // closes it on every path.
                         dtsLogWriter.Close();
                         dtsLogStream.Close();
                     }

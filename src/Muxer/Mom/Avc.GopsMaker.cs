@@ -265,19 +265,19 @@ namespace Muxer.Mom
 
         private struct MOMTxtItem
         {
-            public bool BadPTS;
+            public bool has_sps;
 
-            public byte Tier;
+            public byte primary_pic_type;
 
-            public long StreamPos;
+            public long size;
 
-            public long APCount;
+            public long offset;
 
-            public ulong AP;
+            public ulong dts;
 
-            public ulong AA;
+            public ulong pts;
 
-            public bool FEL;
+            public bool closed_gop;
         }
     }
 }

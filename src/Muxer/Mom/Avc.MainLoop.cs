@@ -1041,13 +1041,13 @@ namespace Muxer.Mom
                                 if (!IsUsingBPyramide && options.AVCOptions.ShiftDTSForBPyramides)
                                 {
                                     Array.Resize(ref MomTxtItems, MomTxtItems.Length + 1);
-                                    MomTxtItems[MomTxtItems.Length - 1].BadPTS = frame.Sps != null;
-                                    MomTxtItems[MomTxtItems.Length - 1].Tier = frame.AccessUnitDelimiter.primary_pic_type;
-                                    MomTxtItems[MomTxtItems.Length - 1].StreamPos = frame.Size;
-                                    MomTxtItems[MomTxtItems.Length - 1].APCount = frame.StartPosition;
-                                    MomTxtItems[MomTxtItems.Length - 1].AP = dts;
-                                    MomTxtItems[MomTxtItems.Length - 1].AA = pts;
-                                    MomTxtItems[MomTxtItems.Length - 1].FEL = frame.closed_gop;
+                                    MomTxtItems[MomTxtItems.Length - 1].has_sps = frame.Sps != null;
+                                    MomTxtItems[MomTxtItems.Length - 1].primary_pic_type = frame.AccessUnitDelimiter.primary_pic_type;
+                                    MomTxtItems[MomTxtItems.Length - 1].size = frame.Size;
+                                    MomTxtItems[MomTxtItems.Length - 1].offset = frame.StartPosition;
+                                    MomTxtItems[MomTxtItems.Length - 1].dts = dts;
+                                    MomTxtItems[MomTxtItems.Length - 1].pts = pts;
+                                    MomTxtItems[MomTxtItems.Length - 1].closed_gop = frame.closed_gop;
                                 }
                             }
 
@@ -1113,7 +1113,7 @@ namespace Muxer.Mom
                                         dtsPosition += 25L;
                                         if (logWriter != null)
                                         {
-                                            logWriter.WriteLine((MomTxtItems[index].BadPTS ? "1" : "0") + ((MomTxtItems[index].Tier == 0 || MomTxtItems[index].Tier == 1) ? "1" : "0") + MomTxtItems[index].StreamPos.ToString().PadLeft(13) + " " + MomTxtItems[index].APCount.ToString().PadLeft(20) + " " + correctedDts.ToString().PadLeft(13) + "      " + correctedDts.ToString("x") + "   " + MomTxtItems[index].AA.ToString().PadLeft(12) + "      " + MomTxtItems[index].AA.ToString("x") + "   " + (MomTxtItems[index].FEL ? "1" : "0"));
+                                            logWriter.WriteLine((MomTxtItems[index].has_sps ? "1" : "0") + ((MomTxtItems[index].primary_pic_type == 0 || MomTxtItems[index].primary_pic_type == 1) ? "1" : "0") + MomTxtItems[index].size.ToString().PadLeft(13) + " " + MomTxtItems[index].offset.ToString().PadLeft(20) + " " + correctedDts.ToString().PadLeft(13) + "      " + correctedDts.ToString("x") + "   " + MomTxtItems[index].pts.ToString().PadLeft(12) + "      " + MomTxtItems[index].pts.ToString("x") + "   " + (MomTxtItems[index].closed_gop ? "1" : "0"));
                                         }
                                     }
 

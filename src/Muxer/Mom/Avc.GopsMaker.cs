@@ -201,8 +201,8 @@ namespace Muxer.Mom
                         }
 
                         // Frames with more than two views are taken in pairs. If the first of a
-                        // pair has the later PTS, their packet positions are swapped and the
-                        // stream start is flagged.
+                        // pair has the later PTS, their Pts values are swapped and the first
+                        // frame's PtsSwapped is set.
                         bool pairOpen = false;
                         for (int n = 0; n < result.Length; n++)
                         {
@@ -217,7 +217,7 @@ namespace Muxer.Mom
                                     long mOMPktPos = result[n - 1].Pts;
                                     result[n - 1].Pts = result[n].Pts;
                                     result[n].Pts = mOMPktPos;
-                                    result[0].NotFirstInStream = true;
+                                    result[0].PtsSwapped = true;
                                 }
 
                                 pairOpen = false;

@@ -519,7 +519,7 @@ namespace Muxer.Mom
                 public bool IsGopStart;
                 public long Size;
                 public bool closed_gop;
-                public bool IsEndSequence, NotFirstInStream;
+                public bool IsEndSequence, PtsSwapped;
                 public int NoSHPb;
                 public double Fov_fix;
 

@@ -14,9 +14,9 @@ namespace Muxer.Mom
 
                     public List<nal_unit> nal_units;
 
-                    public long StreamPos;
+                    public long Offset;
 
-                    public long HeaderPosition;
+                    public long Length;
 
                     public bool containSPS;
 
@@ -64,7 +64,7 @@ namespace Muxer.Mom
                         do
                         {
                             FrameNals currentFrameNals = new FrameNals();
-                            bRes = ReadNextAccessUnit(videoFileStream, out currentFrameNals.nal_units, out currentFrameNals.StreamPos, out currentFrameNals.HeaderPosition);
+                            bRes = ReadNextAccessUnit(videoFileStream, out currentFrameNals.nal_units, out currentFrameNals.Offset, out currentFrameNals.Length);
                             // The top three bits of the first NAL's first byte become the layer
                             // id. MakeGOPs treats ids below 2 as base pictures, and 7 is checked
                             // as a special leading pair.
@@ -148,8 +148,8 @@ namespace Muxer.Mom
                             // field count is added after it so the next frame starts past it.
                             int counterBefore = fieldCounter;
                             frame_info frame_info = ParseFrame(frameNals.nal_units, vui, ref fieldCounter, frameNals.containSPS);
-                            frame_info.Size = frameNals.HeaderPosition;
-                            frame_info.StartPosition = frameNals.StreamPos;
+                            frame_info.Size = frameNals.Length;
+                            frame_info.StartPosition = frameNals.Offset;
                             frame_info.IsEndSequence = frameNals.IsEndSequence;
                             byte fieldCount = frame_info.GetFieldCount();
                             fieldCounter += fieldCount;

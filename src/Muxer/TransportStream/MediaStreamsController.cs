@@ -628,28 +628,21 @@ namespace Muxer.TransportStream
             frameSize = 0;
             end_of_frame = false;
             endOfGOP = false;
-            if (converters.Count == 0)
-            {
-                currentPID = 0;
-                audioPTS = -1;
-                currentDTS = -1;
-                inFactArrival = 0;
-                dataSize = 0;
-                PES_data_size = 0;
-                return null;
-            }
             MediaStreamToSourcePacketsConverter minArrivalConverter = null;
-            if (exceptVideo)
+            if (converters.Count != 0)
             {
-                minArrivalConverter = GetNextSourceConverterExceptVideo(SPNCount);
-            }
-            else
-            {
-                minArrivalConverter = GetNextSourceConverter(SPNCount);
+                if (exceptVideo)
+                {
+                    minArrivalConverter = GetNextSourceConverterExceptVideo(SPNCount);
+                }
+                else
+                {
+                    minArrivalConverter = GetNextSourceConverter(SPNCount);
+                }
             }
             bool removeStream = false;
-            // With exceptVideo set, the selection can return null; null is then returned with
-            // neutral out values.
+            // With no converters left, or with exceptVideo set and no converter selected, null is
+            // returned with neutral out values.
             if (minArrivalConverter == null)
             {
                 currentPID = 0;

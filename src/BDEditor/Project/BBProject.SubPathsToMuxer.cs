@@ -247,9 +247,10 @@ namespace BDEditor.Project
 						{
 							#region in case if type 3
 							// For an interactive-menu sub-path, every sub-play item after the
-							// first is added as an extra sub-clip entry on item 0. Any exception
-							// here is swallowed, and processing falls through to the normal
-							// per-item fields.
+							// first is added as an extra sub-clip entry on item 0, in place of
+							// the sub-play item appended for it above. Any exception here is
+							// swallowed, and processing falls through to the normal per-item
+							// fields.
 							if (c > 0)
 							{
 								try
@@ -271,6 +272,7 @@ namespace BDEditor.Project
 									// id matched in the STN table is the position in SubPaths.
 									correctSTNForSubPathType3(muxPItems, s, int.Parse(myPList.SubPaths[s].SubPlayItems[c].ClipID), newEntryID + 1);
 									muxPListSubPathItems[0].Loop_subClip_entry = muxPSubClipEntries;
+									Array.Resize(ref muxPListSubPathItems, muxPListSubPathItems.Length - 1);
 									continue;
 								}
 								catch

@@ -174,6 +174,19 @@ namespace ObraRel.Tests
             Assert.Equal(new byte[] { 0 }, table.Loop_secondary_video_stream[0].secondary_audio_stream_id_ref);
         }
 
+        // The clip of an out-of-mux picture-in-picture path holds its secondary video alone,
+        // with no primary video.
+        [Fact]
+        public void EmptyingASecondaryVideoFindsItInAClipWithoutPrimaryVideo()
+        {
+            var project = new BBProject();
+            project.Clips.AddClip(1, 0, (int)ClipApplicationType.Type7, 0, "pip", "00001.m2ts");
+            project.Clips.AddSecVideo(2, 10, "pip.264", 0x1B00, 0, 90000, project);
+
+            Assert.NotNull(project.Clips.SetEmptySecVideo(10));
+            Assert.True(project.Clips.clips[0].SecVideo[0].EmptyStream);
+        }
+
         [Fact]
         public void AlignBDSchemaPlacesTitlesInARowAndTheSharedObjectOnceBelowTheFirst()
         {

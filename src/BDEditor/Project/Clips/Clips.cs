@@ -155,9 +155,9 @@ namespace BDEditor.Project.Clips
 
             for (int i = 0; i < clips.Length; i++)
             {
-                // The match uses IsInVideo, the same check as SetEmptyVideo, while the change made
-                // is SetEmptySecVideo.
-                if (clips[i].IsInVideo(ID))
+                // The match looks at the secondary video streams themselves: IsInVideo sees them
+                // only in a clip that has a primary video.
+                if (clips[i].SecVideo != null && Array.Exists(clips[i].SecVideo, s => s.LinkDataID == ID || s.ID == ID))
                 {
                     returnClip = clips[i].Clone();
 

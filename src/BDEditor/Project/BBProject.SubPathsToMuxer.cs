@@ -221,7 +221,7 @@ namespace BDEditor.Project
 					SubPath subPath = myPList.SubPaths[s];
 
 					if (muxPList.PlayList.Loop_SubPath == null)//few cases when clip doesn't have any subpath
-						muxPList.PlayList.Loop_SubPath = new MoviePlayListFileMPLSPlayListSubPath[0];
+						muxPList.PlayList.Loop_SubPath = muxPListSubPathes = new MoviePlayListFileMPLSPlayListSubPath[0];
 
 					Array.Resize(ref muxPListSubPathes, muxPListSubPathes.Length + 1);
 					muxPListSubPathes[muxPListSubPathes.Length - 1] = new MoviePlayListFileMPLSPlayListSubPath();

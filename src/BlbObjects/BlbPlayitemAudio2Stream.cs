@@ -28,9 +28,10 @@ namespace BlbObjects {
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		protected BlbPlayitemAudio2Stream ParseAudio2Attributes(IBigReader reader) {
 			ParseAudioAttributes(reader);
-			// Skips 2 units ahead of the reference count.
+			// Fills the reference count byte and the reserved byte after it.
 			reader.Fill(2u);
-			ushort refCount = reader.ReadUInt16();
+			ushort refCount = reader.ReadByte();
+			reader.ReadByte();
 			// Reference bytes are padded to an even total. For example, 3 references give 1
 			// padding byte, so 4 bytes are read.
 			uint padding = refCount%2u;

@@ -1,10 +1,14 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using BriveVel;
+using Muxer.Playlist;
+using Muxer.Utils;
 using Xunit;
+using static Muxer.ClipInfo.StreamCodingInfo;
 
 namespace ObraRel.Tests
 {
@@ -49,6 +53,22 @@ namespace ObraRel.Tests
                 }
             }
             return -1;
+        }
+
+        const BindingFlags Any = BindingFlags.Static | BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
+        // new TelleRia.BigReader(new TelleRia.InMemoryStream(bytes)): the disc reader's reader over bytes.
+        static object BigReader(byte[] bytes)
+        {
+            Assembly program = typeof(Bdcmf).Assembly;
+            object stream = Activator.CreateInstance(program.GetType("TelleRia.InMemoryStream", true), Any, null, new object[] { bytes, 0ul, null, false }, null);
+            return Activator.CreateInstance(program.GetType("TelleRia.BigReader", true), Any, null, new object[] { stream, 0ul, null }, null);
+        }
+
+        // BlbObjects.BlbPlayitemStream.ReadStreamInfo(reader): the header of one STN table entry.
+        static object ReadStreamInfo(object reader)
+        {
+            return typeof(Bdcmf).Assembly.GetType("BlbObjects.BlbPlayitemStream", true).GetMethod("ReadStreamInfo", Any).Invoke(null, new[] { reader });
         }
 
         // The package holds the disc image, and the package XML carries the image's SHA-1; the hash
@@ -114,6 +134,32 @@ namespace ObraRel.Tests
 
             Assert.Empty(Directory.GetFileSystemEntries(_out));
             Assert.False(Bdcmf.IsBusy);
+        }
+
+        // Secondary audio entries as the muxer's playlist writer puts them in the STN table: the count
+        // of primary audio references is one byte, then a reserved byte, the references and a pad
+        // byte to an even length. The reader takes the references and stays in step for the next entry.
+        [Fact]
+        public void SecondaryAudioEntriesAreReadWithTheirPrimaryAudioReferences()
+        {
+            var bw = new MyBitWriter();
+            foreach (string language in new[] { "eng", "fra" })
+            {
+                var entry = new MoviePlayListFileMPLSPlayListPlayItemSTN_tableSecondary_audio_stream { primary_audio_stream_id_ref = new byte[] { 0, 1, 2 } };
+                entry.stream_entry.ref_to_stream_PID_of_mainClip = 0x1A00;
+                entry.stream_attributes.stream_coding_type = StreamCodingType.x84;
+                entry.stream_attributes.audio_language_code = language;
+                entry.Mux(bw);
+            }
+            object reader = BigReader(bw.GetBuffer());
+            Type audio2 = typeof(Bdcmf).Assembly.GetType("BlbObjects.BlbPlayitemAudio2Stream", true);
+
+            foreach (string language in new[] { "eng", "fra" })
+            {
+                object stream = audio2.GetMethod("ReadAudio2", Any).Invoke(null, new[] { reader, ReadStreamInfo(reader) });
+                Assert.Equal(new uint[] { 1, 2, 3 }, ((System.Collections.Generic.IEnumerable<uint>)audio2.GetMethod("GetPrimaryAudioRefs", Any).Invoke(stream, null)).ToArray());
+                Assert.Equal(language, audio2.GetMethod("GetLanguageCode", Any).Invoke(stream, null));
+            }
         }
     }
 }

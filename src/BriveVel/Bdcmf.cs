@@ -307,16 +307,17 @@ namespace BriveVel
                 currentProgress = null;
 
                 StorageFile.CloseAllStreams();
-            }
 
-            if (sFile != null)
-            {
-                try
+                // A read-only file was refused before it was opened, and stays as it was.
+                if (sFile != null && !sFile.IsReadOnly())
                 {
-                    sFile.Delete();
-                }
-                catch
-                {
+                    try
+                    {
+                        sFile.Delete();
+                    }
+                    catch
+                    {
+                    }
                 }
             }
         }
@@ -490,16 +491,16 @@ namespace BriveVel
                 currentProgress = null;
 
                 StorageFile.CloseAllStreams();
-            }
 
-            if (sFolder != null)
-            {
-                try
+                if (sFolder != null)
                 {
-                    sFolder.Delete();
-                }
-                catch
-                {
+                    try
+                    {
+                        sFolder.Delete();
+                    }
+                    catch
+                    {
+                    }
                 }
             }
         }

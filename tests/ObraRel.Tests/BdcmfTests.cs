@@ -161,5 +161,19 @@ namespace ObraRel.Tests
                 Assert.Equal(language, audio2.GetMethod("GetLanguageCode", Any).Invoke(stream, null));
             }
         }
+
+        // A cancelled export leaves no partial output: neither the image file nor the package folder.
+        [Fact]
+        public void CancelledExportsLeaveNoPartialOutput()
+        {
+            string iso = Path.Combine(_out, "disc.iso");
+            Assert.Throws<ReportableException>(() => Bdcmf.ExportIso(p => false, Disc, true, iso, false, 1, Label));
+            Assert.False(File.Exists(iso));
+
+            Assert.Throws<ReportableException>(() =>
+                Bdcmf.ExportBdcmf(p => false, Disc, true, _out, false, 1, Label, "", "", BdcmfVersion.Default, BDRegions.All, "", ""));
+            Assert.Empty(Directory.GetFileSystemEntries(_out));
+            Assert.False(Bdcmf.IsBusy);
+        }
     }
 }

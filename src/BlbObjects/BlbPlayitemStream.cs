@@ -150,12 +150,14 @@ namespace BlbObjects {
 					padding = 6;
 					break;
 				case 2:
+					info.EntryType = BlbPlayitemStream.Entry.Subplayitem;
 					info.SubpathId = reader.ReadByte();
 					info.SubclipId = reader.ReadByte();
 					info.Pid = reader.ReadUInt16();
 					padding = 4;
 					break;
 				case 3:
+					info.EntryType = BlbPlayitemStream.Entry.Subpath;
 					info.SubpathId = reader.ReadByte();
 					info.Pid = reader.ReadUInt16();
 					padding = 5;

@@ -71,6 +71,11 @@ namespace ObraRel.Tests
             return typeof(Bdcmf).Assembly.GetType("BlbObjects.BlbPlayitemStream", true).GetMethod("ReadStreamInfo", Any).Invoke(null, new[] { reader });
         }
 
+        static object Field(object o, string name)
+        {
+            return o.GetType().GetField(name, Any).GetValue(o);
+        }
+
         // The package holds the disc image, and the package XML carries the image's SHA-1; the hash
         // file carries the SHA-1 of that XML.
         [Fact]
@@ -159,6 +164,26 @@ namespace ObraRel.Tests
                 object stream = audio2.GetMethod("ReadAudio2", Any).Invoke(null, new[] { reader, ReadStreamInfo(reader) });
                 Assert.Equal(new uint[] { 1, 2, 3 }, ((System.Collections.Generic.IEnumerable<uint>)audio2.GetMethod("GetPrimaryAudioRefs", Any).Invoke(stream, null)).ToArray());
                 Assert.Equal(language, audio2.GetMethod("GetLanguageCode", Any).Invoke(stream, null));
+            }
+        }
+
+        // A stream that comes from a sub-path (entry types 2 and 3 of the muxer's stream entry)
+        // keeps its entry type, sub-path and PID.
+        [Fact]
+        public void StreamEntriesFromASubPathKeepTheirEntryType()
+        {
+            var subClip = new MoviePlayListFileMPLSPlayListPlayItemSTN_tableStream_entry { type = MoviePlayListFileMPLSPlayListPlayItemSTN_tableStream_entry.StreamEntryType.set2, ref_to_SubPath_id = 1, ref_to_stream_PID_of_subClip = 0x1100 };
+            var subPath = new MoviePlayListFileMPLSPlayListPlayItemSTN_tableStream_entry { type = MoviePlayListFileMPLSPlayListPlayItemSTN_tableStream_entry.StreamEntryType.set3, ref_to_SubPath_id = 2, ref_to_stream_PID_of_mainClip = 0x1200 };
+            foreach (var entry in new[] { subClip, subPath })
+            {
+                var bw = new MyBitWriter();
+                entry.Mux(bw);
+                new MoviePlayListFileMPLSPlayListPlayItemSTN_tableStream_attributes { stream_coding_type = StreamCodingType.x81, audio_language_code = "eng" }.Mux(bw);
+
+                object info = ReadStreamInfo(BigReader(bw.GetBuffer()));
+                Assert.Equal((int)entry.type, (int)Field(info, "EntryType"));
+                Assert.Equal((uint)entry.ref_to_SubPath_id, Field(info, "SubpathId"));
+                Assert.Equal(entry == subClip ? 0x1100u : 0x1200u, Field(info, "Pid"));
             }
         }
 

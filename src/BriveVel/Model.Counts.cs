@@ -145,7 +145,7 @@ namespace BriveVel
                     }
                     // A file with no segment past the boundary counts wholly as NoDot, recorded by
                     // its first segment. A file that crosses the boundary counts as NoDot only if
-                    // it has units before it.
+                    // it has units before it, recorded by the segment before the boundary.
                     if (second == null)
                     {
                         NoDotCount++;
@@ -156,7 +156,7 @@ namespace BriveVel
                     {
                         NoDotCount++;
                         NoDotSectors += u;
-                        segments.Add(second);
+                        segments.Add(c.vsegs[c.vsegs.IndexOf(second) - 1]);
                     }
 
                     // The units from the boundary onward count as Dot. For example, 5 units with u

@@ -116,7 +116,7 @@ namespace BriveVel
          this.DiscSerialNumber = DiscSerialNumber;
          this.DiscMasterNumber = DiscMasterNumber;
 
-         this.UseFrench = false;
+         this.UseFrench = UseFrench;
 
          this.BdmvBitrate = BdmvBitrate;
       }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -8,8 +9,10 @@ using System.Reflection;
 using System.Windows.Forms;
 using Muxer.Buffers;
 using Muxer.ClipInfo;
+using Muxer.IndexTable;
 using Muxer.Playlist;
 using Muxer.Project;
+using Muxer.Utils;
 using Xunit;
 
 namespace ObraRel.Tests
@@ -182,6 +185,21 @@ namespace ObraRel.Tests
             {
                 Directory.Delete(dir, true);
             }
+        }
+
+        // A SubPlayItem written by the muxer is read back by the disc reader, which takes the clip's
+        // times only after its name and the four bytes of the stream kind.
+        [Fact]
+        public void MuxedSubPlayItemIsReadBackByTheDiscReader()
+        {
+            var item = new MoviePlayListFileMPLSPlayListSubPathSubPlayItem { Clip_Information_file_name = "00002", SubPlayItem_IN_time = 27000000, SubPlayItem_OUT_time = 27045000 };
+            var bw = new MyBitWriter();
+            item.Mux(bw);
+            const BindingFlags inner = BindingFlags.Instance | BindingFlags.NonPublic;
+            object stream = Activator.CreateInstance(Program.GetType("TelleRia.InMemoryStream", true), inner, null, new object[] { bw.GetBuffer(), 0UL, null, false }, null);
+            object reader = Activator.CreateInstance(Program.GetType("TelleRia.BigReader", true), inner, null, new object[] { stream, 0UL, null }, null);
+            object read = Program.GetType("BlbObjects.BlbSubplayitem", true).GetMethod("Read", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new[] { reader, 1, 0, 0 });
+            Assert.Equal(27045000u, read.GetType().GetMethod("GetOutTime", inner).Invoke(read, null));
         }
 
         // A picture is decoded at its time stamp; if part of it still waits in MB1 then, the buffer

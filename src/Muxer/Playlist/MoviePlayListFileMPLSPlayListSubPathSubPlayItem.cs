@@ -28,9 +28,9 @@ namespace Muxer.Playlist
         public MoviePlayListFileMPLSPlayListSubPathSubPlayItem()
         {
             clipInformationFileName = "";
-            // Clip_codec_identifier has no setter, so this empty string is always what Mux writes
-            // for it.
-            clipCodecIdentifier = "";
+            // Clip_codec_identifier has no setter, so these four bytes, the kind of the clip's
+            // stream as an angle's clip entry names it, are always what Mux writes for it.
+            clipCodecIdentifier = "M2TS";
             spConnectionCondition = ConnectionCondition.cc1;
             subClipEntries = new MoviePlayListFileMPLSPlayListSubPathSubPlayItemSelect_is_multi_Clip_entriesMulti_clip_entriesSubClip_entry[0];
         }

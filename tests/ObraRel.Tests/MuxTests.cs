@@ -202,6 +202,25 @@ namespace ObraRel.Tests
             Assert.Equal(27045000u, read.GetType().GetMethod("GetOutTime", inner).Invoke(read, null));
         }
 
+        // An ATC delta added to a new clip info (whose entry list starts empty) sets the flag, so
+        // the clip info is written with the entry: a reserved byte, the count 1, the delta and the
+        // following clip's name.
+        [Fact]
+        public void AtcDeltaAddedToANewClipInfoIsWritten()
+        {
+            var info = new Clpi().clip_info;
+            var before = new MyBitWriter();
+            info.Mux(before);
+            info.Add_ATC_Delta(900, 2);
+            var bw = new MyBitWriter();
+            info.Mux(bw);
+            byte[] bytes = bw.GetBuffer();
+            int at = before.Length;
+            Assert.Equal(1, bytes[11]);
+            Assert.Equal(new byte[] { 1, 0, 0, 3, 0x84 }, bytes.Skip(at + 1).Take(5).ToArray());
+            Assert.Equal("00002", System.Text.Encoding.ASCII.GetString(bytes, at + 6, 5));
+        }
+
         // A picture is decoded at its time stamp; if part of it still waits in MB1 then, the buffer
         // model reports an underflow, which a fast enough leak from MB1 to EB1 avoids.
         [Theory]

@@ -199,10 +199,10 @@ namespace Muxer.ClipInfo
             if (atc_delta_entries == null)
             {
                 atc_delta_entries = new ATC_delta[0];
-                // is_ATC_delta is set only when the array was null. Appending to an existing empty
-                // array leaves the flag alone, so the entries may not be muxed.
-                is_ATC_delta = true;
             }
+            // is_ATC_delta is set with every delta added, also to an existing empty array, so Mux
+            // writes the entries.
+            is_ATC_delta = true;
             for (int i = 0; i < atc_delta_entries.Length; i++)
             {
                 // Clip IDs are matched as five-digit zero-padded text, so ID 12 matches "00012".

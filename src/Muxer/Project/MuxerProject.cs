@@ -616,7 +616,14 @@ namespace Muxer.Project
             }
             try
             {
-              clip.InProcess = true;
+              // Checked again and set under the lock, so of the threads that passed the check
+              // above only one takes the clip.
+              lock (clip)
+              {
+                if (clip.InProcess || clip.IsMuxed)
+                  continue;
+                clip.InProcess = true;
+              }
               Muxer.ClipInfo.Clpi info2 = null;
               if (clip.IsSSIFClip)
               {
@@ -844,7 +851,12 @@ namespace Muxer.Project
             }
             try
             {
-              clip.InProcess = true;
+              lock (clip)
+              {
+                if (clip.InProcess || clip.IsMuxed)
+                  continue;
+                clip.InProcess = true;
+              }
               Muxer.ClipInfo.Clpi info2 = null;
               if (clip.IsSSIFClip)
               {

@@ -221,6 +221,18 @@ namespace ObraRel.Tests
             Assert.Equal("00002", System.Text.Encoding.ASCII.GetString(bytes, at + 6, 5));
         }
 
+        // Each labelled choice of the index table's drop-downs turns into its number when picked.
+        [Theory]
+        [InlineData(typeof(IndexTableFileIndexesTitle), "Title_object_type", "2 - BD-J Object", 2)]
+        [InlineData(typeof(IndexTableFileIndexesTitle), "Title_access_type", "3 - 3D Only", 3)]
+        [InlineData(typeof(HDMV), "HDMV_type", "1 - 2D Only", 1)]
+        [InlineData(typeof(Bdjo), "BD_J_type", "2 - 2D Only", 2)]
+        public void LabelPickedInTheIndexTableGridBecomesItsNumber(Type type, string property, string label, byte number)
+        {
+            PropertyDescriptor descriptor = TypeDescriptor.GetProperties(Activator.CreateInstance(type))[property];
+            Assert.Equal(number, descriptor.Converter.ConvertFrom(label));
+        }
+
         // A picture is decoded at its time stamp; if part of it still waits in MB1 then, the buffer
         // model reports an underflow, which a fast enough leak from MB1 to EB1 avoids.
         [Theory]

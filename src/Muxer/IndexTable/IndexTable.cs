@@ -292,7 +292,7 @@ namespace Muxer.IndexTable
         }
         public override object ConvertFrom(System.ComponentModel.ITypeDescriptorContext c, System.Globalization.CultureInfo culture, object value)
         {
-            if (value.GetType().Name == "Byte")
+            if (value.GetType().Name == "String")
             {
                 switch ((string)value)
                 {
@@ -340,7 +340,7 @@ namespace Muxer.IndexTable
         }
         public override object ConvertFrom(System.ComponentModel.ITypeDescriptorContext c, System.Globalization.CultureInfo culture, object value)
         {
-            if (value.GetType().Name == "Byte")
+            if (value.GetType().Name == "String")
             {
                 switch ((string)value)
                 {
@@ -390,7 +390,7 @@ namespace Muxer.IndexTable
         }
         public override object ConvertFrom(System.ComponentModel.ITypeDescriptorContext c, System.Globalization.CultureInfo culture, object value)
         {
-            if (value.GetType().Name == "Byte")
+            if (value.GetType().Name == "String")
             {
                 switch ((string)value)
                 {
@@ -436,7 +436,7 @@ namespace Muxer.IndexTable
         }
         public override object ConvertFrom(System.ComponentModel.ITypeDescriptorContext c, System.Globalization.CultureInfo culture, object value)
         {
-            if (value.GetType().Name == "Byte")
+            if (value.GetType().Name == "String")
             {
                 switch ((string)value)
                 {

@@ -102,6 +102,46 @@ namespace ObraRel.Tests
             Assert.Equal(0x68 + 32, BitConverter.ToInt64(mom, 7 + 6));
         }
 
+        // The sample with a VUI that has no HRD, its SEI units left out, and one picture timing SEI
+        // after the first PPS: pic_struct 3 (two fields), the first clock timestamp full (01:02:03,
+        // frame 4) with its time_offset of the inferred 24 bits, the second absent.
+        [Fact]
+        public void AvcClockTimestampWithoutHrdGivesTheTimeCode()
+        {
+            string file = Copy("avc.264");
+            byte[] data = File.ReadAllBytes(file);
+            byte[] sps = { 0x67, 0x64, 0x00, 0x29, 0xAC, 0xD9, 0x40, 0xB4, 0x3D, 0xB0, 0x11, 0x00, 0x00, 0x03, 0x03, 0xE9, 0x00, 0x00, 0xEA, 0x60, 0x9F, 0x18, 0x31, 0x96 };
+            byte[] sei = { 0x06, 0x01, 0x09, 0x38, 0x04, 0x04, 0x0C, 0x20, 0x80, 0x00, 0x00, 0x20, 0x80 };
+            var stream = new MemoryStream();
+            bool timed = false;
+            // Each unit runs from its 00 00 01 to the next one; the zero of a 4-byte start code is not its own.
+            for (int at = 1, end; at < data.Length; at = end)
+            {
+                for (end = at + 3; end + 2 < data.Length && !(data[end] == 0 && data[end + 1] == 0 && data[end + 2] == 1); end++) { }
+                if (end + 2 >= data.Length)
+                    end = data.Length;
+                int type = data[at + 3] & 0x1F;
+                if (type == 6)
+                    continue;
+                stream.Write(new byte[] { 0, 0, 0, 1 }, 0, 4);
+                if (type == 7)
+                    stream.Write(sps, 0, sps.Length);
+                else
+                    stream.Write(data, at + 3, (end < data.Length && data[end - 1] == 0 ? end - 1 : end) - at - 3);
+                if (type == 8 && !timed)
+                {
+                    stream.Write(new byte[] { 0, 0, 0, 1 }, 0, 4);
+                    stream.Write(sei, 0, sei.Length);
+                    timed = true;
+                }
+            }
+            File.WriteAllBytes(file, stream.ToArray());
+
+            Assert.True(new MOMGenerator.MOMGenerator().GenerateMOM(file, new ProgressBar()));
+
+            Assert.Contains("frames_number=01:02:03:04", File.ReadAllLines(file + ".mes"));
+        }
+
         [Theory]
         [InlineData(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25, 26, 27, 28, 29, 30 })]
         [InlineData(new byte[] { 0x0B, 0x77 })]

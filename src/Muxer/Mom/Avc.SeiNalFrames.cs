@@ -438,10 +438,10 @@ namespace Muxer.Mom
                                         }
                                     }
                                     // The first HRD's time_offset_length takes priority; with no
-                                    // HRD the fallback is 0x9 + 0x10, which is 25 bits.
+                                    // HRD the length is inferred as 24 bits.
                                     time_offset_length = Vui.nal_hrd_parameters_present_flag ?
                                         Vui.nal_hrd_parameters.time_offset_length : Vui.vcl_hrd_parameters_present_flag ?
-                                        Vui.vcl_hrd_parameters.time_offset_length : (byte)(0x9 + 0x10);
+                                        Vui.vcl_hrd_parameters.time_offset_length : (byte)24;
                                     if (time_offset_length > 0)
                                     {
                                         time_offset = (long)nal.Reader.GetBits(time_offset_length);

@@ -142,6 +142,53 @@ namespace ObraRel.Tests
             Assert.Contains("frames_number=01:02:03:04", File.ReadAllLines(file + ".mes"));
         }
 
+        // A DTS-HD extension substream frame (32 header bytes, then 16 of its asset) of one 2-channel
+        // asset with mix metadata for one 5.1 mix configuration, scaled per channel; each asset
+        // channel feeds one output channel. The asset's coding components come after the mix data.
+        static byte[] ExtensionFrame(int components)
+        {
+            int[] fields = {
+                0x64582025, 32, 0, 8, 0, 2, 0, 1, 31, 8, 47, 16,   // sync, user bits, index 0, header and frame size
+                1, 1, 0, 2, 0, 3, 0, 1, 0, 3, 0, 3, 1, 1, 1, 8,    // static fields: one presentation of one asset
+                1, 1, 0, 2, 0, 2, 0, 2, 0xF, 4,                    // mix metadata: one configuration, C L R Ls Rs LFE
+                15, 16,                                            // asset size
+                16, 9, 0, 3, 0, 1, 0, 1, 0, 1, 23, 5, 12, 4, 1, 8, // descriptor: 24 bits, 48 kHz, 2 channels
+                1, 1, 1, 1, 0, 2, 2, 4, 0, 3,                      // speaker mask L R, no remapping
+                0, 1, 0, 1, 1, 1, 0, 1, 0, 6, 0, 2, 0, 3, 1, 1,    // mix metadata present, per-channel scaling
+                16, 6, 16, 6, 16, 6, 16, 6, 16, 6, 16, 6,          // a scale code per output channel
+                32, 6, 0, 6, 16, 6, 0, 6,                          // each channel's mix map and its coefficient
+                0, 2, components, 12, 0, 7,                        // coding mode 0, its components, padding
+                0x41A29547, 32, 0, 32, 0, 32, 0, 32 };             // the asset
+            var writer = new Muxer.Utils.MyBitWriter();
+            for (int i = 0; i < fields.Length; i += 2)
+                writer.SetBits(fields[i], fields[i + 1]);
+            return writer.GetBuffer();
+        }
+
+        // The extension frame after the first core frame, and a stream of extension frames alone.
+        [Theory]
+        [InlineData(true, 0x200, ".mes", "dts_hd_spk_msk=")]
+        [InlineData(false, 0x100, "<s1050>", "<s91878>")]
+        public void DtsHdMixMetadataIsReadUpToTheAssetsCodingComponents(bool core, int components, string mes, string key)
+        {
+            string file = Copy("dts.dts");
+            byte[] data = File.ReadAllBytes(file), frame = ExtensionFrame(components);
+            int second = 1;
+            while (BitConverter.ToUInt32(data, second) != 0x0180FE7F)
+                second++;
+            using (FileStream s = File.Create(file))
+            {
+                if (core)
+                    s.Write(data, 0, second);
+                s.Write(frame, 0, frame.Length);
+                s.Write(core ? data : frame, core ? second : 0, core ? data.Length - second : frame.Length);
+            }
+
+            (core ? (MediaFile)new Dts(file) : new DtsHD_LBR(file)).CreateMaps(new Options(), false, null);
+
+            Assert.Contains(key + components, File.ReadAllLines(file + mes));
+        }
+
         [Theory]
         [InlineData(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25, 26, 27, 28, 29, 30 })]
         [InlineData(new byte[] { 0x0B, 0x77 })]

@@ -369,6 +369,12 @@ namespace Muxer.Mom
                         for (int nSy = 0; nSy < band_header_marker_size; nSy++)
                         {
                             band_bitshift[nSy] = (int)reader.GetBits((byte)band_bitshift_size);
+                            // The configuration's output channels: one per mask bit, two for the
+                            // bits that stand for a pair of speakers (0xAE66).
+                            for (int bit = 0; bit < 16; bit++)
+                            {
+                                data_size[nSy] += ((band_bitshift[nSy] >> bit) & 1) << ((0xAE66 >> bit) & 1);
+                            }
                         }
                     }
                 }
@@ -407,6 +413,7 @@ namespace Muxer.Mom
                 int mask = 0;
                 int rateCode = 0;
                 byte embeddedStereo = 0;
+                byte embeddedSix = 0;
                 byte mixMetadataPresent;
                 byte codingMode;
                 if (staticFieldsPresent != 0)
@@ -444,7 +451,7 @@ namespace Muxer.Mom
                         }
                         if (channels > 6)
                         {
-                            reader.GetBits(1);
+                            embeddedSix = (byte)reader.GetBits(1);
                         }
                         byte speakerMaskPresent = (byte)reader.GetBits(1);
                         int speakerMaskBits = 0;
@@ -507,6 +514,19 @@ namespace Muxer.Mom
                             continue;
                         }
                         reader.GetBits(6);
+                    }
+                    // Per configuration, each channel of the asset and of its embedded 6- and
+                    // 2-channel downmixes has a map of the output channels it feeds, and a 6-bit
+                    // coefficient for each bit set in the map.
+                    for (int i = 0; i < markerCount; i++)
+                    {
+                        for (int k = 0; k < channels + 6 * embeddedSix + 2 * embeddedStereo; k++)
+                        {
+                            for (int map = (int)reader.GetBits((byte)markerSizes[i]); map != 0; map &= map - 1)
+                            {
+                                reader.GetBits(6);
+                            }
+                        }
                     }
                 }
                 codingMode = (byte)reader.GetBits(2);

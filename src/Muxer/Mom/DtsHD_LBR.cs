@@ -341,6 +341,10 @@ namespace Muxer.Mom
                         for (int nConfig = 0; nConfig < MixOutConfigCount; nConfig++)
                         {
                             MixOutChannelMasks[nConfig] = (int)s.GetBits((byte)MixOutMaskBits);
+                            // One output channel per mask bit, two for the bits that stand for a
+                            // pair of speakers (0xAE66).
+                            for (int nBit = 0; nBit < 16; nBit++)
+                                MixOutChannelCounts[nConfig] += ((MixOutChannelMasks[nConfig] >> nBit) & 1) << ((0xAE66 >> nBit) & 1);
                         }
                     }
                 }
@@ -383,6 +387,7 @@ namespace Muxer.Mom
                 int SpeakerActivityMaskEncoded = 0;
                 int SampleRateIndex = 0;
                 byte EmbeddedStereo = 0;
+                byte EmbeddedSix = 0;
 
                 if (static_fields_present != 0)
                 {
@@ -419,7 +424,7 @@ namespace Muxer.Mom
                         }
                         if (ChannelCount > 6)
                         {
-                            s.GetBits(1);
+                            EmbeddedSix = (byte)s.GetBits(1);
                         }
                         byte bTemp = (byte)s.GetBits(1);
 
@@ -469,8 +474,6 @@ namespace Muxer.Mom
                     {
                         if (PerChannelScaling != 0)
                         {
-                            // MixOutChannelCounts is never filled, so it holds zeros. With
-                            // per-channel scaling, no bits are read here.
                             for (int nChannel = 0; nChannel < MixOutChannelCounts[nConfig]; nChannel++)
                                 s.GetBits(6);
                         }
@@ -479,6 +482,13 @@ namespace Muxer.Mom
                             s.GetBits(6);
                         }
                     }
+                    // Per configuration, each channel of the asset and of its embedded 6- and
+                    // 2-channel downmixes has a map of the output channels it feeds, and a 6-bit
+                    // coefficient for each bit set in the map.
+                    for (int nConfig = 0; nConfig < nMixOutConfigs; nConfig++)
+                        for (int nChannel = 0; nChannel < ChannelCount + 6 * EmbeddedSix + 2 * EmbeddedStereo; nChannel++)
+                            for (int Map = (int)s.GetBits((byte)MixOutChannelCounts[nConfig]); Map != 0; Map &= Map - 1)
+                                s.GetBits(6);
                 }
 
                 byte CodingMode = (byte)s.GetBits(2);

@@ -496,6 +496,10 @@ namespace Muxer.Mom
 							{
 								cprms_present_flag[l] = (byte)nal.rbsp_byte.GetBits(1);
 							}
+							else
+							{
+								cprms_present_flag[l] = 1;
+							}
 							hrd_params[l] = new hrd_parameters(nal, cprms_present_flag[l], vps_max_sub_layers_minus1);
 						}
 					}

@@ -82,10 +82,10 @@ namespace Muxer.Mom
                 public int SkipHeader()
                 {
                     // The read order must match the slice header: one flag bit, then a second flag
-                    // bit only for types in the range BLA_N_LP to RSV_IRAP_VCL23, then a skipped
+                    // bit only for types in the range BLA_W_LP to RSV_IRAP_VCL23, then a skipped
                     // Exp-Golomb value, then the parameter set id.
                     rbsp_byte.GetBits(1);
-                    if (nal_unit_type >= (byte)NalUnitType.BLA_N_LP && nal_unit_type <= (byte)NalUnitType.RSV_IRAP_VCL23)
+                    if (nal_unit_type >= (byte)NalUnitType.BLA_W_LP && nal_unit_type <= (byte)NalUnitType.RSV_IRAP_VCL23)
                     {
                         rbsp_byte.GetBits(1);
                     }

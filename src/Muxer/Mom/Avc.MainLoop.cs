@@ -963,9 +963,10 @@ namespace Muxer.Mom
                                 b_frames_correct = false;
                             }
 
-                            // Before a shift is known, DTS comes from one conversion with a factor
-                            // of 2. After the rewrite, it comes from the plain conversion minus
-                            // the fixed shift. Both branches add the SPI time offset.
+                            // Before the rewrite, DTS comes from the plain conversion (dts_shift
+                            // is still 0). After it, the conversion takes off two of the stream's
+                            // time units, the FramesToClock(2) taken off the records already
+                            // written. Both branches add the SPI time offset.
                             if (dts_shift > 0uL)
                             {
                                 dts = ToTimestampWithShift(frame.Dts + timeOffset, 2L);

@@ -77,24 +77,24 @@ namespace Muxer.Mom
                 }
 
                 /// <summary>
-                /// スライスヘッダからpic_parameter_set_idを読み取り、読み込み位置を先頭に戻す。
+                /// スライスヘッダからslice_typeを読み取り、読み込み位置を先頭に戻す。
                 /// </summary>
                 public int SkipHeader()
                 {
                     // The read order must match the slice header: one flag bit, then a second flag
-                    // bit only for types in the range BLA_W_LP to RSV_IRAP_VCL23, then a skipped
-                    // Exp-Golomb value, then the parameter set id.
+                    // bit only for types in the range BLA_W_LP to RSV_IRAP_VCL23, then the skipped
+                    // parameter set id, then the slice type of a picture's first slice segment.
                     rbsp_byte.GetBits(1);
                     if (nal_unit_type >= (byte)NalUnitType.BLA_W_LP && nal_unit_type <= (byte)NalUnitType.RSV_IRAP_VCL23)
                     {
                         rbsp_byte.GetBits(1);
                     }
                     rbsp_byte.GetUe();
-                    var pic_parameter_set_id = (int)rbsp_byte.GetUe();
+                    var slice_type = (int)rbsp_byte.GetUe();
                     // The reader is rewound so that later full slice-header parsing starts from
                     // bit zero again. Callers may therefore call this before any other read.
                     rbsp_byte.Reset();
-                    return pic_parameter_set_id;
+                    return slice_type;
                 }
 
                 public int TimingLocation(int x)

@@ -218,6 +218,10 @@ namespace BDEditor.Project.Clips
         {
             return isInStreams(ID, m_PES);
         }
+        public bool IsInSecVideo(long ID)
+        {
+            return isInStreams(ID, m_secVideo);
+        }
 
         public bool HasSecondary()
         {

@@ -157,7 +157,7 @@ namespace BDEditor.Project.Clips
             {
                 // The match looks at the secondary video streams themselves: IsInVideo sees them
                 // only in a clip that has a primary video.
-                if (clips[i].SecVideo != null && Array.Exists(clips[i].SecVideo, s => s.LinkDataID == ID || s.ID == ID))
+                if (clips[i].IsInSecVideo(ID))
                 {
                     returnClip = clips[i].Clone();
 

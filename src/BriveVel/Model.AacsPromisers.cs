@@ -177,10 +177,10 @@ namespace BriveVel {
                 {
                     volumeId0 = volumeId.Substring(0, 16);
                 }
-                // The second part needs more than 26 characters and takes the 8 characters at
-                // index 17 through 24. The character at index 16 is never used. For a 32-character
-                // id, volumeId0 covers indexes 0–15 and volumeId1 covers 17–24.
-                if (volumeId.Length > 26)
+                // A version id (26 characters) replaces the second default with its 8 version
+                // characters at index 17 through 24; index 16 holds the root check character and
+                // index 25 the version check character, neither of which is part of the volume id.
+                if (volumeId.Length >= 26)
                 {
                     volumeId1 = volumeId.Substring(17, 8);
                 }

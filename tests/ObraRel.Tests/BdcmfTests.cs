@@ -200,5 +200,19 @@ namespace ObraRel.Tests
             Assert.Empty(Directory.GetFileSystemEntries(_out));
             Assert.False(Bdcmf.IsBusy);
         }
+
+        // The managed copy file's volume id is a version ISAN's 16 root digits and 8 version
+        // digits, without the check character between them.
+        [Fact]
+        public void ManagedCopyVolumeIdTakesTheVersionIsanDigits()
+        {
+            Type model = typeof(Bdcmf).Assembly.GetType("BriveVel.Model", true);
+            object owner = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(model);
+            model.GetProperty("FocusVideoSourceSha1", Any).SetValue(owner, "0000-0001-0002-0009-2-0004-000F-1");
+            model.GetProperty("VideoSourceDescriptionText", Any).SetValue(owner, "");
+
+            object managedCopy = model.GetNestedType("AacsManagedCopy", Any).GetMethod("Get", Any).Invoke(null, new[] { owner });
+            Assert.Contains("volumeId=&quot;00000001000200090004000F", Encoding.UTF8.GetString((byte[])Field(managedCopy, "mData")));
+        }
     }
 }

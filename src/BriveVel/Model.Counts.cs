@@ -139,9 +139,10 @@ namespace BriveVel
                     uint u = 0;
                     if (second != null)
                     {
-                        // Units before the boundary, rounded up. For example, an offset of 200
-                        // gives (200 + 95) / 96 = 3.
-                        u = (second.firstLba + 95) / 96;
+                        // Units before the boundary, rounded up, but no more than the file's
+                        // whole units when the boundary falls in its last, partial unit. For
+                        // example, an offset of 200 gives (200 + 95) / 96 = 3.
+                        u = Math.Min((second.firstLba + 95) / 96, index);
                     }
                     // A file with no segment past the boundary counts wholly as NoDot, recorded by
                     // its first segment. A file that crosses the boundary counts as NoDot only if

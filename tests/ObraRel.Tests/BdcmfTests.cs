@@ -214,5 +214,32 @@ namespace ObraRel.Tests
             object managedCopy = model.GetNestedType("AacsManagedCopy", Any).GetMethod("Get", Any).Invoke(null, new[] { owner });
             Assert.Contains("volumeId=&quot;00000001000200090004000F", Encoding.UTF8.GetString((byte[])Field(managedCopy, "mData")));
         }
+
+        // A 200-sector file holds 2 whole 96-sector units. When the layer break falls in its last,
+        // partial unit (sector 195), both units lie before the break: the first layer counts 2 and
+        // the second none.
+        [Fact]
+        public void LayerCountsOfABreakInTheLastPartialUnit()
+        {
+            Assembly program = typeof(Bdcmf).Assembly;
+            Type model = program.GetType("BriveVel.Model", true);
+            object vv = program.GetType("ObmeLio.VirtualVolume", true).GetMethod("FromIso", Any, null, new[] { typeof(bool) }, null).Invoke(null, new object[] { false });
+            object promiser = Activator.CreateInstance(model.GetNestedType("BdcmfPromiser", Any), Any, null, new object[] { "00000.m2ts", null, 200ul * 2048, false }, null);
+            object root = vv.GetType().GetProperty("RootDirectory", Any).GetValue(vv);
+            object file = program.GetType("ObmeLio.VirtualPromiseFile", true).GetMethod("CreateIn", Any).Invoke(null, new[] { "00000.m2ts", root, promiser });
+            file.GetType().GetMethod("SplitAt", Any).Invoke(file, new object[] { 195u });
+            object second = ((System.Collections.IList)file.GetType().GetProperty("vsegs", Any).GetValue(file))[1];
+            second.GetType().GetMethod("SetDisplayStart", Any).Invoke(second, new object[] { 1000u });
+            object layerBreak = vv.GetType().GetProperty("LayerBreak", Any).GetValue(vv);
+            layerBreak.GetType().GetMethod("SetDisplayStart", Any).Invoke(layerBreak, new object[] { 1000u });
+            object owner = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(model);
+            model.GetProperty("Vv", Any).SetValue(owner, vv);
+            model.GetProperty("BdmvBitrate", Any).SetValue(owner, 2u);
+
+            Type counts = model.GetNestedType("BDCounts", Any);
+            object result = Activator.CreateInstance(counts, Any, null, new[] { owner, Enum.ToObject(model.GetNestedType("Strategy", Any), 0) }, null);
+            Assert.Equal(2u, counts.GetProperty("NoDotSectors", Any).GetValue(result));
+            Assert.Equal(0u, counts.GetProperty("DotSectors", Any).GetValue(result));
+        }
     }
 }

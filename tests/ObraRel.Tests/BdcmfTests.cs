@@ -241,5 +241,21 @@ namespace ObraRel.Tests
             Assert.Equal(2u, counts.GetProperty("NoDotSectors", Any).GetValue(result));
             Assert.Equal(0u, counts.GetProperty("DotSectors", Any).GetValue(result));
         }
+
+        // The UDF 2.50 metadata partition map declares 64 bytes and takes 64, its reserved tail
+        // included, so a map after it starts where the map table says.
+        [Fact]
+        public void MetadataPartitionMapTakesItsDeclaredLength()
+        {
+            Assembly program = typeof(Bdcmf).Assembly;
+            object stream = program.GetType("TelleRia.InMemoryStream", true).GetConstructor(Any, null, new[] { typeof(byte[]), typeof(ulong), typeof(ulong?), typeof(bool) }, null).Invoke(new object[] { null, 0ul, null, true });
+            object writer = Activator.CreateInstance(program.GetType("TelleRia.LittleWriter", true), Any, null, new[] { stream, 0ul }, null);
+            Type map = program.GetType("ObmeLio.Udf.Type2MetadataPartitionMap", true);
+            object metadataMap = Activator.CreateInstance(map, Any, null, new object[] { 0u, 100u, 1u, (ushort)1 }, null);
+            map.GetMethod("Write", Any).Invoke(metadataMap, new[] { writer, true });
+            writer.GetType().GetMethod("Flush", Any).Invoke(writer, null);
+
+            Assert.Equal(64ul, stream.GetType().GetMethod("Size", Any).Invoke(stream, null));
+        }
     }
 }

@@ -101,8 +101,10 @@ namespace ObmeLio.Udf
             // Allocation unit size is counted in blocks, not bytes.
             parWriter.WriteUInt16(mAllocationUnitBlockSize);
 
-            // This single trailing byte ends the map; the writer emits no padding after it.
             parWriter.WriteByte(1);
+
+            // Reserved, up to the 64 bytes the length byte declares.
+            parWriter.WriteBytes(new byte[5]);
         }
     }
 

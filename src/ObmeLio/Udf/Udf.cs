@@ -92,15 +92,17 @@ namespace ObmeLio.Udf
 
             parWriter.WriteUInt32(mMirrorFileEntryBlock);
 
-            // The 0xFFFFFFFF value sits between the mirror file entry block and the bitmap block,
-            // so those two fields keep their offsets.
+            // Metadata bitmap file location: 0xFFFFFFFF, none, as a read-only volume has no
+            // bitmap file.
             parWriter.WriteUInt32(0xFFFFFFFF);
 
+            // Allocation unit size in blocks (32 bits), taken from the third constructor value.
             parWriter.WriteUInt32(mBitmapBlock);
 
-            // Allocation unit size is counted in blocks, not bytes.
+            // Alignment unit size in blocks (16 bits).
             parWriter.WriteUInt16(mAllocationUnitBlockSize);
 
+            // Flags: the duplicate metadata flag.
             parWriter.WriteByte(1);
 
             // Reserved, up to the 64 bytes the length byte declares.

@@ -104,14 +104,42 @@ namespace ObraRel.Tests
 
         // The sample with a VUI that has no HRD, its SEI units left out, and one picture timing SEI
         // after the first PPS: pic_struct 3 (two fields), the first clock timestamp full (01:02:03,
-        // frame 4) with its time_offset of the inferred 24 bits, the second absent.
+        // frame 4) with its time_offset of the inferred 24 bits, the second absent. In the second
+        // SEI a buffering period comes first, whose one byte holds bits past what is read of it.
+        [Theory]
+        [InlineData(new byte[] { 0x06, 0x01, 0x09, 0x38, 0x04, 0x04, 0x0C, 0x20, 0x80, 0x00, 0x00, 0x20, 0x80 })]
+        [InlineData(new byte[] { 0x06, 0x00, 0x01, 0xC0, 0x01, 0x09, 0x38, 0x04, 0x04, 0x0C, 0x20, 0x80, 0x00, 0x00, 0x20, 0x80 })]
+        public void AvcClockTimestampWithoutHrdGivesTheTimeCode(byte[] sei)
+        {
+            string file = AvcWithTimingSei(sei, 0x09);
+
+            Assert.True(new MOMGenerator.MOMGenerator().GenerateMOM(file, new ProgressBar()));
+
+            Assert.Contains("frames_number=01:02:03:04", File.ReadAllLines(file + ".mes"));
+        }
+
+        // The same stream as an MVC stream (its delimiters of type 24), its picture timing giving
+        // pic_struct 1 (a top field) and no clock timestamp: a buffering period before the picture
+        // timing in the same SEI leaves the map as it was.
         [Fact]
-        public void AvcClockTimestampWithoutHrdGivesTheTimeCode()
+        public void MvcPictureTimingAfterABufferingPeriodIsRead()
+        {
+            string alone = AvcWithTimingSei(new byte[] { 0x06, 0x01, 0x01, 0x14, 0x80 }, 0x18);
+            string after = AvcWithTimingSei(new byte[] { 0x06, 0x00, 0x01, 0xC0, 0x01, 0x01, 0x14, 0x80 }, 0x18);
+
+            Assert.True(new MOMGenerator.MOMGenerator().GenerateMOM(alone, new ProgressBar()));
+            Assert.True(new MOMGenerator.MOMGenerator().GenerateMOM(after, new ProgressBar()));
+
+            Assert.Equal(File.ReadAllLines(alone + "<s1050>"), File.ReadAllLines(after + "<s1050>"));
+        }
+
+        // The sample with the SPS above, its SEI units left out, the given SEI after the first PPS,
+        // and its access unit delimiters of the given first byte.
+        static string AvcWithTimingSei(byte[] sei, byte delimiter)
         {
             string file = Copy("avc.264");
             byte[] data = File.ReadAllBytes(file);
             byte[] sps = { 0x67, 0x64, 0x00, 0x29, 0xAC, 0xD9, 0x40, 0xB4, 0x3D, 0xB0, 0x11, 0x00, 0x00, 0x03, 0x03, 0xE9, 0x00, 0x00, 0xEA, 0x60, 0x9F, 0x18, 0x31, 0x96 };
-            byte[] sei = { 0x06, 0x01, 0x09, 0x38, 0x04, 0x04, 0x0C, 0x20, 0x80, 0x00, 0x00, 0x20, 0x80 };
             var stream = new MemoryStream();
             bool timed = false;
             // Each unit runs from its 00 00 01 to the next one; the zero of a 4-byte start code is not its own.
@@ -123,6 +151,8 @@ namespace ObraRel.Tests
                 int type = data[at + 3] & 0x1F;
                 if (type == 6)
                     continue;
+                if (type == 9)
+                    data[at + 3] = delimiter;
                 stream.Write(new byte[] { 0, 0, 0, 1 }, 0, 4);
                 if (type == 7)
                     stream.Write(sps, 0, sps.Length);
@@ -136,10 +166,7 @@ namespace ObraRel.Tests
                 }
             }
             File.WriteAllBytes(file, stream.ToArray());
-
-            Assert.True(new MOMGenerator.MOMGenerator().GenerateMOM(file, new ProgressBar()));
-
-            Assert.Contains("frames_number=01:02:03:04", File.ReadAllLines(file + ".mes"));
+            return file;
         }
 
         // A DTS-HD extension substream frame (32 header bytes, then 16 of its asset) of one 2-channel

@@ -190,6 +190,7 @@ namespace Muxer.Mom
                             iPayloadSize += i;
                         } while (i == 0xFF);
 
+                        int payloadEnd = nal.Reader.GetBufferPos() + iPayloadSize;
                         switch (iPayloadType)
                         {
                             case 0:
@@ -204,6 +205,9 @@ namespace Muxer.Mom
                                 nal.Reader.SkipBits((int)iPayloadSize * 8);
                                 break;
                         }
+                        // A parsed payload's alignment bits and any fields not read are passed
+                        // over too: the next message header starts at the payload's end.
+                        nal.Reader.SetPos(payloadEnd, 0);
                     }
 
                     public class buffering_period : rbsp_with_vui

@@ -1657,6 +1657,7 @@ namespace Muxer.Mom
 							payloadSize += tmp_byte;
 						} while (tmp_byte == 0xFF);
 						#endregion payloadSize
+						int payloadEnd = nal_unit.reader.GetBufferPos() + payloadSize;
 						switch (payloadType)
 						{
 							case 0: // buffering_period()
@@ -1712,6 +1713,9 @@ namespace Muxer.Mom
 								nal_unit.reader.SkipBits(payloadSize * 8);
 								break;
 						}
+						// The next message header starts at the payload's end, past a parsed
+						// payload's alignment bits and any fields not read.
+						nal_unit.reader.SetPos(payloadEnd, 0);
 
 					}
 

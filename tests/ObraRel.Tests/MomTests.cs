@@ -169,6 +169,30 @@ namespace ObraRel.Tests
             return file;
         }
 
+        // A prefix SEI before the first picture: user data of another provider (A/53), whose bytes
+        // past the parsed identifier are left, then HDR10+ dynamic metadata (no windows).
+        [Fact]
+        public void HevcUserDataAfterAnotherMessageIsRead()
+        {
+            string file = Copy("hevc.265");
+            byte[] data = File.ReadAllBytes(file);
+            byte[] sei = { 0, 0, 1, 0x4E, 0x01, 0x04, 0x08, 0xB5, 0x00, 0x31, 0x47, 0x41, 0x39, 0x34, 0x03,
+                0x04, 0x0B, 0xB5, 0x00, 0x3C, 0x00, 0x01, 0x04, 0x01, 0x00, 0x00, 0x1F, 0x40, 0x80 };
+            int at = 0;
+            while (!(data[at] == 0 && data[at + 1] == 0 && data[at + 2] == 1 && (data[at + 3] >> 1) == 20))
+                at++;
+            using (FileStream s = File.Create(file))
+            {
+                s.Write(data, 0, at);
+                s.Write(sei, 0, sei.Length);
+                s.Write(data, at, data.Length - at);
+            }
+
+            Assert.True(new MOMGenerator.MOMGenerator().GenerateMOM(file, new ProgressBar()));
+
+            Assert.Contains("HDR10PlusDetected=1", File.ReadAllLines(file + ".mes"));
+        }
+
         // A DTS-HD extension substream frame (32 header bytes, then 16 of its asset) of one 2-channel
         // asset with mix metadata for one 5.1 mix configuration, scaled per channel; each asset
         // channel feeds one output channel. The asset's coding components come after the mix data.

@@ -571,9 +571,8 @@ namespace Muxer.Mom
                     {
                         do
                         {
-                            // Each message is read from the shared reader in sequence, so a
-                            // message that under-reads or over-reads shifts every following
-                            // message.
+                            // Each message is read from the shared reader in sequence, and
+                            // leaves it at its payload's end, where the next message starts.
                             var s = new sei_message(c, vui);
                             // Only the first pic timing message in the unit sets the timing
                             // fields. Later ones are kept in messages but do not overwrite those
@@ -652,11 +651,12 @@ namespace Muxer.Mom
                             ff_byte = (byte)c.rbsp_byte.GetBits(8);
                             payloadSize += ff_byte;
                         } while (ff_byte == 0xFF);
+                        int payloadEnd = c.rbsp_byte.GetBufferPos() + payloadSize;
                         switch (payloadType)
                         {
                             // Types 0 and default are skipped by their declared byte size. Parsed
-                            // types advance only as far as their own reads, so payload size is not
-                            // enforced for them.
+                            // types are read as far as their own fields go; the reader is then
+                            // set to the payload's end, where the next message header starts.
                             case 0:
                                 c.rbsp_byte.SkipBits(payloadSize * 8);
                                 break;
@@ -676,6 +676,7 @@ namespace Muxer.Mom
                                 c.rbsp_byte.SkipBits(payloadSize * 8);
                                 break;
                         }
+                        c.rbsp_byte.SetPos(payloadEnd, 0);
                     }
 
                     public class buffering_period : rbsp_with_vui

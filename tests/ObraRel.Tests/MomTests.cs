@@ -240,6 +240,24 @@ namespace ObraRel.Tests
             Assert.Contains(key + components, File.ReadAllLines(file + mes));
         }
 
+        // The sample (48 kHz, 16 bits) as it is and made mono: the MES gives its channel count.
+        [Theory]
+        [InlineData(1, "\tch_count=1\t#Mono")]
+        [InlineData(2, "\tch_count=2\t#Stereo")]
+        public void WavMesGivesTheChannelCount(int channels, string line)
+        {
+            string file = Copy("wav.wav");
+            byte[] data = File.ReadAllBytes(file);
+            data[22] = (byte)channels;
+            BitConverter.GetBytes(48000 * 2 * channels).CopyTo(data, 28);
+            data[32] = (byte)(2 * channels);
+            File.WriteAllBytes(file, data);
+
+            Assert.True(new MOMGenerator.MOMGenerator().GenerateMOM(file, new ProgressBar()));
+
+            Assert.Contains(line, File.ReadAllLines(file + ".mes"));
+        }
+
         [Theory]
         [InlineData(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25, 26, 27, 28, 29, 30 })]
         [InlineData(new byte[] { 0x0B, 0x77 })]

@@ -103,12 +103,12 @@ namespace Muxer.Mom
 					// Both fields hold the frame count, not a time.
 					Swmes.WriteLine("\tlast_time=" + AudioSeq.FrameCount);
 					Swmes.WriteLine("\tlast_count=" + AudioSeq.FrameCount);
-					// Channel counts map to codes 2 and 3 for 1 and 2 channels; any other count
+					// Channel counts map to codes 1 and 2 for 1 and 2 channels; any other count
 					// falls back to code 1.
 					switch (AudioSeq.Header.Format.Channels)
 					{
-					case 1: Swmes.WriteLine("\tch_count=2\t#Stereo"); break;
-					case 2: Swmes.WriteLine("\tch_count=3\t#2.1ch"); break;
+					case 1: Swmes.WriteLine("\tch_count=1\t#Mono"); break;
+					case 2: Swmes.WriteLine("\tch_count=2\t#Stereo"); break;
 					default: Swmes.WriteLine("\tch_count=1\t#Mono"); break;
 					}
 					// Unknown rates are written with the 48 kHz code.

@@ -260,17 +260,19 @@ namespace STM.ToMuxer
                                 mesFile = MESManager.MESManager.GetMESFileName(secondaryAsset.FileName);
                                 if (System.IO.File.Exists(mesFile))
                                 {
-                                    // The secondary video array is recreated for each asset that
-                                    // is found, so the clip keeps only the last one. Its stream
-                                    // entry is still appended every time.
-                                    clip.secondary_video = new global::Muxer.Project.SecondaryVideoClipItem[1];
-                                    clip.secondary_video[0] = new global::Muxer.Project.SecondaryVideoClipItem();
-                                    clip.secondary_video[0].file_name = secondaryAsset.FileName;
-                                    clip.secondary_video[0].offset_ms = (long)(secondaryAsset.OffsetFromVideo / 90);
-                                    clip.secondary_video[0].PID = 0x1B00;
-                                    if (clip.secondary_video[0].PID != 0x1012)
+                                    // Each asset found is appended to the clip's secondary video
+                                    // items. As with audio and PG, the PID follows the loop index,
+                                    // so index 1 gives 0x1B01.
+                                    global::Muxer.Project.SecondaryVideoClipItem[] secondaryItems = clip.secondary_video;
+                                    System.Array.Resize(ref secondaryItems, secondaryItems.Length + 1);
+                                    clip.secondary_video = secondaryItems;
+                                    clip.secondary_video[clip.secondary_video.Length - 1] = new global::Muxer.Project.SecondaryVideoClipItem();
+                                    clip.secondary_video[clip.secondary_video.Length - 1].file_name = secondaryAsset.FileName;
+                                    clip.secondary_video[clip.secondary_video.Length - 1].offset_ms = (long)(secondaryAsset.OffsetFromVideo / 90);
+                                    clip.secondary_video[clip.secondary_video.Length - 1].PID = 0x1B00 + secondaryIndex;
+                                    if (clip.secondary_video[clip.secondary_video.Length - 1].PID != 0x1012)
                                     {
-                                        project.ClipInfos[clipIndex].program_info.program_sequences[0].streams = AddVideoStreamInfo(project.ClipInfos[clipIndex].program_info.program_sequences[0].streams, clip.secondary_video[0].PID, mesFile);
+                                        project.ClipInfos[clipIndex].program_info.program_sequences[0].streams = AddVideoStreamInfo(project.ClipInfos[clipIndex].program_info.program_sequences[0].streams, clip.secondary_video[clip.secondary_video.Length - 1].PID, mesFile);
                                     }
                                     else
                                     {
@@ -283,7 +285,7 @@ namespace STM.ToMuxer
                                         project.ClipInfos[clipIndex].extensionData.ProgramInfo.program_sequences[0] = new Muxer.ClipInfo.program_sequence();
                                         project.ClipInfos[clipIndex].extensionData.ProgramInfo.program_sequences[0].program_map_PID = 0x0100;
                                         project.ClipInfos[clipIndex].extensionData.ProgramInfo.program_sequences[0].streams = new Muxer.ClipInfo.streams_in_ps[0];
-                                        project.ClipInfos[clipIndex].extensionData.ProgramInfo.program_sequences[0].streams = AddVideoStreamInfo(project.ClipInfos[clipIndex].extensionData.ProgramInfo.program_sequences[0].streams, clip.secondary_video[0].PID, mesFile);
+                                        project.ClipInfos[clipIndex].extensionData.ProgramInfo.program_sequences[0].streams = AddVideoStreamInfo(project.ClipInfos[clipIndex].extensionData.ProgramInfo.program_sequences[0].streams, clip.secondary_video[clip.secondary_video.Length - 1].PID, mesFile);
                                     }
                                 }
                             }

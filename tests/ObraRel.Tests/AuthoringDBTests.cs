@@ -87,6 +87,32 @@ namespace ObraRel.Tests
             });
         }
 
+        // On a 29.97 clip the play item's times are stretched by 1.001 as its marks are, so a mark at
+        // the OUT time stays at the item's end.
+        [Fact]
+        public void MarkAtTheOutTimeOfA2997ClipStaysAtTheOutTime()
+        {
+            var disc = Scenarist5.AuthoringDBFile.AuthoringDBFile.ReadFromXML(Sample).Disc;
+            var db = new Scenarist.AuthoringDBFile.AuthoringDBFile { Asset_Block = disc.Asset_Block, PlayItem_Block = disc.PlayItem_Block, ClipInfo_Block = disc.ClipInfo_Block };
+            var playList = disc.PlayList_Block.PlayList[0];
+            // The sample's play item lists no PG or IG streams, which the export reads unchecked.
+            disc.PlayItem_Block.PlayItem[0].STN_table_Block.Loop_PG_textSTStream = new Scenarist.AuthoringDBFile.PlayItemBlock.Loop_StreamType();
+            disc.PlayItem_Block.PlayItem[0].STN_table_Block.Loop_IGStream = new Scenarist.AuthoringDBFile.PlayItemBlock.Loop_StreamType();
+            db.PL_Mark_Block.Insert(90, playList.ID, 0, 45000, 0);
+            db.PL_Mark_Block.PL_Mark[0].mark_type = "1";
+            playList.PlayListMarkIDList.PL_Mark_id_ref = new[] { 90 };
+            var clpi = new Muxer.ClipInfo.Clpi();
+            clpi.program_info.program_sequences = new[] { new Muxer.ClipInfo.program_sequence() };
+            clpi.program_info.program_sequences[0].streams = new[] { new Muxer.ClipInfo.streams_in_ps() };
+            clpi.program_info.program_sequences[0].streams[0].stream_PID = 0x1011;
+            clpi.program_info.program_sequences[0].streams[0].stream_coding_info = new Muxer.ClipInfo.StreamCodingInfo { frame_rate = Muxer.ClipInfo.StreamCodingInfo.FrameRate.fr29_97 };
+
+            var mpls = playList.GetMuxerData(db, new[] { clpi }, new Muxer.Project.MuxerProject());
+
+            Assert.Equal(27045045u, mpls.PlayList.Loop_PlayItem[0].OUT_time);
+            Assert.Equal(27045045u, mpls.PlayListMark.Loop_PL_Mark[0].mark_time_stamp);
+        }
+
         [Fact]
         public void OtherExtensionOrMissingFileLogsRedLineAndLoadsNothing()
         {

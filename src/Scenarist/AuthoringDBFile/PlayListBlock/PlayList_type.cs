@@ -343,7 +343,7 @@ namespace Scenarist.AuthoringDBFile.PlayListBlock
             }
             // Looks in the first program sequence only, for PID 4113 (0x1011), and returns that
             // stream's frame-rate code. A clip without that PID, or without coding info for it,
-            // yields 0, and 0 disables every 23.976 adjustment.
+            // yields 0, and 0 disables every 1.001 adjustment.
             for (int i = 0; i < clip.program_info.program_sequences[0].streams.Length; i++)
             {
                 if (clip.program_info.program_sequences[0].streams[i].stream_coding_info != null && clip.program_info.program_sequences[0].streams[i].stream_PID == 4113)
@@ -453,22 +453,23 @@ namespace Scenarist.AuthoringDBFile.PlayListBlock
                     result.PlayList.Loop_PlayItem[i].UO_mask_table = ParseUOMaskTable(uOP2);
                 }
                 // Every exported time gets 27000000 added. An authoring time of 0 is written as
-                // 27000000, and the 23.976 branch below replaces this value rather than scaling it
+                // 27000000, and the 1.001 branch below replaces this value rather than scaling it
                 // a second time. The uint addition wraps silently if the source time is close to
                 // uint.MaxValue.
                 result.PlayList.Loop_PlayItem[i].IN_time = (uint)playItem.IN_time + 27000000u;
-                if (frameRateCode == 1)
+                if (frameRateCode == 1 || frameRateCode == 4 || frameRateCode == 7)
                 {
-                    // Scales a 23.976 fps time by 1.001 (90090 / 90000) before adding the 27000000
-                    // offset. Example: IN_time 90000 becomes 180000 / 90000 = 2.0, times 90090 =
-                    // 180180, halved = 90090, stored as 27090090. Doubling before the divide and
-                    // halving after keeps the result on the half-tick that a direct multiply would
-                    // reach, and the double-to-ulong cast truncates any remainder.
+                    // Scales a 23.976, 29.97 or 59.94 fps time by 1.001 (90090 / 90000), as marks
+                    // are scaled, before adding the 27000000 offset. Example: IN_time 90000 becomes
+                    // 180000 / 90000 = 2.0, times 90090 = 180180, halved = 90090, stored as
+                    // 27090090. Doubling before the divide and halving after keeps the result on
+                    // the half-tick that a direct multiply would reach, and the double-to-ulong
+                    // cast truncates any remainder.
                     ulong value = (ulong)((double)((ulong)(playItem.IN_time * 2L) / 90000.0 * 90090.0) / 2.0);
                     result.PlayList.Loop_PlayItem[i].IN_time = (uint)value + 27000000u;
                 }
                 result.PlayList.Loop_PlayItem[i].OUT_time = (uint)playItem.OUT_time + 27000000u;
-                if (frameRateCode == 1)
+                if (frameRateCode == 1 || frameRateCode == 4 || frameRateCode == 7)
                 {
                     ulong value2 = (ulong)((double)((ulong)(playItem.OUT_time * 2L) / 90000.0 * 90090.0) / 2.0);
                     result.PlayList.Loop_PlayItem[i].OUT_time = (uint)value2 + 27000000u;
@@ -681,7 +682,7 @@ namespace Scenarist.AuthoringDBFile.PlayListBlock
                             if (result.PlayList.Loop_SubPath[subPathIndex].SubPath_type == MoviePlayListFileMPLSPlayListSubPath.SubPath.sp08)
                             {
                                 // sp08 sub-paths also sync at their own IN time. The sync value is
-                                // copied before the 23.976 adjustment below, so it keeps the
+                                // copied before the 1.001 adjustment below, so it keeps the
                                 // unscaled IN time even when IN_time itself is rescaled.
                                 result.PlayList.Loop_SubPath[subPathIndex].Loop_SubPlayItem[subPlayItemIndex].sync_start_PTS_of_PlayItem = result.PlayList.Loop_SubPath[subPathIndex].Loop_SubPlayItem[subPlayItemIndex].SubPlayItem_IN_time;
                                 // Sub-play items of type sp08 take their frame rate from the main
@@ -698,7 +699,7 @@ namespace Scenarist.AuthoringDBFile.PlayListBlock
                                         clpi2 = FindClip(muxerClips, clip4.BDID);
                                     }
                                     int syncFrameRate = GetFrameRate(clpi2);
-                                    if (syncFrameRate == 1)
+                                    if (syncFrameRate == 1 || syncFrameRate == 4 || syncFrameRate == 7)
                                     {
                                         ulong value3 = (ulong)((double)((ulong)(subPlayItem.SubPlayItem_IN_time * 2L) / 90000.0 * 90090.0) / 2.0);
                                         result.PlayList.Loop_SubPath[subPathIndex].Loop_SubPlayItem[subPlayItemIndex].SubPlayItem_IN_time = (uint)value3 + 27000000u;
@@ -707,7 +708,7 @@ namespace Scenarist.AuthoringDBFile.PlayListBlock
                                     // holds, so the 1.001 scaling below only ever applies on top
                                     // of the plain offset.
                                     result.PlayList.Loop_SubPath[subPathIndex].Loop_SubPlayItem[subPlayItemIndex].SubPlayItem_OUT_time = (uint)subPlayItem.SubPlayItem_OUT_time + 27000000u;
-                                    if (syncFrameRate == 1)
+                                    if (syncFrameRate == 1 || syncFrameRate == 4 || syncFrameRate == 7)
                                     {
                                         ulong value4 = (ulong)((double)((ulong)(subPlayItem.SubPlayItem_OUT_time * 2L) / 90000.0 * 90090.0) / 2.0);
                                         result.PlayList.Loop_SubPath[subPathIndex].Loop_SubPlayItem[subPlayItemIndex].SubPlayItem_OUT_time = (uint)value4 + 27000000u;
@@ -799,10 +800,9 @@ namespace Scenarist.AuthoringDBFile.PlayListBlock
                     case 4:
                     case 7:
                         {
-                            // Applies the same 1.001 scaling as the play item IN/OUT times. Here
-                            // frame rate codes 1, 4 and 7 all trigger it, while play items and
-                            // sub-play items scale only for code 1. Any other code, or a lookup
-                            // that failed, leaves the plain offset time from above.
+                            // Applies the same 1.001 scaling as the play item IN/OUT times, for
+                            // frame rate codes 1, 4 and 7. Any other code, or a lookup that
+                            // failed, leaves the plain offset time from above.
                             ulong value5 = (ulong)((double)((ulong)(pLMark.mark_time_stamp * 2L) / 90000.0 * 90090.0) / 2.0);
                             result.PlayListMark.Loop_PL_Mark[markIndex].mark_time_stamp = (uint)value5 + 27000000u;
                             break;
@@ -858,7 +858,7 @@ namespace Scenarist.AuthoringDBFile.PlayListBlock
                                     // PiP timestamps are stored relative to their play item.
                                     // Adding that play item's exported IN_time gives the same base
                                     // as the main path, including the 27000000 offset and any
-                                    // 23.976 scaling. ref_to_PlayItem_id must index an existing
+                                    // 1.001 scaling. ref_to_PlayItem_id must index an existing
                                     // Loop_PlayItem entry, or this throws.
                                     pipEntries[pipEntries.Length - 1].pip_metadata_time_stamp = (uint)pipMetadata[pipIndex].LoopPiPMetadataBlockHeader.PiPMetadataBlockHeader[headerIndex].PiPMetadataBlockData[dataIndex].PiPMetadataTimeStamp + result.PlayList.Loop_PlayItem[(int)blockEntry.ref_to_PlayItem_id].IN_time;
                                     pipEntries[pipEntries.Length - 1].pip_scale = (byte)pipMetadata[pipIndex].LoopPiPMetadataBlockHeader.PiPMetadataBlockHeader[headerIndex].PiPMetadataBlockData[dataIndex].PiPScaleType;

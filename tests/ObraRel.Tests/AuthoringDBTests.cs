@@ -87,6 +87,23 @@ namespace ObraRel.Tests
             });
         }
 
+        // Exports the sample's playlist to the muxer, its clip's video having the given rate.
+        private static Muxer.Playlist.MoviePlayListFileMPLS Export(Scenarist5.AuthoringDBFile.DiscType disc, Scenarist.AuthoringDBFile.AuthoringDBFile db,
+            Scenarist.AuthoringDBFile.PlayListBlock.PlayList_type playList, Muxer.ClipInfo.StreamCodingInfo.FrameRate rate)
+        {
+            // The sample's play item lists no PG or IG streams, which the export reads unchecked.
+            disc.PlayItem_Block.PlayItem[0].STN_table_Block.Loop_PG_textSTStream = new Scenarist.AuthoringDBFile.PlayItemBlock.Loop_StreamType();
+            disc.PlayItem_Block.PlayItem[0].STN_table_Block.Loop_IGStream = new Scenarist.AuthoringDBFile.PlayItemBlock.Loop_StreamType();
+            var clpi = new Muxer.ClipInfo.Clpi();
+            clpi.program_info.program_sequences = new[] { new Muxer.ClipInfo.program_sequence() };
+            clpi.program_info.program_sequences[0].streams = new[] { new Muxer.ClipInfo.streams_in_ps() };
+            clpi.program_info.program_sequences[0].streams[0].stream_PID = 0x1011;
+            clpi.program_info.program_sequences[0].streams[0].stream_coding_info = new Muxer.ClipInfo.StreamCodingInfo { frame_rate = rate };
+            var project = new Muxer.Project.MuxerProject();
+            project.IndexTable = new Muxer.IndexTable.IndexTableFile();
+            return playList.GetMuxerData(db, new[] { clpi }, project);
+        }
+
         // On a 29.97 clip the play item's times are stretched by 1.001 as its marks are, so a mark at
         // the OUT time stays at the item's end.
         [Fact]
@@ -95,22 +112,34 @@ namespace ObraRel.Tests
             var disc = Scenarist5.AuthoringDBFile.AuthoringDBFile.ReadFromXML(Sample).Disc;
             var db = new Scenarist.AuthoringDBFile.AuthoringDBFile { Asset_Block = disc.Asset_Block, PlayItem_Block = disc.PlayItem_Block, ClipInfo_Block = disc.ClipInfo_Block };
             var playList = disc.PlayList_Block.PlayList[0];
-            // The sample's play item lists no PG or IG streams, which the export reads unchecked.
-            disc.PlayItem_Block.PlayItem[0].STN_table_Block.Loop_PG_textSTStream = new Scenarist.AuthoringDBFile.PlayItemBlock.Loop_StreamType();
-            disc.PlayItem_Block.PlayItem[0].STN_table_Block.Loop_IGStream = new Scenarist.AuthoringDBFile.PlayItemBlock.Loop_StreamType();
             db.PL_Mark_Block.Insert(90, playList.ID, 0, 45000, 0);
             db.PL_Mark_Block.PL_Mark[0].mark_type = "1";
             playList.PlayListMarkIDList.PL_Mark_id_ref = new[] { 90 };
-            var clpi = new Muxer.ClipInfo.Clpi();
-            clpi.program_info.program_sequences = new[] { new Muxer.ClipInfo.program_sequence() };
-            clpi.program_info.program_sequences[0].streams = new[] { new Muxer.ClipInfo.streams_in_ps() };
-            clpi.program_info.program_sequences[0].streams[0].stream_PID = 0x1011;
-            clpi.program_info.program_sequences[0].streams[0].stream_coding_info = new Muxer.ClipInfo.StreamCodingInfo { frame_rate = Muxer.ClipInfo.StreamCodingInfo.FrameRate.fr29_97 };
 
-            var mpls = playList.GetMuxerData(db, new[] { clpi }, new Muxer.Project.MuxerProject());
+            var mpls = Export(disc, db, playList, Muxer.ClipInfo.StreamCodingInfo.FrameRate.fr29_97);
 
             Assert.Equal(27045045u, mpls.PlayList.Loop_PlayItem[0].OUT_time);
             Assert.Equal(27045045u, mpls.PlayListMark.Loop_PL_Mark[0].mark_time_stamp);
+        }
+
+        // A 3D sub-play item on a 23.976 clip syncs at its own IN time, after that time is stretched
+        // by 1.001 as the main path's is.
+        [Fact]
+        public void StereoSubPlayItemOfA23976ClipSyncsAtItsStretchedInTime()
+        {
+            var disc = Scenarist5.AuthoringDBFile.AuthoringDBFile.ReadFromXML(Sample).Disc;
+            var db = new Scenarist.AuthoringDBFile.AuthoringDBFile { Asset_Block = disc.Asset_Block, PlayItem_Block = disc.PlayItem_Block, ClipInfo_Block = disc.ClipInfo_Block };
+            var playList = disc.PlayList_Block.PlayList[0];
+            var subPath = new Scenarist.AuthoringDBFile.SubPathBlock.SubPathType { ID = 91, SubPath_type = 8 };
+            subPath.SubPlayItemIDList.SubPlayItemIDRef = new[] { 92 };
+            db.SubPath_Block.SubPath = new[] { subPath };
+            db.SubPlayItem_Block.SubPlayItem = new[] { new Scenarist.AuthoringDBFile.SubPlayItemBlock.SubPlayItemType { ID = 92, clip_info_id_ref = 20, SubPlayItem_IN_time = 45000, SubPlayItem_OUT_time = 90000 } };
+            playList.SubPathIDList = new Scenarist.AuthoringDBFile.PlayListBlock.SubPathIDListType { SubPath_id_ref = new[] { 91 } };
+
+            var item = Export(disc, db, playList, Muxer.ClipInfo.StreamCodingInfo.FrameRate.fr23_97).ExtensionData.subPathes[0].Loop_SubPlayItem[0];
+
+            Assert.Equal(27045045u, item.SubPlayItem_IN_time);
+            Assert.Equal(27045045u, item.sync_start_PTS_of_PlayItem);
         }
 
         [Fact]

@@ -682,8 +682,7 @@ namespace Scenarist.AuthoringDBFile.PlayListBlock
                             if (result.PlayList.Loop_SubPath[subPathIndex].SubPath_type == MoviePlayListFileMPLSPlayListSubPath.SubPath.sp08)
                             {
                                 // sp08 sub-paths also sync at their own IN time. The sync value is
-                                // copied before the 1.001 adjustment below, so it keeps the
-                                // unscaled IN time even when IN_time itself is rescaled.
+                                // copied again below when IN_time is rescaled by 1.001.
                                 result.PlayList.Loop_SubPath[subPathIndex].Loop_SubPlayItem[subPlayItemIndex].sync_start_PTS_of_PlayItem = result.PlayList.Loop_SubPath[subPathIndex].Loop_SubPlayItem[subPlayItemIndex].SubPlayItem_IN_time;
                                 // Sub-play items of type sp08 take their frame rate from the main
                                 // play item named by sync_PlayItem_id, not from their own clip. A
@@ -703,6 +702,7 @@ namespace Scenarist.AuthoringDBFile.PlayListBlock
                                     {
                                         ulong value3 = (ulong)((double)((ulong)(subPlayItem.SubPlayItem_IN_time * 2L) / 90000.0 * 90090.0) / 2.0);
                                         result.PlayList.Loop_SubPath[subPathIndex].Loop_SubPlayItem[subPlayItemIndex].SubPlayItem_IN_time = (uint)value3 + 27000000u;
+                                        result.PlayList.Loop_SubPath[subPathIndex].Loop_SubPlayItem[subPlayItemIndex].sync_start_PTS_of_PlayItem = result.PlayList.Loop_SubPath[subPathIndex].Loop_SubPlayItem[subPlayItemIndex].SubPlayItem_IN_time;
                                     }
                                     // OUT_time is rewritten to the same unscaled value it already
                                     // holds, so the 1.001 scaling below only ever applies on top

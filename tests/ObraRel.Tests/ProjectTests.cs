@@ -188,6 +188,17 @@ namespace ObraRel.Tests
         }
 
         [Fact]
+        public void ShortMovieObjectJumpGivesTheObjectNumberAfterIt()
+        {
+            var movieObject = new MovieObject { Commands = "Jump MO 5\nJump Title 1" };
+            int[] titles, playLists, mos;
+
+            movieObject.GetReferences(out titles, out playLists, out mos, new BBProject());
+
+            Assert.Equal(new[] { 5 }, mos);
+        }
+
+        [Fact]
         public void AlignBDSchemaPlacesTitlesInARowAndTheSharedObjectOnceBelowTheFirst()
         {
             var project = Fill();

@@ -198,6 +198,20 @@ namespace ObraRel.Tests
             Assert.Equal(new[] { 5 }, mos);
         }
 
+        // HEVC secondary video is added from the Dolby Vision PID on; removing one keeps the
+        // others in that range.
+        [Fact]
+        public void RemovingAnHevcSecondaryVideoRenumbersTheOthersFromTheHevcBase()
+        {
+            var project = new BBProject();
+            project.Clips.AddClip(1, 0, (int)ClipApplicationType.Type7, 0, "pip", "00001.m2ts");
+            project.Clips.AddSecVideo(2, 10, "a.hevc", 4117, 0, 90000, project);
+            project.Clips.AddSecVideo(3, 11, "b.hevc", 4118, 0, 90000, project);
+
+            Assert.True(project.Clips.clips[0].RemoveSecondaryVideo(10, project, 4117));
+            Assert.Equal(4117, Assert.Single(project.Clips.clips[0].SecVideo).PID);
+        }
+
         [Fact]
         public void AlignBDSchemaPlacesTitlesInARowAndTheSharedObjectOnceBelowTheFirst()
         {

@@ -580,8 +580,8 @@ namespace BDEditor.Project.Clips
             for (int i = 0; i < ret.Length; i++)
             {
                 // Renumbering closes any gap. Removing the second of three audio streams leaves
-                // PIDs 4352 and 4353.
-                ret[i].PID = startPID + i;
+                // PIDs 4352 and 4353. Secondary video added from the HEVC base stays in that range.
+                ret[i].PID = (StreamID.IsSecondaryVideo(startPID) && !StreamID.IsSecondaryVideo(ret[i].PID) ? StreamID.VideoDolbyVision : startPID) + i;
 
                 BBFile file = null;
                 // Secondary audio matches IsAudio as well, so its assets are also looked up in the

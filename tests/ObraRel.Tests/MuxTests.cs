@@ -233,6 +233,15 @@ namespace ObraRel.Tests
             Assert.Equal(number, descriptor.Converter.ConvertFrom(label));
         }
 
+        // The grid shows each number of the index table's drop-downs as its labelled choice.
+        [Theory]
+        [InlineData(typeof(IndexTableFileIndexesTitle), "Title_object_type", "2 - BD-J Object", 2)]
+        public void NumberInTheIndexTableGridShowsAsItsLabel(Type type, string property, string label, byte number)
+        {
+            PropertyDescriptor descriptor = TypeDescriptor.GetProperties(Activator.CreateInstance(type))[property];
+            Assert.Equal(label, descriptor.Converter.ConvertToString(number));
+        }
+
         // A picture is decoded at its time stamp; if part of it still waits in MB1 then, the buffer
         // model reports an underflow, which a fast enough leak from MB1 to EB1 avoids.
         [Theory]

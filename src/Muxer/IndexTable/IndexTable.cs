@@ -308,11 +308,11 @@ namespace Muxer.IndexTable
         }
         public override object ConvertTo(System.ComponentModel.ITypeDescriptorContext c, System.Globalization.CultureInfo culture, object value, Type destinationType)
         {
-            if (destinationType.Name == "Byte")
+            if (destinationType.Name == "String")
             {
-                // A byte asked for as a byte is returned unchanged; other values are matched on
+                // A string asked for as a string is returned unchanged; other values are matched on
                 // their ToString text.
-                if (value.GetType().Name == "Byte") return value;
+                if (value.GetType().Name == "String") return value;
                 switch (value.ToString())
                 {
                     case "1":

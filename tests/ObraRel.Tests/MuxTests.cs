@@ -236,6 +236,9 @@ namespace ObraRel.Tests
         // The grid shows each number of the index table's drop-downs as its labelled choice.
         [Theory]
         [InlineData(typeof(IndexTableFileIndexesTitle), "Title_object_type", "2 - BD-J Object", 2)]
+        [InlineData(typeof(IndexTableFileIndexesTitle), "Title_access_type", "3 - 3D Only", 3)]
+        [InlineData(typeof(HDMV), "HDMV_type", "1 - 2D Only", 1)]
+        [InlineData(typeof(Bdjo), "BD_J_type", "2 - 2D Only", 2)]
         public void NumberInTheIndexTableGridShowsAsItsLabel(Type type, string property, string label, byte number)
         {
             PropertyDescriptor descriptor = TypeDescriptor.GetProperties(Activator.CreateInstance(type))[property];

@@ -358,9 +358,9 @@ namespace Muxer.IndexTable
         }
         public override object ConvertTo(System.ComponentModel.ITypeDescriptorContext c, System.Globalization.CultureInfo culture, object value, Type destinationType)
         {
-            if (destinationType.Name == "Byte")
+            if (destinationType.Name == "String")
             {
-                if (value.GetType().Name == "Byte") return value;
+                if (value.GetType().Name == "String") return value;
                 switch (value.ToString())
                 {
                     case "0":
@@ -406,9 +406,9 @@ namespace Muxer.IndexTable
         }
         public override object ConvertTo(System.ComponentModel.ITypeDescriptorContext c, System.Globalization.CultureInfo culture, object value, Type destinationType)
         {
-            if (destinationType.Name == "Byte")
+            if (destinationType.Name == "String")
             {
-                if (value.GetType().Name == "Byte") return value;
+                if (value.GetType().Name == "String") return value;
                 switch (value.ToString())
                 {
                     case "0":
@@ -452,9 +452,9 @@ namespace Muxer.IndexTable
         }
         public override object ConvertTo(System.ComponentModel.ITypeDescriptorContext c, System.Globalization.CultureInfo culture, object value, Type destinationType)
         {
-            if (destinationType.Name == "Byte")
+            if (destinationType.Name == "String")
             {
-                if (value.GetType().Name == "Byte") return value;
+                if (value.GetType().Name == "String") return value;
                 switch (value.ToString())
                 {
                     case "2":

@@ -245,6 +245,27 @@ namespace ObraRel.Tests
             Assert.Equal(label, descriptor.Converter.ConvertToString(number));
         }
 
+        // A primary item refuses a stream that is marked for secondary use only (a secondary audio
+        // codec) and keeps the stream it had, as a secondary item refuses a stream not for it.
+        [Fact]
+        public void PrimaryItemKeepsNoStreamThatIsNotPrimary()
+        {
+            string dir = NewDir();
+            try
+            {
+                string mes = Path.Combine(dir, "lbr.mes");
+                File.WriteAllLines(mes, new[] { "version=200", "type=2", "primary=OFF", "secondary=ON" });
+                var item = new AudioClipItem();
+                string had = item.mes_file_name;
+                Assert.ThrowsAny<Exception>(() => item.mes_file_name = mes);
+                Assert.Equal(had, item.mes_file_name);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
         // A picture is decoded at its time stamp; if part of it still waits in MB1 then, the buffer
         // model reports an underflow, which a fast enough leak from MB1 to EB1 avoids.
         [Theory]

@@ -78,13 +78,10 @@ namespace Muxer.Project
 						bool primary = mes.GetBool(MesPropertyEnum.primary);
 						bool secondary = mes.GetBool(MesPropertyEnum.secondary);
 
-						// The name is stored before throwing, so a primary item can keep a stream
-						// that is not marked primary. The secondary case below stores nothing.
+						// A stream not marked for the item's use is refused, and the item keeps
+						// the stream it had.
 						if(IsPrimary() && (!primary))
-						{
-							_mes_name = value;
 							throw new Exception("File <-> item conflict");
-						}
 
 						if(!IsPrimary() && (!secondary))
 							throw new Exception("File <-> item conflict");

@@ -266,6 +266,18 @@ namespace ObraRel.Tests
             }
         }
 
+        // When the dependent eye has fewer SSPacks than the base eye, both eyes get extents up to
+        // the shorter count, the same number on each, as the interleaving reads them.
+        [Fact]
+        public void EyesWithUnequalPackCountsGetTheSameExtents()
+        {
+            var avc = new Clpi { file_index = 1, SSPacks = new long[] { 0, 10, 20 }, SSIndexMux = new long[] { 1, 2 } };
+            var mvc = new Clpi { file_index = 2, SSPacks = new long[] { 0, 12 } };
+            typeof(MuxerProject).GetMethod("BuildExtentStartPoints", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(new MuxerProject(), new object[] { avc, mvc, null });
+            Assert.Equal(new[] { 0, 320 }, avc.extensionData.ExtentStartPoint.SPN_extent_start);
+            Assert.Equal(new[] { 0, 384 }, mvc.extensionData.ExtentStartPoint.SPN_extent_start);
+        }
+
         // A picture is decoded at its time stamp; if part of it still waits in MB1 then, the buffer
         // model reports an underflow, which a fast enough leak from MB1 to EB1 avoids.
         [Theory]

@@ -381,9 +381,9 @@ namespace Muxer.Project
       avcInfo.RecalcRealSPNInFines();
       mvcInfo.RecalcRealSPNInFines();
       int index1;
-      // Each iteration moves to the next mux boundary after the current pack. The loop ends when
-      // NextMuxIndex returns SSPacks.Length.
-      for (index1 = this.NextMuxIndex(avcInfo, 0); index1 < avcInfo.SSPacks.Length; index1 = this.NextMuxIndex(avcInfo, index1))
+      // Each iteration moves to the next mux boundary after the current pack. The loop ends at
+      // the shorter eye's SSPacks count, at the latest when NextMuxIndex returns SSPacks.Length.
+      for (index1 = this.NextMuxIndex(avcInfo, 0); index1 < Math.Min(avcInfo.SSPacks.Length, mvcInfo.SSPacks.Length); index1 = this.NextMuxIndex(avcInfo, index1))
       {
         Array.Resize<int>(ref avcInfo.extensionData.ExtentStartPoint.SPN_extent_start, avcInfo.extensionData.ExtentStartPoint.SPN_extent_start.Length + 1);
         // Start points are stored as the SSPacks value times 32. The same pack index is used for

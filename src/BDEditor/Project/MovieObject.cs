@@ -309,10 +309,10 @@ namespace BDEditor.Project
                         }
                     }
 
-                    // The number is read after whichever keyword matched.
+                    // The number follows the space that ends whichever keyword matched.
                     if (tvalue.IndexOf("jump moviescriptstart ", i, "jump moviescriptstart ".Length) == i || tvalue.IndexOf("jump mo ", i, "jump mo ".Length) == i)
                     {
-                        int value = getInt(tvalue, i + (tvalue.IndexOf("jump mo ", i, "jump mo ".Length) == i ? "jump mo ".Length : "jump moviescriptstart ".Length));
+                        int value = getInt(tvalue, tvalue.IndexOf(' ', i + "jump ".Length) + 1);
                         if (!Utils.ArrayUtils.IsInList(value, mos))
                         {
                             Array.Resize<int>(ref mos, mos.Length + 1);

@@ -221,27 +221,17 @@ namespace ObraRel.Tests
             Assert.Equal("00002", System.Text.Encoding.ASCII.GetString(bytes, at + 6, 5));
         }
 
-        // Each labelled choice of the index table's drop-downs turns into its number when picked.
+        // Each labelled choice of the index table's drop-downs turns into its number when picked,
+        // and the grid shows each number as its labelled choice.
         [Theory]
         [InlineData(typeof(IndexTableFileIndexesTitle), "Title_object_type", "2 - BD-J Object", 2)]
         [InlineData(typeof(IndexTableFileIndexesTitle), "Title_access_type", "3 - 3D Only", 3)]
         [InlineData(typeof(HDMV), "HDMV_type", "1 - 2D Only", 1)]
         [InlineData(typeof(Bdjo), "BD_J_type", "2 - 2D Only", 2)]
-        public void LabelPickedInTheIndexTableGridBecomesItsNumber(Type type, string property, string label, byte number)
+        public void IndexTableGridLabelsAndNumbersConvertBothWays(Type type, string property, string label, byte number)
         {
             PropertyDescriptor descriptor = TypeDescriptor.GetProperties(Activator.CreateInstance(type))[property];
             Assert.Equal(number, descriptor.Converter.ConvertFrom(label));
-        }
-
-        // The grid shows each number of the index table's drop-downs as its labelled choice.
-        [Theory]
-        [InlineData(typeof(IndexTableFileIndexesTitle), "Title_object_type", "2 - BD-J Object", 2)]
-        [InlineData(typeof(IndexTableFileIndexesTitle), "Title_access_type", "3 - 3D Only", 3)]
-        [InlineData(typeof(HDMV), "HDMV_type", "1 - 2D Only", 1)]
-        [InlineData(typeof(Bdjo), "BD_J_type", "2 - 2D Only", 2)]
-        public void NumberInTheIndexTableGridShowsAsItsLabel(Type type, string property, string label, byte number)
-        {
-            PropertyDescriptor descriptor = TypeDescriptor.GetProperties(Activator.CreateInstance(type))[property];
             Assert.Equal(label, descriptor.Converter.ConvertToString(number));
         }
 

@@ -325,6 +325,28 @@ namespace ObraRel.Tests
             }
         }
 
+        // A project with no clips, play lists or BD-J objects muxed twice into one folder: each run
+        // writes MovieObject.bdmv and index.bdmv and their copies in BDMV/BACKUP.
+        [Fact]
+        public void EmptyProjectMuxesTwiceIntoOneFolder()
+        {
+            string dir = NewDir();
+            try
+            {
+                var project = new MuxerProject();
+                for (int run = 0; run < 2; run++)
+                {
+                    project.Mux(dir, new ProgressBar(), new ProgressBar(), null, false);
+                    foreach (string name in new[] { "MovieObject.bdmv", "index.bdmv" })
+                        Assert.Equal(File.ReadAllBytes(Path.Combine(dir, "BDMV", name)), File.ReadAllBytes(Path.Combine(dir, "BDMV", "BACKUP", name)));
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
         // The four-argument line, run as Main would after a granted licence: with the day's code it
         // makes the maps of the DB's streams and builds the project into OUTDIR; with another code it
         // ends with neither. The build stops where the saved project is loaded back: PLCommonItem

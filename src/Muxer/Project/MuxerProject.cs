@@ -429,7 +429,7 @@ namespace Muxer.Project
             {
               FileStream fileStream1 = new FileStream(path1, FileMode.Open);
               FileStream fileStream2 = new FileStream(path2, FileMode.Open);
-              FileStream fileStream3 = new FileStream(destDir + "\\BDMV\\SSIF\\" + a.file_index.ToString("D5", Culture.Str) + ".ssif", FileMode.CreateNew);
+              FileStream fileStream3 = new FileStream(destDir + "\\BDMV\\SSIF\\" + a.file_index.ToString("D5", Culture.Str) + ".ssif", FileMode.Create);
               if (onLog != null)
                 onLog(1, "Interleaving " + a.file_index.ToString("D5", Culture.Str) + ".m2ts", 0, 0, 0, false, true);
               try
@@ -1033,12 +1033,13 @@ namespace Muxer.Project
       if (!this.aborted)
       {
         Directory.CreateDirectory(Path + "\\CERTIFICATE");
+        // BDMV\BACKUP is made here too, as a project with no clips, play lists or BD-J objects has
+        // none yet; the backups overwrite those of an earlier mux into the same folder.
+        Directory.CreateDirectory(Path + "\\BDMV\\BACKUP");
         this.MovieObject.MuxToFile(Path + "\\BDMV\\MovieObject.bdmv");
-        // File.Copy without overwrite throws if the backup already exists, and it needs
-        // BDMV\BACKUP to exist already.
-        File.Copy(Path + "\\BDMV\\MovieObject.bdmv", Path + "\\BDMV\\BACKUP\\MovieObject.bdmv");
+        File.Copy(Path + "\\BDMV\\MovieObject.bdmv", Path + "\\BDMV\\BACKUP\\MovieObject.bdmv", true);
         this.IndexTable.MuxToFile(Path + "\\BDMV\\index.bdmv");
-        File.Copy(Path + "\\BDMV\\index.bdmv", Path + "\\BDMV\\BACKUP\\index.bdmv");
+        File.Copy(Path + "\\BDMV\\index.bdmv", Path + "\\BDMV\\BACKUP\\index.bdmv", true);
       }
       if (this.OtherFiles != null && this.OtherFiles.Length != 0)
       {

@@ -102,6 +102,17 @@ namespace ObraRel.Tests
             Assert.Equal("01:02:03:04", time.StringTimeCode);
         }
 
+        // A drop-frame label's clock counts only the frames shown before it, and reads back as that label.
+        [Theory]
+        [InlineData(1, 0, 0, 107892)]
+        public void DropFrameLabelClockCountsShownFrames(int hour, int minute, int frame, int shownFrames)
+        {
+            var mode = BDEditor.TimeModule.TCFrameMode.TC_Rate_29_97DF;
+            var time = new BDEditor.TimeModule.ConvertTime(hour, minute, 0, frame, mode);
+            Assert.Equal(shownFrames, time.TotalFrame);
+            Assert.Equal(time.StringTimeCode, new BDEditor.TimeModule.ConvertTime(time.SystemTimeClock, mode).StringTimeCode);
+        }
+
         // An empty line of a CRLF text file loads as an empty line.
         [Fact]
         public void EmptyCrlfLineLoadsEmpty()

@@ -534,14 +534,14 @@ namespace BDEditor.TimeModule
 			if (IsDropMode())
 			{
 				//1 minute에 대한 showing frame 계산
-				int nMaxFrame = (int)(nSysClockTemp / nDayTempValue);
+				int nMaxFrame = (int)(nSysClockTemp / (nDayTempValue - 108 * nCalTemp / 30));
 				int nDifFrame = 1;
 				if (m_enFrameMode == TCFrameMode.TC_Rate_59_94DF)
 					nDifFrame = 2;
-				// Whole hours are removed first, 108 skipped labels per hour (216 at 59.94),
-				// before the hour is split off; this mirrors the addition in
-				// TimeCodeToSystemClock.
-				nSysClockTemp -= (uint)(nMaxFrame * 108 * nDifFrame * nCalTemp / FrameMaxValue);
+				// An hour of shown frames is 108 labels (216 at 59.94) short of a full hour, 108 *
+				// 1500 ticks at either rate. The labels skipped in the whole hours are put back
+				// before the hour is split off, undoing the subtraction in TimeCodeToSystemClock.
+				nSysClockTemp += (uint)(nMaxFrame * 108 * nDifFrame * nCalTemp / FrameMaxValue);
 			}
 
 			//Hour 생성
@@ -556,9 +556,9 @@ namespace BDEditor.TimeModule
 					nDifFrame10M = 2;
 
 				// Within the hour, minutes are rounded down to a multiple of 6 and 2 labels per
-				// minute are removed, matching (Minute - Minute % 6) * 2 in the forward
+				// minute are put back, matching (Minute - Minute % 6) * 2 in the forward
 				// conversion.
-				nSysClockTemp -= (uint)(((nMaxFrame10M - (nMaxFrame10M % 6)) * 2 * nDifFrame10M) * nCalTemp / FrameMaxValue);
+				nSysClockTemp += (uint)(((nMaxFrame10M - (nMaxFrame10M % 6)) * 2 * nDifFrame10M) * nCalTemp / FrameMaxValue);
 			}
 
 			//Minute 생성
@@ -603,15 +603,15 @@ namespace BDEditor.TimeModule
 			//Drop mode시
 			if (IsDropMode())
 			{
-				// Drop mode adds back the frame numbers skipped by the label, 108 per hour plus 2
-				// per started minute, counted in steps of 6 minutes; at 01:13 that is 108 + 12*2 =
-				// 132 frames, doubled for 59.94.
+				// Drop mode takes out the frame labels skipped before this one, so the clock counts
+				// only shown frames: 108 per hour plus 2 per started minute, counted in steps of 6
+				// minutes; at 01:13 that is 108 + 12*2 = 132 frames, doubled for 59.94.
 				int n10Min = Hour * 108 + (Minute - (Minute % 6)) * 2;
 
 				if (this.m_enFrameMode == TCFrameMode.TC_Rate_59_94DF)
 					n10Min *= 2;
 
-				nSysClockTemp += (uint)((45000 / FrameMaxValue * n10Min));
+				nSysClockTemp -= (uint)((45000 / FrameMaxValue * n10Min));
 			}
 
 			if (IsActualTime())

@@ -105,6 +105,8 @@ namespace ObraRel.Tests
         // A drop-frame label's clock counts only the frames shown before it, and reads back as that label.
         [Theory]
         [InlineData(1, 0, 0, 107892)]
+        [InlineData(0, 1, 2, 1800)]
+        [InlineData(0, 10, 0, 17982)]
         public void DropFrameLabelClockCountsShownFrames(int hour, int minute, int frame, int shownFrames)
         {
             var mode = BDEditor.TimeModule.TCFrameMode.TC_Rate_29_97DF;

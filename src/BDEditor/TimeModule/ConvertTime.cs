@@ -550,15 +550,18 @@ namespace BDEditor.TimeModule
 			if (IsDropMode())
 			{
 				//1 minute에 대한 showing frame 계산
-				int nMaxFrame10M = (int)(nSysClockTemp / nHourTempValue);
+				int n10MinTempValue = 10 * nHourTempValue - 18 * nCalTemp / 30;
+				int nMaxFrame10M = (int)(nSysClockTemp / n10MinTempValue) * 10 + ((int)(nSysClockTemp % n10MinTempValue) - 2 * nCalTemp / 30) / (nHourTempValue - 2 * nCalTemp / 30);
 				int nDifFrame10M = 1;
 				if (m_enFrameMode == TCFrameMode.TC_Rate_59_94DF)
 					nDifFrame10M = 2;
 
-				// Within the hour, minutes are rounded down to a multiple of 6 and 2 labels per
-				// minute are put back, matching (Minute - Minute % 6) * 2 in the forward
-				// conversion.
-				nSysClockTemp += (uint)(((nMaxFrame10M - (nMaxFrame10M % 6)) * 2 * nDifFrame10M) * nCalTemp / FrameMaxValue);
+				// Within the hour, ten minutes of shown frames are 18 labels short and a minute 2
+				// short (36 and 4 at 59.94, the same ticks at either rate), which gives the minute;
+				// the "- 2" keeps the first 2 frames of each ten minutes in its first minute. The
+				// 2 labels per minute skipped before it, none at every tenth minute, are put back,
+				// matching 2 * (Minute - Minute / 10) in the forward conversion.
+				nSysClockTemp += (uint)((2 * (nMaxFrame10M - nMaxFrame10M / 10) * nDifFrame10M) * nCalTemp / FrameMaxValue);
 			}
 
 			//Minute 생성
@@ -604,9 +607,9 @@ namespace BDEditor.TimeModule
 			if (IsDropMode())
 			{
 				// Drop mode takes out the frame labels skipped before this one, so the clock counts
-				// only shown frames: 108 per hour plus 2 per started minute, counted in steps of 6
-				// minutes; at 01:13 that is 108 + 12*2 = 132 frames, doubled for 59.94.
-				int n10Min = Hour * 108 + (Minute - (Minute % 6)) * 2;
+				// only shown frames: 108 per hour plus 2 per started minute except every tenth
+				// minute; at 01:13 that is 108 + (13 - 1)*2 = 132 frames, doubled for 59.94.
+				int n10Min = Hour * 108 + (Minute - Minute / 10) * 2;
 
 				if (this.m_enFrameMode == TCFrameMode.TC_Rate_59_94DF)
 					n10Min *= 2;
